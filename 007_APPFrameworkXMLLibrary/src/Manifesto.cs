@@ -1,0 +1,43 @@
+using APP.Database.XMLDatabase;
+using System;
+using System.Threading;
+
+namespace APP.Framework.XMLLibrary
+{
+    public class Manifesto
+    {
+        public void geraXML(object operacoes)
+        {
+            while (ConfiguracaoEmpresa.Manifesto_Utiliza == "SIM")
+            {
+                try
+                {
+                    GeraManifesto();
+                }
+                catch (Exception e)
+                {
+                    LogApp.WriteMsg("Problemas com o manifesto: " + e.Message);
+                }
+            }
+        }
+
+        private void GeraManifesto()
+        {
+            if (ConfiguracaoEmpresa.Manifesto_DataSinc == "")
+            {
+                ConfiguracaoEmpresa.GeraDataSincManifesto();
+            }
+
+            if (DateTime.Now.Date > Convert.ToDateTime(ConfiguracaoEmpresa.Manifesto_DataSinc).Date)
+            {
+
+                Auxiliar x = new Auxiliar();
+                x.GeraXMLManifesto();
+                ConfiguracaoEmpresa.GeraDataSincManifesto();
+            }
+
+            Thread.Sleep(86400000);
+
+        }
+    }
+}

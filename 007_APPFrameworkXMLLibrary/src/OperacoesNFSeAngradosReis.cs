@@ -1,0 +1,479 @@
+namespace APP.Framework.XMLLibrary
+{
+    using APP.Database.XMLDatabase;
+    using APP.Framework.ModeloNFSe;
+    using APP.Framework.XMLLibrary.NFS_e;
+    using System;
+    using System.IO;
+    using System.Net;
+    using System.Reflection;
+    using System.Runtime.CompilerServices;
+    using System.Security;
+    using System.Threading;
+    using System.Web.Services;
+    using System.Web.Services.Description;
+    using System.Web.Services.Protocols;
+    using System.Xml;
+    using System.Xml.Schema;
+    using System.Xml.Serialization;
+
+    public class OperacoesNFSeAngradosReis : OperacoesNFSe
+    {
+        private bool consultaLote = false;
+        private string XmlEnvio = string.Empty;
+        private string XmlRetorno = string.Empty;
+
+        public bool RecepcaoLote(object servicoNFe, MDoctoNFSe docto, string finalArqEnvio, string finalArqRetorno)
+        {
+            MontaXMLAbrasf003 abrasf = new MontaXMLAbrasf003(docto);
+            this.XmlEnvio = abrasf.EnviarLoteRpsEnvio();
+           
+            var rand1 = new Random(DateTime.Now.Millisecond);
+            var fileSigned = string.Concat(XMLDatabase.ConfiguracaoEmpresa.PastaEnviadoProcessamento, @"\", "AssinandoNFSe.tmp", rand1.Next());
+            OperacoesArquivo.CriaArquivo(fileSigned, this.XmlEnvio);
+            Assinatura.AssinaXml(fileSigned, false);
+            StreamReader sReader = new StreamReader(fileSigned);
+            this.XmlEnvio = sReader.ReadToEnd();
+            sReader.Close();
+            sReader.Dispose();
+            sReader = null;
+            OperacoesArquivo.Deleta(fileSigned);
+
+            bool Enviado = false;
+            object digitalizado = (object)null;
+            object objeto = (object)null;
+            OperacoesWSNFSeFact wsfact = new OperacoesWSNFSeFact();
+            wsfact.RecepcaoLote(ref digitalizado, ref objeto);
+            ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12 | SecurityProtocolType.Tls11 | SecurityProtocolType.Tls;
+            Type type1 = digitalizado.GetType();
+            Type type2 = servicoNFe.GetType();
+            Certificado.RelacionarCertObj(digitalizado);
+            if (XMLDatabase.ConfiguracaoEmpresa.UtilizaProxy.Equals("SIM"))
+                type1.InvokeMember("Proxy", BindingFlags.SetProperty, (Binder)null, digitalizado, new object[1]
+                {
+                (object) Proxy.DefinirProxy()
+                });
+            int int32 = Convert.ToInt32(XMLDatabase.ConfiguracaoEmpresa.AguardaConexao) * 1000;
+            type1.InvokeMember("Timeout", BindingFlags.SetProperty, (Binder)null, digitalizado, new object[1]
+            {
+        (object) int32
+            });
+            string Receipt = string.Empty;
+            string str1 = type2.InvokeMember("XMLNFeDados", BindingFlags.GetProperty, (Binder)null, servicoNFe, new object[0]).ToString();
+            this.GeraXmlPrefeitura(XmlEnvio, str1);
+            for (int num = 1; num <= Convert.ToInt32(XMLDatabase.ConfiguracaoEmpresa.Tentativas); ++num)
+            {
+                try
+                {
+                    if (!InternetCs.IsConnectedToInternet())
+                        throw new Exception("FALHA DA CONEXÃO COM A INTERNET" + Environment.NewLine + "Nota: " + docto.Numero);
+                    Receipt = (string)type1.InvokeMember("RecepcionarLoteRps", BindingFlags.InvokeMethod, (Binder)null, digitalizado, new object[1]
+                    {
+                  (object) XmlEnvio
+                    });
+                    type2.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, (Binder)null, servicoNFe, new object[1]
+                    {
+                   (object) Receipt
+                    });
+                    Enviado = true;
+                }
+                catch (Exception ex)
+                {
+                    Enviado = false;
+                    if (num == Convert.ToInt32(XMLDatabase.ConfiguracaoEmpresa.Tentativas))
+                    {
+                        LogApp.WriteMsg("Erro ao enviar solicitação para Web-Service: " + ex.Message);
+                        if (ex.Message.ToUpper().Contains("FALHA DA CONEXÃO COM A INTERNET"))
+                            type2.InvokeMember("XmlPendenciaInternetNFSe", BindingFlags.InvokeMethod, (Binder)null, servicoNFe, new object[2]
+                            {
+                  (object) (finalArqEnvio + ".XML"),
+                  (object) (finalArqRetorno + ".XML")
+                            });
+                        else
+                            type2.InvokeMember("XmlPendenciaEnvioNFSe", BindingFlags.InvokeMethod, (Binder)null, servicoNFe, new object[2]
+                            {
+                  (object) (finalArqEnvio + ".XML"),
+                  (object) (finalArqRetorno + ".XML")
+                            });
+                        if (ex.InnerException == null)
+                            throw new Exception(ex.Message);
+                        throw new Exception(ex.InnerException.Message);
+                    }
+                    else
+                        Thread.Sleep(Convert.ToInt32(XMLDatabase.ConfiguracaoEmpresa.Intervalo) * 1000);
+                }
+                if (Enviado)
+                    break;
+            }
+            return Enviado;
+        }
+
+        public void SituacaoLote(object servicoNFe, string arqRetorno, MDoctoNFSe docto, string finalArqEnvio, string finalArqRetorno)
+        {
+            XmlDocument xmlDocument = new XmlDocument();
+            xmlDocument.XmlResolver = null;
+            xmlDocument.Load(arqRetorno);
+            string to_ReciboEnvio = string.Empty;
+            string str1 = string.Empty;
+            RetornoXMLAbrasf003 retornoAbrasf = new RetornoXMLAbrasf003();
+            retornoAbrasf.EnviarLoteRpsResposta(xmlDocument.OuterXml, ref str1, ref to_ReciboEnvio);
+            this.XmlEnvio = new MontaXMLAbrasf003(docto).ConsultarSituacaoLoteRpsEnvio(to_ReciboEnvio);
+            object digitalizado = (object)null;
+            object objeto = (object)null;
+            new OperacoesWSNFSeFact().SituacaoLote(ref digitalizado, ref objeto);
+            Type type1 = digitalizado.GetType();
+            Type type2 = servicoNFe.GetType();
+            Certificado.RelacionarCertObj(digitalizado);
+            if (XMLDatabase.ConfiguracaoEmpresa.UtilizaProxy.Equals("SIM"))
+                type1.InvokeMember("Proxy", BindingFlags.SetProperty, (Binder)null, digitalizado, new object[1]
+                {
+                (object) Proxy.DefinirProxy()
+                });
+            int int32 = Convert.ToInt32(XMLDatabase.ConfiguracaoEmpresa.AguardaConexao) * 1000;
+            type1.InvokeMember("Timeout", BindingFlags.SetProperty, (Binder)null, digitalizado, new object[1]
+            {
+         (object) int32
+            });
+            string str2 = string.Empty;
+            for (int index = 1; index <= Convert.ToInt32(XMLDatabase.ConfiguracaoEmpresa.Tentativas); ++index)
+            {
+                try
+                {
+                    if (!InternetCs.IsConnectedToInternet())
+                        throw new Exception("FALHA DA CONEXÃO COM A INTERNET" + Environment.NewLine + "Nota: " + docto.Numero);
+                    str2 = (string)type1.InvokeMember("ConsultarSituacaoLoteRps", BindingFlags.InvokeMethod, (Binder)null, digitalizado, new object[1]
+                    {
+                  (object) this.XmlEnvio
+                    });
+                    string s_Situacao = string.Empty;
+                    str2 = retornoAbrasf.ConsultarSituacaoLoteRpsResposta(str2, ref s_Situacao);
+                    switch (s_Situacao)
+                    {
+                        case "2":
+                            Thread.Sleep(Convert.ToInt32(XMLDatabase.ConfiguracaoEmpresa.Intervalo) * 1000);
+                            continue;
+                        case "3":
+                            this.consultaLote = true;
+                            return;
+                        case "4":
+                            this.consultaLote = true;
+                            return;
+                        default:
+                            type2.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, (Binder)null, servicoNFe, new object[1]
+                            {
+                    (object) str2
+                            });
+                            return;
+                    }
+                }
+                catch (Exception ex)
+                {
+                    if (index == Convert.ToInt32(XMLDatabase.ConfiguracaoEmpresa.Tentativas))
+                    {
+                        LogApp.WriteMsg("Erro ao enviar solicitação para Web-Service: " + ex.Message);
+                        type2.InvokeMember("XmlPendenciaRetornoNFSe", BindingFlags.InvokeMethod, (Binder)null, servicoNFe, new object[2]
+                        {
+                  (object) (finalArqEnvio + ".XML"),
+                  (object) (finalArqRetorno + ".XML")
+                        });
+                        if (ex.InnerException == null)
+                            throw new Exception(ex.Message);
+                        throw new Exception(ex.InnerException.Message);
+                    }
+                    else
+                        Thread.Sleep(Convert.ToInt32(XMLDatabase.ConfiguracaoEmpresa.Intervalo) * 1000);
+                }
+            }
+        }
+
+        public bool ConsultaNFSe_RPS(object servicoNFe, MDoctoNFSe docto, string finalArqEnvio, string finalArqRetorno)
+        {
+            bool Enviado = false;
+            MontaXMLAbrasf003 abrasf = new MontaXMLAbrasf003(docto);
+            this.XmlEnvio = abrasf.ConsultarNfseRpsEnvio();
+
+            object digitalizado = (object)null;
+            object objeto = (object)null;
+            new OperacoesWSNFSeFact().RecepcaoLote(ref digitalizado, ref objeto);
+            Type type1 = digitalizado.GetType();
+            Type type2 = servicoNFe.GetType();
+            Certificado.RelacionarCertObj(digitalizado);
+            if (XMLDatabase.ConfiguracaoEmpresa.UtilizaProxy.Equals("SIM"))
+                type1.InvokeMember("Proxy", BindingFlags.SetProperty, (Binder)null, digitalizado, new object[1]
+                {
+                (object) Proxy.DefinirProxy()
+                });
+            int int32 = Convert.ToInt32(XMLDatabase.ConfiguracaoEmpresa.AguardaConexao) * 1000;
+            type1.InvokeMember("Timeout", BindingFlags.SetProperty, (Binder)null, digitalizado, new object[1]
+            {
+         (object) int32
+            });
+            string str2 = string.Empty;
+            for (int index = 1; index <= Convert.ToInt32(XMLDatabase.ConfiguracaoEmpresa.Tentativas); ++index)
+            {
+                try
+                {
+                    if (!InternetCs.IsConnectedToInternet())
+                        throw new Exception("FALHA DA CONEXÃO COM A INTERNET" + Environment.NewLine + "Nota: " + docto.Numero);
+                    LogApp.WriteMsg("Enviando consulta de NFS-e por RPS: " + XmlEnvio);
+                    str2 = (string)type1.InvokeMember("ConsultarNfsePorRps", BindingFlags.InvokeMethod, (Binder)null, digitalizado, new object[1]
+                    {
+                   (object) XmlEnvio
+                    });
+                    type2.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, (Binder)null, servicoNFe, new object[1]
+                    {
+                    (object) str2                        
+                    });
+                    Enviado = true;
+                }
+                catch (Exception ex)
+                {
+                    Enviado = false;
+                    if (index == Convert.ToInt32(XMLDatabase.ConfiguracaoEmpresa.Tentativas))
+                    {
+                        LogApp.WriteMsg("Erro ao enviar solicitação para Web-Service: " + ex.Message);
+                        if (ex.InnerException == null)
+                            throw new Exception(ex.Message);
+                        throw new Exception(ex.InnerException.Message);
+                    }
+                    else
+                        Thread.Sleep(Convert.ToInt32(XMLDatabase.ConfiguracaoEmpresa.Intervalo) * 1000);
+                }
+                if (Enviado)
+                    break;
+            }
+            return Enviado;
+        }
+
+        public void ConsultaLote(object servicoNFe, string arqRetorno, MDoctoNFSe docto, string finalArqEnvio, string finalArqRetorno)
+        {
+            this.SituacaoLote(servicoNFe, arqRetorno, docto, finalArqEnvio, finalArqRetorno);
+            if (!this.consultaLote)
+                return;
+            XmlDocument xmlDocument = new XmlDocument();
+            xmlDocument.XmlResolver = null;
+            xmlDocument.Load(arqRetorno);
+            string to_ReciboEnvio = string.Empty;
+            string s_Situacao = string.Empty;
+            new RetornoXMLAbrasf003().EnviarLoteRpsResposta(xmlDocument.OuterXml, ref s_Situacao, ref to_ReciboEnvio);
+            this.XmlEnvio = new MontaXMLAbrasf003(docto).ConsultarLoteRps(to_ReciboEnvio);
+            object digitalizado = (object)null;
+            object objeto = (object)null;
+            new OperacoesWSNFSeFact().SituacaoLote(ref digitalizado, ref objeto);
+            Type type1 = digitalizado.GetType();
+            Type type2 = servicoNFe.GetType();
+            Certificado.RelacionarCertObj(digitalizado);
+            if (XMLDatabase.ConfiguracaoEmpresa.UtilizaProxy.Equals("SIM"))
+                type1.InvokeMember("Proxy", BindingFlags.SetProperty, (Binder)null, digitalizado, new object[1]
+                {
+                (object) Proxy.DefinirProxy()
+                });
+            int int32 = Convert.ToInt32(XMLDatabase.ConfiguracaoEmpresa.AguardaConexao) * 1000;
+            type1.InvokeMember("Timeout", BindingFlags.SetProperty, (Binder)null, digitalizado, new object[1]
+            {
+         (object) int32
+            });
+            string str2 = string.Empty;
+            for (int index = 1; index <= Convert.ToInt32(XMLDatabase.ConfiguracaoEmpresa.Tentativas); ++index)
+            {
+                try
+                {
+                    if (!InternetCs.IsConnectedToInternet())
+                        throw new Exception("FALHA DA CONEXÃO COM A INTERNET" + Environment.NewLine + "Nota: " + docto.Numero);
+                    str2 = (string)type1.InvokeMember("ConsultarLoteRps", BindingFlags.InvokeMethod, (Binder)null, digitalizado, new object[1]
+                    {
+                  (object) this.XmlEnvio
+                    });
+                    type2.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, (Binder)null, servicoNFe, new object[1]
+                    {
+                   (object) str2
+                    });
+                }
+                catch (Exception ex)
+                {
+                    if (index == Convert.ToInt32(XMLDatabase.ConfiguracaoEmpresa.Tentativas))
+                    {
+                        LogApp.WriteMsg("Erro ao enviar solicitação para Web-Service: " + ex.Message);
+                        type2.InvokeMember("XmlPendenciaRetornoNFSe", BindingFlags.InvokeMethod, (Binder)null, servicoNFe, new object[2]
+                        {
+                  (object) (finalArqEnvio + ".XML"),
+                  (object) (finalArqRetorno + ".XML")
+                        });
+                        if (ex.InnerException == null)
+                            throw new Exception(ex.Message);
+                        throw new Exception(ex.InnerException.Message);
+                    }
+                    else
+                        Thread.Sleep(Convert.ToInt32(XMLDatabase.ConfiguracaoEmpresa.Intervalo) * 1000);
+                    continue;
+                }
+                break;
+            }
+        }
+
+        public bool CancelaNFSe(object servicoNFe, MDoctoNFSe docto, string finalArqEnvio, string finalArqRetorno)
+        {
+            MontaXMLAbrasf003 abrasf = new MontaXMLAbrasf003(docto);
+            this.XmlEnvio = abrasf.CancelarNfseEnvio();
+            LogApp.WriteMsg("XmlEnvio " + XmlEnvio);
+            var rand1 = new Random(DateTime.Now.Millisecond);
+            var fileSigned = string.Concat(XMLDatabase.ConfiguracaoEmpresa.PastaEnviadoProcessamento, @"\", "AssinandoNFSe.tmp", rand1.Next());
+            OperacoesArquivo.CriaArquivo(fileSigned, this.XmlEnvio);
+            Assinatura.AssinaXml(fileSigned, false);
+            StreamReader sReader = new StreamReader(fileSigned);
+            this.XmlEnvio = sReader.ReadToEnd();
+            sReader.Close();
+            sReader.Dispose();
+            sReader = null;
+            OperacoesArquivo.Deleta(fileSigned);
+
+            bool Enviado = false;
+            object digitalizado = (object)null;
+            object objeto = (object)null;
+            OperacoesWSNFSeFact wsfact = new OperacoesWSNFSeFact();
+            wsfact.RecepcaoLote(ref digitalizado, ref objeto);
+            Type type1 = digitalizado.GetType();
+            Type type2 = servicoNFe.GetType();
+            Certificado.RelacionarCertObj(digitalizado);
+            if (XMLDatabase.ConfiguracaoEmpresa.UtilizaProxy.Equals("SIM"))
+                type1.InvokeMember("Proxy", BindingFlags.SetProperty, (Binder)null, digitalizado, new object[1]
+                {
+                (object) Proxy.DefinirProxy()
+                });
+            int int32 = Convert.ToInt32(XMLDatabase.ConfiguracaoEmpresa.AguardaConexao) * 1000;
+            type1.InvokeMember("Timeout", BindingFlags.SetProperty, (Binder)null, digitalizado, new object[1]
+            {
+         (object) int32
+            });
+            string Cancel = string.Empty;
+            for (int num = 1; num <= Convert.ToInt32(XMLDatabase.ConfiguracaoEmpresa.Tentativas); ++num)
+            {
+                try
+                {
+                    if (!InternetCs.IsConnectedToInternet())
+                        throw new Exception("FALHA DA CONEXÃO COM A INTERNET" + Environment.NewLine + "Nota: " + docto.Numero);
+                    LogApp.WriteMsg("XmlEnvio Assinado " + XmlEnvio);
+                    Cancel = (string)type1.InvokeMember("CancelarNfse", BindingFlags.InvokeMethod, (Binder)null, digitalizado, new object[1]
+                    {
+                  (object) XmlEnvio
+                    });
+                    LogApp.WriteMsg("Xml Retorno" + Cancel);
+                    type2.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, (Binder)null, servicoNFe, new object[1]
+                    {
+                   (object) Cancel
+                    });
+                    Enviado = true;
+                }
+                catch (Exception ex)
+                {
+                    Enviado = false;
+                    if (num == Convert.ToInt32(XMLDatabase.ConfiguracaoEmpresa.Tentativas))
+                    {
+                        LogApp.WriteMsg("Erro ao enviar solicitação para Web-Service: " + ex.Message);
+                        if (ex.Message.ToUpper().Contains("FALHA DA CONEXÃO COM A INTERNET"))
+                            type2.InvokeMember("XmlPendenciaInternetNFSe", BindingFlags.InvokeMethod, (Binder)null, servicoNFe, new object[2]
+                            {
+                  (object) (finalArqEnvio + ".XML"),
+                  (object) (finalArqRetorno + ".XML")
+                            });
+                        else
+                            type2.InvokeMember("XmlPendenciaEnvioNFSe", BindingFlags.InvokeMethod, (Binder)null, servicoNFe, new object[2]
+                            {
+                  (object) (finalArqEnvio + ".XML"),
+                  (object) (finalArqRetorno + ".XML")
+                            });
+                        if (ex.InnerException == null)
+                            throw new Exception(ex.Message);
+                        throw new Exception(ex.InnerException.Message);
+                    }
+                    else
+                        Thread.Sleep(Convert.ToInt32(XMLDatabase.ConfiguracaoEmpresa.Intervalo) * 1000);
+                }
+                if (Enviado)
+                    break;
+            }
+            return Enviado;
+        }
+
+        public string LeReciboEnvio(string retorno)
+        {
+            string s_Situacao = string.Empty;
+            string to_ReciboEnvio = string.Empty;
+            this.XmlRetorno = new RetornoXMLAbrasf003().EnviarLoteRpsResposta(retorno, ref to_ReciboEnvio, ref s_Situacao);
+            return this.XmlRetorno;
+        }
+
+        public string LeReciboConsultaLote(object servicoNFe, string retorno)
+        {
+            Type type = servicoNFe.GetType();
+            try
+            {
+                string s_XmlNFSes = string.Empty;
+                this.XmlRetorno = new RetornoXMLAbrasf003().ConsultaLoteRpsResposta(retorno, ref s_XmlNFSes);
+                if (!string.IsNullOrEmpty(s_XmlNFSes))
+                    type.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, (Binder)null, servicoNFe, new object[1]
+                    {
+          (object) s_XmlNFSes
+                    });
+                else
+                    type.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, (Binder)null, servicoNFe, new object[1]
+                    {
+           (object) this.XmlRetorno
+                    });
+
+                LogApp.WriteMsg("LeReciboConsultaLote(object servicoNFe, string retorno) " + XmlRetorno);
+            }
+            catch (Exception ex)
+            {
+                LogApp.WriteMsg("LeReciboConsultaLote(object servicoNFe, string retorno). Erro: " + ex.Message);
+                this.XmlRetorno = "<Erro>200</Erro><DescErro>ERRO AO CONSULTAR LOTE, NFS-E PODE NÃO ESTAR EFETIVADA.</DescErro>";
+                type.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, (Binder)null, servicoNFe, new object[1]
+                {
+         (object) this.XmlRetorno
+                });
+            }
+            return this.XmlRetorno;
+        }
+
+        public string LeRetornoCancelamento(object servicoNFe, string retorno)
+        {
+            try
+            {
+                var xmlNFSe = string.Empty;
+                this.XmlRetorno = new RetornoXMLAbrasf003().CancelarNfseResposta(retorno, ref xmlNFSe);
+                LogApp.WriteMsg("LeRetornoCancelamento: " + XmlRetorno);
+                Type type = servicoNFe.GetType();
+                if (!string.IsNullOrEmpty(xmlNFSe))
+                    type.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, (Binder)null, servicoNFe, new object[1]
+                    {
+            (object) xmlNFSe
+                    });
+                else
+                    type.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, (Binder)null, servicoNFe, new object[1]
+                    {
+           (object) this.XmlRetorno
+                    });
+            }
+            catch (Exception ex)
+            {
+                this.XmlRetorno = "<Erro>200</Erro><DescErro>" + ex.Message + "</DescErro>";
+            }
+            return this.XmlRetorno;
+        }
+
+        public bool VerificaRPSJaInformado(string retorno)
+        {
+            return retorno.ToUpper().Contains("E10") || retorno.ToUpper().Contains("RPS JÁ INFORMADO");
+        }
+
+        public void GeraXmlPrefeitura(object xml, string nomeArquivoEnvio)
+        {
+            string str = xml.ToString();
+            string path = XMLDatabase.ConfiguracaoEmpresa.PastaEnviadoProcessamento + @"\" + OperacoesArquivo.ExtraiNomeArq(nomeArquivoEnvio, XMLDatabase.ConfiguracaoEmpresa.EXT_NFCE_ENV + ".XML") + "-NFCE-ENV-TRANSF.XML";
+            OperacoesArquivo.CriaArquivo(path, str);
+            OperacoesArquivo.GravaBackup(path, "");
+            OperacoesArquivo.Deleta(path);
+            LogApp.WriteMsg("Enviando XML: " + xml);
+        }
+    }
+}

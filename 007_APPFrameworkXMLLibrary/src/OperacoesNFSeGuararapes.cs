@@ -1,0 +1,396 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using System.Xml;
+using System.Xml.Serialization;
+using System.IO;
+using APP.Database.XMLDatabase;
+using APP.Framework.WSProducaoNFSe.SP_P_Guararapes;
+using System.Reflection;
+using APP.Framework.ModeloNFSe;
+using System.Windows.Forms;
+
+namespace APP.Framework.XMLLibrary
+{
+    public class OperacoesNFSeGuararapes : OperacoesNFSe
+    {
+        private bool consultaLote;
+
+        public bool RecepcaoLote(object servicoNFe, MDoctoNFSe docto, string finalArqEnvio, string finalArqRetorno)
+        {
+            var _XMLISSWeb2 = new XMLISSWeb2Guararapes(docto);
+            var xmlEnvioGerar = _XMLISSWeb2.GerarNfseEnvio();
+
+            XmlSerializer serializer = new XmlSerializer(xmlEnvioGerar.GetType());
+            //Cria o Stream aonde sera armazenado o XML
+            Utf8StringWriter stringWriter = new Utf8StringWriter();
+            //Cria o XML Writer
+            XmlWriter xmlWriter = XmlWriter.Create(stringWriter);
+            //Serializa Objeto para XML
+            serializer.Serialize(xmlWriter, xmlEnvioGerar);
+            //Cria a String XML
+            string retorno = stringWriter.ToString();
+
+            Random numrandom = new Random(DateTime.Now.Millisecond);
+
+            string caminhoXml = ConfiguracaoEmpresa.PastaEnviadoProcessamento + @"\" + "AssinandoNFSe.tmp" + numrandom.Next();
+
+            retorno = retorno.Replace(@"<GerarNfseEnvio xmlns:xsi=""http://www.w3.org/2001/XMLSchema-instance"" xmlns:xsd=""http://www.w3.org/2001/XMLSchema"">", @"<GerarNfseEnvio>");
+
+            OperacoesArquivo.CriaArquivo(caminhoXml, retorno);
+            
+            Assinatura.AssinaXml(caminhoXml, false);
+
+            StreamReader reader = new StreamReader(caminhoXml);
+
+            XmlEnvio = reader.ReadToEnd();
+
+            reader.Close();
+            reader.Dispose();
+            reader = null;
+
+            LogApp.WriteMsg("============================================== XML: " + XmlEnvio);
+            
+            var _Xml = new XmlSerializer(xmlEnvioGerar.GetType());
+            TextReader Texto = new StreamReader(caminhoXml);
+            var xmlEnviar = (GerarNfseEnvio)_Xml.Deserialize(Texto);
+            Texto.Close();
+
+            OperacoesArquivo.Deleta(caminhoXml);
+
+            bool funcionou = false;            
+            object objRecepcaoLote = null;
+            object servico = null;
+
+            var fact = new OperacoesWSNFSeFact();
+            fact.RecepcaoLote(ref objRecepcaoLote, ref servico);
+
+            Type t = objRecepcaoLote.GetType();
+            Type th = servicoNFe.GetType();
+
+            Certificado.RelacionarCertObj(objRecepcaoLote);
+
+            if (ConfiguracaoEmpresa.UtilizaProxy.Equals("SIM"))
+            {
+                t.InvokeMember("Proxy", BindingFlags.SetProperty, null, objRecepcaoLote, new object[] { Proxy.DefinirProxy() });
+            }
+
+            int tempoConexao = Convert.ToInt32(ConfiguracaoEmpresa.AguardaConexao) * 1000;
+            t.InvokeMember("Timeout", BindingFlags.SetProperty, null, objRecepcaoLote, new object[] { tempoConexao });
+
+            string XMLNFeDados = th.InvokeMember("XMLNFeDados", BindingFlags.GetProperty, null, servicoNFe, null).ToString();
+
+
+            for (int nTentativas = 1; nTentativas <= Convert.ToInt32(ConfiguracaoEmpresa.Tentativas); nTentativas++)
+            {
+                try
+                {
+                    if (!InternetCs.IsConnectedToInternet())
+                    {
+                        throw new Exception("FALHA DA CONEXÃO COM A INTERNET" + Environment.NewLine + "Nota: " + docto.Numero);                        
+                    }
+
+                    LogApp.WriteMsg("-------------------Enviando XML: " + xmlEnviar.SerializeXml().OuterXml);
+                                                            
+                    var retornoDocto = ((GerarNfseResposta)t.InvokeMember("gerarNfse", BindingFlags.InvokeMethod, null, objRecepcaoLote, new object[] { xmlEnviar, ConfiguracaoEmpresa.CodPrefeitura, ConfiguracaoEmpresa.SenhaPrefeitura })).SerializeXml().OuterXml;
+                    LogApp.WriteMsg("Retorno do Enviando XML: " + retornoDocto);
+
+                    th.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new object[] { retornoDocto });
+
+                    funcionou = true;
+                }
+                catch (Exception mn)
+                {
+                    funcionou = false;
+                    if (nTentativas == Convert.ToInt32(ConfiguracaoEmpresa.Tentativas))
+                    {
+                        LogApp.WriteMsg("Erro ao enviar solicitação para Web-Service: " + mn.Message);
+
+                        if (mn.InnerException != null)
+                        {
+                            LogApp.WriteMsg("Erro ao enviar solicitação para Web-Service INNER: " + mn.InnerException.Message);
+                        }
+                        if (mn.InnerException != null && mn.InnerException.InnerException != null)
+                        {
+                            LogApp.WriteMsg("Erro ao enviar solicitação para Web-Service INNER: " + mn.InnerException.InnerException.Message);
+                        }
+                        if (mn.Message.ToUpper().Contains("FALHA DA CONEXÃO COM A INTERNET"))
+                        th.InvokeMember("XmlPendenciaInternetNFSe", BindingFlags.InvokeMethod, null, servicoNFe, new object[] { finalArqEnvio + ".XML", finalArqRetorno + ".XML" });
+                        else
+                            th.InvokeMember("XmlPendenciaEnvioNFSe", BindingFlags.InvokeMethod, null, servicoNFe, new object[] { finalArqEnvio + ".XML", finalArqRetorno + ".XML" });
+                        if (mn.InnerException == null)
+                            throw new Exception(mn.Message);
+                        throw new Exception(mn.InnerException.Message);
+                    }
+                    else
+                    {
+                        System.Threading.Thread.Sleep(Convert.ToInt32(ConfiguracaoEmpresa.Intervalo) * 1000);
+                    }
+                }
+
+                if (funcionou) break;
+            }
+
+            return funcionou;
+        }
+
+        public bool ConsultaNFSe_RPS(object servicoNFe, MDoctoNFSe docto, string finalArqEnvio, string finalArqRetorno)
+        {
+            var _XMLISSWeb2 = new XMLISSWeb2Guararapes(docto);            
+            var consulta = _XMLISSWeb2.EnviarLoteRpsResposta();
+
+            object objRecepcaoLote = null;
+            object servico = null;
+            var fact = new OperacoesWSNFSeFact();
+            fact.ConsultaNFSe_RPS(ref objRecepcaoLote, ref servico);
+
+            Type t = objRecepcaoLote.GetType();
+            Type th = servicoNFe.GetType();
+
+            Certificado.RelacionarCertObj(objRecepcaoLote);
+
+            if (ConfiguracaoEmpresa.UtilizaProxy.Equals("SIM"))
+            {
+                t.InvokeMember("Proxy", BindingFlags.SetProperty, null, objRecepcaoLote, new object[] { Proxy.DefinirProxy() });
+            }
+
+            int tempoConexao = Convert.ToInt32(ConfiguracaoEmpresa.AguardaConexao) * 1000;
+            t.InvokeMember("Timeout", BindingFlags.SetProperty, null, objRecepcaoLote, new object[] { tempoConexao });
+
+            for (int nTentativas = 1; nTentativas <= Convert.ToInt32(ConfiguracaoEmpresa.Tentativas); nTentativas++)
+            {
+                try
+                {
+                    if (!InternetCs.IsConnectedToInternet())
+                    {
+                        throw new Exception("FALHA DA CONEXÃO COM A INTERNET" + Environment.NewLine + "Nota: " + docto.Numero);
+                    }
+                    
+                    LogApp.WriteMsg("Enviando ConsultarNfsePorRps: " + (new List<ConsultarNfseRpsEnvio> { consulta }.SerializeXml().OuterXml));
+                    var respConsNFSeRps = (ConsultarNfseRpsResposta)t.InvokeMember("consultarNfsePorRps", BindingFlags.InvokeMethod, null, objRecepcaoLote, new object[] { consulta, ConfiguracaoEmpresa.CodPrefeitura, ConfiguracaoEmpresa.SenhaPrefeitura });                    
+                    th.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new object[] { new List<ConsultarNfseRpsResposta> { respConsNFSeRps }.SerializeXml().OuterXml });
+                }
+                catch (Exception mn)
+                {
+                    if (nTentativas == Convert.ToInt32(ConfiguracaoEmpresa.Tentativas))
+                    {
+                        LogApp.WriteMsg("Erro ao enviar solicitação para Web-Service: " + mn.Message);
+                        if (mn.Message.ToUpper().Contains("FALHA DA CONEXÃO COM A INTERNET"))
+                            th.InvokeMember("XmlPendenciaInternetNFSe", BindingFlags.InvokeMethod, null, servicoNFe, new object[] { finalArqEnvio + ".XML", finalArqRetorno + ".XML" });
+                        else
+                            th.InvokeMember("XmlPendenciaRetornoNFSe", BindingFlags.InvokeMethod, null, servicoNFe, new object[] { finalArqEnvio + ".XML", finalArqRetorno + ".XML" });
+                        if (mn.InnerException == null)
+                            throw new Exception(mn.Message);
+                        throw new Exception(mn.InnerException.Message);
+                    }
+                    else
+                    {
+                        System.Threading.Thread.Sleep(Convert.ToInt32(ConfiguracaoEmpresa.Intervalo) * 1000);
+                    }
+                }
+            }
+
+            return true;
+        }
+
+        public void ConsultaLote(object servicoNFe, string arqRetorno, MDoctoNFSe docto, string finalArqEnvio, string finalArqRetorno)
+        {
+            XmlDocument retorno = new XmlDocument();
+            retorno.Load(arqRetorno);
+
+            Type th = servicoNFe.GetType();
+
+            th.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new object[] { retorno.OuterXml });
+        }
+
+        public bool CancelaNFSe(object servicoNFe, MDoctoNFSe docto, string finalArqEnvio, string finalArqRetorno)
+        {
+            var _XMLISSWeb2 = new XMLISSWeb2Guararapes(docto);
+            var xmlEnvioGerar = _XMLISSWeb2.CancelarNfseEnvio();
+
+            XmlSerializer serializer = new XmlSerializer(xmlEnvioGerar.GetType());
+            //Cria o Stream aonde sera armazenado o XML
+            Utf8StringWriter stringWriter = new Utf8StringWriter();
+            //Cria o XML Writer
+            XmlWriter xmlWriter = XmlWriter.Create(stringWriter);
+            //Serializa Objeto para XML
+            serializer.Serialize(xmlWriter, xmlEnvioGerar);            
+            //Cria a String XML
+            string retorno = stringWriter.ToString();
+
+            retorno = retorno.Replace(@"<CancelarNfseEnvio xmlns:xsi=""http://www.w3.org/2001/XMLSchema-instance"" xmlns:xsd=""http://www.w3.org/2001/XMLSchema"">", @"<CancelarNfseEnvio>");
+
+            Random numrandom = new Random(DateTime.Now.Millisecond);
+            string caminhoXml = ConfiguracaoEmpresa.PastaEnviadoProcessamento + @"\" + "AssinandoNFSe.tmp" + numrandom.Next();
+
+            OperacoesArquivo.CriaArquivo(caminhoXml, retorno);
+
+            Assinatura.AssinaXml(caminhoXml, false);
+            
+            StreamReader reader = new StreamReader(caminhoXml);
+            XmlEnvio = reader.ReadToEnd();
+            reader.Close();
+            reader.Dispose();
+            reader = null;
+
+            XmlSerializer _Xml = new XmlSerializer(xmlEnvioGerar.GetType());
+            TextReader Texto = new StreamReader(caminhoXml);
+            var _Evento = (CancelarNfseEnvio)_Xml.Deserialize(Texto);
+            Texto.Close();
+
+            OperacoesArquivo.Deleta(caminhoXml);
+
+            bool funcionou = false;
+            object objRecepcaoLote = null;
+            object servico = null;
+
+            var fact = new OperacoesWSNFSeFact();
+            fact.RecepcaoLote(ref objRecepcaoLote, ref servico);
+
+            Type t = objRecepcaoLote.GetType();
+            Type th = servicoNFe.GetType();
+
+            Certificado.RelacionarCertObj(objRecepcaoLote);
+
+            if (ConfiguracaoEmpresa.UtilizaProxy.Equals("SIM"))
+            {
+                t.InvokeMember("Proxy", BindingFlags.SetProperty, null, objRecepcaoLote, new object[] { Proxy.DefinirProxy() });
+            }
+
+            int tempoConexao = Convert.ToInt32(ConfiguracaoEmpresa.AguardaConexao) * 1000;
+            t.InvokeMember("Timeout", BindingFlags.SetProperty, null, objRecepcaoLote, new object[] { tempoConexao });
+
+            for (int nTentativas = 1; nTentativas <= Convert.ToInt32(ConfiguracaoEmpresa.Tentativas); nTentativas++)
+            {
+                try
+                {
+                    if (!InternetCs.IsConnectedToInternet())
+                    {
+                        throw new Exception("FALHA DA CONEXÃO COM A INTERNET" + Environment.NewLine + "Nota: " + docto.Numero);
+                    }
+                    
+                    var cancelar = (CancelarNfseResposta)t.InvokeMember("cancelarNfse", BindingFlags.InvokeMethod, null, objRecepcaoLote, new object[] { _Evento, ConfiguracaoEmpresa.CodPrefeitura, ConfiguracaoEmpresa.SenhaPrefeitura });
+                    var Retorno = new List<CancelarNfseResposta> { cancelar }.SerializeXml().OuterXml;
+
+                    th.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new object[] { Retorno });
+
+                    funcionou = true;
+                }
+                catch (Exception mn)
+                {
+                    funcionou = false;
+                    if (nTentativas == Convert.ToInt32(ConfiguracaoEmpresa.Tentativas))
+                    {
+                        LogApp.WriteMsg("Erro ao enviar solicitação para Web-Service: " + mn.Message);
+
+                        if (mn.Message.ToUpper().Contains("FALHA DA CONEXÃO COM A INTERNET"))
+                            th.InvokeMember("XmlPendenciaInternetNFSe", BindingFlags.InvokeMethod, null, servicoNFe, new object[] { finalArqEnvio + ".XML", finalArqRetorno + ".XML" });
+                        else
+                            th.InvokeMember("XmlPendenciaEnvioNFSe", BindingFlags.InvokeMethod, null, servicoNFe, new object[] { finalArqEnvio + ".XML", finalArqRetorno + ".XML" });
+                        if (mn.InnerException == null)
+                            throw new Exception(mn.Message);
+                        throw new Exception(mn.InnerException.Message);
+                    }
+                    else
+                    {
+                        System.Threading.Thread.Sleep(Convert.ToInt32(ConfiguracaoEmpresa.Intervalo) * 1000);
+                    }
+                }
+
+                if (funcionou) break;
+            }
+
+            return funcionou;
+        }
+
+        public string LeReciboEnvio(string retorno)
+        {
+            RetornoXMLISSWeb2 _RetornoXML = new RetornoXMLISSWeb2();
+            return _RetornoXML.GerarNfseResposta(retorno);
+        }
+
+        public string LeReciboConsultaLote(object servicoNFe, string retorno)
+        {
+            // Pega o tipo do objeto passado.
+            Type thServicoNFE = servicoNFe.GetType();
+
+            try
+            {
+                string retornoXML = string.Empty;
+                RetornoXMLISSWeb2 _RetornoXML = new RetornoXMLISSWeb2();
+                XmlRetorno = _RetornoXML.ConsultaLoteResposta(retorno, ref retornoXML);
+
+                if (!string.IsNullOrEmpty(retornoXML))
+                {
+                    thServicoNFE.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new object[] { retornoXML });
+                }
+                else
+                {
+                    thServicoNFE.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new object[] { XmlRetorno });
+                }
+            }
+            catch
+            {
+                XmlRetorno = "200";
+            }
+
+            return XmlRetorno;
+        }
+
+        public string LeRetornoCancelamento(object servicoNFe, string retorno)
+        {
+            try
+            {
+                string retornoXML = string.Empty;
+                RetornoXMLISSWeb2 _RetornoXML = new RetornoXMLISSWeb2();
+                XmlRetorno = _RetornoXML.CancelarNfseResposta(retorno, ref retornoXML);
+
+                servicoNFe.GetType().InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new object[] { retornoXML });
+            }
+            catch (Exception mn)
+            {
+                XmlRetorno = "<Erro>200</Erro><DescErro>" + mn.Message + "</DescErro>";
+            }
+
+            return XmlRetorno;
+        }
+
+        private string XmlEnvio = string.Empty;
+        private string XmlRetorno = string.Empty;
+
+        public bool VerificaRPSJaIxtaniado(string retorno)
+        {
+            bool existeRPSSalvo = false;
+
+            if (retorno.ToUpper().Contains("RPS JÁ IXTANIADO"))
+                existeRPSSalvo = true;
+
+            return existeRPSSalvo;
+        }
+
+        public void GeraXmlPrefeitura(object xml, string nomeArquivoEnvio)
+        {
+            //Converte o Objeto em XML
+            var Conteudo = ((GerarNfseEnvio)xml).SerializeXml().OuterXml;
+
+            string ArquivoSaida = ConfiguracaoEmpresa.PastaEnviadoProcessamento + @"\" +
+                OperacoesArquivo.ExtraiNomeArq(nomeArquivoEnvio, ConfiguracaoEmpresa.EXT_NFCE_ENV + ".XML") +
+                "-NFCE-ENV-TRANSF.XML";
+
+            OperacoesArquivo.CriaArquivo(ArquivoSaida, Conteudo);
+
+            OperacoesArquivo.GravaBackup(ArquivoSaida, "");
+            OperacoesArquivo.Deleta(ArquivoSaida);
+            LogApp.WriteMsg("Enviando XML: " + Conteudo);
+        }
+
+        public class Utf8StringWriter : StringWriter
+        {
+            public override Encoding Encoding
+            {
+                get { return Encoding.UTF8; }
+            }
+        }
+    }
+}

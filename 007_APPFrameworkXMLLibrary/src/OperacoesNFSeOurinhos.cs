@@ -1,0 +1,271 @@
+using System;
+using System.Reflection;
+using System.Security.Cryptography.X509Certificates;
+using APP.Database.XMLDatabase;
+using APP.Framework.WebServices;
+using APP.Framework.HomologaWebServices;
+using APP.Framework.ModeloNFSe;
+
+namespace APP.Framework.XMLLibrary
+{
+    public class OperacoesNFSeOurinhos : OperacoesNFSe
+    {
+        private string XmlEnvio = string.Empty; 
+        private string XmlRetorno = string.Empty;
+        private string XmlCabec = string.Empty;
+        private string Senha = HashSHA1.GeraHashSHA1(ConfiguracaoEmpresa.SenhaPrefeitura);
+        private string CpfUsuario = ConfiguracaoEmpresa.CodPrefeitura;
+        private int CodCidade = 3;
+
+        public bool RecepcaoLote(object servicoNFe, MDoctoNFSe docto, string finalArqEnvio, string finalArqRetorno)
+        {
+            MontaXMLSil doc = new MontaXMLSil(docto);
+            XmlEnvio = doc.tbnfd();
+
+            Random rdm = new Random(DateTime.Now.Millisecond);
+
+            string tmpArq = ConfiguracaoEmpresa.PastaEnviadoProcessamento + "\\" +
+                                  "AssinandoNFSe.tmp" + rdm.Next();
+
+            OperacoesArquivo.CriaArquivo(tmpArq, XmlEnvio);
+
+            Assinatura.AssinaXml(tmpArq, false);
+
+            System.IO.StreamReader sr = new System.IO.StreamReader(tmpArq);
+            XmlEnvio = sr.ReadToEnd();
+            sr.Close();
+            sr.Dispose();
+            sr = null;
+
+            OperacoesArquivo.Deleta(tmpArq);
+
+            bool sucesso = false;
+
+            object P_proxy_RecepcaoLote = null;
+            object p_url_RecepcaoLote = null;
+
+            OperacoesWSNFSeFact rec = new OperacoesWSNFSeFact();
+            rec.RecepcaoLote(ref P_proxy_RecepcaoLote, ref p_url_RecepcaoLote);
+
+            Type typeProxy = P_proxy_RecepcaoLote.GetType();
+            Type typeservicoNFe = servicoNFe.GetType();
+
+            Certificado.RelacionarCertObj(P_proxy_RecepcaoLote);
+
+            if (ConfiguracaoEmpresa.UtilizaProxy.Equals("SIM"))
+            {
+                typeProxy.InvokeMember("Proxy", System.Reflection.BindingFlags.SetProperty, null, P_proxy_RecepcaoLote,
+                              new object[] { Proxy.DefinirProxy() });
+            }
+
+            int tempoEspera = Convert.ToInt32(ConfiguracaoEmpresa.AguardaConexao) * 1000;
+
+            typeProxy.InvokeMember("Timeout", System.Reflection.BindingFlags.SetProperty, null, P_proxy_RecepcaoLote,
+                                  new object[] { tempoEspera });
+
+            string resposta = string.Empty;
+            string xml = typeservicoNFe.InvokeMember("XMLNFeDados", System.Reflection.BindingFlags.GetProperty, 
+                null, servicoNFe, new object[] { }).ToString();
+            GeraXmlPrefeitura(XmlEnvio, xml);
+
+            for (int tentativa = 1; tentativa <= Convert.ToInt32(ConfiguracaoEmpresa.Tentativas); tentativa++)
+            {
+                try
+                {
+                    if (!InternetCs.IsConnectedToInternet())
+                    {
+                        throw new Exception("FALHA DA CONEXÃO COM A INTERNET" + Environment.NewLine + "Nota: " + docto.Numero);
+                    }
+
+                    resposta = (string)typeProxy.InvokeMember("nfdEntrada", System.Reflection.BindingFlags.InvokeMethod, null, 
+                        P_proxy_RecepcaoLote, new object[] { CpfUsuario, Senha, CodCidade, XmlEnvio });
+
+                    typeservicoNFe.InvokeMember("XMLNFeRetorno", System.Reflection.BindingFlags.SetProperty, null, 
+                        servicoNFe, new object[] { resposta });
+                    sucesso = true;
+                }
+                catch (Exception ex)
+                {
+                    sucesso = false;
+
+                    if (tentativa == Convert.ToInt32(ConfiguracaoEmpresa.Tentativas))
+                    {
+                        LogApp.WriteMsg("Erro ao enviar solicitação para Web-Service: " + ex.Message);
+
+                        if (ex.Message.ToUpper().Contains("FALHA DA CONEXÃO COM A INTERNET"))
+                        {
+                            typeservicoNFe.InvokeMember("XmlPendenciaInternetNFSe", System.Reflection.BindingFlags.InvokeMethod,
+                                null, servicoNFe, new object[] { finalArqEnvio + ".XML", finalArqRetorno + ".XML" });
+                        }
+                        else
+                        {
+                            typeservicoNFe.InvokeMember("XmlPendenciaEnvioNFSe", System.Reflection.BindingFlags.InvokeMethod,
+                                null, servicoNFe, new object[] { finalArqEnvio + ".XML" , finalArqRetorno + ".XML" });
+                        }
+
+                        if (ex.InnerException == null)
+                        {
+                            throw new Exception(ex.Message);    
+                        }
+                        else
+                        {
+                            throw new Exception(ex.InnerException.Message);
+                        }
+                    }
+                    else
+                    {
+                        System.Threading.Thread.Sleep((Convert.ToInt32(ConfiguracaoEmpresa.Intervalo) * 1000));
+                    }
+                }
+                if (sucesso)
+                {
+                    break;
+                }
+            }
+
+            return sucesso;
+        }
+
+        public void ConsultaLote(object servicoNFe, string arqRetorno, MDoctoNFSe docto, string finalArqEnvio, string finalArqRetorno)
+        {
+            System.IO.StreamReader sr = new System.IO.StreamReader(arqRetorno);
+            XmlEnvio = sr.ReadToEnd();
+            sr.Close();
+            sr.Dispose();
+            sr = null;
+
+            string urlWS = docto.Prestador.InscricaoMunicipal;
+
+            object P_proxy_ConsultaLote = null;
+            object p_url_ConsultaLote = null;
+
+            OperacoesWSNFSeFact con = new OperacoesWSNFSeFact();
+            con.ConsultaLote(ref P_proxy_ConsultaLote, ref p_url_ConsultaLote);
+
+            Type typeProxy = P_proxy_ConsultaLote.GetType();
+            Type typeservicoNFe = servicoNFe.GetType();
+
+            Certificado.RelacionarCertObj(P_proxy_ConsultaLote);
+
+            if (ConfiguracaoEmpresa.UtilizaProxy.Equals("SIM"))
+            {
+                typeProxy.InvokeMember("Proxy", System.Reflection.BindingFlags.SetProperty, null, P_proxy_ConsultaLote,
+                              new object[] { Proxy.DefinirProxy() });
+            }
+
+            int tempoEspera = Convert.ToInt32(ConfiguracaoEmpresa.AguardaConexao) * 1000;
+
+            typeProxy.InvokeMember("Timeout", System.Reflection.BindingFlags.SetProperty, null, P_proxy_ConsultaLote,
+                                  new object[] { tempoEspera });
+        
+            string resposta = string.Empty;
+            for (int tentativa = 1; tentativa <= Convert.ToInt32(ConfiguracaoEmpresa.Tentativas); tentativa++)
+            {
+                try
+                {
+                    if (!InternetCs.IsConnectedToInternet())
+                    {
+                        throw new Exception("FALHA DA CONEXÃO COM A INTERNET" + Environment.NewLine + "Nota: " + docto.Numero);
+                    }
+
+                    resposta = (string)typeProxy.InvokeMember("nfdSaida", System.Reflection.BindingFlags.InvokeMethod, null,
+                          P_proxy_ConsultaLote, new object[] { CpfUsuario, Senha, urlWS, XmlEnvio });
+
+                    typeservicoNFe.InvokeMember("XMLNFeRetorno", System.Reflection.BindingFlags.SetProperty, null, servicoNFe,
+                      new object[] { resposta });
+
+                    if (resposta.Trim() == string.Empty)
+                    {
+
+                        System.Threading.Thread.Sleep((Convert.ToInt32(ConfiguracaoEmpresa.Intervalo) * 1000));
+                        continue;
+                    }
+                }
+                catch (Exception ex)
+                {
+                    if (tentativa == Convert.ToInt32(ConfiguracaoEmpresa.Tentativas))
+                    {
+                        LogApp.WriteMsg("Erro ao enviar solicitação para Web-Service: " + ex.Message);
+                        typeservicoNFe.InvokeMember("XmlPendenciaRetornoNFSe", System.Reflection.BindingFlags.InvokeMethod, null,
+                            servicoNFe, new object[] { finalArqEnvio + ".XML", finalArqRetorno + ".XML" });
+
+                        if (ex.InnerException == null)
+                        {
+                            throw new Exception(ex.Message);
+                        }
+                        else
+                        {
+                            throw new Exception(ex.InnerException.Message);
+                        }
+                    }
+                    else
+                    {
+                        System.Threading.Thread.Sleep((Convert.ToInt32(ConfiguracaoEmpresa.Intervalo) * 1000));
+                    }
+
+                    continue;
+                }
+
+                break;
+            }        
+        }
+
+        public string LeReciboEnvio(string retorno)
+        {
+            RetornoXMLSil retXML = new RetornoXMLSil();
+
+            XmlRetorno = retXML.LeReciboEnvio(retorno);
+
+            return XmlRetorno;
+        }
+
+        public string LeReciboConsultaLote(object servicoNFe, string retorno)
+        {
+            Type typeservicoNFe = servicoNFe.GetType();
+            try
+            {
+                string xmlRetorno = string.Empty;
+                RetornoXMLSil retXML = new RetornoXMLSil();
+                XmlRetorno = retXML.ConsultaResposta(retorno, ref xmlRetorno);
+                if (!string.IsNullOrEmpty(xmlRetorno))
+                {
+                    typeservicoNFe.InvokeMember("XMLNFeRetorno", System.Reflection.BindingFlags.SetProperty, null, servicoNFe,
+                        new object[] { xmlRetorno});
+                }
+                else
+                {
+                    typeservicoNFe.InvokeMember("XMLNFeRetorno", System.Reflection.BindingFlags.SetProperty, null, servicoNFe,
+                        new object[] { XmlRetorno });
+                }
+            }
+            catch
+            {
+                XmlRetorno = "200";
+            }
+
+            return XmlRetorno;
+        }
+
+        public bool VerificaRPSJaInformado(string retorno)
+        {
+            return false;
+        }
+
+        public void GeraXmlPrefeitura(object xml, string nomeArquivoEnvio)
+        {
+            string Msg = xml.ToString();
+
+            string arq = (ConfiguracaoEmpresa.PastaEnviadoProcessamento + "\\" + 
+                OperacoesArquivo.ExtraiNomeArq(nomeArquivoEnvio, ConfiguracaoEmpresa.EXT_NFCE_ENV + ".XML")) +
+                "-NFCE-ENV-TRANSF.XML";
+
+            OperacoesArquivo.CriaArquivo(arq, Msg);
+
+            OperacoesArquivo.GravaBackup(arq, string.Empty);
+
+            OperacoesArquivo.Deleta(arq);
+
+            LogApp.WriteMsg("Enviando XML: " + xml);
+        }
+    }
+}

@@ -1,0 +1,217 @@
+namespace APP.Framework.XMLLibrary
+{
+    using System;
+    using System.Linq;
+    using System.Text;
+    using System.Xml;
+    using APP.Framework.ModeloNFSe;
+
+    public class RetornoXMLISSOnlineAeg
+    {
+        private AuxiliarNFSe auxNFSe;
+
+        public RetornoXMLISSOnlineAeg()
+        {
+            auxNFSe = new AuxiliarNFSe();
+        }
+
+        public string EnviarLoteRpsResposta(string xmlRetorno, ref string numeroLote, ref string protocolo)
+        {
+            xmlRetorno = auxNFSe.RemoveTipos(xmlRetorno);
+
+            string retorno = "200|";
+            XmlDocument xd = new XmlDocument();
+            xd.LoadXml(xmlRetorno);
+            XmlNodeList xnRetEnvEvento = xd.GetElementsByTagName("EnviarLoteRpsResposta");
+            if (xnRetEnvEvento.Count == 0)
+            {
+                xnRetEnvEvento = xd.GetElementsByTagName("ConsultarLoteRpsResposta");
+            }
+            if (xnRetEnvEvento.Count == 0)
+            {
+                xnRetEnvEvento = xd.GetElementsByTagName("EnviarLoteRpsSincronoResposta");
+            }
+            foreach (XmlElement retEvento in xnRetEnvEvento)
+            {
+                if (retEvento.GetElementsByTagName("NumeroLote").Count > 0)
+                {
+                    numeroLote = retEvento.GetElementsByTagName("NumeroLote")[0].InnerText;
+                    protocolo = retEvento.GetElementsByTagName("Protocolo")[0].InnerText;
+                    retorno = "103|";
+                }
+                retorno = this.TrataErroRetorno(retorno, retEvento);
+            }
+            return retorno;
+        }
+
+        public string ConsultaLoteRpsResposta(string xmlRetorno, ref string notaAutorizada)
+        {
+            xmlRetorno = auxNFSe.RemoveTipos(xmlRetorno);
+
+            string retorno = "200";
+            XmlDocument xd = new XmlDocument();
+            xd.LoadXml(xmlRetorno);
+            XmlNodeList xnRetEnvEvento = xd.GetElementsByTagName("ConsultarLoteRpsResposta");
+            if (xnRetEnvEvento.Count == 0)
+            {
+                xnRetEnvEvento = xd.GetElementsByTagName("ConsultarNfseRpsResposta");
+            }
+            if (xnRetEnvEvento.Count == 0)
+            {
+                xnRetEnvEvento = xd.GetElementsByTagName("ConsultarNfseResposta");
+            }
+            foreach (XmlElement retEvento in xnRetEnvEvento)
+            {
+                XmlNodeList xnLisNfse = retEvento.GetElementsByTagName("ListaNfse");
+                if (xnLisNfse.Count == 0)
+                {
+                    xnLisNfse = retEvento.GetElementsByTagName("CompNfse");
+                }
+                if (xnLisNfse.Count > 0)
+                {
+                    foreach (XmlElement listaNfse in xnLisNfse)
+                    {
+                        XmlNodeList xnCompNfse = listaNfse.GetElementsByTagName("CompNfse");
+                        if (xnCompNfse.Count == 0)
+                        {
+                            xnCompNfse = retEvento.GetElementsByTagName("CompNfse");
+                        }
+                        foreach (XmlElement compNfse in xnCompNfse)
+                        {
+                            XmlNodeList xcTag = compNfse.GetElementsByTagName("Nfse");
+                            foreach (XmlElement Tag in xcTag)
+                            {
+                                XmlNodeList xnInfNfse = Tag.GetElementsByTagName("InfNfse");
+                                foreach (XmlElement infNfse in xnInfNfse)
+                                {
+                                    notaAutorizada += String.Format("<nfse>{0}</nfse><autorizacao>{1}</autorizacao>", infNfse.GetElementsByTagName("Numero")[0].InnerText, infNfse.GetElementsByTagName("CodigoVerificacao")[0].InnerText);
+                                    retorno = "100";
+                                }
+                            }
+                        }
+                    }
+                    retorno = this.TrataErroRetorno(retorno, retEvento);
+                }
+                else
+                {
+                    xnLisNfse = retEvento.GetElementsByTagName("ListaMensagemRetorno");
+                    foreach (XmlElement listaNfse in xnLisNfse)
+                    {
+                        retorno += this.TrataErroRetorno(retorno, listaNfse);
+                    }
+                }
+            }
+            return retorno;
+        }
+
+        public string ConsultarSituacaoLoteRpsResposta(string xmlRetorno, ref string situacao)
+        {
+            xmlRetorno = auxNFSe.RemoveTipos(xmlRetorno);
+
+            StringBuilder sb = new StringBuilder();
+            string retorno = string.Empty;
+            if (xmlRetorno.Trim() == string.Empty)
+            {
+                sb.Append("200|");
+                this.GeraErro("888|RETORNO ABORTADO: NOTA RECEBIDA, PORÉM A CONSULTA NÃO FOI REALIZADA POR INDISPONIBILIDADE DO WEBSERVICE^", sb);
+            }
+            else
+            {
+                XmlDocument xd = new XmlDocument();
+                xd.LoadXml(xmlRetorno);
+                XmlNodeList xnRetEnvEvento = xd.GetElementsByTagName("ConsultarSituacaoLoteRpsResposta");
+                foreach (XmlElement retEvento in xnRetEnvEvento)
+                {
+                    if (retEvento.GetElementsByTagName("Situacao").Count > 0)
+                    {
+                        situacao = retEvento.GetElementsByTagName("Situacao")[0].InnerText;
+                    }
+                    //Situacao 1 - Não Recebido 2 - Não Processado 3 - Processado com Erro 4 - Processado com Sucesso 
+                    if (situacao == "1")
+                    {
+                        retorno += "<Erro>E00</Erro><DescErro>Lote não recebido</DescErro>";
+                        break;
+                    }
+                    retorno = this.TrataErroRetorno(retorno, retEvento);
+                }
+            }
+
+            return retorno;
+        }
+
+        public string CancelarNfseResposta(string xmlRetorno, ref string cancelamento)
+        {
+            xmlRetorno = auxNFSe.RemoveTipos(xmlRetorno);
+
+            string retorno = "200";
+
+            XmlDocument xd = new XmlDocument();
+            xd.LoadXml(xmlRetorno);
+            XmlNodeList cancelaNfseResponse = xd.GetElementsByTagName("CancelarNfseResposta");
+            foreach (XmlElement cancelaNfse in cancelaNfseResponse)
+            {
+                XmlNodeList respCancelamento = cancelaNfse.GetElementsByTagName("RetCancelamento");
+                if (respCancelamento != null)
+                {
+                    foreach (XmlElement respCancelamentoElement in respCancelamento)
+                    {
+                        XmlNodeList ltNfseCancelamento = respCancelamentoElement.GetElementsByTagName("NfseCancelamento");
+                        foreach (XmlElement itemNfse in ltNfseCancelamento)
+                        {
+                            XmlNodeList addList = itemNfse.GetElementsByTagName("Confirmacao");
+                            foreach (XmlElement itemNfse2 in addList)
+                            {
+                                string nfseAdd = string.Empty;
+                                if (itemNfse2.Attributes["Id"] != null)
+                                {
+                                    nfseAdd = itemNfse2.Attributes["Id"].Value.Replace("cancelamento_", "");
+                                }
+                                cancelamento = string.Format("<DataCanc>{0}</DataCanc>" +
+                                                             "<autorizacao>{1}</autorizacao>", DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss"), nfseAdd);
+                                retorno = "100";
+                            }
+                        }
+                    }
+                    continue;
+                }
+
+                XmlNodeList xnLisNfse = cancelaNfse.GetElementsByTagName("ListaMensagemRetorno");
+                foreach (XmlElement listaNfse in xnLisNfse)
+                {
+                    retorno += this.TrataErroRetorno(retorno, listaNfse);
+                }
+            }
+            return retorno;
+        }
+
+        private string TrataErroRetorno(string retorno, XmlElement element)
+        {
+            XmlNodeList xnMensagemRetorno = element.GetElementsByTagName("MensagemRetorno");
+            if (retorno == "200" && xnMensagemRetorno.Count == 0)
+            {
+                throw new Exception("Situação: 2");
+            }
+            foreach (XmlNode mensRetorno in xnMensagemRetorno)
+            {
+                retorno = string.Empty;
+                XmlElement mensRetornoEl = (XmlElement)mensRetorno;
+                retorno += "<Erro>" + mensRetornoEl.GetElementsByTagName("Codigo")[0].InnerText + "</Erro>" +
+                           "<DescErro>" + mensRetornoEl.GetElementsByTagName("Mensagem")[0].InnerText.Replace("(<", "").Replace(">)", "") + "</DescErro>";
+            }
+            return retorno;
+        }
+
+        private void GeraErro(string retorno, StringBuilder sb)
+        {
+            string[] erros = retorno.Split('^');
+            foreach (string erro in erros)
+            {
+                if (!String.IsNullOrEmpty(erro))
+                {
+                    string[] partes = erro.Split('|');
+                    sb.AppendFormat("<Erro>{0}</Erro>" + "<DescErro>{1}</DescErro>", partes[0], partes[1]);
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,131 @@
+using System;
+using System.Text;
+using System.Xml;
+
+namespace APP.Framework.XMLLibrary
+{
+    public class RetornoXMLISSWeb2Assis
+    {
+        private AuxiliarNFSe auxNFSe;
+
+        public RetornoXMLISSWeb2Assis()
+        {
+            this.auxNFSe = new AuxiliarNFSe();
+        }
+
+        public string GerarNfseResposta(string xmlRetorno) 
+        {           
+            xmlRetorno = auxNFSe.RemoveTipos(xmlRetorno);
+            string retorno = "103|";
+
+            XmlDocument xmlRetornoPai = new XmlDocument();
+            xmlRetornoPai.LoadXml(xmlRetorno);
+            foreach (XmlElement gerarNfseResposta in xmlRetornoPai.GetElementsByTagName("GerarNfseResposta"))
+            {
+                retorno = this.TrataErroRetorno(retorno, gerarNfseResposta);
+            }
+            
+            return retorno;
+        }
+
+        public string ConsultaLoteResposta(string xmlRetorno, ref string notaAutorizada)
+        {            
+            xmlRetorno = auxNFSe.RemoveTipos(xmlRetorno);
+            var sb = new StringBuilder();
+            string retorno = "200";
+
+            XmlDocument xmlRetornoPai = new XmlDocument();
+            xmlRetornoPai.LoadXml(xmlRetorno);
+            var elementos = xmlRetornoPai.GetElementsByTagName("GerarNfseResposta");
+            if(elementos.Count == 0)
+            {
+                elementos = xmlRetornoPai.GetElementsByTagName("ConsultarNfseRpsResposta");
+            }
+            foreach (XmlElement gerarNfseResposta in elementos)
+            {
+                var compNfse = gerarNfseResposta.GetElementsByTagName("ListaNfse");
+                if (compNfse.Count == 0)
+                {
+                    compNfse = xmlRetornoPai.GetElementsByTagName("ConsultarNfseRpsResposta");
+                }
+                foreach (XmlElement listaNFSE in compNfse)
+                {
+                    foreach (XmlElement comp in listaNFSE.GetElementsByTagName("CompNfse"))
+                    {
+                        foreach (XmlElement nfeProc in comp.GetElementsByTagName("Nfse"))
+                        {
+                            foreach (XmlElement nfe in nfeProc.GetElementsByTagName("InfNfse"))
+                            {
+                                notaAutorizada += string.Format("<nfse>{0}</nfse><autorizacao>{1}</autorizacao>",
+                                    (nfe.GetElementsByTagName("Numero")[0]).InnerText,
+                                    (nfe.GetElementsByTagName("CodigoVerificacao")[0]).InnerText);
+
+                                retorno = "100";
+                                break;
+                            }
+                        }
+                    }
+                }
+
+                retorno = this.TrataErroRetorno(retorno, gerarNfseResposta);      
+            }
+
+            return retorno;
+        }
+
+        public string CancelarNfseResposta(string xmlRetorno, ref string cancelamento)
+        {
+            xmlRetorno = auxNFSe.RemoveTipos(xmlRetorno);
+            string retorno = "100";
+
+            XmlDocument xmlRetornoPai = new XmlDocument();
+            xmlRetornoPai.LoadXml(xmlRetorno);
+            foreach (XmlElement cancelarNfseResposta in xmlRetornoPai.GetElementsByTagName("CancelarNfseResposta"))
+            {
+                foreach (XmlElement sucesso in cancelarNfseResposta.GetElementsByTagName("RetCancelamento"))
+                {
+                    foreach (XmlElement nfeProc in sucesso.GetElementsByTagName("NfseCancelamento"))
+                    {
+                        foreach (XmlElement resultado in nfeProc.GetElementsByTagName("Confirmacao"))
+                        {
+                            var DataCancTmp = (resultado.GetElementsByTagName("DataHora")[0]).InnerText.Substring(0, 19);
+                            var DataCanc = DataCancTmp;
+                            cancelamento = string.Format("<DataCanc>{0}</DataCanc><autorizacao>{1}</autorizacao>", DataCanc, "");
+                        }
+                    }
+                }
+
+                retorno = this.TrataErroRetorno(retorno, cancelarNfseResposta);
+            }
+
+            return retorno;
+        }
+
+        private string TrataErroRetorno(string retorno, XmlElement element)
+        {
+            foreach (XmlElement listaMensagemRetorno in element.GetElementsByTagName("ListaMensagemRetorno"))
+            {
+                var list = listaMensagemRetorno.GetElementsByTagName("MensagemRetorno");
+                retorno = string.Empty;
+                foreach (XmlElement mensagemRetorno in list)
+                {
+                    retorno += "<Erro>999</Erro>" + "<DescErro>" + mensagemRetorno.GetElementsByTagName("Mensagem")[0].InnerText + "</DescErro>";
+                }
+            }
+
+            return retorno;
+        }
+
+        private void GeraErro(string retorno, StringBuilder sb)
+        {
+            foreach (var erro in retorno.Split('^'))
+            {
+                if (!string.IsNullOrEmpty(erro))
+                {
+                    var x = erro.Split('|');
+                    sb.AppendFormat("<Erro>{0}</Erro><DescErro>{1}</DescErro>", x[0], x[1]);
+                }
+            }
+        }
+    }
+}
