@@ -120,7 +120,11 @@ namespace APP.Framework.ModeloDistribuicao
         [Description("NFe")] NFe = 1,
         [Description("NFCe")] NFCe = 2,
         [Description("NFSe")] NFSe = 3,
-        [Description("SAT")] SAT = 4
+        [Description("SAT")] SAT = 4,
+        [Description("NFe")] NFE = NFe,
+        [Description("NFCe")] NFCE = NFCe,
+        [Description("NFSe")] NFS_E = NFSe,
+        [Description("SAT")] SATCFe = SAT
     }
 
     public enum TipoOperacao
@@ -133,6 +137,10 @@ namespace APP.Framework.ModeloDistribuicao
         [Description("ManifestoConfirmacao")] ManifestoConfirmacao = 210200,
         [Description("ManifestoCiencia")] ManifestoCiencia = 210210,
         [Description("ManifestoDesconhecimento")] ManifestoDesconhecimento = 210220,
-        [Description("ManifestoNaoRealizada")] ManifestoNaoRealizada = 210240
+        [Description("ManifestoNaoRealizada")] ManifestoNaoRealizada = 210240,
+        [Description("Saida")] Saida = 3,
+        [Description("Saida")] VENDA_PARA_CONTRIBUINTE = Saida,
+        [Description("Correcao")] CartaCorrecao = Correcao,
+        [Description("Cancelamento")] CANCELAMENTO_DE_NFE_AUTORIZADA = Cancelamento
     }
 }

@@ -356,7 +356,7 @@ namespace APP.Framework.XMLLibrary
                 string arquivo = string.Empty;
 
                 RetornoXMLAbrasf001 ret = new RetornoXMLAbrasf001();
-                XmlRetorno = ret.ConsultaLoteRpsResposta(retorno, out arquivo);
+                XmlRetorno = ret.ConsultaLoteRpsResposta(retorno, ref arquivo);
 
                 if (!string.IsNullOrEmpty(arquivo))
                     tipoService.InvokeMember("XMLNFeRetorno", System.Reflection.BindingFlags.SetProperty, null, servicoNFe, new object[] { arquivo });
@@ -386,7 +386,7 @@ namespace APP.Framework.XMLLibrary
                 string arquivo = string.Empty;
 
                 RetornoXMLAbrasf001 ret = new RetornoXMLAbrasf001();
-                XmlRetorno = ret.CancelarNfseResposta(retorno, out arquivo);
+                XmlRetorno = ret.CancelarNfseResposta(retorno, ref arquivo);
                 Type tipoService = servicoNFe.GetType();
                 if (!string.IsNullOrEmpty(arquivo))
                     tipoService.InvokeMember("XMLNFeRetorno", System.Reflection.BindingFlags.SetProperty, null, servicoNFe, new object[] { arquivo });

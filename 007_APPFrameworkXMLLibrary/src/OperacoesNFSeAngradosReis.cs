@@ -1,6 +1,7 @@
 namespace APP.Framework.XMLLibrary
 {
     using APP.Database.XMLDatabase;
+    using XMLDatabase = APP.Database.XMLDatabase;
     using APP.Framework.ModeloNFSe;
     using APP.Framework.XMLLibrary.NFS_e;
     using System;

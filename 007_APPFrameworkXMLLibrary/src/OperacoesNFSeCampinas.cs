@@ -211,7 +211,7 @@ namespace APP.Framework.XMLLibrary
             string numProtocolo = string.Empty;
             MontaXMLDSFNet xmlReplyDSFNet = new MontaXMLDSFNet(docto);
             RetornoXMLDSFNet xml = new RetornoXMLDSFNet();
-            xml.RetornoEnvioLoteRPS(docRetornoProtocolo.OuterXml, out numProtocolo);
+            xml.RetornoEnvioLoteRPS(docRetornoProtocolo.OuterXml, ref numProtocolo);
             xmlConsulta = xmlReplyDSFNet.ConsultarSituacaoLoteRpsEnvio(numProtocolo);
             object nfeCabec = null;
             object objServico = null;
@@ -250,7 +250,7 @@ namespace APP.Framework.XMLLibrary
                     LogApp.WriteMsg("Retorno do Enviando XML de consulta lote: " + cRetorno);
                     string sucess = string.Empty;
                     string xmlNfse = string.Empty;
-                    cRetorno = xml.ConsultarSituacaoLoteRpsResposta(cRetorno, out sucess, out xmlNfse);
+                    cRetorno = xml.ConsultarSituacaoLoteRpsResposta(cRetorno, ref sucess, ref xmlNfse);
                     LogApp.WriteMsg("Situação do lote: " + sucess);
 
                     if (sucess == "true")
@@ -385,7 +385,7 @@ namespace APP.Framework.XMLLibrary
             string errorMsg = string.Empty;
             string numProtocolo = string.Empty;
             RetornoXMLDSFNet xml = new RetornoXMLDSFNet();
-            XmlRetorno = xml.Enviar(retorno, out numProtocolo, out errorMsg);
+            XmlRetorno = xml.Enviar(retorno, ref numProtocolo, ref errorMsg);
 
             return XmlRetorno;
         }
@@ -398,7 +398,7 @@ namespace APP.Framework.XMLLibrary
             {
                 string _nfAutorizada = string.Empty;
                 RetornoXMLDSFNet xml = new RetornoXMLDSFNet();
-                XmlRetorno = xml.ConsultaLoteRpsResposta(retorno, out _nfAutorizada);
+                XmlRetorno = xml.ConsultaLoteRpsResposta(retorno, ref _nfAutorizada);
                 LogApp.WriteMsg("XmlRetorno: " + XmlRetorno);
 
                 if (!string.IsNullOrEmpty(_nfAutorizada))
@@ -435,7 +435,7 @@ namespace APP.Framework.XMLLibrary
             {
                 string _nfAutorizada = string.Empty;
                 RetornoXMLDSFNet xml = new RetornoXMLDSFNet();
-                XmlRetorno = xml.Cancelar(retorno, out _nfAutorizada);
+                XmlRetorno = xml.Cancelar(retorno, ref _nfAutorizada);
 
                 if (!string.IsNullOrEmpty(_nfAutorizada))
                 {

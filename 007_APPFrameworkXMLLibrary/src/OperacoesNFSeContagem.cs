@@ -36,7 +36,7 @@ namespace APP.Framework.XMLLibrary
             Object servico = null;
             Object oRetorno = null;
             OperacoesWSNFSeFact wsFact = new OperacoesWSNFSeFact();
-            wsFact.RecepcaoLote(out servico, out oRetorno);
+            wsFact.RecepcaoLote(ref servico, ref oRetorno);
             Type serv = servico.GetType();
             Type tipNFe = servicoNFe.GetType();
 
@@ -112,7 +112,7 @@ namespace APP.Framework.XMLLibrary
             Object servico = null;
             Object oRetorno = null;
             OperacoesWSNFSeFact wsFact = new OperacoesWSNFSeFact();
-            wsFact.SituacaoLote(out servico, out oRetorno);
+            wsFact.SituacaoLote(ref servico, ref oRetorno);
             Type serv = servico.GetType();
             Type tipNFe = servicoNFe.GetType();
 
@@ -196,7 +196,7 @@ namespace APP.Framework.XMLLibrary
             Object servico = null;
             Object oRetorno = null;
             OperacoesWSNFSeFact wsFact = new OperacoesWSNFSeFact();
-            wsFact.ConsultaNFSe_RPS(out servico, out oRetorno);
+            wsFact.ConsultaNFSe_RPS(ref servico, ref oRetorno);
             Type serv = servico.GetType();
             Type tipNFe = servicoNFe.GetType();
 
@@ -272,7 +272,7 @@ namespace APP.Framework.XMLLibrary
             Object servico = null;
             Object oRetorno = null;
             OperacoesWSNFSeFact wsFact = new OperacoesWSNFSeFact();
-            wsFact.SituacaoLote(out servico, out oRetorno);
+            wsFact.SituacaoLote(ref servico, ref oRetorno);
             Type serv = servico.GetType();
             Type tipNFe = servicoNFe.GetType();
 
@@ -339,7 +339,7 @@ namespace APP.Framework.XMLLibrary
             Object servico = null;
             Object oRetorno = null;
             OperacoesWSNFSeFact wsFact = new OperacoesWSNFSeFact();
-            wsFact.CancelaNFSe(out servico, out oRetorno);
+            wsFact.CancelaNFSe(ref servico, ref oRetorno);
             Type serv = servico.GetType();
             Type tipNFe = servicoNFe.GetType();
 

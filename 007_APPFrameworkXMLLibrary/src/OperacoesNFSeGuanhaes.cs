@@ -213,7 +213,7 @@ namespace APP.Framework.XMLLibrary
             string numeroLote = string.Empty;
             string protocolo = string.Empty;
             RetornoXMLEL retu = new RetornoXMLEL();
-            retu.RecuperaNumProtocolo(arqRetorno, out numeroLote, out protocolo);
+            retu.RecuperaNumProtocolo(arqRetorno, ref numeroLote, ref protocolo);
 
             Object o = null, o2 = null;
 
@@ -519,7 +519,7 @@ namespace APP.Framework.XMLLibrary
             try
             {
                 RetornoXMLEL retu = new RetornoXMLEL();
-                XmlRetorno = retu.ConsultaReciboResposta(retorno, out dadosAdicionais_nfse);
+                XmlRetorno = retu.ConsultaReciboResposta(retorno, ref dadosAdicionais_nfse);
 
                 if (!string.IsNullOrEmpty(dadosAdicionais_nfse))
                 {
@@ -559,7 +559,7 @@ namespace APP.Framework.XMLLibrary
             {
                 string dadosAdicionais_nfse = string.Empty;
                 RetornoXMLEL retu = new RetornoXMLEL();
-                XmlRetorno = retu.LeReciboCancelamento(retorno, out dadosAdicionais_nfse);
+                XmlRetorno = retu.LeReciboCancelamento(retorno, ref dadosAdicionais_nfse);
 
                 Type typeNfe = servicoNFe.GetType();
 

@@ -359,7 +359,7 @@ namespace APP.Framework.XMLLibrary
         private string XmlEnvio = string.Empty;
         private string XmlRetorno = string.Empty;
 
-        public bool VerificaRPSJaIxtaniado(string retorno)
+        public bool VerificaRPSJaInformado(string retorno)
         {
             bool existeRPSSalvo = false;
 

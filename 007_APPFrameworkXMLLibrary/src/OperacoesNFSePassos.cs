@@ -181,7 +181,7 @@ namespace APP.Framework.XMLLibrary
             string xmlErro = string.Empty;
             RetornoXMLAbrasf001 ObjXML = new RetornoXMLAbrasf001();
 
-            ObjXML.EnviarLoteRpsResposta(docXml.OuterXml, out xmlErro, out numeroLote);
+            ObjXML.EnviarLoteRpsResposta(docXml.OuterXml, ref xmlErro, ref numeroLote);
 
             MontaXMLAbrasf001 ObjMonta = new MontaXMLAbrasf001(docto);
             XmlEnvio = ObjMonta.ConsultarSituacaoLoteRpsEnvio(numeroLote);
@@ -228,7 +228,7 @@ namespace APP.Framework.XMLLibrary
 
                     string SituacaoLote = string.Empty;
 
-                    Retorno = ObjXML.ConsultarSituacaoLoteRpsResposta(Retorno, out SituacaoLote);
+                    Retorno = ObjXML.ConsultarSituacaoLoteRpsResposta(Retorno, ref SituacaoLote);
 
                     if (SituacaoLote == "2")
                     {
@@ -380,7 +380,7 @@ namespace APP.Framework.XMLLibrary
             string xmlErro = string.Empty;
             RetornoXMLAbrasf001 ObjXML = new RetornoXMLAbrasf001();
 
-            ObjXML.EnviarLoteRpsResposta(docXml.OuterXml, out xmlErro, out numeroLote);
+            ObjXML.EnviarLoteRpsResposta(docXml.OuterXml, ref xmlErro, ref numeroLote);
 
             MontaXMLAbrasf001 ObjMonta = new MontaXMLAbrasf001(docto);
             XmlEnvio = ObjMonta.ConsultarLoteRps(numeroLote);
@@ -602,7 +602,7 @@ namespace APP.Framework.XMLLibrary
 
             RetornoXMLAbrasf001 objRetornoXML = new RetornoXMLAbrasf001();
 
-            XmlRetorno = objRetornoXML.EnviarLoteRpsResposta(retorno, out xmlErro, out numeroRecibo);
+            XmlRetorno = objRetornoXML.EnviarLoteRpsResposta(retorno, ref xmlErro, ref numeroRecibo);
 
             return XmlRetorno;
         }
@@ -623,7 +623,7 @@ namespace APP.Framework.XMLLibrary
                 string xmlLote = string.Empty;
                 RetornoXMLAbrasf001 objRetornoXML = new RetornoXMLAbrasf001();
 
-                XmlRetorno = objRetornoXML.ConsultaLoteRpsResposta(retorno, out xmlLote);
+                XmlRetorno = objRetornoXML.ConsultaLoteRpsResposta(retorno, ref xmlLote);
 
                 if (!string.IsNullOrEmpty(xmlLote))
                 {
@@ -658,7 +658,7 @@ namespace APP.Framework.XMLLibrary
                 string xmlRetorno = string.Empty;
                 RetornoXMLAbrasf001 objRetornoXML = new RetornoXMLAbrasf001();
 
-                XmlRetorno = objRetornoXML.CancelarNfseResposta(retorno, out xmlRetorno);
+                XmlRetorno = objRetornoXML.CancelarNfseResposta(retorno, ref xmlRetorno);
 
                 Type oTypeNfce = servicoNFe.GetType();
 

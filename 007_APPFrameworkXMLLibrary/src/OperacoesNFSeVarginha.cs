@@ -32,7 +32,7 @@ namespace APP.Framework.XMLLibrary
             object objNfseCabecalho = null;
 
             OperacoesWSNFSeFact wsfnse = new OperacoesWSNFSeFact();
-            wsfnse.RecepcaoLote(out objectNFSe, out objNfseCabecalho);
+            wsfnse.RecepcaoLote(ref objectNFSe, ref objNfseCabecalho);
 
             Type objectType = (Type)objectNFSe.GetType();
             Type servicoNFSeType = (Type)servicoNFe.GetType();
@@ -138,7 +138,7 @@ namespace APP.Framework.XMLLibrary
             object objNfseCabecalho = null;
 
             OperacoesWSNFSeFact wsfnse = new OperacoesWSNFSeFact();
-            wsfnse.SituacaoLote(out objetctNFSe, out objNfseCabecalho);
+            wsfnse.SituacaoLote(ref objetctNFSe, ref objNfseCabecalho);
 
             Type objectType = (Type)objetctNFSe.GetType();
             Type servicoNFSeType = (Type)servicoNFe.GetType();
@@ -226,7 +226,7 @@ namespace APP.Framework.XMLLibrary
             object objNfseCabecalho = null;
 
             OperacoesWSNFSeFact wsfnse = new OperacoesWSNFSeFact();
-            wsfnse.CancelaNFSe(out objectNFSe, out objNfseCabecalho);
+            wsfnse.CancelaNFSe(ref objectNFSe, ref objNfseCabecalho);
 
             Type objectType = (Type)objectNFSe.GetType();
             Type servicoNFSeType = (Type)servicoNFe.GetType();
@@ -346,7 +346,7 @@ namespace APP.Framework.XMLLibrary
 
                 var retornoETrans = new RetornoXMLETransparencia();
                 LogApp.WriteMsg("RETORNO LeReciboConsultaLote: " + retorno);
-                _resposta = retornoETrans.RetornoConsultaNotaProtocolo(retorno, out _nfAutorizada);
+                _resposta = retornoETrans.RetornoConsultaNotaProtocolo(retorno, ref _nfAutorizada);
 
                 if (!string.IsNullOrEmpty(_nfAutorizada))
                 {
@@ -387,7 +387,7 @@ namespace APP.Framework.XMLLibrary
             {
                 string _nfAutorizada = "";
 
-                XmlRetorno = retornoETrans.RetornoCancelamentoNota(retorno, out _nfAutorizada);
+                XmlRetorno = retornoETrans.RetornoCancelamentoNota(retorno, ref _nfAutorizada);
 
                 if (!string.IsNullOrEmpty(_nfAutorizada))
                 {
@@ -441,7 +441,7 @@ namespace APP.Framework.XMLLibrary
             object objNfseCabecalho = null;
 
             OperacoesWSNFSeFact wsfnse = new OperacoesWSNFSeFact();
-            wsfnse.ConsultaNFSe(out objectNFSe, out objNfseCabecalho);
+            wsfnse.ConsultaNFSe(ref objectNFSe, ref objNfseCabecalho);
 
             Type objectType = (Type)objectNFSe.GetType();
             Type servicoNFSeType = (Type)servicoNFe.GetType();

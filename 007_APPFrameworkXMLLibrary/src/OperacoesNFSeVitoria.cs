@@ -7,6 +7,7 @@ using System.Xml;
 
 using APP.Framework.XMLLibrary;
 using APP.Database;
+using XMLDatabase = APP.Database.XMLDatabase;
 using APP.Framework.ModeloNFSe;
 
 namespace APP.Framework.XMLLibrary

@@ -6,7 +6,7 @@ using APP.Framework.WebServices;
 
 namespace APP.Framework.XMLLibrary
 {
-    public class OperacoesWSNFSeFact
+    public partial class OperacoesWSNFSeFact
     {
         #region Consulta Dados Da NFSe /para exibição dos dados da NFe
         public void ConsultaNFSe_RPS(ref object servico, ref object cabecMsg)

@@ -132,7 +132,7 @@ using APP.Database.XMLDatabase;
 
 namespace APP.Framework.XMLLibrary
 {
-    public class OperacoesWSNFSeFact
+    public partial class OperacoesWSNFSeFact
     {
         /// <summary>
         ///  Este método seleciona o webservice de consulta de NFSe conforme o ambiente e a cidade da empresa

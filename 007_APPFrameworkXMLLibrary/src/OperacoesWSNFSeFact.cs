@@ -91,7 +91,7 @@ using System.Xml.Serialization;
 
 namespace APP.Framework.XMLLibrary
 {
-    public class OperacoesWSNFSeFact
+    public partial class OperacoesWSNFSeFact
     {
         public void RecepcaoLote(ref object servico, ref object cabecMsg)
         {

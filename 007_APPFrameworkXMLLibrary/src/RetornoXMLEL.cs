@@ -5,7 +5,6 @@ using System.IO;
 using System.Xml.XPath;
 
 using APP.Framework.XMLLibrary;
-using APP.Framework.XMLLibrary.Funcoes;
 using APP.Database.XMLDatabase;
 
 namespace APP.Framework.XMLLibrary

@@ -1,4 +1,5 @@
 using APP.Database;
+using XMLDatabase = APP.Database.XMLDatabase;
 using System;
 
 namespace APP.Framework.XMLLibrary

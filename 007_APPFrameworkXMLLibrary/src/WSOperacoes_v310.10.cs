@@ -4,7 +4,7 @@ using APP.Framework.ModeloDistribuicao;
 
 namespace APP.Framework.XMLLibrary
 {
-    public class WSOperacoes_v310 : WSOperacoes
+    public partial class WSOperacoes_v310 : WSOperacoes
     {
         #region NFC-e (2.0)
 

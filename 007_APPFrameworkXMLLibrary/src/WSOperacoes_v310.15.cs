@@ -13,7 +13,7 @@ using SVRS_310_P_NfeStatusServico = APP.Framework.WebServices.SVRS_310_P_NfeStat
 
 namespace APP.Framework.XMLLibrary
 {
-    public class WSOperacoes_v310 : WSOperacoes
+    public partial class WSOperacoes_v310 : WSOperacoes
     {
         // SVRS
         #region "SVRS"

@@ -7,7 +7,7 @@ using XMLDatabase = APP.Database.XMLDatabase;
 
 namespace APP.Framework.XMLLibrary
 {
-    public class WSOperacoes_v310 : WSOperacoes
+    public partial class WSOperacoes_v310 : WSOperacoes
     {
         public void NfeCancelamento(ref object servico, ref object cabecMsg)
         {

@@ -5,7 +5,7 @@ namespace APP.Framework.XMLLibrary
     ///<summary>
     ///Classe que implementa os serviços de consulta da NFe versao 3.10, sobrescrevendo os métodos que estão nessa versão
     ///</summary>
-    public class WSOperacoes_v310 : WSOperacoes
+    public partial class WSOperacoes_v310 : WSOperacoes
     {
         ///<summary>
         ///Método para consultar a situação da NFE

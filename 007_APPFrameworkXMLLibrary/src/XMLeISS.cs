@@ -1,4 +1,5 @@
 using APP.Database;
+using XMLDatabase = APP.Database.XMLDatabase;
 using APP.Framework.ModeloNFSe;
 using APP.Framework.WSProducaoNFSe.MG_P_PatosDeMinas;
 using System;

@@ -1,0 +1,60 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+
+namespace APP.BraneTo.MonitorNFe.Tests
+{
+    /// <summary>
+    /// Roda um teste de formulário numa thread STA e fecha as caixas de mensagem que ele abrir,
+    /// guardando o texto de cada uma.
+    /// </summary>
+    static class FormularioTeste
+    {
+        public static List<string> Roda(Action acao)
+        {
+            var mensagens = new List<string>();
+            Exception erro = null;
+            var thread = new Thread(() =>
+            {
+                var timer = new System.Windows.Forms.Timer { Interval = 200 };
+                timer.Tick += (s, e) =>
+                {
+                    foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
+                    {
+                        if (form.GetType().Name.Contains("MessageBox"))
+                        {
+                            mensagens.Add(TextoDe(form));
+                            form.Close();
+                        }
+                    }
+                };
+                timer.Start();
+                try { acao(); }
+                catch (Exception ex) { erro = ex; }
+                finally { timer.Dispose(); }
+            });
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.Start();
+            thread.Join();
+            if (erro != null)
+                throw new Exception("Falha no formulário", erro);
+            return mensagens;
+        }
+
+        public static T Campo<T>(object form, string nome)
+        {
+            return (T)form.GetType().GetField(nome, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
+        }
+
+        private static string TextoDe(Form caixa)
+        {
+            return string.Join(" | ", caixa.GetType()
+                .GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)
+                .Where(f => f.FieldType == typeof(string))
+                .Select(f => (string)f.GetValue(caixa)));
+        }
+    }
+}
