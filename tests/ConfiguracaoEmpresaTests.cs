@@ -19,8 +19,8 @@ namespace APP.BraneTo.MonitorNFe.Tests
             Assert.Equal("11222333000181", Empresa.Cnpj);
             Assert.Null(Empresa.X509Certificado);
             Assert.Equal("SP", ConfiguracaoEmpresa.Estado);
-            Assert.Equal("2", ConfiguracaoEmpresa.Ambiente);
-            Assert.Equal("1", ConfiguracaoEmpresa.TipoEmissao);
+            Assert.Equal("Homologação", ConfiguracaoEmpresa.Ambiente);
+            Assert.Equal("Normal", ConfiguracaoEmpresa.TipoEmissao);
             Assert.Equal("3.10", ConfiguracaoEmpresa.Versao);
             Assert.Equal("3.10", ConfiguracaoEmpresa.VersaoConsulta);
             Assert.Equal("nfeAutorizacaoLote", ConfiguracaoEmpresa.MetodoRecepcao);
