@@ -1,0 +1,106 @@
+// Proxies dos web services da SEFAZ (NF-e/NFC-e) na forma de referência web, só com os membros que o programa usa.
+using System.Web.Services;
+using System.Web.Services.Description;
+using System.Web.Services.Protocols;
+using System.Xml;
+using System.Xml.Serialization;
+
+namespace APP.Framework.WebServices.SVCAN_310_P_NfeAutorizacao
+{
+    [WebServiceBinding(Name = "NfeAutorizacaoSoap12", Namespace = "http://www.portalfiscal.inf.br/nfe/wsdl/NfeAutorizacao")]
+    public class NfeAutorizacao : ServicoSefaz<nfeCabecMsg>
+    {
+        public NfeAutorizacao() { this.Url = "https://www.svc.fazenda.gov.br/NfeAutorizacao/NfeAutorizacao.asmx"; }
+
+        [SoapHeader("nfeCabecMsgValue")]
+        [SoapDocumentMethod("http://www.portalfiscal.inf.br/nfe/wsdl/NfeAutorizacao/nfeAutorizacaoLote", Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Bare)]
+        [return: XmlElement("nfeAutorizacaoLoteResult", Namespace = "http://www.portalfiscal.inf.br/nfe/wsdl/NfeAutorizacao")]
+        public XmlNode nfeAutorizacaoLote([XmlElement(Namespace = "http://www.portalfiscal.inf.br/nfe/wsdl/NfeAutorizacao")] XmlNode nfeDadosMsg)
+        {
+            return this.Chama("nfeAutorizacaoLote", nfeDadosMsg);
+        }
+    }
+
+    [XmlType(Namespace = "http://www.portalfiscal.inf.br/nfe/wsdl/NfeAutorizacao")]
+    [XmlRoot(Namespace = "http://www.portalfiscal.inf.br/nfe/wsdl/NfeAutorizacao", IsNullable = false)]
+    public class nfeCabecMsg : CabecalhoSefaz { }
+}
+
+namespace APP.Framework.WebServices.SVCAN_310_P_NfeConsultaNF
+{
+    [WebServiceBinding(Name = "NfeConsulta2Soap12", Namespace = "http://www.portalfiscal.inf.br/nfe/wsdl/NfeConsulta2")]
+    public class NfeConsulta2 : ServicoSefaz<nfeCabecMsg>
+    {
+        public NfeConsulta2() { this.Url = "https://www.svc.fazenda.gov.br/NfeConsulta2/NfeConsulta2.asmx"; }
+
+        [SoapHeader("nfeCabecMsgValue")]
+        [SoapDocumentMethod("http://www.portalfiscal.inf.br/nfe/wsdl/NfeConsulta2/nfeConsultaNF", Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Bare)]
+        [return: XmlElement("nfeConsultaNFResult", Namespace = "http://www.portalfiscal.inf.br/nfe/wsdl/NfeConsulta2")]
+        public XmlNode nfeConsultaNF([XmlElement(Namespace = "http://www.portalfiscal.inf.br/nfe/wsdl/NfeConsulta2")] XmlNode nfeDadosMsg)
+        {
+            return this.Chama("nfeConsultaNF", nfeDadosMsg);
+        }
+
+        [SoapHeader("nfeCabecMsgValue")]
+        [SoapDocumentMethod("http://www.portalfiscal.inf.br/nfe/wsdl/NfeConsulta2/nfeConsultaNF2", Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Bare)]
+        [return: XmlElement("nfeConsultaNF2Result", Namespace = "http://www.portalfiscal.inf.br/nfe/wsdl/NfeConsulta2")]
+        public XmlNode nfeConsultaNF2([XmlElement(Namespace = "http://www.portalfiscal.inf.br/nfe/wsdl/NfeConsulta2")] XmlNode nfeDadosMsg)
+        {
+            return this.Chama("nfeConsultaNF2", nfeDadosMsg);
+        }
+    }
+
+    [XmlType(Namespace = "http://www.portalfiscal.inf.br/nfe/wsdl/NfeConsulta2")]
+    [XmlRoot(Namespace = "http://www.portalfiscal.inf.br/nfe/wsdl/NfeConsulta2", IsNullable = false)]
+    public class nfeCabecMsg : CabecalhoSefaz { }
+}
+
+namespace APP.Framework.WebServices.SVCAN_310_P_NfeRetAutorizacao
+{
+    [WebServiceBinding(Name = "NfeRetAutorizacaoSoap12", Namespace = "http://www.portalfiscal.inf.br/nfe/wsdl/NfeRetAutorizacao")]
+    public class NfeRetAutorizacao : ServicoSefaz<nfeCabecMsg>
+    {
+        public NfeRetAutorizacao() { this.Url = "https://www.svc.fazenda.gov.br/NfeRetAutorizacao/NfeRetAutorizacao.asmx"; }
+
+        [SoapHeader("nfeCabecMsgValue")]
+        [SoapDocumentMethod("http://www.portalfiscal.inf.br/nfe/wsdl/NfeRetAutorizacao/nfeRetAutorizacao", Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Bare)]
+        [return: XmlElement("nfeRetAutorizacaoResult", Namespace = "http://www.portalfiscal.inf.br/nfe/wsdl/NfeRetAutorizacao")]
+        public XmlNode nfeRetAutorizacao([XmlElement(Namespace = "http://www.portalfiscal.inf.br/nfe/wsdl/NfeRetAutorizacao")] XmlNode nfeDadosMsg)
+        {
+            return this.Chama("nfeRetAutorizacao", nfeDadosMsg);
+        }
+
+        [SoapHeader("nfeCabecMsgValue")]
+        [SoapDocumentMethod("http://www.portalfiscal.inf.br/nfe/wsdl/NfeRetAutorizacao/nfeRetAutorizacaoLote", Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Bare)]
+        [return: XmlElement("nfeRetAutorizacaoLoteResult", Namespace = "http://www.portalfiscal.inf.br/nfe/wsdl/NfeRetAutorizacao")]
+        public XmlNode nfeRetAutorizacaoLote([XmlElement(Namespace = "http://www.portalfiscal.inf.br/nfe/wsdl/NfeRetAutorizacao")] XmlNode nfeDadosMsg)
+        {
+            return this.Chama("nfeRetAutorizacaoLote", nfeDadosMsg);
+        }
+    }
+
+    [XmlType(Namespace = "http://www.portalfiscal.inf.br/nfe/wsdl/NfeRetAutorizacao")]
+    [XmlRoot(Namespace = "http://www.portalfiscal.inf.br/nfe/wsdl/NfeRetAutorizacao", IsNullable = false)]
+    public class nfeCabecMsg : CabecalhoSefaz { }
+}
+
+namespace APP.Framework.WebServices.SVCAN_310_P_NfeStatusServico
+{
+    [WebServiceBinding(Name = "NfeStatusServico2Soap12", Namespace = "http://www.portalfiscal.inf.br/nfe/wsdl/NfeStatusServico2")]
+    public class NfeStatusServico2 : ServicoSefaz<nfeCabecMsg>
+    {
+        public NfeStatusServico2() { this.Url = "https://www.svc.fazenda.gov.br/NfeStatusServico2/NfeStatusServico2.asmx"; }
+
+        [SoapHeader("nfeCabecMsgValue")]
+        [SoapDocumentMethod("http://www.portalfiscal.inf.br/nfe/wsdl/NfeStatusServico2/nfeStatusServicoNF2", Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Bare)]
+        [return: XmlElement("nfeStatusServicoNF2Result", Namespace = "http://www.portalfiscal.inf.br/nfe/wsdl/NfeStatusServico2")]
+        public XmlNode nfeStatusServicoNF2([XmlElement(Namespace = "http://www.portalfiscal.inf.br/nfe/wsdl/NfeStatusServico2")] XmlNode nfeDadosMsg)
+        {
+            return this.Chama("nfeStatusServicoNF2", nfeDadosMsg);
+        }
+    }
+
+    [XmlType(Namespace = "http://www.portalfiscal.inf.br/nfe/wsdl/NfeStatusServico2")]
+    [XmlRoot(Namespace = "http://www.portalfiscal.inf.br/nfe/wsdl/NfeStatusServico2", IsNullable = false)]
+    public class nfeCabecMsg : CabecalhoSefaz { }
+}
