@@ -4,7 +4,6 @@ using System.Security;
 using System.Text;
 using System.Xml.Serialization;
 using APP.Framework.ModeloNFSe;
-using APP.Framework.NfceWebServices.WsSilEmissao;
 
 namespace APP.Framework.XMLLibrary
 {

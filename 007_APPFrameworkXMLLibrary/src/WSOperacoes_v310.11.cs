@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 using System.Security.Cryptography.X509Certificates;
-using APP.Framework.ArmazenaXML;
 using APP.Database.XMLDatabase;
 using System.Security.Cryptography.Xml;
 

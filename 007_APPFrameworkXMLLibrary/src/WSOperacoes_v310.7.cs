@@ -32,16 +32,16 @@ namespace APP.Framework.XMLLibrary
                     switch (estado)
                     {
                         case "AC":
-                            servico = new SVRS_200_H_NfeRecepcaoEvento.RecepcaoEvento();
-                            cabecMsg = new SVRS_200_H_NfeRecepcaoEvento.nfeCabecMsg();
+                            servico = new HomologaWebServices.SVRS_200_H_NfeRecepcaoEvento.RecepcaoEvento();
+                            cabecMsg = new HomologaWebServices.SVRS_200_H_NfeRecepcaoEvento.nfeCabecMsg();
                             break;
                         case "AL":
-                            servico = new SVRS_200_H_NfeRecepcaoEvento.RecepcaoEvento();
-                            cabecMsg = new SVRS_200_H_NfeRecepcaoEvento.nfeCabecMsg();
+                            servico = new HomologaWebServices.SVRS_200_H_NfeRecepcaoEvento.RecepcaoEvento();
+                            cabecMsg = new HomologaWebServices.SVRS_200_H_NfeRecepcaoEvento.nfeCabecMsg();
                             break;
                         case "AP":
-                            servico = new SVRS_200_H_NfeRecepcaoEvento.RecepcaoEvento();
-                            cabecMsg = new SVRS_200_H_NfeRecepcaoEvento.nfeCabecMsg();
+                            servico = new HomologaWebServices.SVRS_200_H_NfeRecepcaoEvento.RecepcaoEvento();
+                            cabecMsg = new HomologaWebServices.SVRS_200_H_NfeRecepcaoEvento.nfeCabecMsg();
                             break;
                         case "AM":
                             HomologaWebServices.SVRS_200_H_NfeRecepcaoEvento.RecepcaoEvento AMhom_2_0_NfeRecepcaoEvento = new HomologaWebServices.SVRS_200_H_NfeRecepcaoEvento.RecepcaoEvento();
@@ -56,8 +56,8 @@ namespace APP.Framework.XMLLibrary
                             cabecMsg = new HomologaWebServices.SVRS_200_H_NfeRecepcaoEvento.nfeCabecMsg();
                             break;
                         case "CE":
-                            servico = new CE_200_H_NfeRecepcaoEvento.RecepcaoEvento();
-                            cabecMsg = new CE_200_H_NfeRecepcaoEvento.nfeCabecMsg();
+                            servico = new HomologaWebServices.CE_200_H_NfeRecepcaoEvento.RecepcaoEvento();
+                            cabecMsg = new HomologaWebServices.CE_200_H_NfeRecepcaoEvento.nfeCabecMsg();
                             break;
                         case "DF":
                             HomologaWebServices.SVRS_200_H_NfeRecepcaoEvento.RecepcaoEvento DFHom_2_0_NfeRecepcaoEvento = new HomologaWebServices.SVRS_200_H_NfeRecepcaoEvento.RecepcaoEvento();
@@ -74,8 +74,8 @@ namespace APP.Framework.XMLLibrary
                             break;
 
                         case "GO":
-                            servico = new GO_200_H_NfeRecepcaoEvento.NfeRecepcaoEvento();
-                            cabecMsg = new GO_200_H_NfeRecepcaoEvento.nfeCabecMsg();
+                            servico = new HomologaWebServices.GO_200_H_NfeRecepcaoEvento.NfeRecepcaoEvento();
+                            cabecMsg = new HomologaWebServices.GO_200_H_NfeRecepcaoEvento.nfeCabecMsg();
                             break;
                         case "MA":
                             HomologaWebServices.SVRS_200_H_NfeRecepcaoEvento.RecepcaoEvento vanMa = new HomologaWebServices.SVRS_200_H_NfeRecepcaoEvento.RecepcaoEvento();
@@ -84,16 +84,16 @@ namespace APP.Framework.XMLLibrary
                             cabecMsg = new HomologaWebServices.SVRS_200_H_NfeRecepcaoEvento.nfeCabecMsg();
                             break;
                         case "MS":
-                            servico = new MS_200_H_NfeRecepcaoEvento.RecepcaoEvento();
-                            cabecMsg = new MS_200_H_NfeRecepcaoEvento.nfeCabecMsg();
+                            servico = new HomologaWebServices.MS_200_H_NfeRecepcaoEvento.RecepcaoEvento();
+                            cabecMsg = new HomologaWebServices.MS_200_H_NfeRecepcaoEvento.nfeCabecMsg();
                             break;
                         case "MT":
-                            servico = new MT_200_H_NfeRecepcaoEvento.RecepcaoEvento();
-                            cabecMsg = new MT_200_H_NfeRecepcaoEvento.nfeCabecMsg();
+                            servico = new HomologaWebServices.MT_200_H_NfeRecepcaoEvento.RecepcaoEvento();
+                            cabecMsg = new HomologaWebServices.MT_200_H_NfeRecepcaoEvento.nfeCabecMsg();
                             break;
                         case "MG":
-                            servico = new MG_200_H_NfeRecepcaoEvento.RecepcaoEvento();
-                            cabecMsg = new MG_200_H_NfeRecepcaoEvento.nfeCabecMsg();
+                            servico = new HomologaWebServices.MG_200_H_NfeRecepcaoEvento.RecepcaoEvento();
+                            cabecMsg = new HomologaWebServices.MG_200_H_NfeRecepcaoEvento.nfeCabecMsg();
                             break;
                         case "PA":
                             HomologaWebServices.SVRS_200_H_NfeRecepcaoEvento.RecepcaoEvento vanPa = new HomologaWebServices.SVRS_200_H_NfeRecepcaoEvento.RecepcaoEvento();
@@ -102,16 +102,16 @@ namespace APP.Framework.XMLLibrary
                             cabecMsg = new HomologaWebServices.SVRS_200_H_NfeRecepcaoEvento.nfeCabecMsg();
                             break;
                         case "PB":
-                            servico = new SVRS_200_H_NfeRecepcaoEvento.RecepcaoEvento();
-                            cabecMsg = new SVRS_200_H_NfeRecepcaoEvento.nfeCabecMsg();
+                            servico = new HomologaWebServices.SVRS_200_H_NfeRecepcaoEvento.RecepcaoEvento();
+                            cabecMsg = new HomologaWebServices.SVRS_200_H_NfeRecepcaoEvento.nfeCabecMsg();
                             break;
                         case "PR":
-                            servico = new PR_310_H_NfeRecepcaoEvento.RecepcaoEvento();
-                            cabecMsg = new PR_310_H_NfeRecepcaoEvento.nfeCabecMsg();
+                            servico = new HomologaWebServices.PR_310_H_NfeRecepcaoEvento.RecepcaoEvento();
+                            cabecMsg = new HomologaWebServices.PR_310_H_NfeRecepcaoEvento.nfeCabecMsg();
                             break;
                         case "PE":
-                            servico = new PE_200_H_NfeRecepcaoEvento.RecepcaoEvento();
-                            cabecMsg = new PE_200_H_NfeRecepcaoEvento.nfeCabecMsg();
+                            servico = new HomologaWebServices.PE_200_H_NfeRecepcaoEvento.RecepcaoEvento();
+                            cabecMsg = new HomologaWebServices.PE_200_H_NfeRecepcaoEvento.nfeCabecMsg();
                             break;
                         case "PI":
                             HomologaWebServices.SVRS_200_H_NfeRecepcaoEvento.RecepcaoEvento vanPi = new HomologaWebServices.SVRS_200_H_NfeRecepcaoEvento.RecepcaoEvento();
@@ -120,8 +120,8 @@ namespace APP.Framework.XMLLibrary
                             cabecMsg = new HomologaWebServices.SVRS_200_H_NfeRecepcaoEvento.nfeCabecMsg();
                             break;
                         case "RJ":
-                            servico = new SVRS_200_H_NfeRecepcaoEvento.RecepcaoEvento();
-                            cabecMsg = new SVRS_200_H_NfeRecepcaoEvento.nfeCabecMsg();
+                            servico = new HomologaWebServices.SVRS_200_H_NfeRecepcaoEvento.RecepcaoEvento();
+                            cabecMsg = new HomologaWebServices.SVRS_200_H_NfeRecepcaoEvento.nfeCabecMsg();
                             break;
                         case "RN":
                             HomologaWebServices.SVRS_200_H_NfeRecepcaoEvento.RecepcaoEvento vanRn = new HomologaWebServices.SVRS_200_H_NfeRecepcaoEvento.RecepcaoEvento();
@@ -136,28 +136,28 @@ namespace APP.Framework.XMLLibrary
                             cabecMsg = new HomologaWebServices.SVRS_200_H_NfeRecepcaoEvento.nfeCabecMsg();
                             break;
                         case "RO":
-                            servico = new SVRS_200_H_NfeRecepcaoEvento.RecepcaoEvento();
-                            cabecMsg = new SVRS_200_H_NfeRecepcaoEvento.nfeCabecMsg();
+                            servico = new HomologaWebServices.SVRS_200_H_NfeRecepcaoEvento.RecepcaoEvento();
+                            cabecMsg = new HomologaWebServices.SVRS_200_H_NfeRecepcaoEvento.nfeCabecMsg();
                             break;
                         case "RR":
-                            servico = new SVRS_200_H_NfeRecepcaoEvento.RecepcaoEvento();
-                            cabecMsg = new SVRS_200_H_NfeRecepcaoEvento.nfeCabecMsg();
+                            servico = new HomologaWebServices.SVRS_200_H_NfeRecepcaoEvento.RecepcaoEvento();
+                            cabecMsg = new HomologaWebServices.SVRS_200_H_NfeRecepcaoEvento.nfeCabecMsg();
                             break;
                         case "SC":
-                            servico = new SVRS_200_H_NfeRecepcaoEvento.RecepcaoEvento();
-                            cabecMsg = new SVRS_200_H_NfeRecepcaoEvento.nfeCabecMsg();
+                            servico = new HomologaWebServices.SVRS_200_H_NfeRecepcaoEvento.RecepcaoEvento();
+                            cabecMsg = new HomologaWebServices.SVRS_200_H_NfeRecepcaoEvento.nfeCabecMsg();
                             break;
                         case "SP":
-                            servico = new SP_310_H_RecepcaoEvento.RecepcaoEvento();
-                            cabecMsg = new SP_310_H_RecepcaoEvento.nfeCabecMsg();
+                            servico = new HomologaWebServices.SP_310_H_RecepcaoEvento.RecepcaoEvento();
+                            cabecMsg = new HomologaWebServices.SP_310_H_RecepcaoEvento.nfeCabecMsg();
                             break;
                         case "SE":
-                            servico = new SVRS_200_H_NfeRecepcaoEvento.RecepcaoEvento();
-                            cabecMsg = new SVRS_200_H_NfeRecepcaoEvento.nfeCabecMsg();
+                            servico = new HomologaWebServices.SVRS_200_H_NfeRecepcaoEvento.RecepcaoEvento();
+                            cabecMsg = new HomologaWebServices.SVRS_200_H_NfeRecepcaoEvento.nfeCabecMsg();
                             break;
                         case "TO":
-                            servico = new SVRS_200_H_NfeRecepcaoEvento.RecepcaoEvento();
-                            cabecMsg = new SVRS_200_H_NfeRecepcaoEvento.nfeCabecMsg();
+                            servico = new HomologaWebServices.SVRS_200_H_NfeRecepcaoEvento.RecepcaoEvento();
+                            cabecMsg = new HomologaWebServices.SVRS_200_H_NfeRecepcaoEvento.nfeCabecMsg();
                             break;
                     }
                 }
@@ -176,124 +176,124 @@ namespace APP.Framework.XMLLibrary
                 }
                 else
                 {
-                    servico = new AN_200_P_NfeRecepcaoEvento.RecepcaoEvento();
-                    cabecMsg = new AN_200_P_NfeRecepcaoEvento.nfeCabecMsg();
+                    servico = new WebServices.AN_200_P_NfeRecepcaoEvento.RecepcaoEvento();
+                    cabecMsg = new WebServices.AN_200_P_NfeRecepcaoEvento.nfeCabecMsg();
                     
                     estado = ConfiguracaoEmpresa.Estado;
                     switch (estado)
                     {
                         case "AC":
-                            servico = new SVRS_310_P_NfeRecepcaoEvento.RecepcaoEvento();
-                            cabecMsg = new SVRS_310_P_NfeRecepcaoEvento.nfeCabecMsg();
+                            servico = new WebServices.SVRS_310_P_NfeRecepcaoEvento.RecepcaoEvento();
+                            cabecMsg = new WebServices.SVRS_310_P_NfeRecepcaoEvento.nfeCabecMsg();
                             break;
                         case "AL":
-                            servico = new SVRS_310_P_NfeRecepcaoEvento.RecepcaoEvento();
-                            cabecMsg = new SVRS_310_P_NfeRecepcaoEvento.nfeCabecMsg();
+                            servico = new WebServices.SVRS_310_P_NfeRecepcaoEvento.RecepcaoEvento();
+                            cabecMsg = new WebServices.SVRS_310_P_NfeRecepcaoEvento.nfeCabecMsg();
                             break;
                         case "AP":
-                            servico = new SVRS_310_P_NfeRecepcaoEvento.RecepcaoEvento();
-                            cabecMsg = new SVRS_310_P_NfeRecepcaoEvento.nfeCabecMsg();
+                            servico = new WebServices.SVRS_310_P_NfeRecepcaoEvento.RecepcaoEvento();
+                            cabecMsg = new WebServices.SVRS_310_P_NfeRecepcaoEvento.nfeCabecMsg();
                             break;
                         case "AM":
-                            servico = new AM_200_P_NfeRecepcaoEvento.RecepcaoEvento();
-                            cabecMsg = new AM_200_P_NfeRecepcaoEvento.nfeCabecMsg();
+                            servico = new WebServices.AM_200_P_NfeRecepcaoEvento.RecepcaoEvento();
+                            cabecMsg = new WebServices.AM_200_P_NfeRecepcaoEvento.nfeCabecMsg();
                             break;
                         case "BA":
-                            servico = new BA_200_P_NfeRecepcaoEvento.RecepcaoEvento();
-                            cabecMsg = new BA_200_P_NfeRecepcaoEvento.nfeCabecMsg();
+                            servico = new WebServices.BA_200_P_NfeRecepcaoEvento.RecepcaoEvento();
+                            cabecMsg = new WebServices.BA_200_P_NfeRecepcaoEvento.nfeCabecMsg();
                             break;
                         case "CE":
-                            servico = new CE_200_P_NfeRecepcaoEvento.RecepcaoEvento();
-                            cabecMsg = new CE_200_P_NfeRecepcaoEvento.nfeCabecMsg();
+                            servico = new WebServices.CE_200_P_NfeRecepcaoEvento.RecepcaoEvento();
+                            cabecMsg = new WebServices.CE_200_P_NfeRecepcaoEvento.nfeCabecMsg();
                             break;
                         case "DF":
-                            servico = new SVRS_310_P_NfeRecepcaoEvento.RecepcaoEvento();
-                            cabecMsg = new SVRS_310_P_NfeRecepcaoEvento.nfeCabecMsg();
+                            servico = new WebServices.SVRS_310_P_NfeRecepcaoEvento.RecepcaoEvento();
+                            cabecMsg = new WebServices.SVRS_310_P_NfeRecepcaoEvento.nfeCabecMsg();
                             break;
                         case "ES":
-                            servico = new SVRS_310_P_NfeRecepcaoEvento.RecepcaoEvento();
-                            cabecMsg = new SVRS_310_P_NfeRecepcaoEvento.nfeCabecMsg();
+                            servico = new WebServices.SVRS_310_P_NfeRecepcaoEvento.RecepcaoEvento();
+                            cabecMsg = new WebServices.SVRS_310_P_NfeRecepcaoEvento.nfeCabecMsg();
                             break;
                         case "GO":
-                            SP_310_P_RecepcaoEvento.RecepcaoEvento goP_2_0_NfeRecepcaoEvento = new SP_310_P_RecepcaoEvento.RecepcaoEvento();
+                            WebServices.SP_310_P_RecepcaoEvento.RecepcaoEvento goP_2_0_NfeRecepcaoEvento = new WebServices.SP_310_P_RecepcaoEvento.RecepcaoEvento();
                             goP_2_0_NfeRecepcaoEvento.Url = "https://nfe.sefaz.go.gov.br/nfe/services/v2/RecepcaoEvento?wsdl";
                             servico = goP_2_0_NfeRecepcaoEvento;
-                            cabecMsg = new SP_310_P_RecepcaoEvento.nfeCabecMsg();
+                            cabecMsg = new WebServices.SP_310_P_RecepcaoEvento.nfeCabecMsg();
                             break;
                         case "MA":
-                            servico = new SVAN_200_P_NfeRecepcaoEvento.RecepcaoEvento();
-                            cabecMsg = new SVAN_200_P_NfeRecepcaoEvento.nfeCabecMsg();
+                            servico = new WebServices.SVAN_200_P_NfeRecepcaoEvento.RecepcaoEvento();
+                            cabecMsg = new WebServices.SVAN_200_P_NfeRecepcaoEvento.nfeCabecMsg();
                             break;
                         case "MS":
-                            servico = new MS_200_P_NfeRecepcaoEvento.RecepcaoEvento();
-                            cabecMsg = new MS_200_P_NfeRecepcaoEvento.nfeCabecMsg();
+                            servico = new WebServices.MS_200_P_NfeRecepcaoEvento.RecepcaoEvento();
+                            cabecMsg = new WebServices.MS_200_P_NfeRecepcaoEvento.nfeCabecMsg();
                             break;
                         case "MT":
-                            servico = new MT_200_P_NfeRecepcaoEvento.RecepcaoEvento();
-                            cabecMsg = new MT_200_P_NfeRecepcaoEvento.nfeCabecMsg();
+                            servico = new WebServices.MT_200_P_NfeRecepcaoEvento.RecepcaoEvento();
+                            cabecMsg = new WebServices.MT_200_P_NfeRecepcaoEvento.nfeCabecMsg();
                             break;
                         case "MG":
-                            RS_200_P_NfeRecepcaoEvento.RecepcaoEvento mgP = new RS_200_P_NfeRecepcaoEvento.RecepcaoEvento();
+                            WebServices.RS_200_P_NfeRecepcaoEvento.RecepcaoEvento mgP = new WebServices.RS_200_P_NfeRecepcaoEvento.RecepcaoEvento();
                             mgP.Url = "https://nfe.fazenda.mg.gov.br/nfe2/services/RecepcaoEvento";
                             servico = mgP;
-                            RS_200_P_NfeRecepcaoEvento.nfeCabecMsg cabecMgP = new RS_200_P_NfeRecepcaoEvento.nfeCabecMsg();
+                            WebServices.RS_200_P_NfeRecepcaoEvento.nfeCabecMsg cabecMgP = new WebServices.RS_200_P_NfeRecepcaoEvento.nfeCabecMsg();
                             cabecMsg = cabecMgP;
                             break;
                         case "PA":
-                            servico = new SVAN_200_P_NfeRecepcaoEvento.RecepcaoEvento();
-                            cabecMsg = new SVAN_200_P_NfeRecepcaoEvento.nfeCabecMsg();
+                            servico = new WebServices.SVAN_200_P_NfeRecepcaoEvento.RecepcaoEvento();
+                            cabecMsg = new WebServices.SVAN_200_P_NfeRecepcaoEvento.nfeCabecMsg();
                             break;
                         case "PB":
-                            servico = new SVRS_310_P_NfeRecepcaoEvento.RecepcaoEvento();
-                            cabecMsg = new SVRS_310_P_NfeRecepcaoEvento.nfeCabecMsg();
+                            servico = new WebServices.SVRS_310_P_NfeRecepcaoEvento.RecepcaoEvento();
+                            cabecMsg = new WebServices.SVRS_310_P_NfeRecepcaoEvento.nfeCabecMsg();
                             break;
                         case "PR":
-                            servico = new PR_310_P_NfeRecepcaoEvento.RecepcaoEvento();
-                            cabecMsg = new PR_310_P_NfeRecepcaoEvento.nfeCabecMsg();
+                            servico = new WebServices.PR_310_P_NfeRecepcaoEvento.RecepcaoEvento();
+                            cabecMsg = new WebServices.PR_310_P_NfeRecepcaoEvento.nfeCabecMsg();
                             break;
                         case "PE":
-                            servico = new PE_200_P_NfeRecepcaoEvento.RecepcaoEvento();
-                            cabecMsg = new PE_200_P_NfeRecepcaoEvento.nfeCabecMsg();
+                            servico = new WebServices.PE_200_P_NfeRecepcaoEvento.RecepcaoEvento();
+                            cabecMsg = new WebServices.PE_200_P_NfeRecepcaoEvento.nfeCabecMsg();
                             break;
                         case "PI":
-                            servico = new SVAN_200_P_NfeRecepcaoEvento.RecepcaoEvento();
-                            cabecMsg = new SVAN_200_P_NfeRecepcaoEvento.nfeCabecMsg();
+                            servico = new WebServices.SVAN_200_P_NfeRecepcaoEvento.RecepcaoEvento();
+                            cabecMsg = new WebServices.SVAN_200_P_NfeRecepcaoEvento.nfeCabecMsg();
                             break;
                         case "RJ":
-                            servico = new SVRS_310_P_NfeRecepcaoEvento.RecepcaoEvento();
-                            cabecMsg = new SVRS_310_P_NfeRecepcaoEvento.nfeCabecMsg();
+                            servico = new WebServices.SVRS_310_P_NfeRecepcaoEvento.RecepcaoEvento();
+                            cabecMsg = new WebServices.SVRS_310_P_NfeRecepcaoEvento.nfeCabecMsg();
                             break;
                         case "RN":
-                            servico = new SVAN_200_P_NfeRecepcaoEvento.RecepcaoEvento();
-                            cabecMsg = new SVAN_200_P_NfeRecepcaoEvento.nfeCabecMsg();
+                            servico = new WebServices.SVAN_200_P_NfeRecepcaoEvento.RecepcaoEvento();
+                            cabecMsg = new WebServices.SVAN_200_P_NfeRecepcaoEvento.nfeCabecMsg();
                             break;
                         case "RS":
-                            servico = new RS_200_P_NfeRecepcaoEvento.RecepcaoEvento();
-                            cabecMsg = new RS_200_P_NfeRecepcaoEvento.nfeCabecMsg();
+                            servico = new WebServices.RS_200_P_NfeRecepcaoEvento.RecepcaoEvento();
+                            cabecMsg = new WebServices.RS_200_P_NfeRecepcaoEvento.nfeCabecMsg();
                             break;
                         case "RO":
-                            servico = new SVRS_310_P_NfeRecepcaoEvento.RecepcaoEvento();
-                            cabecMsg = new SVRS_310_P_NfeRecepcaoEvento.nfeCabecMsg();
+                            servico = new WebServices.SVRS_310_P_NfeRecepcaoEvento.RecepcaoEvento();
+                            cabecMsg = new WebServices.SVRS_310_P_NfeRecepcaoEvento.nfeCabecMsg();
                             break;
                         case "RR":
-                            servico = new SVRS_310_P_NfeRecepcaoEvento.RecepcaoEvento();
-                            cabecMsg = new SVRS_310_P_NfeRecepcaoEvento.nfeCabecMsg();
+                            servico = new WebServices.SVRS_310_P_NfeRecepcaoEvento.RecepcaoEvento();
+                            cabecMsg = new WebServices.SVRS_310_P_NfeRecepcaoEvento.nfeCabecMsg();
                             break;
                         case "SC":
-                            servico = new SVRS_310_P_NfeRecepcaoEvento.RecepcaoEvento();
-                            cabecMsg = new SVRS_310_P_NfeRecepcaoEvento.nfeCabecMsg();
+                            servico = new WebServices.SVRS_310_P_NfeRecepcaoEvento.RecepcaoEvento();
+                            cabecMsg = new WebServices.SVRS_310_P_NfeRecepcaoEvento.nfeCabecMsg();
                             break;
                         case "SP":
-                            servico = new SP_310_P_RecepcaoEvento.RecepcaoEvento();
-                            cabecMsg = new SP_310_P_RecepcaoEvento.nfeCabecMsg();
+                            servico = new WebServices.SP_310_P_RecepcaoEvento.RecepcaoEvento();
+                            cabecMsg = new WebServices.SP_310_P_RecepcaoEvento.nfeCabecMsg();
                             break;
                         case "SE":
-                            servico = new SVRS_310_P_NfeRecepcaoEvento.RecepcaoEvento();
-                            cabecMsg = new SVRS_310_P_NfeRecepcaoEvento.nfeCabecMsg();
+                            servico = new WebServices.SVRS_310_P_NfeRecepcaoEvento.RecepcaoEvento();
+                            cabecMsg = new WebServices.SVRS_310_P_NfeRecepcaoEvento.nfeCabecMsg();
                             break;
                         case "TO":
-                            servico = new SVRS_310_P_NfeRecepcaoEvento.RecepcaoEvento();
-                            cabecMsg = new SVRS_310_P_NfeRecepcaoEvento.nfeCabecMsg();
+                            servico = new WebServices.SVRS_310_P_NfeRecepcaoEvento.RecepcaoEvento();
+                            cabecMsg = new WebServices.SVRS_310_P_NfeRecepcaoEvento.nfeCabecMsg();
                             break;
 
                         default:
@@ -313,13 +313,13 @@ namespace APP.Framework.XMLLibrary
         {
             if (ConfiguracaoEmpresa.Ambiente.ToUpper().Equals("HOMOLOGAÇÃO"))
             {
-                servico = new AN_200_H_NfeRecepcaoEvento.RecepcaoEvento();
-                cabecMsg = new AN_200_H_NfeRecepcaoEvento.nfeCabecMsg();
+                servico = new HomologaWebServices.AN_200_H_NfeRecepcaoEvento.RecepcaoEvento();
+                cabecMsg = new HomologaWebServices.AN_200_H_NfeRecepcaoEvento.nfeCabecMsg();
             }
             else
             {
-                servico = new AN_200_P_NfeRecepcaoEvento.RecepcaoEvento();
-                cabecMsg = new AN_200_P_NfeRecepcaoEvento.nfeCabecMsg();
+                servico = new WebServices.AN_200_P_NfeRecepcaoEvento.RecepcaoEvento();
+                cabecMsg = new WebServices.AN_200_P_NfeRecepcaoEvento.nfeCabecMsg();
             }
         }
 
@@ -339,8 +339,8 @@ namespace APP.Framework.XMLLibrary
                 }
                 else
                 {
-                    servico = new AN_200_H_NfeRecepcaoEvento.RecepcaoEvento();
-                    cabecMsg = new AN_200_H_NfeRecepcaoEvento.nfeCabecMsg();
+                    servico = new HomologaWebServices.AN_200_H_NfeRecepcaoEvento.RecepcaoEvento();
+                    cabecMsg = new HomologaWebServices.AN_200_H_NfeRecepcaoEvento.nfeCabecMsg();
                 }
             }
             else if (ConfiguracaoEmpresa.Ambiente.ToUpper().Equals("PRODUÇÃO"))
@@ -357,8 +357,8 @@ namespace APP.Framework.XMLLibrary
                 }
                 else
                 {
-                    servico = new AN_200_P_NfeRecepcaoEvento.RecepcaoEvento();
-                    cabecMsg = new AN_200_P_NfeRecepcaoEvento.nfeCabecMsg();
+                    servico = new WebServices.AN_200_P_NfeRecepcaoEvento.RecepcaoEvento();
+                    cabecMsg = new WebServices.AN_200_P_NfeRecepcaoEvento.nfeCabecMsg();
                 }
             }
 

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Windows.Forms;
-using APP.Framework.XMLLibrary.SubRotinas;
 using System.Data.OleDb;
 using Microsoft.Win32;
 
