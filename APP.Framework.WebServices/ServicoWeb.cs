@@ -13,9 +13,18 @@ namespace APP.Framework.WebServices
     /// </summary>
     public abstract class ServicoWeb : SoapHttpClientProtocol
     {
+        private static readonly string enderecoConfigurado;
+
+        // Lido antes de o primeiro proxy ser criado: no Mono, criar um SoapHttpClientProtocol antes da
+        // primeira leitura do AppSettings faz o domínio de aplicação ler outro arquivo de configuração.
+        static ServicoWeb()
+        {
+            enderecoConfigurado = ConfigurationManager.AppSettings["EnderecoWebServices"];
+        }
+
         public static string EnderecoConfigurado
         {
-            get { return ConfigurationManager.AppSettings["EnderecoWebServices"]; }
+            get { return enderecoConfigurado; }
         }
 
         public static Uri Destino(Uri endereco)

@@ -44,6 +44,15 @@ namespace APP.BraneTo.MonitorNFe.Tests
             return mensagens;
         }
 
+        /// <summary>Mostra a janela principal e abre um formulário pelo menu Utilidades.</summary>
+        public static T AbrePeloMenu<T>(mdipPrincipal principal, string item) where T : Form
+        {
+            principal.Show();
+            ToolStripMenuItem utilidades = (ToolStripMenuItem)principal.MainMenuStrip.Items[0];
+            utilidades.DropDownItems.Cast<ToolStripItem>().Single(i => i.Text == item).PerformClick();
+            return principal.MdiChildren.OfType<T>().Single();
+        }
+
         public static T Campo<T>(object form, string nome)
         {
             return (T)form.GetType().GetField(nome, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);

@@ -18,14 +18,6 @@ namespace APP.BraneTo.MonitorNFe.Tests
             "<total><ICMSTot><vProd>37.75</vProd><vNF>37.75</vNF></ICMSTot></total>" +
             "<pag><tpag>01</tpag><vpag>37.75</vpag></pag></infNFe></NFe>";
 
-        private static frmSeparaSAT AbrePeloMenu(mdipPrincipal principal)
-        {
-            principal.Show();
-            ToolStripMenuItem utilidades = (ToolStripMenuItem)principal.MainMenuStrip.Items[0];
-            utilidades.DropDownItems.Cast<ToolStripItem>().Single(i => i.Text == "Separa SAT").PerformClick();
-            return principal.MdiChildren.OfType<frmSeparaSAT>().Single();
-        }
-
         [Fact]
         public void SeparaSAT_PeloMenu_GeraUmArquivoPorItemComSeuTotal()
         {
@@ -37,7 +29,7 @@ namespace APP.BraneTo.MonitorNFe.Tests
             {
                 using (var principal = new mdipPrincipal())
                 {
-                    frmSeparaSAT separa = AbrePeloMenu(principal);
+                    frmSeparaSAT separa = FormularioTeste.AbrePeloMenu<frmSeparaSAT>(principal, "Separa SAT");
                     Assert.Same(principal, separa.mdipPrincipal);
                     FormularioTeste.Campo<TextBox>(separa, "textBox_arqxml").Text = arquivo;
                     FormularioTeste.Campo<ToolStripButton>(separa, "tsbSepara").PerformClick();
@@ -71,7 +63,7 @@ namespace APP.BraneTo.MonitorNFe.Tests
             {
                 using (var principal = new mdipPrincipal())
                 {
-                    frmSeparaSAT separa = AbrePeloMenu(principal);
+                    frmSeparaSAT separa = FormularioTeste.AbrePeloMenu<frmSeparaSAT>(principal, "Separa SAT");
                     FormularioTeste.Campo<ToolStripButton>(separa, "tsbSepara").PerformClick();
                 }
             });

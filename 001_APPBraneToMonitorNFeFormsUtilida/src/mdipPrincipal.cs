@@ -2,6 +2,7 @@ using System;
 using System.Windows.Forms;
 using APP.Database.XMLDatabase;
 using APP.BraneTo.MonitorNFe.Forms.Base;
+using APP.BraneTo.MonitorNFe.Forms.Utilidades.ConsultaSituacao;
 using APP.BraneTo.MonitorNFe.Forms.Utilidades.SAT;
 using APP.BraneTo.MonitorNFe.Properties;
 
@@ -15,6 +16,7 @@ namespace APP.BraneTo.MonitorNFe
         private MenuStrip mnsPrincipal;
         private ToolStripMenuItem mniUtilidades;
         private ToolStripMenuItem mniSeparaSAT;
+        private ToolStripMenuItem mniConsultaSituacao;
         private StatusStrip stsPrincipal;
         private ToolStripStatusLabel tslEmpresa;
 
@@ -23,7 +25,8 @@ namespace APP.BraneTo.MonitorNFe
         public mdipPrincipal()
         {
             this.mniSeparaSAT = new ToolStripMenuItem("Separa SAT", null, this.mniSeparaSAT_Click);
-            this.mniUtilidades = new ToolStripMenuItem("Utilidades", null, this.mniSeparaSAT);
+            this.mniConsultaSituacao = new ToolStripMenuItem("Consulta Situação", null, this.mniConsultaSituacao_Click);
+            this.mniUtilidades = new ToolStripMenuItem("Utilidades", null, this.mniSeparaSAT, this.mniConsultaSituacao);
             this.mnsPrincipal = new MenuStrip();
             this.mnsPrincipal.Items.Add(this.mniUtilidades);
             this.tslEmpresa = new ToolStripStatusLabel();
@@ -59,6 +62,11 @@ namespace APP.BraneTo.MonitorNFe
         private void mniSeparaSAT_Click(object sender, EventArgs e)
         {
             this.AbreFormulario(new frmSeparaSAT());
+        }
+
+        private void mniConsultaSituacao_Click(object sender, EventArgs e)
+        {
+            this.AbreFormulario(new frmConsultaSituacao());
         }
 
         private void AbreFormulario(frmAPP formulario)

@@ -158,6 +158,38 @@ namespace APP.Framework.XMLLibrary
             return RetornoOk;
         }
 
+        public string Invocar(object servicoNFe, string versaoDados, object servicoWS, object cabecWS, string metodo, string XmlNfeDadosMsg)
+        {
+            // Invocar o método do Web Service da SEFAZ que retorna string (estilo 1.10: cabeçalho e dados em texto)
+            string retornonfe = string.Empty;
+            Type servicoWSType = servicoWS.GetType();
+            Auxiliar oAux = new Auxiliar();
+            string cabecMsg = oAux.CabecMsg(versaoDados);
+            string XmlNfeDadosMsgStr = oAux.XmlToString(XmlNfeDadosMsg);
+
+            // Referencia o certificado
+            Certificado.RelacionarCertObj(servicoWS);
+            if (ConfiguracaoEmpresa.UtilizaProxy.Equals("SIM"))
+            {
+                servicoWSType.InvokeMember("Proxy", BindingFlags.SetProperty, null, servicoWS, new object[] { Proxy.DefinirProxy() });
+            }
+            servicoWSType.InvokeMember("Timeout", BindingFlags.SetProperty, null, servicoWS,
+                                       new object[] { Convert.ToInt32(ConfiguracaoEmpresa.AguardaConexao) * 1000 });
+            try
+            {
+                if (!InternetCs.IsConnectedToInternet())
+                {
+                    throw new Exception("FALHA DA CONEXÃO COM A INTERNET" + Environment.NewLine + "Arquivo: " + XmlNfeDadosMsg);
+                }
+                retornonfe = (string)servicoWSType.InvokeMember(metodo, BindingFlags.InvokeMethod, null, servicoWS, new object[] { cabecMsg, XmlNfeDadosMsgStr });
+            }
+            catch (Exception ex)
+            {
+                retornonfe = ex.Message;
+            }
+            return retornonfe;
+        }
+
         #endregion
 
 

@@ -9,19 +9,13 @@ using NFeWSHomologa = APP.Framework.HomologaWebServices;
 using APP.Framework.WebServices;
 using APP.Framework.WSProducaoNFSe;
 using APP.Framework.WSHomologacaoNFSe;
-using APP.Framework.WSProducaoNFSe2;
-using APP.Framework.WSHomologacaoNFSe2;
 using System.Security.AccessControl;
 using System.Security.Principal;
-using APP.Framework.ArmazenaXML;
-using ArmaXML = APP.Framework.XMLLibrary.ArmazenaXML.ArmazenaXML;
 
 using APP.Framework.XMLLibrary.Sat;
 using APP.Framework.XMLLibrary.Dimep;
-using APP.ModeloDistribuicao.ModeloDistribuicao;
 using APP.Database.XMLDatabase;
 
-using APP.Framework.XMLLibrary.Sat.Xml;
 
 namespace APP.Framework.XMLLibrary
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Xml.Schema;
-using APP.Framework.ModeloDistribuicao.ModelosEnvio;
 using System.Security.Cryptography.Xml;
 using System.Security.Cryptography.X509Certificates;
 

@@ -199,7 +199,7 @@ namespace APP.Framework.XMLLibrary
 						break;
 					case "PE":
 						NfceWebServices.PE_310_NfceAutorizacaoLote.NfeAutorizacao nfeAutorizacao4 = new NfceWebServices.PE_310_NfceAutorizacaoLote.NfeAutorizacao();
-						NfceWebServices.PR_310_NfceAutorizacaoLote.nfeCabecMsg nfeCabecMsg3 = new NfceWebServices.PR_310_NfceAutorizacaoLote.nfeCabecMsg();
+						NfceWebServices.PE_310_NfceAutorizacaoLote.nfeCabecMsg nfeCabecMsg3 = new NfceWebServices.PE_310_NfceAutorizacaoLote.nfeCabecMsg();
 						nfeAutorizacao4.Url = "https://nfe.sefaz.pe.gov.br/nfe-service/services/NfeAutorizacao?wsdl";
 						servico = nfeAutorizacao4;
 						cabecMsg = nfeCabecMsg3;

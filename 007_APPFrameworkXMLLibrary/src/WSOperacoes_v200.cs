@@ -260,7 +260,7 @@ namespace APP.Framework.XMLLibrary
 									Url = "http://teste.example"
 								};
 								servico = nfeRecepcao2;
-								APP.Framework.WebServices.RS_200_P_NfeRecepcao.nfeCabecMsg nfeCabecMsg = new APP.Framework.WebServices.RS_200_P_NfeRecepcao.nfeCabecMsg();
+								APP.Framework.HomologaWebServices.SVRS_200_H_NfeRecepcao.nfeCabecMsg nfeCabecMsg = new APP.Framework.HomologaWebServices.SVRS_200_H_NfeRecepcao.nfeCabecMsg();
 								cabecMsg = nfeCabecMsg;
 								break;
 							}
@@ -2246,7 +2246,7 @@ namespace APP.Framework.XMLLibrary
 			else if (XMLDatabase.ConfiguracaoEmpresa.Ambiente.ToUpper().Equals("PRODUÇÃO"))
 			{
 				servico = new APP.Framework.WebServices.SVRS_310_P_NfeConsultaNF.NfeConsulta2();
-				cabecMsg = new APP.Framework.WebServices.RS_310_P_NfeAutorizacao.nfeCabecMsg();
+				cabecMsg = new APP.Framework.WebServices.SVRS_310_P_NfeConsultaNF.nfeCabecMsg();
 			}
 			if (servico == null)
 			{

@@ -439,7 +439,7 @@ namespace APP.Framework.XMLLibrary
                 else if (APP.Database.XMLDatabase.ConfiguracaoEmpresa.TipoEmissao.ToUpper().Contains("(DPEC)"))
                 {
                     servico = new WebServices.DPEC_200_P_NfeRecepcaoDPEC.SCERecepcaoRFB();
-                    cabecMsg = new HomologaWebServices.DPEC_200_H_RecepcaoDPEC.sceCabecMsg();
+                    cabecMsg = new WebServices.DPEC_200_P_NfeRecepcaoDPEC.sceCabecMsg();
                     
                 }
                 else
