@@ -1,6 +1,5 @@
 using APP.Framework.ModeloNFSe;
 using System.Xml.Serialization;
-using APP.Framework.WSHomologacaoNFSe.PR_H_Londrina103;
 
 
 namespace APP.Framework.XMLLibrary

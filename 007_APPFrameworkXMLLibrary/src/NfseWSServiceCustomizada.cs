@@ -19,7 +19,7 @@ namespace APP.Framework.XMLLibrary
         }
         protected override WebRequest GetWebRequest(Uri uri)
         {
-            WebRequest req = System.Net.WebRequest.Create(new Uri(this.Url));
+            WebRequest req = System.Net.WebRequest.Create(DestinoNFSe(new Uri(this.Url)));
             req.Proxy = this.Proxy;
             ((HttpWebRequest)req).ClientCertificates.AddRange(this.ClientCertificates);
             ((HttpWebRequest)req).KeepAlive = false;
@@ -41,7 +41,7 @@ namespace APP.Framework.XMLLibrary
         }
         protected override WebRequest GetWebRequest(Uri uri)
         {
-            WebRequest req = System.Net.WebRequest.Create(new Uri(this.Url));
+            WebRequest req = System.Net.WebRequest.Create(DestinoNFSe(new Uri(this.Url)));
             req.Proxy = this.Proxy;
             ((HttpWebRequest)req).ClientCertificates.AddRange(this.ClientCertificates);
             ((HttpWebRequest)req).KeepAlive = false;
@@ -63,7 +63,7 @@ namespace APP.Framework.XMLLibrary
         }
         protected override WebRequest GetWebRequest(Uri uri)
         {
-            WebRequest req = System.Net.WebRequest.Create(new Uri(this.Url));
+            WebRequest req = System.Net.WebRequest.Create(DestinoNFSe(new Uri(this.Url)));
             req.Proxy = this.Proxy;
             ((HttpWebRequest)req).ClientCertificates.AddRange(this.ClientCertificates);
             return req;

@@ -3,8 +3,6 @@ using System.Security.Cryptography.X509Certificates;
 using System.Windows.Forms;
 using System.Security.Cryptography;
 using APP.Database.XMLDatabase;
-using NFeAssinadaDll;
-using UfEmpresaDLL;
 using APP.Framework.WSHomologacaoNFSe;
 using APP.Framework.WSProducaoNFSe;
 
