@@ -5,7 +5,7 @@ using System.Xml;
 using System.Xml.Serialization;
 using APP.Database.XMLDatabase;
 using APP.Framework.ModeloDistribuicao;
-using OperacoesSAT;
+using Utf8StringWriter = APP.Framework.XMLLibrary.OperacoesSAT.Utf8StringWriter;
 using Estados = APP.Framework.ModeloDistribuicao.Estados;
 
 namespace APP.Framework.XMLLibrary
