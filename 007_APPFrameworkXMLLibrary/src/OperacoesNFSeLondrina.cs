@@ -3,6 +3,7 @@ using APP.Framework.ModeloNFSe;
 using APP.Framework.NfceWebServices;
 using APP.Framework.WSHomologacaoNFSe;
 using APP.Framework.WSProducaoNFSe;
+using PR_P_Londrina103 = APP.Framework.WSProducaoNFSe.PR_P_Londrina103;
 using System;
 using System.Collections.Generic;
 using System.Linq;

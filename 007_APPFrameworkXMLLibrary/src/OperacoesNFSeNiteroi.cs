@@ -10,16 +10,12 @@ using System.Xml.Serialization;
 using APP.Database.XMLDatabase;
 using APP.Framework.ArmazenaXML;
 using APP.Framework.HomologaWebServices;
-using APP.Framework.ModeloNFCe;
-using APP.Framework.ModeloNFe;
 using APP.Framework.ModeloNFSe;
 using APP.Framework.NfceWebServices;
-using APP.Framework.Util.Convert;
 using APP.Framework.WebServices;
 using APP.Framework.WSHomologacaoNFSe;
 using APP.Framework.WSHomologacaoNFSe.SP_H_AguasSaoPedro;
 using APP.Framework.WSProducaoNFSe;
-using APP.Framework.XMLLibrary.Distribuicao;
 
 namespace APP.Framework.XMLLibrary
 {
