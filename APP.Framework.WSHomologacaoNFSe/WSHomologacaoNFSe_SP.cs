@@ -507,6 +507,13 @@ namespace APP.Framework.WSHomologacaoNFSe.SP_H_MataoEntrada
         {
             return (string)Chama("nfdEntrada", cpfUsuario, hashSenha, codigoMunicipio, nfd)[0];
         }
+
+        [SoapDocumentMethod("http://tempuri.org/nfdEntradaCancelar", RequestNamespace = "http://tempuri.org/", ResponseNamespace = "http://tempuri.org/", Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+        [return: XmlElement("nfdEntradaCancelarResult")]
+        public string nfdEntradaCancelar(string cpfUsuario, string hashSenha, string nfd)
+        {
+            return (string)Chama("nfdEntradaCancelar", cpfUsuario, hashSenha, nfd)[0];
+        }
     }
 }
 
@@ -588,6 +595,13 @@ namespace APP.Framework.WSHomologacaoNFSe.SP_H_OurinhosEntrada
         public string nfdEntrada(string cpfUsuario, string hashSenha, int codigoMunicipio, string nfd)
         {
             return (string)Chama("nfdEntrada", cpfUsuario, hashSenha, codigoMunicipio, nfd)[0];
+        }
+
+        [SoapDocumentMethod("http://tempuri.org/nfdEntradaCancelar", RequestNamespace = "http://tempuri.org/", ResponseNamespace = "http://tempuri.org/", Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+        [return: XmlElement("nfdEntradaCancelarResult")]
+        public string nfdEntradaCancelar(string cpfUsuario, string hashSenha, string nfd)
+        {
+            return (string)Chama("nfdEntradaCancelar", cpfUsuario, hashSenha, nfd)[0];
         }
     }
 }

@@ -264,6 +264,13 @@ namespace APP.Framework.WSProducaoNFSe.MG_P_Ganhaes
 
         [SoapDocumentMethod("", RequestNamespace = "http://nfse.el.com.br/", ResponseNamespace = "http://nfse.el.com.br/", Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
         [return: XmlElement("return", Form = XmlSchemaForm.Unqualified)]
+        public nfseRpsResposta ConsultarNfseRpsEnvio([XmlElement(Form = XmlSchemaForm.Unqualified)] string identificacaoRps, [XmlElement(Form = XmlSchemaForm.Unqualified)] string identificacaoPrestador)
+        {
+            return (nfseRpsResposta)Chama("ConsultarNfseRpsEnvio", identificacaoRps, identificacaoPrestador)[0];
+        }
+
+        [SoapDocumentMethod("", RequestNamespace = "http://nfse.el.com.br/", ResponseNamespace = "http://nfse.el.com.br/", Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+        [return: XmlElement("return", Form = XmlSchemaForm.Unqualified)]
         public loteRpsResposta ConsultarLoteRpsEnvio([XmlElement(Form = XmlSchemaForm.Unqualified)] string identificacaoPrestador, [XmlElement(Form = XmlSchemaForm.Unqualified)] string numeroProtocolo)
         {
             return (loteRpsResposta)Chama("ConsultarLoteRpsEnvio", identificacaoPrestador, numeroProtocolo)[0];
@@ -402,6 +409,13 @@ namespace APP.Framework.WSProducaoNFSe.MG_P_Paracatu
         public string GerarNfse([XmlElement(Form = XmlSchemaForm.Unqualified)] string nfseCabecMsg, [XmlElement(Form = XmlSchemaForm.Unqualified)] string nfseDadosMsg)
         {
             return (string)Chama("GerarNfse", nfseCabecMsg, nfseDadosMsg)[0];
+        }
+
+        [SoapDocumentMethod("http://nfse.abrasf.org.br/ConsultarNfsePorRps", RequestElementName = "ConsultarNfsePorRpsRequest", RequestNamespace = "http://nfse.abrasf.org.br", ResponseElementName = "ConsultarNfsePorRpsResponse", ResponseNamespace = "http://nfse.abrasf.org.br", Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+        [return: XmlElement("outputXML", Form = XmlSchemaForm.Unqualified)]
+        public string ConsultarNfsePorRps([XmlElement(Form = XmlSchemaForm.Unqualified)] string nfseCabecMsg, [XmlElement(Form = XmlSchemaForm.Unqualified)] string nfseDadosMsg)
+        {
+            return (string)Chama("ConsultarNfsePorRps", nfseCabecMsg, nfseDadosMsg)[0];
         }
 
         [SoapDocumentMethod("http://nfse.abrasf.org.br/CancelarNfse", RequestElementName = "CancelarNfseRequest", RequestNamespace = "http://nfse.abrasf.org.br", ResponseElementName = "CancelarNfseResponse", ResponseNamespace = "http://nfse.abrasf.org.br", Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
