@@ -218,6 +218,16 @@ namespace APP.Framework.XMLLibrary {
             sb.AppendFormat("<GerarNfseEnvio xmlns=\"http://www.abrasf.org.br/nfse.xsd\" xmlns:dsig=\"http://www.w3.org/2000/09/xmldsig#\" xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\" xsi:schemaLocation=\"http://www.abrasf.org.br/nfse.xsd C:\\ValidacaoSchema\nfse.xsd\">{0}</GerarNfseEnvio>", Rps());
             return sb.ToString();
         }
+        public string ConsultarNfseRpsEnvio() {
+            StringBuilder sb = new StringBuilder();
+
+            sb.Append("<ConsultarNfseRpsEnvio xmlns=\"http://www.abrasf.org.br/nfse.xsd\">");
+            sb.AppendFormat("<IdentificacaoRps>{0}</IdentificacaoRps>", IdentificacaoRps());
+            sb.AppendFormat("<Prestador>{0}</Prestador>", IdentificacaoPrestador());
+            sb.Append("</ConsultarNfseRpsEnvio>");
+
+            return sb.ToString();
+        }
         public string CancelarNfseEnvio() {
             StringBuilder sb = new StringBuilder();
 

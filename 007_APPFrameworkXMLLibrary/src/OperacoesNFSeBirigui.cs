@@ -413,5 +413,10 @@ namespace APP.Framework.XMLLibrary
             LogApp.WriteMsg("Enviando XML: " + xml);
         }
         #endregion
+
+        public Boolean ConsultaNFSe_RPS(Object servicoNFe, MDoctoNFSe docto, String finalArqEnvio, String finalArqRetorno)
+        {
+            throw new NotSupportedException();
+        }
     }
 }

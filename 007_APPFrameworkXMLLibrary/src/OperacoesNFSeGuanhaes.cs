@@ -610,5 +610,102 @@ namespace APP.Framework.XMLLibrary
 
         }
 
+        public bool ConsultaNFSe_RPS(Object servicoNFe, MDoctoNFSe docto, string finalArqEnvio, string finalArqRetorno)
+        {
+            MontaXMLEL montaXML = new MontaXMLEL(docto);
+            string numeroRps = montaXML.NumeroRps();
+
+            bool consultado = false;
+
+            Object o = null, o2 = null;
+
+            OperacoesWSNFSeFact operFact = new OperacoesWSNFSeFact();
+            operFact.ConsultaNFSe_RPS(ref o, ref o2);
+
+            Type typeNfe = o.GetType();
+            Type typeServ = servicoNFe.GetType();
+
+            Certificado.RelacionarCertObj(o);
+
+            //#Critério Proxy
+            if (ConfiguracaoEmpresa.UtilizaProxy.Equals("SIM"))
+            {
+                typeNfe.InvokeMember("Proxy",
+                                    BindingFlags.SetProperty,
+                                    null,
+                                    o,
+                                    new object[] { Proxy.DefinirProxy() }
+                                   );
+            }
+
+            int tempoResposta = Convert.ToInt32(ConfiguracaoEmpresa.AguardaConexao) * 1000;
+
+            typeNfe.InvokeMember("Timeout",
+                                BindingFlags.SetProperty,
+                                null,
+                                o,
+                                new object[] { tempoResposta }
+                               );
+
+            for (int i = 1; i <= Convert.ToInt32(ConfiguracaoEmpresa.Tentativas); i++)
+            {
+                try
+                {
+                    // Verifica se há conexão com a internet
+                    if (!(InternetCs.IsConnectedToInternet()))
+                        throw new Exception("FALHA DA CONEXÃO COM A INTERNET" + Environment.NewLine + "Nota: " + docto.Numero);
+
+                    LogApp.WriteMsg("Consultanto situação do RPS: " + numeroRps);
+
+                    Object nfseRpsRetorno = typeNfe.InvokeMember("ConsultarNfseRpsEnvio",
+                                                       BindingFlags.InvokeMethod,
+                                                       null,
+                                                       o,
+                                                       new object[] { numeroRps, ConfiguracaoEmpresa.CodPrefeitura });
+
+                    RetornoXMLEL retu = new RetornoXMLEL();
+                    string retorno = retu.TrataRetornoConsultaNFSe_RPS(nfseRpsRetorno, string.Empty);
+
+                    typeServ.InvokeMember("XMLNFeRetorno",
+                                          BindingFlags.SetProperty,
+                                          null,
+                                          servicoNFe,
+                                          new object[] { retorno });
+
+                    consultado = true;
+                }
+                catch (Exception e)
+                {
+                    consultado = false;
+
+                    if (i == Convert.ToInt32(ConfiguracaoEmpresa.Tentativas))
+                    {
+                        LogApp.WriteMsg("Erro ao enviar solicitação para Web-Service: " + e.Message);
+
+                        typeServ.InvokeMember("XmlPendenciaRetornoNFSe",
+                                                   BindingFlags.InvokeMethod,
+                                                   null,
+                                                   servicoNFe,
+                                                   new object[] { finalArqEnvio + ".XML", finalArqRetorno + ".XML" }
+                                                  );
+
+                        if (e.InnerException == null)
+                            throw new Exception(e.Message);
+                        else
+                            throw new Exception(e.InnerException.Message);
+                    }
+                    else
+                    {
+                        Thread.Sleep(Convert.ToInt32(ConfiguracaoEmpresa.Intervalo) * 1000);
+                    }
+                }
+
+                if (consultado)
+                    break;
+            }
+
+            return consultado;
+        }
+
     }
 }

@@ -267,5 +267,148 @@ namespace APP.Framework.XMLLibrary
 
             LogApp.WriteMsg("Enviando XML: " + xml);
         }
+
+        public bool ConsultaNFSe_RPS(object servicoNFe, MDoctoNFSe docto, string finalArqEnvio, string finalArqRetorno)
+        {
+            throw new NotSupportedException();
+        }
+
+        // O cancelamento (nfdEntradaCancelar) é do WSEntrada, o serviço do envio, como em Birigui.
+        public bool CancelaNFSe(object servicoNFe, MDoctoNFSe docto, string finalArqEnvio, string finalArqRetorno)
+        {
+            MontaXMLSil doc = new MontaXMLSil(docto);
+            XmlEnvio = doc.nfdCancelamento();
+
+            Random rdm = new Random(DateTime.Now.Millisecond);
+
+            string tmpArq = ConfiguracaoEmpresa.PastaEnviadoProcessamento + "\\" +
+                                  "AssinandoNFSe.tmp" + rdm.Next();
+
+            OperacoesArquivo.CriaArquivo(tmpArq, XmlEnvio);
+
+            Assinatura.AssinaXml(tmpArq, false);
+
+            System.IO.StreamReader sr = new System.IO.StreamReader(tmpArq);
+            XmlEnvio = sr.ReadToEnd();
+            sr.Close();
+            sr.Dispose();
+            sr = null;
+
+            OperacoesArquivo.Deleta(tmpArq);
+
+            bool sucesso = false;
+
+            object P_proxy_Cancelamento = null;
+            object p_url_Cancelamento = null;
+
+            OperacoesWSNFSeFact canc = new OperacoesWSNFSeFact();
+            canc.RecepcaoLote(ref P_proxy_Cancelamento, ref p_url_Cancelamento);
+
+            Type typeProxy = P_proxy_Cancelamento.GetType();
+            Type typeservicoNFe = servicoNFe.GetType();
+
+            Certificado.RelacionarCertObj(P_proxy_Cancelamento);
+
+            if (ConfiguracaoEmpresa.UtilizaProxy.Equals("SIM"))
+            {
+                typeProxy.InvokeMember("Proxy", System.Reflection.BindingFlags.SetProperty, null, P_proxy_Cancelamento,
+                              new object[] { Proxy.DefinirProxy() });
+            }
+
+            int tempoEspera = Convert.ToInt32(ConfiguracaoEmpresa.AguardaConexao) * 1000;
+
+            typeProxy.InvokeMember("Timeout", System.Reflection.BindingFlags.SetProperty, null, P_proxy_Cancelamento,
+                                  new object[] { tempoEspera });
+
+            string resposta = string.Empty;
+            string xml = typeservicoNFe.InvokeMember("XMLNFeDados", System.Reflection.BindingFlags.GetProperty,
+                null, servicoNFe, new object[] { }).ToString();
+            GeraXmlPrefeitura(XmlEnvio, xml);
+
+            for (int tentativa = 1; tentativa <= Convert.ToInt32(ConfiguracaoEmpresa.Tentativas); tentativa++)
+            {
+                try
+                {
+                    if (!InternetCs.IsConnectedToInternet())
+                    {
+                        throw new Exception("FALHA DA CONEXÃO COM A INTERNET" + Environment.NewLine + "Nota: " + docto.Numero);
+                    }
+
+                    resposta = (string)typeProxy.InvokeMember("nfdEntradaCancelar", System.Reflection.BindingFlags.InvokeMethod, null,
+                        P_proxy_Cancelamento, new object[] { CpfUsuario, Senha, XmlEnvio });
+
+                    typeservicoNFe.InvokeMember("XMLNFeRetorno", System.Reflection.BindingFlags.SetProperty, null,
+                        servicoNFe, new object[] { resposta });
+                    sucesso = true;
+                }
+                catch (Exception ex)
+                {
+                    sucesso = false;
+
+                    if (tentativa == Convert.ToInt32(ConfiguracaoEmpresa.Tentativas))
+                    {
+                        LogApp.WriteMsg("Erro ao enviar solicitação para Web-Service: " + ex.Message);
+
+                        if (ex.Message.ToUpper().Contains("FALHA DA CONEXÃO COM A INTERNET"))
+                        {
+                            typeservicoNFe.InvokeMember("XmlPendenciaInternetNFSe", System.Reflection.BindingFlags.InvokeMethod,
+                                null, servicoNFe, new object[] { finalArqEnvio + ".XML", finalArqRetorno + ".XML" });
+                        }
+                        else
+                        {
+                            typeservicoNFe.InvokeMember("XmlPendenciaEnvioNFSe", System.Reflection.BindingFlags.InvokeMethod,
+                                null, servicoNFe, new object[] { finalArqEnvio + ".XML", finalArqRetorno + ".XML" });
+                        }
+
+                        if (ex.InnerException == null)
+                        {
+                            throw new Exception(ex.Message);
+                        }
+                        else
+                        {
+                            throw new Exception(ex.InnerException.Message);
+                        }
+                    }
+                    else
+                    {
+                        System.Threading.Thread.Sleep((Convert.ToInt32(ConfiguracaoEmpresa.Intervalo) * 1000));
+                    }
+                }
+                if (sucesso)
+                {
+                    break;
+                }
+            }
+
+            return sucesso;
+        }
+
+        public string LeRetornoCancelamento(object servicoNFe, string retorno)
+        {
+            try
+            {
+                string xmlCancelamento = string.Empty;
+                RetornoXMLSil retXML = new RetornoXMLSil();
+                XmlRetorno = retXML.LeReciboCancelamento(retorno, ref xmlCancelamento);
+
+                Type typeservicoNFe = servicoNFe.GetType();
+                if (!string.IsNullOrEmpty(xmlCancelamento))
+                {
+                    typeservicoNFe.InvokeMember("XMLNFeRetorno", System.Reflection.BindingFlags.SetProperty, null, servicoNFe,
+                        new object[] { xmlCancelamento });
+                }
+                else
+                {
+                    typeservicoNFe.InvokeMember("XMLNFeRetorno", System.Reflection.BindingFlags.SetProperty, null, servicoNFe,
+                        new object[] { XmlRetorno });
+                }
+            }
+            catch (Exception ex)
+            {
+                XmlRetorno = "<Erro>200</Erro><DescErro>" + ex.Message + "</DescErro>";
+            }
+
+            return XmlRetorno;
+        }
     }
 }

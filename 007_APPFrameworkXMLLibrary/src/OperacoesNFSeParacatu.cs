@@ -307,5 +307,88 @@ namespace APP.Framework.XMLLibrary
             OperacoesArquivo.Deleta(nomeArqEnvioPre);
             LogApp.WriteMsg("Enviando XML: " + xml);
         }
+
+        public bool ConsultaNFSe_RPS(object servicoNFe, ModeloNFSe.MDoctoNFSe docto, string finalArqEnvio, string finalArqRetorno)
+        {
+
+            MontaXMLGovernoDigital xml = new MontaXMLGovernoDigital(docto);
+            XmlEnvio = xml.ConsultarNfseRpsEnvio();
+
+            Boolean consultado = false;
+            Object servicoWS = null;
+            Object mensagemWS = null;
+
+            OperacoesWSNFSeFact conexaoWebService = new OperacoesWSNFSeFact();
+            conexaoWebService.ConsultaNFSe_RPS(ref servicoWS, ref mensagemWS);
+
+            if (ConfiguracaoEmpresa.Ambiente == "Produção")
+            {
+                ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12 | SecurityProtocolType.Tls11 | SecurityProtocolType.Tls;
+            }
+
+            Type tipoServicoWS = servicoWS.GetType();
+            Type tipoServicoNF = servicoNFe.GetType();
+
+            //Certificado
+            Certificado.RelacionarCertObj(servicoWS);
+
+            if (ConfiguracaoEmpresa.UtilizaProxy.Equals("SIM"))
+            {
+                tipoServicoWS.InvokeMember("Proxy", BindingFlags.SetProperty, null, servicoWS, new Object[] { Proxy.DefinirProxy() });
+            }
+
+            int aguarda = Convert.ToInt32(ConfiguracaoEmpresa.AguardaConexao) * 1000;
+            tipoServicoWS.InvokeMember("Timeout", BindingFlags.SetProperty, null, servicoWS, new Object[] { aguarda });
+
+            String arqRetorno = String.Empty;
+            for (int tentativas = 1; tentativas <= Convert.ToInt32(ConfiguracaoEmpresa.Tentativas); tentativas++)
+            {
+                try
+                {
+                    if (!InternetCs.IsConnectedToInternet())
+                    {
+                        throw new Exception("FALHA DA CONEXÃO COM A INTERNET" + Environment.NewLine + "Nota: " + docto.Numero);
+                    }
+
+                    LogApp.WriteMsg("Enviando consulta de NFS-e por RPS: " + XmlEnvio);
+                    arqRetorno = (String)tipoServicoWS.InvokeMember("ConsultarNfsePorRps", BindingFlags.InvokeMethod, null, servicoWS, new Object[] { XmlCabec, XmlEnvio });
+                    tipoServicoNF.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new Object[] { arqRetorno });
+                    consultado = true;
+
+                }
+                catch (Exception ex)
+                {
+                    consultado = false;
+
+                    if (tentativas == Convert.ToInt32(ConfiguracaoEmpresa.Tentativas))
+                    {
+                        LogApp.WriteMsg("Erro ao enviar solicitação para Web-Service: " + ex.Message);
+
+                        tipoServicoNF.InvokeMember("XmlPendenciaRetornoNFSe", BindingFlags.InvokeMethod, null, servicoNFe, new Object[] { finalArqEnvio + ".XML", finalArqRetorno + ".XML" });
+
+                        if (ex.InnerException == null)
+                        {
+                            throw new Exception(ex.Message);
+                        }
+                        else
+                        {
+                            throw new Exception(ex.InnerException.Message);
+                        }
+                    }
+
+                    System.Threading.Thread.Sleep(Convert.ToInt32(ConfiguracaoEmpresa.Intervalo) * 1000);
+                }
+                if (consultado == true)
+                {
+                    break;
+                }
+            }
+            return consultado;
+        }
+
+        public bool VerificaRPSJaInformado(string retorno)
+        {
+            return (retorno.ToUpper().Contains("E10") || retorno.ToUpper().Contains("RPS JÁ INFORMADO"));
+        }
     }
 }

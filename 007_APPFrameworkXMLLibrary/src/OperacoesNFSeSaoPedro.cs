@@ -531,5 +531,17 @@ namespace APP.Framework.XMLLibrary
         {
             return retorno.ToUpper().Contains("JÁ CADASTRADO NESTE CONTRIBUINTE!");
         }
+
+        public void GeraXmlPrefeitura(object xml, string nomeArquivoEnvio)
+        {
+            string xmlPrefeitura = xml.ToString();
+
+            string arq = ConfiguracaoEmpresa.PastaEnviadoProcessamento + "\\" + OperacoesArquivo.ExtraiNomeArq(nomeArquivoEnvio, ConfiguracaoEmpresa.EXT_NFCE_ENV + ".XML") + "-NFCE-ENV-TRANSF.XML";
+            OperacoesArquivo.CriaArquivo(arq, xmlPrefeitura);
+            OperacoesArquivo.GravaBackup(arq, "");
+            OperacoesArquivo.Deleta(arq);
+
+            LogApp.WriteMsg("Enviando XML: " + xml);
+        }
     }
 }

@@ -49,6 +49,14 @@ namespace APP.Framework.XMLLibrary {
                 }
                 retorno = TrataErroRetorno(retorno, rsp);
             }
+            foreach (XmlElement rsp in xml.GetElementsByTagName("ConsultarNfseRpsResposta")) {
+                foreach (XmlElement infNfse in rsp.GetElementsByTagName("InfNfse")) {
+                    notaAutorizada += String.Format("<nfse>{0}</nfse><autorizacao>{1}</autorizacao>"
+                                    , infNfse.GetElementsByTagName("Numero")[0].InnerText
+                                    , infNfse.GetElementsByTagName("CodigoVerificacao")[0].InnerText);
+                }
+                retorno = TrataErroRetorno(retorno, rsp);
+            }
             return retorno;
         }
         public string CancelarNfseResposta(string xmlRetorno, ref string cancelamento) {
