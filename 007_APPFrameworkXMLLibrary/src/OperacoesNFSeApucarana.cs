@@ -176,6 +176,73 @@ namespace APP.Framework.XMLLibrary
             }
         }
 
+        //Consulta NFSE por RPS: operação 3 (consulta) com o lote e a sequência do RPS
+        public bool ConsultaNFSe_RPS(object servicoNFe, MDoctoNFSe docto, string finalArqEnvio, string finalArqRetorno)
+        {
+            MontaXMLISSOnline montaXML = new MontaXMLISSOnline(docto);
+            XmlEnvio = montaXML.ConsultarLoteRps();
+
+            sbyte metodo = 3;
+            bool saida = false;
+
+            object oWebService = null;
+            object param = null;
+
+            OperacoesWSNFSeFact opWSFac = new OperacoesWSNFSeFact();
+            opWSFac.ConsultaNFSe_RPS(ref oWebService, ref param);
+
+            Type Tipo_WebService = oWebService.GetType();
+            Type Tipo_ServicoNFe = servicoNFe.GetType();
+
+            if (ConfiguracaoEmpresa.UtilizaProxy.Equals("SIM"))
+            {
+                Tipo_WebService.InvokeMember("Proxy", System.Reflection.BindingFlags.SetProperty, null, oWebService, new Object[] { Proxy.DefinirProxy() });
+            }
+            int milissegundos = Convert.ToInt32(ConfiguracaoEmpresa.AguardaConexao) * 1000;
+            Tipo_WebService.InvokeMember("Timeout", System.Reflection.BindingFlags.SetProperty, null, oWebService, new object[] { milissegundos });
+
+            string retorno = string.Empty;
+
+            for (int i = 1; i <= Convert.ToInt32(ConfiguracaoEmpresa.Tentativas); i++)
+            {
+                try
+                {
+                    if (!InternetCs.IsConnectedToInternet())
+                    {
+                        throw new System.Exception("FALHA DA CONEXÃO COM A INTERNET" + Environment.NewLine + "Nota: " + docto.Numero);
+                    }
+
+                    LogApp.WriteMsg("ENVIANDO O XML(ConsultaNFSe_RPS): " + XmlEnvio);
+                    retorno = (string)Tipo_WebService.InvokeMember("Execute", System.Reflection.BindingFlags.InvokeMethod, null, oWebService, new Object[] { metodo, Usuario, Senha, XmlEnvio });
+                    LogApp.WriteMsg("RECEBENDO O XML(ConsultaNFSe_RPS): " + retorno);
+
+                    Tipo_ServicoNFe.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new object[] { retorno });
+                    saida = true;
+                }
+                catch (Exception ex)
+                {
+                    saida = false;
+                    LogApp.WriteMsg("OCORREU UM ERRO (ConsultaNFSe_RPS): " + ex.Message + " - " + ex.InnerException);
+                    if (i == Convert.ToInt32(ConfiguracaoEmpresa.Tentativas))
+                    {
+                        LogApp.WriteMsg("Erro ao enviar solicitação para Web-Service: " + ex.Message);
+                        if (ex.InnerException == null)
+                        {
+                            throw new System.Exception(ex.Message);
+                        }
+                        throw new System.Exception(ex.InnerException.Message);
+                    }
+                    Thread.Sleep(Convert.ToInt32(ConfiguracaoEmpresa.Intervalo) * 1000);
+                }
+
+                if (saida)
+                {
+                    break;
+                }
+            }
+            return saida;
+        }
+
         //Solicitar Cancelamento
         public bool CancelaNFSe(object servicoNFe, MDoctoNFSe docto, string finalArqEnvio, string finalArqRetorno)
         {

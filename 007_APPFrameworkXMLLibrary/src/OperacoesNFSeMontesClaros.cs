@@ -441,8 +441,4 @@ namespace APP.Framework.XMLLibrary
 
         
     }
-
-    class RecepcionarLoteRps
-    {
-    }
 }
