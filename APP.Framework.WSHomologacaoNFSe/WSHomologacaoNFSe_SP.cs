@@ -703,5 +703,26 @@ namespace APP.Framework.WSHomologacaoNFSe.SP_H_ValentimGentil1
     public class WebservicePrefeitura : ServicoNFSe
     {
         public WebservicePrefeitura() : base("http://www.valentimgentil.sp.gov.br/nfsehomologacao/WebservicePrefeitura.asmx") { }
+
+        [SoapDocumentMethod("http://ws.issweb.fiorilli.com.br/gerarNfse", RequestNamespace = "http://ws.issweb.fiorilli.com.br/", ResponseNamespace = "http://ws.issweb.fiorilli.com.br/", Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+        [return: XmlElement("GerarNfseResposta", Namespace = "http://www.abrasf.org.br/nfse.xsd")]
+        public global::APP.Framework.WSProducaoNFSe.SP_P_Guararapes.GerarNfseResposta gerarNfse([XmlElement("GerarNfseEnvio", Namespace = "http://www.abrasf.org.br/nfse.xsd")] global::APP.Framework.WSProducaoNFSe.SP_P_Guararapes.GerarNfseEnvio GerarNfseEnvio, [XmlElement(Form = XmlSchemaForm.Unqualified)] string username, [XmlElement(Form = XmlSchemaForm.Unqualified)] string password)
+        {
+            return (global::APP.Framework.WSProducaoNFSe.SP_P_Guararapes.GerarNfseResposta)Chama("gerarNfse", GerarNfseEnvio, username, password)[0];
+        }
+
+        [SoapDocumentMethod("http://ws.issweb.fiorilli.com.br/consultarNfsePorRps", RequestNamespace = "http://ws.issweb.fiorilli.com.br/", ResponseNamespace = "http://ws.issweb.fiorilli.com.br/", Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+        [return: XmlElement("ConsultarNfseRpsResposta", Namespace = "http://www.abrasf.org.br/nfse.xsd")]
+        public global::APP.Framework.WSProducaoNFSe.SP_P_Guararapes.ConsultarNfseRpsResposta consultarNfsePorRps([XmlElement("ConsultarNfseRpsEnvio", Namespace = "http://www.abrasf.org.br/nfse.xsd")] global::APP.Framework.WSProducaoNFSe.SP_P_Guararapes.ConsultarNfseRpsEnvio ConsultarNfseRpsEnvio, [XmlElement(Form = XmlSchemaForm.Unqualified)] string username, [XmlElement(Form = XmlSchemaForm.Unqualified)] string password)
+        {
+            return (global::APP.Framework.WSProducaoNFSe.SP_P_Guararapes.ConsultarNfseRpsResposta)Chama("consultarNfsePorRps", ConsultarNfseRpsEnvio, username, password)[0];
+        }
+
+        [SoapDocumentMethod("http://ws.issweb.fiorilli.com.br/cancelarNfse", RequestNamespace = "http://ws.issweb.fiorilli.com.br/", ResponseNamespace = "http://ws.issweb.fiorilli.com.br/", Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+        [return: XmlElement("CancelarNfseResposta", Namespace = "http://www.abrasf.org.br/nfse.xsd")]
+        public global::APP.Framework.WSProducaoNFSe.SP_P_Guararapes.CancelarNfseResposta cancelarNfse([XmlElement("CancelarNfseEnvio", Namespace = "http://www.abrasf.org.br/nfse.xsd")] global::APP.Framework.WSProducaoNFSe.SP_P_Guararapes.CancelarNfseEnvio CancelarNfseEnvio, [XmlElement(Form = XmlSchemaForm.Unqualified)] string username, [XmlElement(Form = XmlSchemaForm.Unqualified)] string password)
+        {
+            return (global::APP.Framework.WSProducaoNFSe.SP_P_Guararapes.CancelarNfseResposta)Chama("cancelarNfse", CancelarNfseEnvio, username, password)[0];
+        }
     }
 }

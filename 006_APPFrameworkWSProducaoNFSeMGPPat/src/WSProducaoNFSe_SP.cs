@@ -506,16 +506,71 @@ namespace APP.Framework.WSProducaoNFSe.SP_P_Bauru
     }
 
     [XmlType(Namespace = "urn:sigiss_ws")]
-    public class tcDescricaoRps { }
+    public class tcDescricaoRps
+    {
+        [XmlElement(Form = XmlSchemaForm.Unqualified)] public string ccm { get; set; }
+        [XmlElement(Form = XmlSchemaForm.Unqualified)] public string cnpj { get; set; }
+        [XmlElement(Form = XmlSchemaForm.Unqualified)] public string senha { get; set; }
+        [XmlElement(Form = XmlSchemaForm.Unqualified)] public int servico { get; set; }
+        [XmlElement(Form = XmlSchemaForm.Unqualified)] public string situacao { get; set; }
+        [XmlElement(Form = XmlSchemaForm.Unqualified)] public string valor { get; set; }
+        [XmlElement(Form = XmlSchemaForm.Unqualified)] public string @base { get; set; }
+        [XmlElement(Form = XmlSchemaForm.Unqualified)] public string descricaoNF { get; set; }
+        [XmlElement(Form = XmlSchemaForm.Unqualified)] public int tomador_tipo { get; set; }
+        [XmlElement(Form = XmlSchemaForm.Unqualified)] public string tomador_cnpj { get; set; }
+        [XmlElement(Form = XmlSchemaForm.Unqualified)] public string tomador_email { get; set; }
+        [XmlElement(Form = XmlSchemaForm.Unqualified)] public string tomador_ie { get; set; }
+        [XmlElement(Form = XmlSchemaForm.Unqualified)] public string tomador_im { get; set; }
+        [XmlElement(Form = XmlSchemaForm.Unqualified)] public string tomador_razao { get; set; }
+        [XmlElement(Form = XmlSchemaForm.Unqualified)] public string tomador_endereco { get; set; }
+        [XmlElement(Form = XmlSchemaForm.Unqualified)] public string tomador_numero { get; set; }
+        [XmlElement(Form = XmlSchemaForm.Unqualified)] public string tomador_complemento { get; set; }
+        [XmlElement(Form = XmlSchemaForm.Unqualified)] public string tomador_bairro { get; set; }
+        [XmlElement(Form = XmlSchemaForm.Unqualified)] public string tomador_CEP { get; set; }
+        [XmlElement(Form = XmlSchemaForm.Unqualified)] public string tomador_cod_cidade { get; set; }
+        [XmlElement(Form = XmlSchemaForm.Unqualified)] public string tomador_fone { get; set; }
+        [XmlElement(Form = XmlSchemaForm.Unqualified)] public string rps_serie { get; set; }
+        [XmlElement(Form = XmlSchemaForm.Unqualified)] public int rps_num { get; set; }
+        [XmlElement(Form = XmlSchemaForm.Unqualified)] public int rps_dia { get; set; }
+        [XmlElement(Form = XmlSchemaForm.Unqualified)] public int rps_mes { get; set; }
+        [XmlElement(Form = XmlSchemaForm.Unqualified)] public int rps_ano { get; set; }
+        [XmlElement(Form = XmlSchemaForm.Unqualified)] public int outro_municipio { get; set; }
+        [XmlElement(Form = XmlSchemaForm.Unqualified)] public int cod_outro_municipio { get; set; }
+        [XmlElement(Form = XmlSchemaForm.Unqualified)] public string retencao_iss { get; set; }
+        [XmlElement(Form = XmlSchemaForm.Unqualified)] public string pis { get; set; }
+        [XmlElement(Form = XmlSchemaForm.Unqualified)] public string cofins { get; set; }
+        [XmlElement(Form = XmlSchemaForm.Unqualified)] public string inss { get; set; }
+        [XmlElement(Form = XmlSchemaForm.Unqualified)] public string irrf { get; set; }
+        [XmlElement(Form = XmlSchemaForm.Unqualified)] public string csll { get; set; }
+        [XmlElement(Form = XmlSchemaForm.Unqualified)] public string aliquota_simples { get; set; }
+    }
 
     [XmlType(Namespace = "urn:sigiss_ws")]
-    public class tcDadosCancelaNota { }
+    public class tcDadosCancelaNota
+    {
+        [XmlElement(Form = XmlSchemaForm.Unqualified)] public int ccm { get; set; }
+        [XmlElement(Form = XmlSchemaForm.Unqualified)] public string cnpj { get; set; }
+        [XmlElement(Form = XmlSchemaForm.Unqualified)] public string senha { get; set; }
+        [XmlElement(Form = XmlSchemaForm.Unqualified)] public int nota { get; set; }
+        [XmlElement(Form = XmlSchemaForm.Unqualified)] public string motivo { get; set; }
+        [XmlElement(Form = XmlSchemaForm.Unqualified)] public string email { get; set; }
+    }
 
     [XmlType(Namespace = "urn:sigiss_ws")]
-    public class tcEstruturaDescricaoErros { }
+    public class tcEstruturaDescricaoErros
+    {
+        [XmlElement(Form = XmlSchemaForm.Unqualified)] public int id { get; set; }
+        [XmlElement(Form = XmlSchemaForm.Unqualified)] public string DescricaoProcesso { get; set; }
+        [XmlElement(Form = XmlSchemaForm.Unqualified)] public string DescricaoErro { get; set; }
+    }
 
     [XmlType(Namespace = "urn:sigiss_ws")]
-    public class tcRetornoNota { }
+    public class tcRetornoNota
+    {
+        [XmlElement(Form = XmlSchemaForm.Unqualified)] public int Resultado { get; set; }
+        [XmlElement(Form = XmlSchemaForm.Unqualified)] public int Nota { get; set; }
+        [XmlElement(Form = XmlSchemaForm.Unqualified)] public string autenticidade { get; set; }
+    }
 }
 
 namespace APP.Framework.WSProducaoNFSe.SP_P_BiriguiEntrada
@@ -1193,19 +1248,187 @@ namespace APP.Framework.WSProducaoNFSe.SP_P_PresidentePrudente
 
     [XmlType(AnonymousType = true, Namespace = "http://www.sistema.com.br/Nfse/arquivos/nfse_3.xsd")]
     [XmlRoot(Namespace = "http://www.sistema.com.br/Nfse/arquivos/nfse_3.xsd", IsNullable = false)]
-    public class EnviarLoteRpsEnvio { }
+    public class EnviarLoteRpsEnvio
+    {
+        public tcLoteRps LoteRps { get; set; }
+    }
 
     [XmlType(AnonymousType = true, Namespace = "http://www.sistema.com.br/Nfse/arquivos/nfse_3.xsd")]
     [XmlRoot(Namespace = "http://www.sistema.com.br/Nfse/arquivos/nfse_3.xsd", IsNullable = false)]
-    public class ConsultarSituacaoLoteRpsEnvio { }
+    public class ConsultarSituacaoLoteRpsEnvio
+    {
+        public tcIdentificacaoPrestador Prestador { get; set; }
+        public string Protocolo { get; set; }
+    }
 
     [XmlType(AnonymousType = true, Namespace = "http://www.sistema.com.br/Nfse/arquivos/nfse_3.xsd")]
     [XmlRoot(Namespace = "http://www.sistema.com.br/Nfse/arquivos/nfse_3.xsd", IsNullable = false)]
-    public class ConsultarNfseRpsEnvio { }
+    public class ConsultarNfseRpsEnvio
+    {
+        public tcIdentificacaoRps IdentificacaoRps { get; set; }
+        public tcIdentificacaoPrestador Prestador { get; set; }
+    }
 
     [XmlType(AnonymousType = true, Namespace = "http://www.sistema.com.br/Nfse/arquivos/nfse_3.xsd")]
     [XmlRoot(Namespace = "http://www.sistema.com.br/Nfse/arquivos/nfse_3.xsd", IsNullable = false)]
-    public class CancelarNfseEnvio { }
+    public class CancelarNfseEnvio
+    {
+        public tcPedidoCancelamento Pedido { get; set; }
+    }
+
+    [XmlType(Namespace = "http://www.sistema.com.br/Nfse/arquivos/nfse_3.xsd")]
+    public class tcLoteRps
+    {
+        [XmlAttribute("id")] public string Id { get; set; }
+        public string NumeroLote { get; set; }
+        public string Cnpj { get; set; }
+        public string InscricaoMunicipal { get; set; }
+        public int QuantidadeRps { get; set; }
+        [XmlArrayItem("Rps", IsNullable = false)] public tcRps[] ListaRps { get; set; }
+    }
+
+    [XmlType(Namespace = "http://www.sistema.com.br/Nfse/arquivos/nfse_3.xsd")]
+    public class tcRps
+    {
+        public tcInfRps InfRps { get; set; }
+    }
+
+    [XmlType(Namespace = "http://www.sistema.com.br/Nfse/arquivos/nfse_3.xsd")]
+    public class tcInfRps
+    {
+        [XmlAttribute("id")] public string Id { get; set; }
+        public tcIdentificacaoRps IdentificacaoRps { get; set; }
+        public DateTime DataEmissao { get; set; }
+        public string NaturezaOperacao { get; set; }
+        public string RegimeEspecialTributacao { get; set; }
+        public string OptanteSimplesNacional { get; set; }
+        public string IncentivadorCultural { get; set; }
+        public string Status { get; set; }
+        public tcDadosServico Servico { get; set; }
+        public tcIdentificacaoPrestador Prestador { get; set; }
+        public tcDadosTomador Tomador { get; set; }
+    }
+
+    [XmlType(Namespace = "http://www.sistema.com.br/Nfse/arquivos/nfse_3.xsd")]
+    public class tcIdentificacaoRps
+    {
+        public string Numero { get; set; }
+        public string Serie { get; set; }
+        public string Tipo { get; set; }
+    }
+
+    [XmlType(Namespace = "http://www.sistema.com.br/Nfse/arquivos/nfse_3.xsd")]
+    public class tcDadosServico
+    {
+        public tcValores Valores { get; set; }
+        public string ItemListaServico { get; set; }
+        public string CodigoCnae { get; set; }
+        public string CodigoTributacaoMunicipio { get; set; }
+        public string Discriminacao { get; set; }
+        public string CodigoMunicipio { get; set; }
+        [XmlElement("ItensServico")] public tcItemServico[] ItensServico { get; set; }
+    }
+
+    [XmlType(Namespace = "http://www.sistema.com.br/Nfse/arquivos/nfse_3.xsd")]
+    public class tcValores
+    {
+        public decimal ValorServicos { get; set; }
+        public decimal ValorDeducoes { get; set; }
+        public decimal ValorPis { get; set; }
+        public decimal ValorCofins { get; set; }
+        public decimal ValorInss { get; set; }
+        public decimal ValorIr { get; set; }
+        public decimal ValorCsll { get; set; }
+        public string IssRetido { get; set; }
+        public decimal ValorIss { get; set; }
+        public decimal ValorIssRetido { get; set; }
+        public decimal OutrasRetencoes { get; set; }
+        public decimal BaseCalculo { get; set; }
+        public decimal Aliquota { get; set; }
+        public decimal ValorLiquidoNfse { get; set; }
+        public decimal DescontoIncondicionado { get; set; }
+        public decimal DescontoCondicionado { get; set; }
+    }
+
+    [XmlType(Namespace = "http://www.sistema.com.br/Nfse/arquivos/nfse_3.xsd")]
+    public class tcItemServico
+    {
+        public string Descricao { get; set; }
+        public decimal Quantidade { get; set; }
+        public decimal ValorUnitario { get; set; }
+    }
+
+    [XmlType(Namespace = "http://www.sistema.com.br/Nfse/arquivos/nfse_3.xsd")]
+    public class tcIdentificacaoPrestador
+    {
+        public string Cnpj { get; set; }
+        public string InscricaoMunicipal { get; set; }
+    }
+
+    [XmlType(Namespace = "http://www.sistema.com.br/Nfse/arquivos/nfse_3.xsd")]
+    public class tcDadosTomador
+    {
+        public tcIdentificacaoTomador IdentificacaoTomador { get; set; }
+        public string RazaoSocial { get; set; }
+        public tcEndereco Endereco { get; set; }
+        public tcContato Contato { get; set; }
+    }
+
+    [XmlType(Namespace = "http://www.sistema.com.br/Nfse/arquivos/nfse_3.xsd")]
+    public class tcIdentificacaoTomador
+    {
+        public tcCpfCnpj CpfCnpj { get; set; }
+        public string InscricaoMunicipal { get; set; }
+    }
+
+    [XmlType(Namespace = "http://www.sistema.com.br/Nfse/arquivos/nfse_3.xsd")]
+    public class tcCpfCnpj
+    {
+        public string Cpf { get; set; }
+        public string Cnpj { get; set; }
+    }
+
+    [XmlType(Namespace = "http://www.sistema.com.br/Nfse/arquivos/nfse_3.xsd")]
+    public class tcEndereco
+    {
+        public string Endereco { get; set; }
+        public string Numero { get; set; }
+        public string Complemento { get; set; }
+        public string Bairro { get; set; }
+        public string CodigoMunicipio { get; set; }
+        public string Uf { get; set; }
+        public string Cep { get; set; }
+    }
+
+    [XmlType(Namespace = "http://www.sistema.com.br/Nfse/arquivos/nfse_3.xsd")]
+    public class tcContato
+    {
+        public string Telefone { get; set; }
+        public string Email { get; set; }
+    }
+
+    [XmlType(Namespace = "http://www.sistema.com.br/Nfse/arquivos/nfse_3.xsd")]
+    public class tcPedidoCancelamento
+    {
+        public tcInfPedidoCancelamento InfPedidoCancelamento { get; set; }
+    }
+
+    [XmlType(Namespace = "http://www.sistema.com.br/Nfse/arquivos/nfse_3.xsd")]
+    public class tcInfPedidoCancelamento
+    {
+        [XmlAttribute("id")] public string Id { get; set; }
+        public tcIdentificacaoNfse IdentificacaoNfse { get; set; }
+        public string CodigoCancelamento { get; set; }
+    }
+
+    [XmlType(Namespace = "http://www.sistema.com.br/Nfse/arquivos/nfse_3.xsd")]
+    public class tcIdentificacaoNfse
+    {
+        public string Numero { get; set; }
+        public string Cnpj { get; set; }
+        public string InscricaoMunicipal { get; set; }
+        public string CodigoMunicipio { get; set; }
+    }
 
     [XmlType(Namespace = "http://www.sistema.com.br/Sistema.Ws.Nfse.Cn")]
     public class ddDuasStrings
@@ -1245,8 +1468,20 @@ namespace APP.Framework.WSProducaoNFSe.SP_P_PresidentePrudente
     [XmlRoot(Namespace = "http://www.sistema.com.br/Nfse/arquivos/nfse_3.xsd", IsNullable = false)]
     public class CancelarNfseResposta
     {
-        public string Cancelamento { get; set; }
+        public tcCancelamentoNfse Cancelamento { get; set; }
         [XmlArrayItem("MensagemRetorno", IsNullable = false)] public tcMensagemRetorno[] ListaMensagemRetorno { get; set; }
+    }
+
+    [XmlType(Namespace = "http://www.sistema.com.br/Nfse/arquivos/nfse_3.xsd")]
+    public class tcCancelamentoNfse
+    {
+        public tcConfirmacaoCancelamento Confirmacao { get; set; }
+    }
+
+    [XmlType(Namespace = "http://www.sistema.com.br/Nfse/arquivos/nfse_3.xsd")]
+    public class tcConfirmacaoCancelamento
+    {
+        public string DataHoraCancelamento { get; set; }
     }
 
     [XmlType(Namespace = "http://www.sistema.com.br/Nfse/arquivos/nfse_3.xsd")]
@@ -1396,5 +1631,26 @@ namespace APP.Framework.WSProducaoNFSe.SP_P_ValentimGentil
     public class WebservicePrefeitura : ServicoNFSe
     {
         public WebservicePrefeitura() : base("http://www.valentimgentil.sp.gov.br/nfse/WebservicePrefeitura.asmx") { }
+
+        [SoapDocumentMethod("http://ws.issweb.fiorilli.com.br/gerarNfse", RequestNamespace = "http://ws.issweb.fiorilli.com.br/", ResponseNamespace = "http://ws.issweb.fiorilli.com.br/", Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+        [return: XmlElement("GerarNfseResposta", Namespace = "http://www.abrasf.org.br/nfse.xsd")]
+        public global::APP.Framework.WSProducaoNFSe.SP_P_Guararapes.GerarNfseResposta gerarNfse([XmlElement("GerarNfseEnvio", Namespace = "http://www.abrasf.org.br/nfse.xsd")] global::APP.Framework.WSProducaoNFSe.SP_P_Guararapes.GerarNfseEnvio GerarNfseEnvio, [XmlElement(Form = XmlSchemaForm.Unqualified)] string username, [XmlElement(Form = XmlSchemaForm.Unqualified)] string password)
+        {
+            return (global::APP.Framework.WSProducaoNFSe.SP_P_Guararapes.GerarNfseResposta)Chama("gerarNfse", GerarNfseEnvio, username, password)[0];
+        }
+
+        [SoapDocumentMethod("http://ws.issweb.fiorilli.com.br/consultarNfsePorRps", RequestNamespace = "http://ws.issweb.fiorilli.com.br/", ResponseNamespace = "http://ws.issweb.fiorilli.com.br/", Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+        [return: XmlElement("ConsultarNfseRpsResposta", Namespace = "http://www.abrasf.org.br/nfse.xsd")]
+        public global::APP.Framework.WSProducaoNFSe.SP_P_Guararapes.ConsultarNfseRpsResposta consultarNfsePorRps([XmlElement("ConsultarNfseRpsEnvio", Namespace = "http://www.abrasf.org.br/nfse.xsd")] global::APP.Framework.WSProducaoNFSe.SP_P_Guararapes.ConsultarNfseRpsEnvio ConsultarNfseRpsEnvio, [XmlElement(Form = XmlSchemaForm.Unqualified)] string username, [XmlElement(Form = XmlSchemaForm.Unqualified)] string password)
+        {
+            return (global::APP.Framework.WSProducaoNFSe.SP_P_Guararapes.ConsultarNfseRpsResposta)Chama("consultarNfsePorRps", ConsultarNfseRpsEnvio, username, password)[0];
+        }
+
+        [SoapDocumentMethod("http://ws.issweb.fiorilli.com.br/cancelarNfse", RequestNamespace = "http://ws.issweb.fiorilli.com.br/", ResponseNamespace = "http://ws.issweb.fiorilli.com.br/", Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+        [return: XmlElement("CancelarNfseResposta", Namespace = "http://www.abrasf.org.br/nfse.xsd")]
+        public global::APP.Framework.WSProducaoNFSe.SP_P_Guararapes.CancelarNfseResposta cancelarNfse([XmlElement("CancelarNfseEnvio", Namespace = "http://www.abrasf.org.br/nfse.xsd")] global::APP.Framework.WSProducaoNFSe.SP_P_Guararapes.CancelarNfseEnvio CancelarNfseEnvio, [XmlElement(Form = XmlSchemaForm.Unqualified)] string username, [XmlElement(Form = XmlSchemaForm.Unqualified)] string password)
+        {
+            return (global::APP.Framework.WSProducaoNFSe.SP_P_Guararapes.CancelarNfseResposta)Chama("cancelarNfse", CancelarNfseEnvio, username, password)[0];
+        }
     }
 }

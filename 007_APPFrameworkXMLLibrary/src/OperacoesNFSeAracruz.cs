@@ -11,10 +11,8 @@ using System.IO;
 
 using APP.Framework.WSProducaoNFSe;
 using APP.Framework.WSHomologacaoNFSe;
-using APP.Framework.WSProducaoNFSe.NSIssOnLine;
 using System.Web.Services.Description;
 using System.CodeDom;
-using APP.Framework.XMLLibrary.Metodos;
 using System.CodeDom.Compiler;
 using System.Reflection;
 
@@ -129,6 +127,11 @@ namespace APP.Framework.XMLLibrary
             OperacoesArquivo.Deleta(arqNFeAssinado);
 
             return retorno;
+        }
+
+        public bool ConsultaNFSe_RPS(object servicoNFe, MDoctoNFSe docto, string finalArqEnvio, string finalArqRetorno)
+        {
+            throw new NotSupportedException();
         }
 
         public void ConsultaLote(object servicoNFe, string arqRetorno, MDoctoNFSe docto, string finalArqEnvio, string finalArqRetorno)

@@ -97,6 +97,11 @@ namespace APP.Framework.XMLLibrary
             return Return;
         }
 
+        public bool ConsultaNFSe_RPS(object servicoNFe, MDoctoNFSe docto, string finalArqEnvio, string finalArqRetorno)
+        {
+            throw new NotSupportedException();
+        }
+
         public void ConsultaLote(object servicoNFe, string arqRetorno, MDoctoNFSe docto, string finalArqEnvio, string finalArqRetorno)
         {
             var objFile = new System.IO.StreamReader(arqRetorno);

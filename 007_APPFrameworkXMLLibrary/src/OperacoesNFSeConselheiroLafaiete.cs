@@ -249,6 +249,89 @@ namespace APP.Framework.XMLLibrary
         }
 
         /// <summary>
+        /// Consulta a NFS-e pelo número do RPS (consultarRPS do web service).
+        /// </summary>
+        public bool ConsultaNFSe_RPS(object servicoNFe, MDoctoNFSe docto, string finalArqEnvio, string finalArqRetorno)
+        {
+            bool consultado = false;
+            string numero = docto.Numero.ToString();
+            string cidade = docto.Prestador.CodMun.ToString();
+
+            object oServiceClient = null;
+            object oServiceNS = null;
+
+            OperacoesWSNFSeFact FactWS = new OperacoesWSNFSeFact();
+            FactWS.ConsultaNFSe_RPS(ref oServiceClient, ref oServiceNS);
+
+            Type tipoServiceClient = oServiceClient.GetType();
+            Type tipoService = servicoNFe.GetType();
+
+            if (ConfiguracaoEmpresa.UtilizaProxy.Equals("SIM"))
+                tipoServiceClient.InvokeMember("Proxy", System.Reflection.BindingFlags.SetProperty, null, oServiceClient, new object[] { Proxy.DefinirProxy() });
+
+            int aguardaConexao = (Convert.ToInt32(ConfiguracaoEmpresa.AguardaConexao) * 1000);
+            tipoServiceClient.InvokeMember("Timeout", System.Reflection.BindingFlags.SetProperty, null, oServiceClient, new object[] { aguardaConexao });
+
+            for (int i = 1; i <= Convert.ToInt32(ConfiguracaoEmpresa.Tentativas); i++)
+            {
+                try
+                {
+                    if (!InternetCs.IsConnectedToInternet())
+                        throw new Exception("FALHA DA CONEXÃO COM A INTERNET" + Environment.NewLine + "Nota: " + docto.Numero);
+
+                    string _xmlRetornoWebService = (string)tipoServiceClient.InvokeMember("tm_lote_rps_serviceconsultarRPS", System.Reflection.BindingFlags.InvokeMethod, null, oServiceClient, new object[] { numero, cidade, cnpjPrestador, HashValidador });
+
+                    tipoService.InvokeMember("XMLNFeRetorno", System.Reflection.BindingFlags.SetProperty, null, servicoNFe, new object[] { _xmlRetornoWebService });
+                    consultado = true;
+                }
+                catch (Exception ex)
+                {
+                    consultado = false;
+                    if (i == Convert.ToInt32(ConfiguracaoEmpresa.Tentativas))
+                    {
+                        LogApp.WriteMsg("Erro ao enviar solicitação para Web-Service: " + ex.Message);
+                        if (ex.Message.ToUpper().Contains("FALHA DA CONEXÃO COM A INTERNET"))
+                            tipoService.InvokeMember("XmlPendenciaInternetNFSe", System.Reflection.BindingFlags.InvokeMethod, null, servicoNFe,
+                                                    new object[] { finalArqEnvio + ".XML", finalArqRetorno + ".XML" });
+                        else
+                            tipoService.InvokeMember("XmlPendenciaRetornoNFSe", System.Reflection.BindingFlags.InvokeMethod, null, servicoNFe,
+                                                    new object[] { finalArqEnvio + ".XML", finalArqRetorno + ".XML" });
+
+                        if (ex.InnerException == null)
+                            throw new Exception(ex.Message);
+                        else
+                            throw new Exception(ex.InnerException.Message);
+                    }
+                    else
+                        System.Threading.Thread.Sleep((Convert.ToInt32(ConfiguracaoEmpresa.Intervalo) * 1000));
+                }
+
+                if (consultado)
+                    break;
+            }
+
+            return consultado;
+        }
+
+        /// <summary>
+        /// O web service de lote RPS da prefeitura não tem cancelamento.
+        /// </summary>
+        public bool CancelaNFSe(object servicoNFe, MDoctoNFSe docto, string finalArqEnvio, string finalArqRetorno)
+        {
+            throw new NotSupportedException();
+        }
+
+        public string LeRetornoCancelamento(object servicoNFe, string retorno)
+        {
+            throw new NotSupportedException();
+        }
+
+        public bool VerificaRPSJaInformado(string retorno)
+        {
+            return retorno.ToUpper().Contains("E10") || retorno.ToUpper().Contains("RPS JÁ INFORMADO");
+        }
+
+        /// <summary>
         /// Método responsável por preencher a pasta Log/Envio
         /// com os arquivos XML que foi enviados para Prefeitura.
         /// <param name="xml">XML, um documento XML</param>

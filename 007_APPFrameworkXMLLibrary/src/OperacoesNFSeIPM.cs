@@ -131,6 +131,11 @@ namespace APP.Framework.XMLLibrary
             return Retorno;
         }
 
+        public bool ConsultaNFSe_RPS(object servicoNFe, MDoctoNFSe docto, string finalArqEnvio, string finalArqRetorno)
+        {
+            throw new NotSupportedException();
+        }
+
         public void ConsultaLote(Object servicoNFe, String arqRetorno, MDoctoNFSe docto, String finalArqEnvio, String finalArqRetorno)
         {
             StreamReader sr;

@@ -133,6 +133,11 @@ namespace APP.Framework.XMLLibrary
             return emitido;
         }
 
+        public bool ConsultaNFSe_RPS(Object servicoNFe, MDoctoNFSe docto, string finalArqEnvio, string finalArqRetorno)
+        {
+            throw new NotSupportedException();
+        }
+
         public void ConsultaLote(Object servicoNFe, string arqRetorno, MDoctoNFSe docto, string finalArqEnvio, string finalArqRetorno)
         {
             StreamReader sr = new StreamReader(arqRetorno);

@@ -1,4 +1,3 @@
-using APP.Framework.ModeloNFCe;
 using APP.Framework.ModeloNFSe;
 using APP.Framework.NfceWebServices;
 using APP.Framework.WebServices;

@@ -305,6 +305,15 @@ namespace APP.Framework.XMLLibrary
             return enviado;
         }
 
+        /// <summary>
+        /// O Varitus gera a NFS-e na hora; a nota do RPS enviado é lida pela consulta de NFS-e por RPS
+        /// (serviceConsultRps), que deixa a resposta em XMLNFeRetorno para LeReciboConsultaLote.
+        /// </summary>
+        public void ConsultaLote(object servicoNFe, string arqRetorno, MDoctoNFSe docto, string finalArqEnvio, string finalArqRetorno)
+        {
+            ConsultaNFSe_RPS(servicoNFe, docto, finalArqEnvio, finalArqRetorno);
+        }
+
         public string LeReciboEnvio(string retorno)
         {
             if (retorno.Contains("PROCESSADA") ||
