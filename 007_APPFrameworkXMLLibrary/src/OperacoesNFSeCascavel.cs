@@ -346,7 +346,7 @@ namespace APP.Framework.XMLLibrary
 
             OperacoesArquivo.CriaArquivo(arquivo, XmlEnvio);
             if (ConfiguracaoEmpresa.Cidade == "CUIABA")
-                APP.Framework.XMLLibrary.Certificados.AssinaXML.prefixo = "tc:";
+                APP.Framework.XMLLibrary.AssinaXML.prefixo = "tc:";
 
             Assinatura.AssinaXml(arquivo, false);
 
@@ -359,7 +359,7 @@ namespace APP.Framework.XMLLibrary
             // Deleta arquivo temporário
             OperacoesArquivo.Deleta(arquivo);
 
-            APP.Framework.XMLLibrary.Certificados.AssinaXML.prefixo = "";
+            APP.Framework.XMLLibrary.AssinaXML.prefixo = "";
 
             bool retorno = false;
             object obj = null;
