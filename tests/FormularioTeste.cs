@@ -44,10 +44,27 @@ namespace APP.BraneTo.MonitorNFe.Tests
             return mensagens;
         }
 
+        /// <summary>
+        /// Mostra a janela principal, que carrega a empresa e inicia as threads do monitor. Como no programa elas
+        /// terminam com a janela, aqui terminam quando a janela é descartada.
+        /// </summary>
+        public static void Mostra(mdipPrincipal principal)
+        {
+            principal.Disposed += (s, e) =>
+            {
+                foreach (Thread thread in Campo<List<Thread>>(principal, "monitor"))
+                {
+                    thread.Abort();
+                    thread.Join();
+                }
+            };
+            principal.Show();
+        }
+
         /// <summary>Mostra a janela principal e abre um formulário pelo menu Utilidades.</summary>
         public static T AbrePeloMenu<T>(mdipPrincipal principal, string item) where T : Form
         {
-            principal.Show();
+            Mostra(principal);
             ToolStripMenuItem utilidades = (ToolStripMenuItem)principal.MainMenuStrip.Items[0];
             utilidades.DropDownItems.Cast<ToolStripItem>().Single(i => i.Text == item).PerformClick();
             return principal.MdiChildren.OfType<T>().Single();

@@ -1,6 +1,9 @@
 using System;
+using System.Collections.Generic;
+using System.Threading;
 using System.Windows.Forms;
 using APP.Database.XMLDatabase;
+using APP.Framework.XMLLibrary;
 using APP.BraneTo.MonitorNFe.Forms.Base;
 using APP.BraneTo.MonitorNFe.Forms.Utilidades.ConsultaSituacao;
 using APP.BraneTo.MonitorNFe.Forms.Utilidades.SAT;
@@ -9,7 +12,8 @@ using APP.BraneTo.MonitorNFe.Properties;
 namespace APP.BraneTo.MonitorNFe
 {
     /// <summary>
-    /// Janela principal (MDI): carrega a empresa e a sua configuração e abre os formulários de utilidades.
+    /// Janela principal (MDI): carrega a empresa e a sua configuração, inicia o monitor das pastas
+    /// e abre os formulários de utilidades.
     /// </summary>
     public class mdipPrincipal : Form
     {
@@ -19,6 +23,7 @@ namespace APP.BraneTo.MonitorNFe
         private ToolStripMenuItem mniConsultaSituacao;
         private StatusStrip stsPrincipal;
         private ToolStripStatusLabel tslEmpresa;
+        private readonly List<Thread> monitor = new List<Thread>();
 
         public string EmpresaLogada { get; private set; }
 
@@ -47,7 +52,13 @@ namespace APP.BraneTo.MonitorNFe
             try
             {
                 new Empresa().CarregaDados();
-                new ConfiguracaoEmpresa().CarregaDados();
+                ConfiguracaoEmpresa configuracao = new ConfiguracaoEmpresa();
+                configuracao.CarregaDados();
+                configuracao.CarregaDadosIdLote();
+                configuracao.CarregaDadosDataSincManif();
+                configuracao.CarregaDadosNSUManif();
+                configuracao.CarregaDadosFuso();
+                this.IniciaMonitor();
             }
             catch (Exception ex)
             {
@@ -57,6 +68,30 @@ namespace APP.BraneTo.MonitorNFe
             this.EmpresaLogada = Empresa.CodEmpresa;
             this.Text = "Monitor NF-e " + Resources.Versao + " - " + Empresa.RazaoSocial;
             this.tslEmpresa.Text = "Empresa logada: " + Empresa.RazaoSocial + " - CNPJ " + Empresa.Cnpj;
+        }
+
+        /// <summary>
+        /// Uma thread em segundo plano por operação do monitor: a limpeza, o manifesto e, para as demais,
+        /// o laço de Servicos sobre a pasta da operação. Fecham com o programa.
+        /// </summary>
+        private void IniciaMonitor()
+        {
+            foreach (OperacoesBraneToEnum operacao in Enum.GetValues(typeof(OperacoesBraneToEnum)))
+            {
+                ParameterizedThreadStart metodo;
+                if (operacao == OperacoesBraneToEnum.Certificado)
+                    continue;
+                else if (operacao == OperacoesBraneToEnum.LimpezaXML)
+                    metodo = new Limpeza().LimpaXML;
+                else if (operacao == OperacoesBraneToEnum.ConsultaNFEDest)
+                    metodo = new Manifesto().geraXML;
+                else
+                    metodo = new Servicos().BuscaXML;
+
+                Thread thread = new Thread(metodo) { IsBackground = true, Name = operacao.ToString() };
+                this.monitor.Add(thread);
+                thread.Start(operacao);
+            }
         }
 
         private void mniSeparaSAT_Click(object sender, EventArgs e)

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows.Forms;
 using APP.Database.XMLDatabase;
@@ -247,8 +248,11 @@ namespace APP.Framework.XMLLibrary
                 string aux = "";
                 try
                 {
-                    foreach (string str in Directory.GetFiles(pasta, mascara))
-                        arquivos.Add(str);
+                    //A máscara vale sem distinguir maiúsculas, como no Windows (o Mono as distingue)
+                    Regex regra = new Regex("^" + Regex.Escape(mascara).Replace(@"\*", ".*").Replace(@"\?", ".") + "$", RegexOptions.IgnoreCase);
+                    foreach (string str in Directory.GetFiles(pasta))
+                        if (regra.IsMatch(Path.GetFileName(str)))
+                            arquivos.Add(str);
                 }
                 catch (IOException m)
                 {
