@@ -39,6 +39,12 @@ namespace SefazSubstituto
         /// <summary>Os corpos SOAP recebidos, na ordem.</summary>
         public List<string> Recebidos { get; private set; }
 
+        /// <summary>
+        /// Os substitutos dos outros serviços, que atendem neste mesmo endereço (todo proxy chama o endereço da
+        /// configuração): cada um recebe o pedido e o seu corpo e devolve a resposta, ou null se o pedido não é dele.
+        /// </summary>
+        public readonly List<Func<HttpListenerRequest, string, string>> Outros = new List<Func<HttpListenerRequest, string, string>>();
+
         public Sefaz(string endereco)
         {
             this.Recebidos = new List<string>();
@@ -83,6 +89,14 @@ namespace SefazSubstituto
             if (contexto.Request.HttpMethod == "POST")
             {
                 string corpo = new StreamReader(contexto.Request.InputStream, Encoding.UTF8).ReadToEnd();
+                string outra;
+                lock (this.trava)
+                    outra = this.Outros.Select(outro => outro(contexto.Request, corpo)).FirstOrDefault(r => r != null);
+                if (outra != null)
+                {
+                    Escreve(contexto, outra, (contexto.Request.ContentType ?? "text/xml").Split(';')[0] + "; charset=utf-8");
+                    return;
+                }
                 string acao = Acao(contexto.Request);
                 XDocument envelope = XDocument.Parse(corpo);
                 XNamespace soap = envelope.Root.Name.Namespace;
@@ -101,6 +115,11 @@ namespace SefazSubstituto
                         new XElement(soap + "Body", new XElement(wsdl + (acao.Substring(barra + 1) + "Result"), retorno)))).ToString();
                 tipo = (soap == "http://www.w3.org/2003/05/soap-envelope" ? "application/soap+xml" : "text/xml") + "; charset=utf-8";
             }
+            Escreve(contexto, resposta, tipo);
+        }
+
+        private static void Escreve(HttpListenerContext contexto, string resposta, string tipo)
+        {
             byte[] bytes = Encoding.UTF8.GetBytes(resposta);
             contexto.Response.ContentType = tipo;
             contexto.Response.OutputStream.Write(bytes, 0, bytes.Length);
