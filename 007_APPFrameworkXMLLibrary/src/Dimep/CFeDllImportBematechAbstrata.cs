@@ -7,6 +7,7 @@ namespace APP.Framework.XMLLibrary.Dimep
     public abstract class CFeDllImportBematechAbstrata : CFeDllImportAbstrata
     {
         private const string _satDllBematech = "\\Bematech\\BemaSAT.dll";
+        // As cadeias vão como LPStr (char*, o que as funções nativas leem); o Mono não converte AnsiBStr.
 
         [DllImport(_satDllBematech, CharSet = CharSet.Ansi, CallingConvention = CallingConvention.Cdecl)]
         protected extern static IntPtr ConsultarSAT(int numeroSessao);
@@ -14,32 +15,32 @@ namespace APP.Framework.XMLLibrary.Dimep
         [DllImport(_satDllBematech, CharSet = CharSet.Ansi, CallingConvention = CallingConvention.Cdecl)]
         protected extern static IntPtr ConsultarStatusOperacional(
             int numeroSessao,
-            [MarshalAs(UnmanagedType.AnsiBStr)] string codigoDeAtivacao
+            [MarshalAs(UnmanagedType.LPStr)] string codigoDeAtivacao
         );
 
         [DllImport(_satDllBematech, CharSet = CharSet.Ansi, CallingConvention = CallingConvention.Cdecl)]
-        protected extern static IntPtr AtivarSAT(int numeroSessao, int subComando, [MarshalAs(UnmanagedType.AnsiBStr)] string codigoDeAtivacao, [MarshalAs(UnmanagedType.AnsiBStr)] string CNPJ, int cUF);
+        protected extern static IntPtr AtivarSAT(int numeroSessao, int subComando, [MarshalAs(UnmanagedType.LPStr)] string codigoDeAtivacao, [MarshalAs(UnmanagedType.LPStr)] string CNPJ, int cUF);
 
         [DllImport(_satDllBematech, CharSet = CharSet.Ansi, CallingConvention = CallingConvention.Cdecl)]
-        protected extern static IntPtr TesteFimAFim(int numeroSessao, [MarshalAs(UnmanagedType.AnsiBStr)] string codigoDeAtivacao, [MarshalAs(UnmanagedType.AnsiBStr)] string dadosVenda);
+        protected extern static IntPtr TesteFimAFim(int numeroSessao, [MarshalAs(UnmanagedType.LPStr)] string codigoDeAtivacao, [MarshalAs(UnmanagedType.LPStr)] string dadosVenda);
 
         [DllImport(_satDllBematech, CharSet = CharSet.Ansi, CallingConvention = CallingConvention.Cdecl)]
-        protected extern static IntPtr EnviarDadosVenda(int numeroSessao, [MarshalAs(UnmanagedType.AnsiBStr)] string codigoDeAtivacao, [MarshalAs(UnmanagedType.AnsiBStr)] string dadosVenda);
+        protected extern static IntPtr EnviarDadosVenda(int numeroSessao, [MarshalAs(UnmanagedType.LPStr)] string codigoDeAtivacao, [MarshalAs(UnmanagedType.LPStr)] string dadosVenda);
 
         [DllImport(_satDllBematech, CharSet = CharSet.Ansi, CallingConvention = CallingConvention.Cdecl)]
-        protected extern static IntPtr CancelarUltimaVenda(int numeroSessao, [MarshalAs(UnmanagedType.AnsiBStr)] string codigoDeAtivacao, [MarshalAs(UnmanagedType.AnsiBStr)] string chave, [MarshalAs(UnmanagedType.AnsiBStr)] string dadosCancelamento);
+        protected extern static IntPtr CancelarUltimaVenda(int numeroSessao, [MarshalAs(UnmanagedType.LPStr)] string codigoDeAtivacao, [MarshalAs(UnmanagedType.LPStr)] string chave, [MarshalAs(UnmanagedType.LPStr)] string dadosCancelamento);
 
         [DllImport(_satDllBematech, CharSet = CharSet.Ansi, CallingConvention = CallingConvention.Cdecl)]
-        protected extern static IntPtr AssociarAssinatura(int numeroSessao, [MarshalAs(UnmanagedType.AnsiBStr)] string codigoDeAtivacao, [MarshalAs(UnmanagedType.AnsiBStr)] string CNPJ, [MarshalAs(UnmanagedType.AnsiBStr)] string assinaturaCNPJ);
+        protected extern static IntPtr AssociarAssinatura(int numeroSessao, [MarshalAs(UnmanagedType.LPStr)] string codigoDeAtivacao, [MarshalAs(UnmanagedType.LPStr)] string CNPJ, [MarshalAs(UnmanagedType.LPStr)] string assinaturaCNPJ);
 
         [DllImport(_satDllBematech, CharSet = CharSet.Ansi, CallingConvention = CallingConvention.Cdecl)]
-        protected extern static IntPtr ConfigurarInterfaceDeRede(int numeroSessao, [MarshalAs(UnmanagedType.AnsiBStr)] string codigoDeAtivacao, [MarshalAs(UnmanagedType.AnsiBStr)] string dadosConfiguracao);
+        protected extern static IntPtr ConfigurarInterfaceDeRede(int numeroSessao, [MarshalAs(UnmanagedType.LPStr)] string codigoDeAtivacao, [MarshalAs(UnmanagedType.LPStr)] string dadosConfiguracao);
 
         [DllImport(_satDllBematech, CharSet = CharSet.Ansi, CallingConvention = CallingConvention.Cdecl)]
-        protected extern static IntPtr ComunicarCertificadoICPBRASIL(int numeroSessao, [MarshalAs(UnmanagedType.AnsiBStr)] string codigoDeAtivacao, [MarshalAs(UnmanagedType.AnsiBStr)] string certificado);
+        protected extern static IntPtr ComunicarCertificadoICPBRASIL(int numeroSessao, [MarshalAs(UnmanagedType.LPStr)] string codigoDeAtivacao, [MarshalAs(UnmanagedType.LPStr)] string certificado);
 
         [DllImport(_satDllBematech, CharSet = CharSet.Ansi, CallingConvention = CallingConvention.Cdecl)]
-        protected extern static IntPtr TrocarCodigoDeAtivacao(int numeroSessao, [MarshalAs(UnmanagedType.AnsiBStr)] string codigoDeAtivacao, int opcao, [MarshalAs(UnmanagedType.AnsiBStr)] string novoCodigo, [MarshalAs(UnmanagedType.AnsiBStr)] string confNovoCodigo);
+        protected extern static IntPtr TrocarCodigoDeAtivacao(int numeroSessao, [MarshalAs(UnmanagedType.LPStr)] string codigoDeAtivacao, int opcao, [MarshalAs(UnmanagedType.LPStr)] string novoCodigo, [MarshalAs(UnmanagedType.LPStr)] string confNovoCodigo);
 
         [DllImport(_satDllBematech, CharSet = CharSet.Ansi, CallingConvention = CallingConvention.Cdecl)]
         protected extern static IntPtr CloseSerial();
@@ -48,19 +49,19 @@ namespace APP.Framework.XMLLibrary.Dimep
         protected extern static IntPtr AbreSerialSAT(int commPort, int baud, int nBits, int paridade, int nStops);
 
         [DllImport(_satDllBematech, CharSet = CharSet.Ansi, CallingConvention = CallingConvention.Cdecl)]
-        protected extern static IntPtr ConsultarNumeroSessao(int numeroSessao, [MarshalAs(UnmanagedType.AnsiBStr)] string codigoDeAtivacao, int numeroSessaoConsultada);
+        protected extern static IntPtr ConsultarNumeroSessao(int numeroSessao, [MarshalAs(UnmanagedType.LPStr)] string codigoDeAtivacao, int numeroSessaoConsultada);
 
         [DllImport(_satDllBematech, CharSet = CharSet.Ansi, CallingConvention = CallingConvention.Cdecl)]
-        protected extern static IntPtr AtualizarSoftwareSAT(int numeroSessao, [MarshalAs(UnmanagedType.AnsiBStr)] string codigoDeAtivacao);
+        protected extern static IntPtr AtualizarSoftwareSAT(int numeroSessao, [MarshalAs(UnmanagedType.LPStr)] string codigoDeAtivacao);
 
         [DllImport(_satDllBematech, CharSet = CharSet.Ansi, CallingConvention = CallingConvention.Cdecl)]
-        protected extern static IntPtr ExtrairLogs(int numeroSessao, [MarshalAs(UnmanagedType.AnsiBStr)] string codigoDeAtivacao);
+        protected extern static IntPtr ExtrairLogs(int numeroSessao, [MarshalAs(UnmanagedType.LPStr)] string codigoDeAtivacao);
 
         [DllImport(_satDllBematech, CharSet = CharSet.Ansi, CallingConvention = CallingConvention.Cdecl)]
-        protected extern static IntPtr BloquearSAT(int numeroSessao, [MarshalAs(UnmanagedType.AnsiBStr)] string codigoDeAtivacao);
+        protected extern static IntPtr BloquearSAT(int numeroSessao, [MarshalAs(UnmanagedType.LPStr)] string codigoDeAtivacao);
 
         [DllImport(_satDllBematech, CharSet = CharSet.Ansi, CallingConvention = CallingConvention.Cdecl)]
-        protected extern static IntPtr DesbloquearSAT(int numeroSessao, [MarshalAs(UnmanagedType.AnsiBStr)] string codigoDeAtivacao);
+        protected extern static IntPtr DesbloquearSAT(int numeroSessao, [MarshalAs(UnmanagedType.LPStr)] string codigoDeAtivacao);
 
         public CFeDllImportBematechAbstrata() : base(_satDllBematech) { }
         public CFeDllImportBematechAbstrata(string caminhoSATDll) : base(caminhoSATDll, _satDllBematech) { }

@@ -7,6 +7,7 @@ namespace APP.Framework.XMLLibrary.Dimep
     {
         // essa constante indica o nome da dll que será carregada
         private const string _satDllDimep = @"\Dimep\dllsat.dll";
+        // As cadeias vão como LPStr (char*, o que as funções nativas leem); o Mono não converte AnsiBStr.
 
         [DllImport(_satDllDimep, CharSet = CharSet.Ansi, CallingConvention = CallingConvention.Cdecl)]
         protected static extern IntPtr ConsultarSAT(int numeroSessao);
@@ -14,69 +15,69 @@ namespace APP.Framework.XMLLibrary.Dimep
         [DllImport(_satDllDimep, CharSet = CharSet.Ansi, CallingConvention = CallingConvention.Cdecl)]
         protected static extern IntPtr ConsultarStatusOperacional(
             int numeroSessao,
-            [MarshalAs(UnmanagedType.AnsiBStr)]string codigoDeAtivacao
+            [MarshalAs(UnmanagedType.LPStr)]string codigoDeAtivacao
             );
 
         [DllImport(_satDllDimep, CharSet = CharSet.Ansi, CallingConvention = CallingConvention.Cdecl)]
         protected static extern IntPtr AtivarSAT(
             int numeroSessao,
             int subComando,
-            [MarshalAs(UnmanagedType.AnsiBStr)]string codigoDeAtivacao,
-            [MarshalAs(UnmanagedType.AnsiBStr)]string CNPJ,
+            [MarshalAs(UnmanagedType.LPStr)]string codigoDeAtivacao,
+            [MarshalAs(UnmanagedType.LPStr)]string CNPJ,
             int cUF
             );
 
         [DllImport(_satDllDimep, CharSet = CharSet.Ansi, CallingConvention = CallingConvention.Cdecl)]
         protected static extern IntPtr TesteFimAFim(
             int numeroSessao,
-            [MarshalAs(UnmanagedType.AnsiBStr)]string codigoDeAtivacao,
-            [MarshalAs(UnmanagedType.AnsiBStr)]string dadosVenda
+            [MarshalAs(UnmanagedType.LPStr)]string codigoDeAtivacao,
+            [MarshalAs(UnmanagedType.LPStr)]string dadosVenda
             );
 
         [DllImport(_satDllDimep, CharSet = CharSet.Ansi, CallingConvention = CallingConvention.Cdecl)]
         protected static extern IntPtr EnviarDadosVenda(
             int numeroSessao,
-            [MarshalAs(UnmanagedType.AnsiBStr)]string codigoDeAtivacao,
-            [MarshalAs(UnmanagedType.AnsiBStr)]string dadosVenda
+            [MarshalAs(UnmanagedType.LPStr)]string codigoDeAtivacao,
+            [MarshalAs(UnmanagedType.LPStr)]string dadosVenda
             );
 
         [DllImport(_satDllDimep, CharSet = CharSet.Ansi, CallingConvention = CallingConvention.Cdecl)]
         protected static extern IntPtr CancelarUltimaVenda(
             int numeroSessao,
-            [MarshalAs(UnmanagedType.AnsiBStr)]string codigoDeAtivacao,
-            [MarshalAs(UnmanagedType.AnsiBStr)]string chave,
-            [MarshalAs(UnmanagedType.AnsiBStr)]string dadosCancelamento
+            [MarshalAs(UnmanagedType.LPStr)]string codigoDeAtivacao,
+            [MarshalAs(UnmanagedType.LPStr)]string chave,
+            [MarshalAs(UnmanagedType.LPStr)]string dadosCancelamento
             );
 
         [DllImport(_satDllDimep, CharSet = CharSet.Ansi, CallingConvention = CallingConvention.Cdecl)]
         protected static extern IntPtr AssociarAssinatura(
             int numeroSessao,
-            [MarshalAs(UnmanagedType.AnsiBStr)]string codigoDeAtivacao,
-            [MarshalAs(UnmanagedType.AnsiBStr)]string CNPJ,
-            [MarshalAs(UnmanagedType.AnsiBStr)]string assinaturaCNPJ
+            [MarshalAs(UnmanagedType.LPStr)]string codigoDeAtivacao,
+            [MarshalAs(UnmanagedType.LPStr)]string CNPJ,
+            [MarshalAs(UnmanagedType.LPStr)]string assinaturaCNPJ
             );
 
         [DllImport(_satDllDimep, CharSet = CharSet.Ansi, CallingConvention = CallingConvention.Cdecl)]
         protected static extern IntPtr ConfigurarInterfaceDeRede(
             int numeroSessao,
-            [MarshalAs(UnmanagedType.AnsiBStr)]string codigoDeAtivacao,
-            [MarshalAs(UnmanagedType.AnsiBStr)]string dadosConfiguracao
+            [MarshalAs(UnmanagedType.LPStr)]string codigoDeAtivacao,
+            [MarshalAs(UnmanagedType.LPStr)]string dadosConfiguracao
             );
 
         [DllImport(_satDllDimep, CharSet = CharSet.Ansi, CallingConvention = CallingConvention.Cdecl)]
         protected static extern IntPtr ComunicarCertificadoICPBRASIL(
             int numeroSessao,
-            [MarshalAs(UnmanagedType.AnsiBStr)]string codigoDeAtivacao,
-            [MarshalAs(UnmanagedType.AnsiBStr)]string certificado
+            [MarshalAs(UnmanagedType.LPStr)]string codigoDeAtivacao,
+            [MarshalAs(UnmanagedType.LPStr)]string certificado
             );
 
         [DllImport(_satDllDimep, CharSet = CharSet.Ansi, CallingConvention = CallingConvention.Cdecl)]
         protected static extern IntPtr TrocarCodigoDeAtivacao(
             int numeroSessao,
-            [MarshalAs(UnmanagedType.AnsiBStr)]string codigoDeAtivacao,
+            [MarshalAs(UnmanagedType.LPStr)]string codigoDeAtivacao,
             int opcao,
-            [MarshalAs(UnmanagedType.AnsiBStr)]string novoCodigo,
-            [MarshalAs(UnmanagedType.AnsiBStr)]string confNovoCodigo
+            [MarshalAs(UnmanagedType.LPStr)]string novoCodigo,
+            [MarshalAs(UnmanagedType.LPStr)]string confNovoCodigo
             );
 
         [DllImport(_satDllDimep, CharSet = CharSet.Ansi, CallingConvention = CallingConvention.Cdecl)]
@@ -88,7 +89,7 @@ namespace APP.Framework.XMLLibrary.Dimep
         [DllImport(_satDllDimep, CharSet = CharSet.Ansi, CallingConvention = CallingConvention.Cdecl)]
         protected static extern IntPtr ConsultarNumeroSessao(
             int numeroSessao,
-            [MarshalAs(UnmanagedType.AnsiBStr)]string codigoDeAtivacao,
+            [MarshalAs(UnmanagedType.LPStr)]string codigoDeAtivacao,
             int numeroSessaoConsultada
             );
 
@@ -99,12 +100,12 @@ namespace APP.Framework.XMLLibrary.Dimep
         /// Retorno: “EEEEE|RRRRRR|MMMMMMM|VVVVVVVV|LLLLLLLL|NNNNN”, onde – EEEEE: Numero de sessão do comando – RRRRRR: Número sequencial RESERVADO do SAT – MMMMMMM: Código da mensagem de retorno – VVVVVVVV: Versão do firmware – LLLLLLLL: Versão do executável – NNNNN: Informações complementares ao retorno.
         /// </summary>
         [DllImport(_satDllDimep, CharSet = CharSet.Ansi, CallingConvention = CallingConvention.Cdecl)]
-        protected static extern IntPtr AtualizarSoftwareSAT(int numeroSessao, [MarshalAs(UnmanagedType.AnsiBStr)]string codigoDeAtivacao);
+        protected static extern IntPtr AtualizarSoftwareSAT(int numeroSessao, [MarshalAs(UnmanagedType.LPStr)]string codigoDeAtivacao);
 
         [DllImport(_satDllDimep, CharSet = CharSet.Ansi, CallingConvention = CallingConvention.Cdecl)]
         protected static extern IntPtr ExtrairLogs(
             int numeroSessao,
-            [MarshalAs(UnmanagedType.AnsiBStr)]string codigoDeAtivacao
+            [MarshalAs(UnmanagedType.LPStr)]string codigoDeAtivacao
             );
 
         /// <summary>
@@ -116,7 +117,7 @@ namespace APP.Framework.XMLLibrary.Dimep
         [DllImport(_satDllDimep, CharSet = CharSet.Ansi, CallingConvention = CallingConvention.Cdecl)]
         protected static extern IntPtr BloquearSAT(
             int numeroSessao,
-            [MarshalAs(UnmanagedType.AnsiBStr)]string codigoDeAtivacao
+            [MarshalAs(UnmanagedType.LPStr)]string codigoDeAtivacao
             );
 
         /// <summary>
@@ -128,7 +129,7 @@ namespace APP.Framework.XMLLibrary.Dimep
         [DllImport(_satDllDimep, CharSet = CharSet.Ansi, CallingConvention = CallingConvention.Cdecl)]
         protected static extern IntPtr DesbloquearSAT(
             int numeroSessao,
-            [MarshalAs(UnmanagedType.AnsiBStr)]string codigoDeAtivacao
+            [MarshalAs(UnmanagedType.LPStr)]string codigoDeAtivacao
             );
 
         public CFeDllImportDimepAbstrata()
