@@ -5,4 +5,4 @@ cd "$(dirname "$0")"
 dotnet build MonitorNFe.slnx -nologo -v q
 export MONO_IOMAP=all
 xvfb-run -a mono "${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tools/net472/xunit.console.exe" \
-    tests/bin/Debug/net48/APP.BraneTo.MonitorNFe.Tests.dll "$@"
+    tests/bin/Debug/net48/APP.BraneTo.MonitorNFe.Tests.dll -noshadow "$@"
