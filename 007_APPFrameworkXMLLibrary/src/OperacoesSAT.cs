@@ -228,7 +228,7 @@ namespace APP.Framework.XMLLibrary
                         if (result[4] != string.Empty && result[5] != string.Empty)
                         {
                             stringXmlRetSaida = FormataRetornoMsgSefaz(DateTime.Now.ToString(), result[4], result[5]);
-                            EXT_SAT_MSG = Database.XMLDatabase.ConfiguracaoEmpresa.PastaEnviadoProcessamento + "\\" + OperacoesArquivo.ExtraiNomeArq(XMLNFeDados, Database.XMLDatabase.ConfiguracaoEmpresa.EXT_SAT_RETMSG + ".XML") + Database.XMLDatabase.ConfiguracaoEmpresa.EXT_SAT_RETMSG + "-Msg-Sefaz.XML";
+                            EXT_SAT_MSG = Database.XMLDatabase.ConfiguracaoEmpresa.PastaEnviadoProcessamento + "\\" + OperacoesArquivo.ExtraiNomeArq(XMLNFeDados, Database.XMLDatabase.ConfiguracaoEmpresa.EXT_SAT_ENV + ".XML") + Database.XMLDatabase.ConfiguracaoEmpresa.EXT_SAT_RETMSG + "-Msg-Sefaz.XML";
 
                             OperacoesArquivo.CriaArquivo(EXT_SAT_MSG, stringXmlRetSaida);
 
@@ -385,7 +385,7 @@ namespace APP.Framework.XMLLibrary
                         if (_retornoCancelar[4] != string.Empty && _retornoCancelar[5] != string.Empty)
                         {
                             stringXmlRetSaida = FormataRetornoMsgSefaz(DateTime.Now.ToString(), _retornoCancelar[4], _retornoCancelar[5]);
-                            EXT_SAT_MSG = Database.XMLDatabase.ConfiguracaoEmpresa.PastaEnviadoProcessamento + "\\" + OperacoesArquivo.ExtraiNomeArq(XMLNFeDados, Database.XMLDatabase.ConfiguracaoEmpresa.EXT_SAT_RETMSG + ".XML") + Database.XMLDatabase.ConfiguracaoEmpresa.EXT_SAT_RETMSG + "-Msg-Sefaz.XML";
+                            EXT_SAT_MSG = Database.XMLDatabase.ConfiguracaoEmpresa.PastaEnviadoProcessamento + "\\" + OperacoesArquivo.ExtraiNomeArq(XMLNFeDados, Database.XMLDatabase.ConfiguracaoEmpresa.EXT_SAT_EVENT + ".XML") + Database.XMLDatabase.ConfiguracaoEmpresa.EXT_SAT_RETMSG + "-Msg-Sefaz.XML";
 
                             OperacoesArquivo.CriaArquivo(EXT_SAT_MSG, stringXmlRetSaida);
 
@@ -943,8 +943,10 @@ namespace APP.Framework.XMLLibrary
 
         public void TrataRetornoSAT(string stringXmlRet, string Ext_Sat)
         {
-            string ExtRetSat = Database.XMLDatabase.ConfiguracaoEmpresa.PastaEnviadoProcessamento + "\\" + OperacoesArquivo.ExtraiNomeArq(XMLNFeDados, Database.XMLDatabase.ConfiguracaoEmpresa.EXT_SAT_ENV + ".XML") + Ext_Sat + ".XML";
-            string RetProcesotoXml = Database.XMLDatabase.ConfiguracaoEmpresa.PastaRetorno + "\\" + OperacoesArquivo.ExtraiNomeArq(XMLNFeDados, Database.XMLDatabase.ConfiguracaoEmpresa.EXT_SAT_ENV + ".XML") + Ext_Sat + ".XML";
+            // O nome do retorno é o do arquivo enviado (venda -SAT-ENV ou cancelamento -SAT-EVENT) sem a sua extensão.
+            string ExtEnvio = (Ext_Sat == Database.XMLDatabase.ConfiguracaoEmpresa.EXT_SAT_RETEVENT ? Database.XMLDatabase.ConfiguracaoEmpresa.EXT_SAT_EVENT : Database.XMLDatabase.ConfiguracaoEmpresa.EXT_SAT_ENV) + ".XML";
+            string ExtRetSat = Database.XMLDatabase.ConfiguracaoEmpresa.PastaEnviadoProcessamento + "\\" + OperacoesArquivo.ExtraiNomeArq(XMLNFeDados, ExtEnvio) + Ext_Sat + ".XML";
+            string RetProcesotoXml = Database.XMLDatabase.ConfiguracaoEmpresa.PastaRetorno + "\\" + OperacoesArquivo.ExtraiNomeArq(XMLNFeDados, ExtEnvio) + Ext_Sat + ".XML";
 
             OperacoesArquivo.CriaArquivo(ExtRetSat, stringXmlRet);
 
