@@ -4,6 +4,7 @@ using System.Xml;
 using APP.Database.XMLDatabase;
 using APP.Framework.XMLLibrary;
 using APP.Framework.XMLLibrary.Sat;
+using SefazSubstituto;
 using Xunit;
 
 namespace APP.BraneTo.MonitorNFe.Tests
@@ -119,6 +120,35 @@ namespace APP.BraneTo.MonitorNFe.Tests
             Assert.Equal("06000", Campo(recuperada, "codigoRetorno"));
             Assert.Equal(Campo(primeira, "chaveConsulta"), Campo(recuperada, "chaveConsulta"));
             Assert.Equal(0, new ControleSAT().obterSessao());
+        }
+
+        [Fact]
+        public void AtivarSAT_DefineOCodigoDeAtivacao()
+        {
+            OperacoesSAT sat = NovoSat("DIMEP", ativa: false);
+
+            Assert.Equal("SEFAZ não reconhece este SAT (CNPJ inválido).", sat.AtivarSAT("12345678", "11222333000182", 1, 35).Mensagem);
+            MensagemSat ativacao = sat.AtivarSAT("12345678", Empresa.Cnpj, 1, 35);
+            Assert.True(ativacao.Sucesso);
+            Assert.Equal("Ativado corretamente.", ativacao.Mensagem);
+            Assert.Equal("SAT já ativado.", sat.AtivarSAT("12345678", Empresa.Cnpj, 1, 35).Mensagem);
+            Assert.Equal("Código de ativação inválido.", sat.TrocarCodigoDeAtivacao("87654321", 1, "11112222", "11112222").Mensagem);
+            Assert.True(sat.TrocarCodigoDeAtivacao("12345678", 1, "11112222", "11112222").Sucesso);
+        }
+
+        [Fact]
+        public void AssociarAssinatura_ComAAssinaturaDoServicoDoFabricante()
+        {
+            OperacoesSAT sat = NovoSat("BEMATECH");
+            string assinatura;
+            using (new Sefaz("http://127.0.0.1:18765/"))
+                assinatura = sat.Assinatura("http://sat.fabricante.example/ServiceSat.asmx");
+
+            MensagemSat associacao = sat.AssociarAssinatura(assinatura);
+
+            Assert.True(associacao.Sucesso);
+            Assert.Equal("Assinatura do AC Registrada.", associacao.Mensagem);
+            Assert.Equal("Assinatura fora do padrão informado.", sat.AssociarAssinatura(assinatura.Substring(4)).Mensagem);
         }
     }
 }
