@@ -74,11 +74,14 @@ namespace APP.Framework.XMLLibrary
 
             foreach (var diretorio_ in diretorios)
             {
+                // Data lida antes da limpeza: no Mono a criação é a última mudança da pasta, que apagar um arquivo renova
+                var criacao = new DirectoryInfo(diretorio_).CreationTime.Date;
+
                 LimpaArqDir(diretorio_);
 
                 var di = new DirectoryInfo(diretorio_);
 
-                if ((di.CreationTime.Date <= DateTime.Today.AddDays(-60)) && (di.GetFiles().Count() == 0) && (di.GetDirectories().Count() == 0))
+                if ((criacao <= DateTime.Today.AddDays(-60)) && (di.GetFiles().Count() == 0) && (di.GetDirectories().Count() == 0))
                 {
                     Directory.Delete(diretorio_);
                 }
