@@ -30,9 +30,10 @@ namespace APP.BraneTo.MonitorNFe.Tests
             return arquivo;
         }
 
-        private static Armazenamento Substituto(Sefaz sefaz)
+        /// <summary>O substituto de um serviço do fabricante que o substituto da SEFAZ registrou em Outros.</summary>
+        internal static T Substituto<T>(Sefaz sefaz)
         {
-            return sefaz.Outros.Select(o => o.Target).OfType<Armazenamento>().Single();
+            return sefaz.Outros.Select(o => o.Target).OfType<T>().Single();
         }
 
         [Theory]
@@ -57,7 +58,7 @@ namespace APP.BraneTo.MonitorNFe.Tests
 
                 Assert.False(File.Exists(arquivo));
                 Assert.True(File.Exists(Path.Combine(ConfiguracaoEmpresa.PastaEnviadoAutorizadoArmazenados, nome)));
-                var guardados = Substituto(sefaz).Guardados;
+                var guardados = Substituto<Armazenamento>(sefaz).Guardados;
                 Assert.Equal(metodo == null ? 0 : 1, guardados.Count);
                 if (metodo != null)
                     Assert.Equal(modelo2 == "SIM" ? "procIntegracaoFiscal" : "nfeProc", guardados[1][chave].Name.LocalName);
@@ -75,7 +76,7 @@ namespace APP.BraneTo.MonitorNFe.Tests
                 string arquivo = Armazena("302-procNFe.xml", NfeProc(302, autorizada: false));
 
                 Assert.True(File.Exists(arquivo));
-                Assert.Empty(Substituto(sefaz).Guardados);
+                Assert.Empty(Substituto<Armazenamento>(sefaz).Guardados);
                 string log = File.ReadAllText(Directory.GetFiles(Path.Combine(pasta, "logs"), "*", SearchOption.AllDirectories).Single());
                 Assert.Contains("Erro ao enviar XML para Web-Service de armazenamento: Não foi possível armazenar o XML: " + arquivo, log);
             }

@@ -11,6 +11,7 @@ namespace APP.BraneTo.MonitorNFe.Tests
         public void CarregaDados_LeOsArquivosDeExemploEDerivaMetodosEPastas()
         {
             string pasta = EmpresaExemplo.CriaPasta("");
+            Empresa.X509Certificado = null; // estático: o de um teste anterior ficaria
 
             new Empresa().CarregaDados();
             new ConfiguracaoEmpresa().CarregaDados();

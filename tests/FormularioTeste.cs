@@ -9,11 +9,11 @@ namespace APP.BraneTo.MonitorNFe.Tests
 {
     /// <summary>
     /// Roda um teste de formulário numa thread STA e fecha as caixas de mensagem que ele abrir,
-    /// guardando o texto de cada uma.
+    /// guardando o texto de cada uma; responde Sim à pergunta cujo texto contém confirma.
     /// </summary>
     static class FormularioTeste
     {
-        public static List<string> Roda(Action acao)
+        public static List<string> Roda(Action acao, string confirma = null)
         {
             var mensagens = new List<string>();
             Exception erro = null;
@@ -27,7 +27,10 @@ namespace APP.BraneTo.MonitorNFe.Tests
                         if (form.GetType().Name.Contains("MessageBox"))
                         {
                             mensagens.Add(TextoDe(form));
-                            form.Close();
+                            if (confirma != null && mensagens.Last().Contains(confirma))
+                                form.DialogResult = DialogResult.Yes;
+                            else
+                                form.Close();
                         }
                     }
                 };

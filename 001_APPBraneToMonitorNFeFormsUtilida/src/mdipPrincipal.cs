@@ -7,6 +7,7 @@ using APP.Framework.XMLLibrary;
 using APP.BraneTo.MonitorNFe.Forms.Base;
 using APP.BraneTo.MonitorNFe.Forms.Utilidades.ConsultaSituacao;
 using APP.BraneTo.MonitorNFe.Forms.Utilidades.SAT;
+using APP.BraneTo.MonitorNFe.Forms.Utilidades.Update;
 using APP.BraneTo.MonitorNFe.Properties;
 
 namespace APP.BraneTo.MonitorNFe
@@ -21,6 +22,7 @@ namespace APP.BraneTo.MonitorNFe
         private ToolStripMenuItem mniUtilidades;
         private ToolStripMenuItem mniSeparaSAT;
         private ToolStripMenuItem mniConsultaSituacao;
+        private ToolStripMenuItem mniUpdate;
         private StatusStrip stsPrincipal;
         private ToolStripStatusLabel tslEmpresa;
         private readonly List<Thread> monitor = new List<Thread>();
@@ -31,7 +33,8 @@ namespace APP.BraneTo.MonitorNFe
         {
             this.mniSeparaSAT = new ToolStripMenuItem("Separa SAT", null, this.mniSeparaSAT_Click);
             this.mniConsultaSituacao = new ToolStripMenuItem("Consulta Situação", null, this.mniConsultaSituacao_Click);
-            this.mniUtilidades = new ToolStripMenuItem("Utilidades", null, this.mniSeparaSAT, this.mniConsultaSituacao);
+            this.mniUpdate = new ToolStripMenuItem("Update", null, this.mniUpdate_Click);
+            this.mniUtilidades = new ToolStripMenuItem("Utilidades", null, this.mniSeparaSAT, this.mniConsultaSituacao, this.mniUpdate);
             this.mnsPrincipal = new MenuStrip();
             this.mnsPrincipal.Items.Add(this.mniUtilidades);
             this.tslEmpresa = new ToolStripStatusLabel();
@@ -102,6 +105,11 @@ namespace APP.BraneTo.MonitorNFe
         private void mniConsultaSituacao_Click(object sender, EventArgs e)
         {
             this.AbreFormulario(new frmConsultaSituacao());
+        }
+
+        private void mniUpdate_Click(object sender, EventArgs e)
+        {
+            this.AbreFormulario(new frmUpdate());
         }
 
         private void AbreFormulario(frmAPP formulario)

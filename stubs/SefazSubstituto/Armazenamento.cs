@@ -6,44 +6,33 @@
 // SEFAZ, nProt, e a chave; modelo 2: procIntegracaoFiscal com ChaveDocto e ArquivoDist).
 using System.Collections.Generic;
 using System.Linq;
-using System.Net;
 using System.Xml.Linq;
 
 namespace SefazSubstituto
 {
-    public class Armazenamento
+    public class Armazenamento : ServicoFabricante
     {
-        private static readonly XNamespace Tempuri = "http://tempuri.org/";
-
         /// <summary>Os documentos guardados, por empresa e chave.</summary>
         public readonly Dictionary<int, Dictionary<string, XElement>> Guardados = new Dictionary<int, Dictionary<string, XElement>>();
 
-        public string Responde(HttpListenerRequest pedido, string corpo)
+        public Armazenamento() : base("APPXML_Armazena", "APPXML_ArmazenaModelo2")
         {
-            string metodo = (pedido.Headers["SOAPAction"] ?? string.Empty).Trim('"').Replace(Tempuri.NamespaceName, string.Empty);
-            if (metodo != "APPXML_Armazena" && metodo != "APPXML_ArmazenaModelo2")
-                return null;
+        }
 
-            XDocument envelope = XDocument.Parse(corpo);
-            XNamespace soap = envelope.Root.Name.Namespace;
-            XElement chamada = envelope.Root.Element(soap + "Body").Element(Tempuri + metodo);
+        protected override bool Atende(string metodo, XElement chamada)
+        {
             int empresa;
             int.TryParse((string)chamada.Element(Tempuri + "empresa"), out empresa);
             XElement xml = chamada.Element(Tempuri + "xml");
             XElement documento = xml == null ? null : xml.Elements().FirstOrDefault();
             string chave = metodo == "APPXML_Armazena" ? ChaveModelo1(documento) : ChaveModelo2(documento);
+            if (string.IsNullOrEmpty((string)chamada.Element(Tempuri + "usuario")) || empresa <= 0 || string.IsNullOrEmpty(chave))
+                return false;
 
-            bool guardou = !string.IsNullOrEmpty((string)chamada.Element(Tempuri + "usuario")) && empresa > 0 && !string.IsNullOrEmpty(chave);
-            if (guardou)
-            {
-                if (!this.Guardados.ContainsKey(empresa))
-                    this.Guardados[empresa] = new Dictionary<string, XElement>();
-                this.Guardados[empresa][chave] = documento;
-            }
-            return new XDocument(new XDeclaration("1.0", "utf-8", null),
-                new XElement(soap + "Envelope", new XAttribute(XNamespace.Xmlns + "soap", soap),
-                    new XElement(soap + "Body", new XElement(Tempuri + (metodo + "Response"),
-                        new XElement(Tempuri + (metodo + "Result"), guardou ? "true" : "false"))))).ToString();
+            if (!this.Guardados.ContainsKey(empresa))
+                this.Guardados[empresa] = new Dictionary<string, XElement>();
+            this.Guardados[empresa][chave] = documento;
+            return true;
         }
 
         /// <summary>A chave do documento de distribuição com o protocolo da SEFAZ (a da nota ou do evento; o Id na inutilização), ou null.</summary>

@@ -8,7 +8,6 @@ using APP.Framework.XMLLibrary;
 using APP.Database.XMLDatabase;
 
 using APP.BraneTo.MonitorNFe.Properties;
-using APP.BraneTo.MonitorNFe.Forms.Cadastros;
 using APP.BraneTo.MonitorNFe.Forms.Base;
 using APP.BraneTo.MonitorNFe.WS_App;
 
