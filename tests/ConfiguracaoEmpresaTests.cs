@@ -1,4 +1,7 @@
 using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Xml.Linq;
 using APP.Database.XMLDatabase;
 using Xunit;
 
@@ -55,6 +58,42 @@ namespace APP.BraneTo.MonitorNFe.Tests
             Assert.Equal(consultaNF, ConfiguracaoEmpresa.MetodoConsultaNF);
             Assert.Equal(cancelamento, ConfiguracaoEmpresa.MetodoCancelamento);
             Assert.EndsWith(@"\Arquivos7\Envio", ConfiguracaoEmpresa.PastaEnvio);
+        }
+
+        /// <summary>Os valores das propriedades estáticas string da classe, por nome.</summary>
+        private static string[] Valores(System.Type classe)
+        {
+            return classe.GetProperties(BindingFlags.Public | BindingFlags.Static).Where(p => p.PropertyType == typeof(string))
+                .Select(p => p.Name + "=" + p.GetValue(null)).ToArray();
+        }
+
+        [Fact]
+        public void GravaECarrega_DevolvemOsMesmosValoresComAsSenhasCifradas()
+        {
+            string pasta = EmpresaExemplo.CriaPasta("5");
+            new Empresa().CarregaDados();
+            new ConfiguracaoEmpresa().CarregaDados();
+            Empresa.CpfCnpjEscritorioContabil = "12345678000199";
+            ConfiguracaoEmpresa.SenhaProxy = "proxy-1";
+            ConfiguracaoEmpresa.Arm_SenhaWS = "arm-2";
+            ConfiguracaoEmpresa.Email_Senha = "mail-3";
+            ConfiguracaoEmpresa.ArmazenaNFSe = "SIM";
+            ConfiguracaoEmpresa.CodigoAtivacaoSat = "123456789";
+            ConfiguracaoEmpresa.CSC = "CSC-4";
+            string[] empresa = Valores(typeof(Empresa)), configuracao = Valores(typeof(ConfiguracaoEmpresa));
+
+            // Como o cadastro da empresa: cada campo da instância com o valor da propriedade estática de mesmo nome.
+            Empresa cadastro = new Empresa();
+            foreach (PropertyInfo campo in typeof(Empresa).GetProperties(BindingFlags.Public | BindingFlags.Instance).Where(p => p.PropertyType == typeof(string)))
+                campo.SetValue(cadastro, typeof(Empresa).GetProperty(char.ToUpper(campo.Name[0]) + campo.Name.Substring(1)).GetValue(null));
+            cadastro.GravaDadados();
+            ConfiguracaoEmpresa.Config();
+
+            Assert.Equal(empresa, Valores(typeof(Empresa)));
+            Assert.Equal(configuracao, Valores(typeof(ConfiguracaoEmpresa)));
+            XElement arquivo = XElement.Load(Path.Combine(pasta, "APPNF-e_conf5.xml"));
+            foreach (string senha in new[] { "SenhaProxy", "Arm_SenhaWS", "Email_Senha" })
+                Assert.Equal(CryptRSA_RDL.Encrypt((string)typeof(ConfiguracaoEmpresa).GetProperty(senha).GetValue(null)), (string)arquivo.Element(senha));
         }
     }
 }

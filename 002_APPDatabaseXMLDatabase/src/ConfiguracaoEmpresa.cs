@@ -1048,6 +1048,8 @@ namespace APP.Database.XMLDatabase
             InfConfig.codTribMunicipio = CodTribMunicipio;
             InfConfig.caminhoArqAIDF = CaminhoArqAIDF;
             InfConfig.arm_Utiliza = Arm_Utiliza;
+            InfConfig.geraXMLDistribuicaoModelo2 = GeraXMLDistribuicaoModelo2;
+            InfConfig.armazenaNFSe = ArmazenaNFSe;
             InfConfig.arm_UsuarioWS = Arm_UsuarioWS;
             InfConfig.arm_SenhaWS = Arm_SenhaWS;
             InfConfig.arm_EmpWS = Arm_EmpWS;
@@ -1062,6 +1064,16 @@ namespace APP.Database.XMLDatabase
             InfConfig.email_Porta = Email_Porta;
             InfConfig.email_RequerSegura = Email_RequerSegura;
             InfConfig.manifesto_Utiliza = Manifesto_Utiliza;
+            InfConfig.fabricanteSat = FabricanteSat;
+            InfConfig.codigoAtivacaoSat = CodigoAtivacaoSat;
+            InfConfig.codigoUFSat = CodigoUFSat;
+            InfConfig.descricaoUFSat = DescricaoUFSat;
+            InfConfig.tipoCertificadoSat = TipoCertificadoSat;
+            InfConfig.assinaturaDoAplicadoComercialSat = AssinaturaDoAplicadoComercialSat;
+            InfConfig.ambienteDeTestesSAT = AmbienteDeTestesSAT;
+            InfConfig.logRetornoSessaoSAT = LogRetornoSessaoSAT;
+            InfConfig.csc = CSC;
+            InfConfig.idTokem = IDTokem;
             InfConfig.descriminacaoItem = DescriminacaoItem;
             InfConfig.GravaDados();
         }
