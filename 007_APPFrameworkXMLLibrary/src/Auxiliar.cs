@@ -1424,6 +1424,8 @@ namespace APP.Framework.XMLLibrary
                 dados = new XmlTextReader(new StringReader(xmlNfeDadosMsg));
 
             XmlDocument XMLTMP = new XmlDocument();
+            //Vai ao elemento raiz: sem a declaração XML, o ReadNode no início consumiria a raiz e o laço não terminaria
+            dados.MoveToContent();
             while (dados.Name.Trim().Equals(""))
                 XMLTMP.ReadNode(dados);
             return XMLTMP.ReadNode(dados);

@@ -731,6 +731,21 @@ namespace APP.Framework.XMLLibrary
 
                 ws.NfeStatusServico(ref autorizado, ref cabecMsg);
 
+                try
+                {
+                    invocar.Invocar(this, ConfiguracaoEmpresa.Versao,
+                            (object)autorizado, (object)cabecMsg,
+                            ConfiguracaoEmpresa.Estado == "BA" ? "nfeStatusServicoNF" : "nfeStatusServicoNF2",
+                            ConfiguracaoEmpresa.EXT_STATUS,
+                            ConfiguracaoEmpresa.EXT_RETSTATUS);
+                    OperacoesArquivo.Deleta(this.XMLNFeDados);
+                }
+                catch (Exception exc)
+                {
+                    OperacoesArquivo.Move(this.XMLNFeDados, ConfiguracaoEmpresa.PastaErroEnvio + "\\");
+                    LogApp.WriteMsg("Erro ao invocar Web-Service Status do Serviço: " + exc.Message);
+                }
+
                 LogApp.WriteMsg("Fim do envio status do serviço: " + this.XMLNFeDados);
             }
 
@@ -1755,6 +1770,7 @@ namespace APP.Framework.XMLLibrary
             this.aux.AjustaFuso(this.XMLNFeDados, true);
 
             if (this.XMLNFeDados.ToUpper().Contains(ConfiguracaoEmpresa.EXT_CONSNFE) ||
+                this.XMLNFeDados.ToUpper().Contains(ConfiguracaoEmpresa.EXT_STATUS) ||
                 this.XMLNFeDados.ToUpper().Contains(ConfiguracaoEmpresa.EXT_ENVNFSE) ||
                 this.XMLNFeDados.ToUpper().Contains(ConfiguracaoEmpresa.EXT_NFSECAN) ||
                 this.XMLNFeDados.ToUpper().Contains(ConfiguracaoEmpresa.EXT_CONSNFSE) ||

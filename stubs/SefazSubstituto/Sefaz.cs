@@ -2,8 +2,9 @@
 // testes e as tentativas nesta máquina, onde a SEFAZ não pode ser alcançada. É um HttpListener em 127.0.0.1
 // que responde às operações SOAP que o Monitor NF-e invoca, calculando cada resposta a partir do pedido, e
 // guarda o que recebeu (lotes, notas autorizadas, eventos, inutilizações, DPEC) para responder às consultas
-// seguintes. Não é a SEFAZ: das regras dela verifica só a UF do emitente, a duplicidade da NF-e, a existência
-// da nota nos eventos e nas consultas e a faixa já usada na inutilização.
+// seguintes. Não é a SEFAZ: das regras dela verifica só a UF do emitente, a duplicidade da NF-e, o destinatário
+// em situação irregular no cadastro (uso denegado; os CNPJ vêm depois do endereço na linha de comando), a
+// existência da nota nos eventos e nas consultas e a faixa já usada na inutilização.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -39,6 +40,9 @@ namespace SefazSubstituto
         /// <summary>Os corpos SOAP recebidos, na ordem.</summary>
         public List<string> Recebidos { get; private set; }
 
+        /// <summary>Do cadastro de contribuintes da SEFAZ, os CNPJ em situação fiscal irregular: a NF-e destinada a um deles tem o uso denegado.</summary>
+        public readonly HashSet<string> Irregulares = new HashSet<string>();
+
         /// <summary>
         /// Os substitutos dos outros serviços, que atendem neste mesmo endereço (todo proxy chama o endereço da
         /// configuração): cada um recebe o pedido e o seu corpo e devolve a resposta, ou null se o pedido não é dele.
@@ -57,8 +61,9 @@ namespace SefazSubstituto
         public static void Main(string[] args)
         {
             string endereco = args.Length > 0 ? args[0] : "http://127.0.0.1:18765/";
-            using (new Sefaz(endereco))
+            using (Sefaz sefaz = new Sefaz(endereco))
             {
+                sefaz.Irregulares.UnionWith(args.Skip(1));
                 Console.WriteLine("Substituto da SEFAZ em " + endereco + " (Ctrl+C encerra)");
                 Thread.Sleep(Timeout.Infinite);
             }
@@ -176,7 +181,7 @@ namespace SefazSubstituto
             List<XElement> protocolos = enviNFe.Elements(Nfe + "NFe").Select(nfe => this.Autoriza(nfe, tpAmb, cUF)).ToList();
             if ((string)enviNFe.Element(Nfe + "indSinc") == "1")
                 return Ret("retEnviNFe", versao, tpAmb, "104", "Lote processado", new XElement(Nfe + "cUF", cUF), Agora("dhRecbto"), protocolos);
-            string recibo = cUF + "1" + this.Numero(13);
+            string recibo = cUF + "1" + this.Numero(12);
             this.lotes[recibo] = protocolos;
             return Ret("retEnviNFe", versao, tpAmb, "103", "Lote recebido com sucesso", new XElement(Nfe + "cUF", cUF), Agora("dhRecbto"),
                 new XElement(Nfe + "infRec", new XElement(Nfe + "nRec", recibo), new XElement(Nfe + "tMed", "1")));
@@ -196,11 +201,16 @@ namespace SefazSubstituto
                 cStat = "204";
                 xMotivo = "Rejeicao: Duplicidade de NF-e";
             }
+            else if (this.Irregulares.Contains((string)nfe.Descendants(Nfe + "dest").Elements(Nfe + "CNPJ").FirstOrDefault() ?? ""))
+            {
+                cStat = "302";
+                xMotivo = "Uso Denegado: Irregularidade fiscal do destinatario";
+            }
             XElement digest = nfe.Descendants().FirstOrDefault(e => e.Name.LocalName == "DigestValue");
             XElement protocolo = new XElement(Nfe + "protNFe", new XAttribute("versao", (string)nfe.Element(Nfe + "infNFe").Attribute("versao") ?? "3.10"),
                 new XElement(Nfe + "infProt",
                     new XElement(Nfe + "tpAmb", tpAmb), new XElement(Nfe + "verAplic", VerAplic), new XElement(Nfe + "chNFe", chave), Agora("dhRecbto"),
-                    cStat == "100" ? new XElement(Nfe + "nProt", this.Protocolo(cUF)) : null,
+                    cStat == "100" || cStat == "302" ? new XElement(Nfe + "nProt", this.Protocolo(cUF)) : null,
                     digest == null ? null : new XElement(Nfe + "digVal", digest.Value),
                     new XElement(Nfe + "cStat", cStat), new XElement(Nfe + "xMotivo", xMotivo)));
             if (cStat == "100")
@@ -320,7 +330,7 @@ namespace SefazSubstituto
             return new XElement(Nfe + "retDPEC", new XAttribute("versao", versao),
                 new XElement(Nfe + "infDPECReg", new XElement(Nfe + "tpAmb", tpAmb), new XElement(Nfe + "verAplic", VerAplic),
                     new XElement(Nfe + "cStat", "124"), new XElement(Nfe + "xMotivo", "DPEC recebido pelo Sistema de Contingencia Eletronica"),
-                    Agora("dhRegDPEC"), new XElement(Nfe + "nRegDPEC", registro)));
+                    envDPEC, Agora("dhRegDPEC"), new XElement(Nfe + "nRegDPEC", registro)));
         }
 
         private XElement ConsultaDPEC(XElement consDPEC, string versao, string tpAmb)
