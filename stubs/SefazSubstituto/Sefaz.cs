@@ -48,6 +48,7 @@ namespace SefazSubstituto
         public Sefaz(string endereco)
         {
             this.Recebidos = new List<string>();
+            this.Outros.Add(new Prefeituras().Atende);
             this.ouvinte.Prefixes.Add(endereco);
             this.ouvinte.Start();
             this.atendimento = new Thread(this.Atende) { IsBackground = true };

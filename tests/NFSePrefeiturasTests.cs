@@ -1,0 +1,153 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using APP.Database.XMLDatabase;
+using APP.Framework.XMLLibrary;
+using SefazSubstituto;
+using Xunit;
+
+namespace APP.BraneTo.MonitorNFe.Tests
+{
+    /// <summary>
+    /// Os trabalhos de NFS-e como o monitor os roda (Servicos.Processa: XMLNFeDados e a operação de OperacoesNFe), contra o
+    /// substituto das prefeituras: o lote de RPS enviado, o retorno lido com as notas arquivadas, a consulta e o cancelamento.
+    /// </summary>
+    [Collection("Estado global")]
+    public class NFSePrefeiturasTests
+    {
+        private const string Endereco = "http://127.0.0.1:18765/";
+
+        /// <summary>Carrega a empresa de exemplo como a janela principal, na cidade dada, com uma tentativa por chamada.</summary>
+        private static void NaCidade(string estado, string cidade)
+        {
+            EmpresaExemplo.Carrega();
+            ConfiguracaoEmpresa.Estado = estado;
+            ConfiguracaoEmpresa.Cidade = cidade;
+            ConfiguracaoEmpresa.Tentativas = "1";
+            ConfiguracaoEmpresa.CodPrefeitura = "12345678909";
+            ConfiguracaoEmpresa.SenhaPrefeitura = "senha";
+        }
+
+        /// <summary>O RPS de número dado como o usuário o larga em Envio: uma nota de serviço de dois itens, no leiaute da NF-e.</summary>
+        private static string Rps(int numero)
+        {
+            string item = "<det nItem=\"{0}\"><prod><cProd>{0}</cProd><xProd>{1}</xProd><uTrib>UN</uTrib><qTrib>1.0000</qTrib><vUnTrib>{2}</vUnTrib><vProd>{2}</vProd></prod>" +
+                          "<imposto><ISSQN><vBC>{2}</vBC><vAliq>5.00</vAliq><vISSQN>0.50</vISSQN><cMunFG>3106200</cMunFG><cListServ>01.07</cListServ></ISSQN></imposto></det>";
+            return "<NFe xmlns=\"http://www.portalfiscal.inf.br/nfe\"><infNFe versao=\"3.10\" Id=\"NFe" + EmpresaExemplo.Chave(numero) + "\"><ide>" +
+                   "<natOp>PRESTACAO DE SERVICO</natOp><mod>55</mod><serie>1</serie><nNF>" + numero + "</nNF>" +
+                   "<dhSaiEnt>" + DateTime.Today.ToString("yyyy-MM-dd") + "T10:00:00-03:00</dhSaiEnt><cMunFG>3106200</cMunFG></ide>" +
+                   "<emit><CNPJ>11222333000181</CNPJ><xNome>Empresa Exemplo Ltda</xNome><xFant>Exemplo</xFant><IM>4567</IM></emit>" +
+                   "<dest><CNPJ>99888777000166</CNPJ><xNome>Cliente Exemplo</xNome><enderDest><xLgr>Rua A</xLgr><nro>10</nro><xBairro>Centro</xBairro>" +
+                   "<cMun>3550308</cMun><xMun>Sao Paulo</xMun><UF>SP</UF><CEP>01001000</CEP></enderDest></dest>" +
+                   string.Format(item, 1, "Consultoria", "6.00") + string.Format(item, 2, "Suporte", "4.00") +
+                   "<total><ICMSTot><vNF>10.00</vNF></ICMSTot><ISSQNtot><vServ>10.00</vServ><vBC>10.00</vBC><vISS>0.50</vISS></ISSQNtot></total></infNFe></NFe>";
+        }
+
+        /// <summary>O arquivo em Assinados, onde o monitor procura o que manda (AssinaXml leva para lá o que chega em Envio, sem assinar).</summary>
+        private static string EmAssinados(string nome, string conteudo)
+        {
+            string arquivo = Path.Combine(ConfiguracaoEmpresa.PastaAssinados, nome);
+            File.WriteAllText(arquivo, conteudo);
+            return arquivo;
+        }
+
+        /// <summary>O arquivo de nome dado guardado na pasta de hoje de Retorno.</summary>
+        private static string Retorno(string nome)
+        {
+            return File.ReadAllText(Path.Combine(ConfiguracaoEmpresa.PastaRetorno, DateTime.Now.ToString("yyyy-MM-dd"), nome));
+        }
+
+        /// <summary>
+        /// Envia o lote do RPS (EnvioNFSe, do arquivo em Assinados), lê o retorno que ficou em Enviados\Processamento
+        /// (LeRetornoNFSe) e devolve o retorno arquivado em Retorno.
+        /// </summary>
+        private static string EnviaELeRetorno(int numero)
+        {
+            string nome = numero + "_ENV_NFSE.XML";
+            new OperacoesNFe { XMLNFeDados = EmAssinados(nome, Rps(numero)) }.EnvioNFSe();
+            string processamento = Path.Combine(ConfiguracaoEmpresa.PastaEnviadoProcessamento, nome);
+            Assert.True(File.Exists(processamento), "o lote não ficou em processamento");
+            new OperacoesNFe { XMLNFeDados = processamento }.LeRetornoNFSe();
+            return Retorno(numero + "_RETENV_NFSE.XML");
+        }
+
+        /// <summary>O pedido de cancelamento da NFS-e de número dado, do RPS dado, como o usuário o larga em Envio.</summary>
+        private static string Cancelamento(int rps, string nfse)
+        {
+            return "<cancNFe xmlns=\"http://www.portalfiscal.inf.br/nfe\"><infCanc Id=\"ID" + EmpresaExemplo.Chave(rps) + "\"><xJust>Erro na digitacao do tomador</xJust>" +
+                   "<xNfseNumero>" + nfse + "</xNfseNumero><xNfseProtoc></xNfseProtoc><xNfseRps>" + rps + "</xNfseRps><xNfseRpsSerie>1</xNfseRpsSerie>" +
+                   "<Cnpj>11222333000181</Cnpj><cMun>3106200</cMun><xIM>4567</xIM></infCanc></cancNFe>";
+        }
+
+        /// <summary>Cancela (EnvioNFSe do arquivo -NFSE-CAN em Assinados) a nota do retorno dado e devolve o retorno do cancelamento arquivado.</summary>
+        private static string Cancela(int rps, string retornoDoLote)
+        {
+            string nfse = Regex.Match(retornoDoLote, "<nfse>(\\d+)</nfse>").Groups[1].Value;
+            new OperacoesNFe { XMLNFeDados = EmAssinados(rps + "-NFSE-CAN.XML", Cancelamento(rps, nfse)) }.EnvioNFSe();
+            Assert.True(File.Exists(Path.Combine(ConfiguracaoEmpresa.PastaEnviadoAutorizadoProcessados, rps + "-NFSE-CAN.XML")), "o pedido não foi atendido");
+            return Retorno(rps + "-RETNFSE-CAN.XML");
+        }
+
+        [Fact]
+        public void BeloHorizonte_LoteEnviadoERetornoLido_NotaArquivadaEmRetorno()
+        {
+            NaCidade("MG", "BELO HORIZONTE");
+            using (new CertificadoNaLoja())
+            using (new Sefaz(Endereco))
+            {
+                string retorno = EnviaELeRetorno(321);
+
+                Assert.Matches("<chNfe>" + EmpresaExemplo.Chave(321) + "</chNfe><Conteudo><nfse>1</nfse><autorizacao>[0-9A-F]{8}</autorizacao></Conteudo>", retorno);
+                Assert.True(File.Exists(Path.Combine(ConfiguracaoEmpresa.PastaEnviadoAutorizadoProcessados, "321_ENV_NFSE.XML")));
+            }
+        }
+
+        [Fact]
+        public void BeloHorizonte_CancelaNFSe_ConfirmacaoArquivadaEmRetorno()
+        {
+            NaCidade("MG", "BELO HORIZONTE");
+            using (new CertificadoNaLoja())
+            using (new Sefaz(Endereco))
+            {
+                string cancelamento = Cancela(322, EnviaELeRetorno(322));
+
+                Assert.Matches("<RetCancNfse><chNfe>" + EmpresaExemplo.Chave(322) + "</chNfe><Conteudo><DataCanc>[-0-9T:]+</DataCanc><autorizacao>[0-9A-F]{8}</autorizacao></Conteudo>", cancelamento);
+            }
+        }
+
+        [Fact]
+        public void BeloHorizonte_RpsJaAceito_RecusadoELoteViraConsultaQueArquivaANotaJaEmitida()
+        {
+            NaCidade("MG", "BELO HORIZONTE");
+            using (new CertificadoNaLoja())
+            using (new Sefaz(Endereco))
+            {
+                string nota = Regex.Match(EnviaELeRetorno(323), "<Conteudo>.*</Conteudo>").Value;
+                string nome = "323_ENV_NFSE.XML";
+                new OperacoesNFe { XMLNFeDados = EmAssinados(nome, Rps(323)) }.EnvioNFSe();
+                new OperacoesNFe { XMLNFeDados = Path.Combine(ConfiguracaoEmpresa.PastaEnviadoProcessamento, nome) }.LeRetornoNFSe();
+
+                string consulta = Path.Combine(ConfiguracaoEmpresa.PastaEnvio, "323-NFSE-CONS.XML");
+                Assert.True(File.Exists(consulta), "o lote recusado não virou consulta");
+                new OperacoesNFe { XMLNFeDados = consulta }.AssinaXml();
+                new OperacoesNFe { XMLNFeDados = Path.Combine(ConfiguracaoEmpresa.PastaAssinados, "323-NFSE-CONS.XML") }.EnvioNFSe();
+                Assert.Contains(nota, Retorno("323-RETCONS-NFSE.XML"));
+            }
+        }
+
+        [Fact]
+        public void BeloHorizonte_ConsultaDeRpsNuncaEnviado_ErroDaPrefeituraEmRetornoEArquivoEmErro()
+        {
+            NaCidade("MG", "BELO HORIZONTE");
+            using (new CertificadoNaLoja())
+            using (new Sefaz(Endereco))
+            {
+                new OperacoesNFe { XMLNFeDados = EmAssinados("324-NFSE-CONS.XML", Rps(324)) }.EnvioNFSe();
+
+                Assert.Contains("<Erros><Erro>E4</Erro><DescErro>Esse RPS não foi enviado para a nossa base de dados</DescErro></Erros>", Retorno("324-RETCONS-NFSE.XML"));
+                Assert.True(File.Exists(Path.Combine(ConfiguracaoEmpresa.PastaErroEnvio, "324-NFSE-CONS.XML")));
+            }
+        }
+    }
+}
