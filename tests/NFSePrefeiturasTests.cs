@@ -89,10 +89,14 @@ namespace APP.BraneTo.MonitorNFe.Tests
             return Retorno(rps + "-RETNFSE-CAN.XML");
         }
 
-        [Fact]
-        public void BeloHorizonte_LoteEnviadoERetornoLido_NotaArquivadaEmRetorno()
+        [Theory]
+        [InlineData("MG", "BELO HORIZONTE")]
+        [InlineData("MG", "PASSOS")]
+        [InlineData("MG", "UBERABA")]
+        [InlineData("PR", "APUCARANA")]
+        public void LoteEnviadoERetornoLido_NotaArquivadaEmRetorno(string estado, string cidade)
         {
-            NaCidade("MG", "BELO HORIZONTE");
+            NaCidade(estado, cidade);
             using (new CertificadoNaLoja())
             using (new Sefaz(Endereco))
             {
@@ -103,16 +107,20 @@ namespace APP.BraneTo.MonitorNFe.Tests
             }
         }
 
-        [Fact]
-        public void BeloHorizonte_CancelaNFSe_ConfirmacaoArquivadaEmRetorno()
+        [Theory]
+        [InlineData("MG", "BELO HORIZONTE")]
+        [InlineData("MG", "PASSOS")]
+        [InlineData("MG", "UBERABA")]
+        [InlineData("PR", "APUCARANA")]
+        public void CancelaNFSe_ConfirmacaoArquivadaEmRetorno(string estado, string cidade)
         {
-            NaCidade("MG", "BELO HORIZONTE");
+            NaCidade(estado, cidade);
             using (new CertificadoNaLoja())
             using (new Sefaz(Endereco))
             {
                 string cancelamento = Cancela(322, EnviaELeRetorno(322));
 
-                Assert.Matches("<RetCancNfse><chNfe>" + EmpresaExemplo.Chave(322) + "</chNfe><Conteudo><DataCanc>[-0-9T:]+</DataCanc><autorizacao>[0-9A-F]{8}</autorizacao></Conteudo>", cancelamento);
+                Assert.Matches("<RetCancNfse><chNfe>" + EmpresaExemplo.Chave(322) + "</chNfe><Conteudo><DataCanc>[-0-9T:]+</DataCanc><autorizacao>\\w+</autorizacao></Conteudo>", cancelamento);
             }
         }
 

@@ -130,6 +130,7 @@ namespace APP.Framework.XMLLibrary
                         TrataXmlns.VerificaXmlns(arquivo) };
 
                     case ("MGBELO HORIZONTE"):
+                    case ("PRAPUCARANA"):
 
                         return new string[] { TrataXmlns.VerificaXmlns(arquivo) + TagAssinada.InfRps.ToString(), 
                         TrataXmlns.VerificaXmlns(arquivo) + TagAssinada.LoteRps.ToString(), 
