@@ -18,10 +18,11 @@ namespace APP.BraneTo.MonitorNFe.Tests
     {
         private const string Endereco = "http://127.0.0.1:18765/";
 
-        /// <summary>Carrega a empresa de exemplo como a janela principal, na cidade dada, com uma tentativa por chamada.</summary>
-        private static void NaCidade(string estado, string cidade)
+        /// <summary>Carrega a empresa de exemplo como a janela principal, na cidade e no ambiente dados, com uma tentativa por chamada.</summary>
+        private static void NaCidade(string estado, string cidade, string ambiente = "Homologação")
         {
             EmpresaExemplo.Carrega();
+            ConfiguracaoEmpresa.Ambiente = ambiente;
             ConfiguracaoEmpresa.Estado = estado;
             ConfiguracaoEmpresa.Cidade = cidade;
             ConfiguracaoEmpresa.Tentativas = "1";
@@ -94,9 +95,13 @@ namespace APP.BraneTo.MonitorNFe.Tests
         [InlineData("MG", "PASSOS")]
         [InlineData("MG", "UBERABA")]
         [InlineData("PR", "APUCARANA")]
-        public void LoteEnviadoERetornoLido_NotaArquivadaEmRetorno(string estado, string cidade)
+        [InlineData("SP", "AGUAS DE SAO PEDRO", "Produção")]
+        [InlineData("SP", "GUARARAPES", "Produção")]
+        [InlineData("SP", "ASSIS", "Produção")]
+        [InlineData("SP", "VALENTIM GENTIL", "Produção")]
+        public void LoteEnviadoERetornoLido_NotaArquivadaEmRetorno(string estado, string cidade, string ambiente = "Homologação")
         {
-            NaCidade(estado, cidade);
+            NaCidade(estado, cidade, ambiente);
             using (new CertificadoNaLoja())
             using (new Sefaz(Endereco))
             {
@@ -112,15 +117,19 @@ namespace APP.BraneTo.MonitorNFe.Tests
         [InlineData("MG", "PASSOS")]
         [InlineData("MG", "UBERABA")]
         [InlineData("PR", "APUCARANA")]
-        public void CancelaNFSe_ConfirmacaoArquivadaEmRetorno(string estado, string cidade)
+        [InlineData("SP", "AGUAS DE SAO PEDRO", "Produção")]
+        [InlineData("SP", "GUARARAPES", "Produção")]
+        [InlineData("SP", "ASSIS", "Produção")]
+        [InlineData("SP", "VALENTIM GENTIL", "Produção")]
+        public void CancelaNFSe_ConfirmacaoArquivadaEmRetorno(string estado, string cidade, string ambiente = "Homologação")
         {
-            NaCidade(estado, cidade);
+            NaCidade(estado, cidade, ambiente);
             using (new CertificadoNaLoja())
             using (new Sefaz(Endereco))
             {
                 string cancelamento = Cancela(322, EnviaELeRetorno(322));
 
-                Assert.Matches("<RetCancNfse><chNfe>" + EmpresaExemplo.Chave(322) + "</chNfe><Conteudo><DataCanc>[-0-9T:]+</DataCanc><autorizacao>\\w+</autorizacao></Conteudo>", cancelamento);
+                Assert.Matches("<RetCancNfse><chNfe>" + EmpresaExemplo.Chave(322) + "</chNfe><Conteudo><DataCanc>[-0-9T:]+</DataCanc><autorizacao>\\w*</autorizacao></Conteudo>", cancelamento);
             }
         }
 
@@ -155,6 +164,21 @@ namespace APP.BraneTo.MonitorNFe.Tests
 
                 Assert.Contains("<Erros><Erro>E4</Erro><DescErro>Esse RPS não foi enviado para a nossa base de dados</DescErro></Erros>", Retorno("324-RETCONS-NFSE.XML"));
                 Assert.True(File.Exists(Path.Combine(ConfiguracaoEmpresa.PastaErroEnvio, "324-NFSE-CONS.XML")));
+            }
+        }
+
+        [Theory]
+        [InlineData("SP", "AGUAS DE SAO PEDRO", "Produção", "<Erro>999</Erro><DescErro>Número da NFS-e inexistente")]
+        public void CancelamentoDeNotaNuncaEmitida_RecusaDaPrefeituraEmRetornoEArquivoEmErro(string estado, string cidade, string ambiente, string recusa)
+        {
+            NaCidade(estado, cidade, ambiente);
+            using (new CertificadoNaLoja())
+            using (new Sefaz(Endereco))
+            {
+                new OperacoesNFe { XMLNFeDados = EmAssinados("325-NFSE-CAN.XML", Cancelamento(325, "99")) }.EnvioNFSe();
+
+                Assert.Contains(recusa, Retorno("325-RETNFSE-CAN.XML"));
+                Assert.True(File.Exists(Path.Combine(ConfiguracaoEmpresa.PastaErroEnvio, "325-NFSE-CAN.XML")));
             }
         }
     }

@@ -374,7 +374,7 @@ namespace APP.Framework.XMLLibrary
 
         private tcInfPedidoCancelamento InfPedidoCancelamento()
         {
-            return new tcInfPedidoCancelamento() { IdentificacaoNfse = IdentificacaoNfse(), Id = doctoNFe.Numero.ToString(), CodigoCancelamento = 2, CodigoCancelamentoSpecified = true };
+            return new tcInfPedidoCancelamento() { IdentificacaoNfse = IdentificacaoNfse(), Id = "can" + doctoNFe.Numero.ToString(), CodigoCancelamento = 2, CodigoCancelamentoSpecified = true };
         }
 
         private tcIdentificacaoNfse IdentificacaoNfse()

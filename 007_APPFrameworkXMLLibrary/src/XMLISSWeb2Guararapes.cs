@@ -409,7 +409,7 @@ namespace APP.Framework.XMLLibrary
             return new tcInfPedidoCancelamento
             {
                 IdentificacaoNfse = IdentificacaoNfse(),
-                Id = doctoNFe.Numero.ToString(),
+                Id = "can" + doctoNFe.Numero.ToString(),
                 CodigoCancelamento = 2,
                 CodigoCancelamentoSpecified = true
             };
