@@ -99,6 +99,7 @@ namespace APP.BraneTo.MonitorNFe.Tests
         [InlineData("SP", "GUARARAPES", "Produção")]
         [InlineData("SP", "ASSIS", "Produção")]
         [InlineData("SP", "VALENTIM GENTIL", "Produção")]
+        [InlineData("MS", "AQUIDAUANA")]
         public void LoteEnviadoERetornoLido_NotaArquivadaEmRetorno(string estado, string cidade, string ambiente = "Homologação")
         {
             NaCidade(estado, cidade, ambiente);
@@ -153,16 +154,18 @@ namespace APP.BraneTo.MonitorNFe.Tests
             }
         }
 
-        [Fact]
-        public void BeloHorizonte_ConsultaDeRpsNuncaEnviado_ErroDaPrefeituraEmRetornoEArquivoEmErro()
+        [Theory]
+        [InlineData("MG", "BELO HORIZONTE")]
+        [InlineData("MS", "AQUIDAUANA")]
+        public void ConsultaDeRpsNuncaEnviado_ErroDaPrefeituraEmRetornoEArquivoEmErro(string estado, string cidade)
         {
-            NaCidade("MG", "BELO HORIZONTE");
+            NaCidade(estado, cidade);
             using (new CertificadoNaLoja())
             using (new Sefaz(Endereco))
             {
                 new OperacoesNFe { XMLNFeDados = EmAssinados("324-NFSE-CONS.XML", Rps(324)) }.EnvioNFSe();
 
-                Assert.Contains("<Erros><Erro>E4</Erro><DescErro>Esse RPS não foi enviado para a nossa base de dados</DescErro></Erros>", Retorno("324-RETCONS-NFSE.XML"));
+                Assert.Contains("<Erro>E4</Erro><DescErro>Esse RPS não foi enviado para a nossa base de dados</DescErro></Erros>", Retorno("324-RETCONS-NFSE.XML"));
                 Assert.True(File.Exists(Path.Combine(ConfiguracaoEmpresa.PastaErroEnvio, "324-NFSE-CONS.XML")));
             }
         }
