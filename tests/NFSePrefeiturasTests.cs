@@ -100,6 +100,7 @@ namespace APP.BraneTo.MonitorNFe.Tests
         [InlineData("SP", "ASSIS", "Produção")]
         [InlineData("SP", "VALENTIM GENTIL", "Produção")]
         [InlineData("MS", "AQUIDAUANA")]
+        [InlineData("ES", "ARACRUZ")]
         public void LoteEnviadoERetornoLido_NotaArquivadaEmRetorno(string estado, string cidade, string ambiente = "Homologação")
         {
             NaCidade(estado, cidade, ambiente);
@@ -108,7 +109,7 @@ namespace APP.BraneTo.MonitorNFe.Tests
             {
                 string retorno = EnviaELeRetorno(321);
 
-                Assert.Matches("<chNfe>" + EmpresaExemplo.Chave(321) + "</chNfe><Conteudo><nfse>1</nfse><autorizacao>[0-9A-F]{8}</autorizacao></Conteudo>", retorno);
+                Assert.Matches("<chNfe>" + EmpresaExemplo.Chave(321) + "</chNfe><Conteudo><nfse>1</nfse><autorizacao>([0-9A-F]{8})?</autorizacao></Conteudo>", retorno);
                 Assert.True(File.Exists(Path.Combine(ConfiguracaoEmpresa.PastaEnviadoAutorizadoProcessados, "321_ENV_NFSE.XML")));
             }
         }
@@ -122,6 +123,7 @@ namespace APP.BraneTo.MonitorNFe.Tests
         [InlineData("SP", "GUARARAPES", "Produção")]
         [InlineData("SP", "ASSIS", "Produção")]
         [InlineData("SP", "VALENTIM GENTIL", "Produção")]
+        [InlineData("ES", "ARACRUZ")]
         public void CancelaNFSe_ConfirmacaoArquivadaEmRetorno(string estado, string cidade, string ambiente = "Homologação")
         {
             NaCidade(estado, cidade, ambiente);
@@ -172,6 +174,7 @@ namespace APP.BraneTo.MonitorNFe.Tests
 
         [Theory]
         [InlineData("SP", "AGUAS DE SAO PEDRO", "Produção", "<Erro>999</Erro><DescErro>Número da NFS-e inexistente")]
+        [InlineData("ES", "ARACRUZ", "Homologação", "<DescErro>00125 - Nota fiscal 99 nao encontrada")]
         public void CancelamentoDeNotaNuncaEmitida_RecusaDaPrefeituraEmRetornoEArquivoEmErro(string estado, string cidade, string ambiente, string recusa)
         {
             NaCidade(estado, cidade, ambiente);

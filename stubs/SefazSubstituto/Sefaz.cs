@@ -49,6 +49,7 @@ namespace SefazSubstituto
         {
             this.Recebidos = new List<string>();
             this.Outros.Add(new Prefeituras().Atende);
+            this.Outros.Add(new Prefeituras().Ipm);
             this.ouvinte.Prefixes.Add(endereco);
             this.ouvinte.Start();
             this.atendimento = new Thread(this.Atende) { IsBackground = true };
