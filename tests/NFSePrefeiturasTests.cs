@@ -26,7 +26,8 @@ namespace APP.BraneTo.MonitorNFe.Tests
             ConfiguracaoEmpresa.Estado = estado;
             ConfiguracaoEmpresa.Cidade = cidade;
             ConfiguracaoEmpresa.Tentativas = "1";
-            ConfiguracaoEmpresa.CodPrefeitura = "12345678909";
+            ConfiguracaoEmpresa.CodPrefeitura = "123456789";
+            ConfiguracaoEmpresa.CodTribMunicipio = "702";
             ConfiguracaoEmpresa.SenhaPrefeitura = "senha";
         }
 
@@ -101,6 +102,9 @@ namespace APP.BraneTo.MonitorNFe.Tests
         [InlineData("SP", "VALENTIM GENTIL", "Produção")]
         [InlineData("MS", "AQUIDAUANA")]
         [InlineData("ES", "ARACRUZ")]
+        [InlineData("SP", "BAURU")]
+        [InlineData("SP", "BARRETOS", "Produção")]
+        [InlineData("PR", "LONDRINA")]
         public void LoteEnviadoERetornoLido_NotaArquivadaEmRetorno(string estado, string cidade, string ambiente = "Homologação")
         {
             NaCidade(estado, cidade, ambiente);
@@ -124,6 +128,9 @@ namespace APP.BraneTo.MonitorNFe.Tests
         [InlineData("SP", "ASSIS", "Produção")]
         [InlineData("SP", "VALENTIM GENTIL", "Produção")]
         [InlineData("ES", "ARACRUZ")]
+        [InlineData("SP", "BAURU")]
+        [InlineData("SP", "BARRETOS", "Produção")]
+        [InlineData("PR", "LONDRINA")]
         public void CancelaNFSe_ConfirmacaoArquivadaEmRetorno(string estado, string cidade, string ambiente = "Homologação")
         {
             NaCidade(estado, cidade, ambiente);
@@ -132,7 +139,7 @@ namespace APP.BraneTo.MonitorNFe.Tests
             {
                 string cancelamento = Cancela(322, EnviaELeRetorno(322));
 
-                Assert.Matches("<RetCancNfse><chNfe>" + EmpresaExemplo.Chave(322) + "</chNfe><Conteudo><DataCanc>[-0-9T:]+</DataCanc><autorizacao>\\w*</autorizacao></Conteudo>", cancelamento);
+                Assert.Matches("<RetCancNfse><chNfe>" + EmpresaExemplo.Chave(322) + "</chNfe><Conteudo>(<DataCanc>[-0-9T:]+</DataCanc><autorizacao>\\w*</autorizacao>|100)</Conteudo>", cancelamento);
             }
         }
 
@@ -175,6 +182,7 @@ namespace APP.BraneTo.MonitorNFe.Tests
         [Theory]
         [InlineData("SP", "AGUAS DE SAO PEDRO", "Produção", "<Erro>999</Erro><DescErro>Número da NFS-e inexistente")]
         [InlineData("ES", "ARACRUZ", "Homologação", "<DescErro>00125 - Nota fiscal 99 nao encontrada")]
+        [InlineData("SP", "BAURU", "Homologação", "<Erro>999</Erro><DescErro>Nota fiscal 99 não encontrada")]
         public void CancelamentoDeNotaNuncaEmitida_RecusaDaPrefeituraEmRetornoEArquivoEmErro(string estado, string cidade, string ambiente, string recusa)
         {
             NaCidade(estado, cidade, ambiente);

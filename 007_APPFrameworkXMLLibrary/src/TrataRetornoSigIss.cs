@@ -24,7 +24,7 @@ namespace APP.Framework.XMLLibrary
             else
             {
                 if(cancelamento)
-                    sb.Append(retorno);
+                    sb.Append("100");
                 else
                     sb.Append("103|" + retorno);
             }
