@@ -105,6 +105,9 @@ namespace APP.BraneTo.MonitorNFe.Tests
         [InlineData("SP", "BAURU")]
         [InlineData("SP", "BARRETOS", "Produção")]
         [InlineData("PR", "LONDRINA")]
+        [InlineData("SP", "BIRIGUI", "Produção")]
+        [InlineData("SP", "MATAO")]
+        [InlineData("SP", "OURINHOS")]
         public void LoteEnviadoERetornoLido_NotaArquivadaEmRetorno(string estado, string cidade, string ambiente = "Homologação")
         {
             NaCidade(estado, cidade, ambiente);
@@ -131,6 +134,9 @@ namespace APP.BraneTo.MonitorNFe.Tests
         [InlineData("SP", "BAURU")]
         [InlineData("SP", "BARRETOS", "Produção")]
         [InlineData("PR", "LONDRINA")]
+        [InlineData("SP", "BIRIGUI", "Produção")]
+        [InlineData("SP", "MATAO")]
+        [InlineData("SP", "OURINHOS")]
         public void CancelaNFSe_ConfirmacaoArquivadaEmRetorno(string estado, string cidade, string ambiente = "Homologação")
         {
             NaCidade(estado, cidade, ambiente);
@@ -193,6 +199,21 @@ namespace APP.BraneTo.MonitorNFe.Tests
 
                 Assert.Contains(recusa, Retorno("325-RETNFSE-CAN.XML"));
                 Assert.True(File.Exists(Path.Combine(ConfiguracaoEmpresa.PastaErroEnvio, "325-NFSE-CAN.XML")));
+            }
+        }
+
+        [Fact]
+        public void Matao_RpsJaEmitido_RecusaDoNfdEmRetornoEArquivoEmErro()
+        {
+            NaCidade("SP", "MATAO");
+            using (new CertificadoNaLoja())
+            using (new Sefaz(Endereco))
+            {
+                EnviaELeRetorno(326);
+                new OperacoesNFe { XMLNFeDados = EmAssinados("326_ENV_NFSE.XML", Rps(326)) }.EnvioNFSe();
+
+                Assert.Contains("<Erro>999</Erro><DescErro>Erro: a nota fiscal 1 já foi emitida para o RPS 326", Retorno("326_RETENV_NFSE.XML"));
+                Assert.True(File.Exists(Path.Combine(ConfiguracaoEmpresa.PastaErroEnvio, "326_ENV_NFSE.XML")));
             }
         }
     }
