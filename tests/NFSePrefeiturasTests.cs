@@ -130,6 +130,7 @@ namespace APP.BraneTo.MonitorNFe.Tests
         [InlineData("SP", "GUARARAPES", "Produção")]
         [InlineData("SP", "ASSIS", "Produção")]
         [InlineData("SP", "VALENTIM GENTIL", "Produção")]
+        [InlineData("MS", "AQUIDAUANA")]
         [InlineData("ES", "ARACRUZ")]
         [InlineData("SP", "BAURU")]
         [InlineData("SP", "BARRETOS", "Produção")]
