@@ -55,6 +55,8 @@ namespace SefazSubstituto
             this.Outros.Add(new AssinaturaSat().Responde);
             this.Outros.Add(new Armazenamento().Responde);
             this.Outros.Add(new Atualizacao().Responde);
+            this.Outros.Add(new Prefeituras().Atende);
+            this.Outros.Add(new Prefeituras().Ipm);
             this.ouvinte.Prefixes.Add(endereco);
             this.ouvinte.Start();
             this.atendimento = new Thread(this.Atende) { IsBackground = true };
