@@ -55,8 +55,9 @@ namespace SefazSubstituto
             this.Outros.Add(new AssinaturaSat().Responde);
             this.Outros.Add(new Armazenamento().Responde);
             this.Outros.Add(new Atualizacao().Responde);
-            this.Outros.Add(new Prefeituras().Atende);
-            this.Outros.Add(new Prefeituras().Ipm);
+            Prefeituras prefeituras = new Prefeituras();
+            this.Outros.Add(prefeituras.Atende);
+            this.Outros.Add(prefeituras.Ipm);
             this.ouvinte.Prefixes.Add(endereco);
             this.ouvinte.Start();
             this.atendimento = new Thread(this.Atende) { IsBackground = true };
