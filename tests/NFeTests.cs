@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Threading;
 using System.Windows.Forms;
+using System.Xml;
 using APP.BraneTo.MonitorNFe.Forms.Utilidades.ConsultaSituacao;
 using APP.Database.XMLDatabase;
 using APP.Framework.XMLLibrary;
@@ -49,6 +50,14 @@ namespace APP.BraneTo.MonitorNFe.Tests
         public static string Retorno(string nome)
         {
             return File.ReadAllText(Path.Combine(ConfiguracaoEmpresa.PastaRetorno, DateTime.Now.ToString("yyyy-MM-dd"), nome));
+        }
+
+        /// <summary>O texto do primeiro elemento com o nome dado no retorno arquivado.</summary>
+        public static string Campo(string retorno, string elemento)
+        {
+            XmlDocument documento = new XmlDocument();
+            documento.LoadXml(Retorno(retorno));
+            return documento.GetElementsByTagName(elemento)[0].InnerText;
         }
     }
 

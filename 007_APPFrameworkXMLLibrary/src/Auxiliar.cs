@@ -940,6 +940,18 @@ namespace APP.Framework.XMLLibrary
 
         internal void LerRetornoEvent(string stringXmlRet, string nomeArquivo)
         {
+            //O retorno leva o final do arquivo enviado: evento, manifestação ou evento da NFC-e
+            string finalEnvio = ConfiguracaoEmpresa.EXT_ENVEVENT, finalRetorno = ConfiguracaoEmpresa.EXT_RETEVENT;
+            if (nomeArquivo.ToUpper().Contains(ConfiguracaoEmpresa.EXT_ENVEVENTMAN))
+            {
+                finalEnvio = ConfiguracaoEmpresa.EXT_ENVEVENTMAN;
+                finalRetorno = ConfiguracaoEmpresa.EXT_RETEVENTMAN;
+            }
+            else if (nomeArquivo.ToUpper().Contains(ConfiguracaoEmpresa.EXT_NFCE_EVENT))
+            {
+                finalEnvio = ConfiguracaoEmpresa.EXT_NFCE_EVENT;
+                finalRetorno = ConfiguracaoEmpresa.EXT_NFCE_RETEVENT;
+            }
             XmlDocument xmlDocUnico = new XmlDocument();
             xmlDocUnico.XmlResolver = null;
             try
@@ -1041,14 +1053,14 @@ namespace APP.Framework.XMLLibrary
                         }
                         else if (status != "573" || (status == "573" && (tpEvento == "210200" || tpEvento == "210210" || tpEvento == "210220" || tpEvento == "210240")))
                         {
-                            XmlRetorno(ConfiguracaoEmpresa.EXT_ENVEVENT + ".XML", ConfiguracaoEmpresa.EXT_RETEVENT + ".XML", stringXmlRet, nomeArquivo);
+                            XmlRetorno(finalEnvio + ".XML", finalRetorno + ".XML", stringXmlRet, nomeArquivo);
                         }
                     }
                 }
                 else
                 {
                     //MONTANDO RETORNO
-                    XmlRetorno(ConfiguracaoEmpresa.EXT_ENVEVENT + ".XML", ConfiguracaoEmpresa.EXT_RETEVENT + ".XML", stringXmlRet, nomeArquivo);
+                    XmlRetorno(finalEnvio + ".XML", finalRetorno + ".XML", stringXmlRet, nomeArquivo);
                 }
             }
             catch (Exception ex)

@@ -1771,6 +1771,7 @@ namespace APP.Framework.XMLLibrary
 
             if (this.XMLNFeDados.ToUpper().Contains(ConfiguracaoEmpresa.EXT_CONSNFE) ||
                 this.XMLNFeDados.ToUpper().Contains(ConfiguracaoEmpresa.EXT_STATUS) ||
+                this.XMLNFeDados.ToUpper().Contains(ConfiguracaoEmpresa.EXT_CONSDEST) ||
                 this.XMLNFeDados.ToUpper().Contains(ConfiguracaoEmpresa.EXT_ENVNFSE) ||
                 this.XMLNFeDados.ToUpper().Contains(ConfiguracaoEmpresa.EXT_NFSECAN) ||
                 this.XMLNFeDados.ToUpper().Contains(ConfiguracaoEmpresa.EXT_CONSNFSE) ||

@@ -153,9 +153,10 @@ namespace APP.Framework.XMLLibrary
                 //Processa no máximo 10 arquivos por vez
                 if (x == 10) break;
 
+                //Só o abre (um arquivo da lista que outra passagem já levou não é recriado vazio)
                 try
                 {
-                    using (System.IO.FileStream fileStream = new System.IO.FileStream(listaArquivos[x], System.IO.FileMode.OpenOrCreate))
+                    using (System.IO.FileStream fileStream = new System.IO.FileStream(listaArquivos[x], System.IO.FileMode.Open))
                     {
                         fileStream.Close();
                     }

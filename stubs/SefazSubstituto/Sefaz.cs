@@ -26,6 +26,7 @@ namespace SefazSubstituto
             public XElement NFe;
             public XElement ProtNFe;
             public bool Cancelada;
+            public long NSU;
             public readonly List<XElement> Eventos = new List<XElement>();
         }
 
@@ -35,7 +36,7 @@ namespace SefazSubstituto
         private readonly Dictionary<string, Nota> notas = new Dictionary<string, Nota>();
         private readonly Dictionary<string, List<XElement>> lotes = new Dictionary<string, List<XElement>>();
         private readonly Dictionary<string, XElement> dpecs = new Dictionary<string, XElement>();
-        private long sequencia;
+        private long sequencia, nsu;
 
         /// <summary>Os corpos SOAP recebidos, na ordem.</summary>
         public List<string> Recebidos { get; private set; }
@@ -214,7 +215,7 @@ namespace SefazSubstituto
                     digest == null ? null : new XElement(Nfe + "digVal", digest.Value),
                     new XElement(Nfe + "cStat", cStat), new XElement(Nfe + "xMotivo", xMotivo)));
             if (cStat == "100")
-                this.notas[chave] = new Nota { NFe = nfe, ProtNFe = protocolo };
+                this.notas[chave] = new Nota { NFe = nfe, ProtNFe = protocolo, NSU = ++this.nsu };
             return protocolo;
         }
 
@@ -265,7 +266,7 @@ namespace SefazSubstituto
                 cStat = "136";
                 xMotivo = "Evento registrado, mas nao vinculado a NF-e";
             }
-            else if ((tipo == "110111" || tipo == "110110") && nota == null)
+            else if (nota == null)
             {
                 cStat = "217";
                 xMotivo = "Rejeicao: NF-e nao consta na base de dados da SEFAZ";
@@ -346,12 +347,13 @@ namespace SefazSubstituto
         private XElement ConsultaDestinadas(XElement consulta, string versao, string tpAmb)
         {
             string cnpj = (string)consulta.Element(Nfe + "CNPJ");
-            var destinadas = this.notas.Where(n => (string)n.Value.NFe.Descendants(Nfe + "dest").Elements(Nfe + "CNPJ").FirstOrDefault() == cnpj).ToList();
+            long ultNSU = (long?)consulta.Element(Nfe + "ultNSU") ?? 0;
+            var destinadas = this.notas.Where(n => n.Value.NSU > ultNSU && (string)n.Value.NFe.Descendants(Nfe + "dest").Elements(Nfe + "CNPJ").FirstOrDefault() == cnpj).ToList();
             return Ret("retConsNFeDest", versao, tpAmb, destinadas.Count == 0 ? "137" : "138",
                 destinadas.Count == 0 ? "Nenhum documento localizado para o destinatario" : "Documento localizado para o destinatario",
-                Agora("dhResp"), new XElement(Nfe + "indCont", "0"), new XElement(Nfe + "ultNSU", destinadas.Count.ToString()),
-                destinadas.Select((n, i) => new XElement(Nfe + "ret", new XElement(Nfe + "resNFe",
-                    new XElement(Nfe + "NSU", (i + 1).ToString()), new XElement(Nfe + "chNFe", n.Key),
+                Agora("dhResp"), new XElement(Nfe + "indCont", "0"), new XElement(Nfe + "ultNSU", destinadas.Select(n => n.Value.NSU).DefaultIfEmpty(ultNSU).Max()),
+                destinadas.Select(n => new XElement(Nfe + "ret", new XElement(Nfe + "resNFe",
+                    new XElement(Nfe + "NSU", n.Value.NSU), new XElement(Nfe + "chNFe", n.Key),
                     new XElement(Nfe + "CNPJ", (string)n.Value.NFe.Descendants(Nfe + "emit").Elements(Nfe + "CNPJ").FirstOrDefault()),
                     new XElement(Nfe + "xNome", (string)n.Value.NFe.Descendants(Nfe + "emit").Elements(Nfe + "xNome").FirstOrDefault()),
                     new XElement(Nfe + "vNF", (string)n.Value.NFe.Descendants(Nfe + "vNF").FirstOrDefault()),
