@@ -27,14 +27,9 @@ namespace APP.BraneTo.MonitorNFe.Tests
             certificado.Dispose();
         }
 
-        /// <summary>Lote com um evento da NF-e de número nNF, no leiaute 1.00.</summary>
         private static string Evento(string tpEvento, int nNF, string cOrgao, string detalhe)
         {
-            string chave = EmpresaExemplo.Chave(nNF);
-            return "<envEvento" + Monitora.Ns + " versao=\"1.00\"><idLote>1</idLote><evento versao=\"1.00\"><infEvento Id=\"ID" + tpEvento + chave + "01\">" +
-                   "<cOrgao>" + cOrgao + "</cOrgao><tpAmb>2</tpAmb><CNPJ>" + Empresa + "</CNPJ><chNFe>" + chave + "</chNFe>" +
-                   "<dhEvento>" + DateTime.Today.ToString("yyyy-MM-dd") + "T10:00:00-03:00</dhEvento><tpEvento>" + tpEvento + "</tpEvento>" +
-                   "<nSeqEvento>1</nSeqEvento><verEvento>1.00</verEvento><detEvento versao=\"1.00\">" + detalhe + "</detEvento></infEvento></evento></envEvento>";
+            return Monitora.Evento(tpEvento, EmpresaExemplo.Chave(nNF), cOrgao, detalhe);
         }
 
         private static string CartaCorrecao(int nNF)

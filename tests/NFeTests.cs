@@ -52,6 +52,15 @@ namespace APP.BraneTo.MonitorNFe.Tests
             return File.ReadAllText(Path.Combine(ConfiguracaoEmpresa.PastaRetorno, DateTime.Now.ToString("yyyy-MM-dd"), nome));
         }
 
+        /// <summary>Lote com um evento, no leiaute 1.00, da nota da chave dada, pela empresa de exemplo.</summary>
+        public static string Evento(string tpEvento, string chave, string cOrgao, string detalhe)
+        {
+            return "<envEvento" + Ns + " versao=\"1.00\"><idLote>1</idLote><evento versao=\"1.00\"><infEvento Id=\"ID" + tpEvento + chave + "01\">" +
+                   "<cOrgao>" + cOrgao + "</cOrgao><tpAmb>2</tpAmb><CNPJ>11222333000181</CNPJ><chNFe>" + chave + "</chNFe>" +
+                   "<dhEvento>" + DateTime.Today.ToString("yyyy-MM-dd") + "T10:00:00-03:00</dhEvento><tpEvento>" + tpEvento + "</tpEvento>" +
+                   "<nSeqEvento>1</nSeqEvento><verEvento>1.00</verEvento><detEvento versao=\"1.00\">" + detalhe + "</detEvento></infEvento></evento></envEvento>";
+        }
+
         /// <summary>O texto do primeiro elemento com o nome dado no retorno arquivado.</summary>
         public static string Campo(string retorno, string elemento)
         {

@@ -2428,6 +2428,9 @@ namespace APP.Framework.XMLLibrary
                             chaveProt = eInfProt.GetElementsByTagName("chNFe")[0].InnerText;
                             string arqRetorno = OperacoesArquivo.ExtraiNomeArq(arqConsultaVerificacao, ConfiguracaoEmpresa.EXT_RETCONSNFE + ".XML") +
                                                 (ConfiguracaoEmpresa.EXT_RETEMISSAO + ".XML");
+                            //Da NFC-e o retorno guarda o nome da consulta (-NFCE-RETCONS)
+                            if (XMLNFeDados.ToUpper().Contains(ConfiguracaoEmpresa.EXT_NFCE_RETCONS))
+                                arqRetorno = OperacoesArquivo.ExtraiNomeArq(arqConsultaVerificacao, "");
                             arqRetorno = pathRetorno + OperacoesArquivo.ExtraiNomeArq(arqRetorno, "");
 
                             string protRetorno = eInfProt.OuterXml;
