@@ -18,12 +18,13 @@ namespace APP.BraneTo.MonitorNFe.Tests
     {
         private const string Endereco = "http://127.0.0.1:18765/";
 
-        /// <summary>Carrega a empresa de exemplo como a janela principal, na cidade dada, com uma tentativa por chamada.</summary>
+        /// <summary>Carrega a empresa de exemplo como a janela principal, na cidade dada, em produção, com uma tentativa por chamada.</summary>
         private static void NaCidade(string estado, string cidade)
         {
             EmpresaExemplo.Carrega();
             ConfiguracaoEmpresa.Estado = estado;
             ConfiguracaoEmpresa.Cidade = cidade;
+            ConfiguracaoEmpresa.Ambiente = "Produção";
             ConfiguracaoEmpresa.Tentativas = "1";
             ConfiguracaoEmpresa.CodPrefeitura = "12345678909";
             ConfiguracaoEmpresa.SenhaPrefeitura = "senha";
@@ -94,6 +95,11 @@ namespace APP.BraneTo.MonitorNFe.Tests
         [InlineData("MG", "PASSOS")]
         [InlineData("MG", "UBERABA")]
         [InlineData("PR", "APUCARANA")]
+        [InlineData("RJ", "ANGRA DOS REIS")]
+        [InlineData("PE", "RECIFE")]
+        [InlineData("PR", "CASCAVEL")]
+        [InlineData("PR", "SAO JOSE DOS PINHAIS")]
+        [InlineData("PR", "FOZ DO IGUACU")]
         public void LoteEnviadoERetornoLido_NotaArquivadaEmRetorno(string estado, string cidade)
         {
             NaCidade(estado, cidade);
@@ -112,6 +118,11 @@ namespace APP.BraneTo.MonitorNFe.Tests
         [InlineData("MG", "PASSOS")]
         [InlineData("MG", "UBERABA")]
         [InlineData("PR", "APUCARANA")]
+        [InlineData("RJ", "ANGRA DOS REIS")]
+        [InlineData("PE", "RECIFE")]
+        [InlineData("PR", "CASCAVEL")]
+        [InlineData("PR", "SAO JOSE DOS PINHAIS")]
+        [InlineData("PR", "FOZ DO IGUACU")]
         public void CancelaNFSe_ConfirmacaoArquivadaEmRetorno(string estado, string cidade)
         {
             NaCidade(estado, cidade);

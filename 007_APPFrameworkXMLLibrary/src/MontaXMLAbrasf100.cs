@@ -39,6 +39,12 @@ namespace APP.Framework.XMLLibrary
             get { return string.Empty; }
         }
 
+        /// <summary>Declaração XML no início de cada mensagem (vazio: sem declaração).</summary>
+        protected virtual string Declaracao
+        {
+            get { return string.Empty; }
+        }
+
         /// <summary>ISSNet: prestador identificado por CpfCnpj/Cnpj e município do serviço em MunicipioPrestacaoServico.</summary>
         protected virtual bool LeiauteIssNet
         {
@@ -62,6 +68,7 @@ namespace APP.Framework.XMLLibrary
         public string EnviarLoteRpsEnvio()
         {
             StringBuilder sb = new StringBuilder();
+            sb.Append(this.Declaracao);
             sb.AppendFormat("<EnviarLoteRpsEnvio{0}>", this.Xmlns("EnviarLoteRpsEnvio"));
             sb.Append(this.LoteRps());
             sb.Append("</EnviarLoteRpsEnvio>");
@@ -81,6 +88,7 @@ namespace APP.Framework.XMLLibrary
         public string ConsultarNfseRpsEnvio()
         {
             StringBuilder sb = new StringBuilder();
+            sb.Append(this.Declaracao);
             sb.AppendFormat("<ConsultarNfseRpsEnvio{0}>", this.Xmlns("ConsultarNfseRpsEnvio"));
             sb.AppendFormat("<IdentificacaoRps>{0}</IdentificacaoRps>", this.IdentificacaoRps());
             sb.AppendFormat("<Prestador>{0}</Prestador>", this.Prestador());
@@ -91,6 +99,7 @@ namespace APP.Framework.XMLLibrary
         public string CancelarNfseEnvio()
         {
             StringBuilder sb = new StringBuilder();
+            sb.Append(this.Declaracao);
             sb.AppendFormat("<CancelarNfseEnvio{0}>", this.Xmlns("CancelarNfseEnvio"));
             sb.Append("<Pedido>");
             sb.AppendFormat("<{0}InfPedidoCancelamento Id=\"cancelamento{1}\">", tipos, this.docto.Numero);
@@ -105,6 +114,7 @@ namespace APP.Framework.XMLLibrary
         private string ConsultaPorProtocolo(string mensagem, string protocolo)
         {
             StringBuilder sb = new StringBuilder();
+            sb.Append(this.Declaracao);
             sb.AppendFormat("<{0}{1}>", mensagem, this.Xmlns(mensagem));
             sb.AppendFormat("<Prestador>{0}</Prestador>", this.Prestador());
             sb.AppendFormat("<Protocolo>{0}</Protocolo>", Escapar(protocolo));

@@ -23,6 +23,12 @@ namespace SefazSubstituto
             public bool RetCancelamento = true;
         }
 
+        /// <summary>O leiaute do provedor dado com as respostas no namespace em que a mensagem chegou (sem mensagem, o do ABRASF).</summary>
+        protected static LeiauteAbrasf LeiauteDoPedido(string provedor, Pedido pedido)
+        {
+            return new LeiauteAbrasf { Provedor = provedor, Ns = pedido.Dados == null ? (XNamespace)"http://www.abrasf.org.br/nfse.xsd" : pedido.Dados.Name.Namespace };
+        }
+
         /// <summary>
         /// A resposta ABRASF 1.00 à mensagem do pedido; à que não se lê ou não é do modelo, o erro E160 na resposta
         /// que a operação devolve.

@@ -3,8 +3,6 @@
 // tem o seu endereço (uberabamg_wsnfse, passosmg_wsnfse ...) e guarda o que é seu. As mensagens chegam no namespace
 // que a classe da cidade usa (http://www.abrasf.org.br/nfse em Uberaba e Extrema, .../nfse.xsd em Passos e Niterói) e
 // a resposta vai no mesmo.
-using System.Xml.Linq;
-
 namespace SefazSubstituto
 {
     public partial class Prefeituras
@@ -14,11 +12,7 @@ namespace SefazSubstituto
         {
             if (!pedido.Caminho.EndsWith("/nfseservices.svc") || pedido.Operacao.Name.NamespaceName != "http://tempuri.org/")
                 return null;
-            LeiauteAbrasf leiaute = new LeiauteAbrasf
-            {
-                Provedor = "WebISS" + pedido.Caminho.Split('/')[1],
-                Ns = pedido.Dados == null ? (XNamespace)"http://www.abrasf.org.br/nfse" : pedido.Dados.Name.Namespace
-            };
+            LeiauteAbrasf leiaute = LeiauteDoPedido("WebISS" + pedido.Caminho.Split('/')[1], pedido);
             return Responde(pedido, pedido.Operacao.Name.Namespace + (pedido.Nome + "Result"), this.RespondeAbrasf(leiaute, pedido));
         }
     }
