@@ -100,6 +100,8 @@ namespace APP.BraneTo.MonitorNFe.Tests
         [InlineData("PR", "CASCAVEL")]
         [InlineData("PR", "SAO JOSE DOS PINHAIS")]
         [InlineData("PR", "FOZ DO IGUACU")]
+        [InlineData("MG", "CONTAGEM")]
+        [InlineData("ES", "VITORIA")]
         public void LoteEnviadoERetornoLido_NotaArquivadaEmRetorno(string estado, string cidade)
         {
             NaCidade(estado, cidade);
@@ -123,6 +125,8 @@ namespace APP.BraneTo.MonitorNFe.Tests
         [InlineData("PR", "CASCAVEL")]
         [InlineData("PR", "SAO JOSE DOS PINHAIS")]
         [InlineData("PR", "FOZ DO IGUACU")]
+        [InlineData("MG", "CONTAGEM")]
+        [InlineData("ES", "VITORIA")]
         public void CancelaNFSe_ConfirmacaoArquivadaEmRetorno(string estado, string cidade)
         {
             NaCidade(estado, cidade);

@@ -101,10 +101,10 @@ namespace SefazSubstituto
             }
         }
 
-        /// <summary>Os RPS de um lote ABRASF (ListaRps/Rps/InfRps com IdentificacaoRps).</summary>
+        /// <summary>Os RPS de um lote ABRASF (ListaRps/Rps/InfRps, ou InfDeclaracaoPrestacaoServico no 2.0x, com IdentificacaoRps).</summary>
         protected static IEnumerable<Rps> RpsDoLote(XElement lote)
         {
-            return lote.Descendants().Where(e => e.Name.LocalName == "InfRps").Select(inf => new Rps
+            return lote.Descendants().Where(e => e.Name.LocalName == "InfRps" || e.Name.LocalName == "InfDeclaracaoPrestacaoServico").Select(inf => new Rps
             {
                 Numero = Texto(inf, "Numero"), Serie = Texto(inf, "Serie"), Tipo = Texto(inf, "Tipo"), Dados = inf
             });

@@ -1,7 +1,7 @@
-// Substituto das prefeituras: o serviço ABRASF http://nfse.abrasf.org.br em ABRASF 1.00, do atende.net de Apucarana
-// (nfse/Nfse e nfse-homologacao/Nfse) e de Angra dos Reis (nfseservice/Nfse): cada operação traz nfseDadosMsg (e
-// nfseCabecMsg, em Apucarana) e devolve a mensagem em outputXML, no namespace em que a mensagem chegou. Cada endereço
-// guarda o que é seu.
+// Substituto das prefeituras: o serviço ABRASF http://nfse.abrasf.org.br, do atende.net de Apucarana (nfse/Nfse e
+// nfse-homologacao/Nfse) e de Angra dos Reis (nfseservice/Nfse), em ABRASF 1.00, e de Vitória (producao/ e
+// homologacao/), em ABRASF 2.01: cada operação traz nfseDadosMsg (e nfseCabecMsg, em Apucarana) e devolve a mensagem em
+// outputXML, no namespace em que a mensagem chegou. Cada endereço guarda o que é seu.
 using System;
 using System.Linq;
 
@@ -9,7 +9,7 @@ namespace SefazSubstituto
 {
     public partial class Prefeituras
     {
-        private static readonly string[] CaminhosAbrasfNfse = { "/nfse/nfse", "/nfse-homologacao/nfse", "/nfseservice/nfse" };
+        private static readonly string[] CaminhosAbrasfNfse = { "/nfse/nfse", "/nfse-homologacao/nfse", "/nfseservice/nfse", "/producao/", "/homologacao/" };
 
         [Provedor]
         private string AbrasfNfse(Pedido pedido)
