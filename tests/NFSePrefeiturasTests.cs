@@ -102,6 +102,7 @@ namespace APP.BraneTo.MonitorNFe.Tests
         [InlineData("PR", "FOZ DO IGUACU")]
         [InlineData("MG", "CONTAGEM")]
         [InlineData("ES", "VITORIA")]
+        [InlineData("SP", "SAO JOSE DO RIO PRETO")]
         public void LoteEnviadoERetornoLido_NotaArquivadaEmRetorno(string estado, string cidade)
         {
             NaCidade(estado, cidade);
@@ -127,6 +128,7 @@ namespace APP.BraneTo.MonitorNFe.Tests
         [InlineData("PR", "FOZ DO IGUACU")]
         [InlineData("MG", "CONTAGEM")]
         [InlineData("ES", "VITORIA")]
+        [InlineData("SP", "SAO JOSE DO RIO PRETO")]
         public void CancelaNFSe_ConfirmacaoArquivadaEmRetorno(string estado, string cidade)
         {
             NaCidade(estado, cidade);
@@ -135,7 +137,7 @@ namespace APP.BraneTo.MonitorNFe.Tests
             {
                 string cancelamento = Cancela(322, EnviaELeRetorno(322));
 
-                Assert.Matches("<RetCancNfse><chNfe>" + EmpresaExemplo.Chave(322) + "</chNfe><Conteudo><DataCanc>[-0-9T:]+</DataCanc><autorizacao>\\w+</autorizacao></Conteudo>", cancelamento);
+                Assert.Matches("<RetCancNfse><chNfe>" + EmpresaExemplo.Chave(322) + "</chNfe><Conteudo><DataCanc>[-0-9T:]+</DataCanc><autorizacao>\\w*</autorizacao></Conteudo>", cancelamento);
             }
         }
 

@@ -19,8 +19,11 @@ namespace SefazSubstituto
             public string Provedor;
             /// <summary>O namespace das respostas.</summary>
             public XNamespace Ns = XNamespace.None;
-            /// <summary>O cancelamento confirmado em RetCancelamento/NfseCancelamento/Confirmacao (falso: em Cancelamento/Confirmacao/InfConfirmacaoCancelamento).</summary>
-            public bool RetCancelamento = true;
+            /// <summary>
+            /// Como o cancelamento se confirma: RetCancelamento/NfseCancelamento/Confirmacao (ABRASF 2), Cancelamento/
+            /// Confirmacao/InfConfirmacaoCancelamento (ABRASF 1.00, ISSNet) ou Sucesso e DataHora (GINFES).
+            /// </summary>
+            public string Cancelamento = "RetCancelamento";
         }
 
         /// <summary>O leiaute do provedor dado com as respostas no namespace em que a mensagem chegou (sem mensagem, o do ABRASF).</summary>
@@ -81,20 +84,24 @@ namespace SefazSubstituto
                     }
                 case "CancelarNfseEnvio":
                     {
-                        Nota nota = this.NotaDeNumero(leiaute.Provedor, prestador, Texto(dados, "Numero"));
+                        Nota nota = this.NotaDeNumero(leiaute.Provedor, prestador, Texto(dados, "Numero") ?? Texto(dados, "NumeroNfse"));
                         XName resposta = ns + "CancelarNfseResposta";
-                        if (nota == null)
-                            return ErroAbrasf(resposta, ns, "E78", "Número da NFS-e inexistente na base de dados para esse prestador de serviço", "Confira o número da NFS-e");
-                        if (nota.Cancelamento != null)
-                            return ErroAbrasf(resposta, ns, "E79", "Essa NFS-e já está cancelada", "A NFS-e foi cancelada em " + Data(nota.Cancelamento.Value));
+                        XElement recusa = nota == null ? ErroAbrasf(resposta, ns, "E78", "Número da NFS-e inexistente na base de dados para esse prestador de serviço", "Confira o número da NFS-e")
+                            : nota.Cancelamento != null ? ErroAbrasf(resposta, ns, "E79", "Essa NFS-e já está cancelada", "A NFS-e foi cancelada em " + Data(nota.Cancelamento.Value)) : null;
+                        if (recusa != null && leiaute.Cancelamento == "Sucesso")
+                            recusa.AddFirst(new XElement(ns + "Sucesso", "false"));
+                        if (recusa != null)
+                            return recusa;
                         nota.Cancelamento = DateTime.Now;
-                        XElement pedidoCanc = NoNamespace(Elemento(dados, "Pedido"), ns);
-                        XElement confirmacao = leiaute.RetCancelamento
-                            ? new XElement(ns + "RetCancelamento", new XElement(ns + "NfseCancelamento", new XElement(ns + "Confirmacao",
-                                new XAttribute("Id", "cancelamento_" + nota.CodigoVerificacao), pedidoCanc, new XElement(ns + "DataHora", Data(nota.Cancelamento.Value)))))
-                            : new XElement(ns + "Cancelamento", new XElement(ns + "Confirmacao", new XAttribute("Id", "cancelamento_" + nota.CodigoVerificacao), pedidoCanc,
-                                new XElement(ns + "InfConfirmacaoCancelamento", new XElement(ns + "Sucesso", "true"), new XElement(ns + "DataHora", Data(nota.Cancelamento.Value)))));
-                        return new XElement(resposta, confirmacao);
+                        XElement pedidoCanc = Elemento(dados, "Pedido") == null ? null : NoNamespace(Elemento(dados, "Pedido"), ns);
+                        XElement dataHora = new XElement(ns + "DataHora", Data(nota.Cancelamento.Value));
+                        XAttribute id = new XAttribute("Id", "cancelamento_" + nota.CodigoVerificacao);
+                        if (leiaute.Cancelamento == "Sucesso")
+                            return new XElement(resposta, new XElement(ns + "Sucesso", "true"), dataHora);
+                        if (leiaute.Cancelamento == "Cancelamento")
+                            return new XElement(resposta, new XElement(ns + "Cancelamento", new XElement(ns + "Confirmacao", id, pedidoCanc,
+                                new XElement(ns + "InfConfirmacaoCancelamento", new XElement(ns + "Sucesso", "true"), dataHora))));
+                        return new XElement(resposta, new XElement(ns + "RetCancelamento", new XElement(ns + "NfseCancelamento", new XElement(ns + "Confirmacao", id, pedidoCanc, dataHora))));
                     }
                 default:
                     return ErroAbrasf(ns + dados.Name.LocalName.Replace("Envio", "Resposta"), ns, "E160", "Arquivo em desacordo com o XML Schema", "Mensagem não atendida");

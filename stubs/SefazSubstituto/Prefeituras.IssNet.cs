@@ -12,7 +12,7 @@ namespace SefazSubstituto
             if (pedido.Operacao.Name.NamespaceName != "http://www.issnetonline.com.br/webservice/nfd")
                 return null;
             LeiauteAbrasf leiaute = LeiauteDoPedido("ISSNet" + pedido.Caminho.Split('/')[2], pedido);
-            leiaute.RetCancelamento = !pedido.Caminho.Contains("/cuiaba/");
+            leiaute.Cancelamento = pedido.Caminho.Contains("/cuiaba/") ? "Cancelamento" : "RetCancelamento";
             return Responde(pedido, pedido.Operacao.Name.Namespace + (pedido.Nome + "Result"), this.RespondeAbrasf(leiaute, pedido));
         }
     }
