@@ -103,6 +103,7 @@ namespace APP.BraneTo.MonitorNFe.Tests
         [InlineData("MG", "CONTAGEM")]
         [InlineData("ES", "VITORIA")]
         [InlineData("SP", "SAO JOSE DO RIO PRETO")]
+        [InlineData("SP", "ITANHAEM")]
         public void LoteEnviadoERetornoLido_NotaArquivadaEmRetorno(string estado, string cidade)
         {
             NaCidade(estado, cidade);
@@ -129,6 +130,7 @@ namespace APP.BraneTo.MonitorNFe.Tests
         [InlineData("MG", "CONTAGEM")]
         [InlineData("ES", "VITORIA")]
         [InlineData("SP", "SAO JOSE DO RIO PRETO")]
+        [InlineData("SP", "ITANHAEM")]
         public void CancelaNFSe_ConfirmacaoArquivadaEmRetorno(string estado, string cidade)
         {
             NaCidade(estado, cidade);

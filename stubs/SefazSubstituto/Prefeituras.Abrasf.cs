@@ -1,5 +1,6 @@
 // Substituto das prefeituras: as mensagens do modelo ABRASF 1.00 (EnviarLoteRpsEnvio, ConsultarSituacaoLoteRpsEnvio,
-// ConsultarLoteRpsEnvio, ConsultarNfseRpsEnvio, CancelarNfseEnvio e suas respostas), comuns aos provedores que as usam
+// ConsultarLoteRpsEnvio, ConsultarNfseRpsEnvio, CancelarNfseEnvio e suas respostas), e as do 2.0x que os provedores
+// daqui usam do mesmo jeito (mais o EnviarLoteRpsSincronoEnvio, que gera as notas já na resposta), comuns aos que as usam
 // (BHISS, WebISS, ISSNet, GINFES e outros): cada provedor diz, num LeiauteAbrasf, o namespace das respostas e o seu
 // jeito de confirmar o cancelamento, e embrulha a resposta no SOAP do seu serviço. Erros no leiaute ABRASF
 // (ListaMensagemRetorno/MensagemRetorno com Codigo, Mensagem e Correcao), com os códigos da tabela do modelo.
@@ -55,6 +56,16 @@ namespace SefazSubstituto
                         Lote lote = this.RecebeLote(leiaute.Provedor, prestador, Texto(dados, "NumeroLote"), RpsDoLote(dados));
                         return new XElement(ns + "EnviarLoteRpsResposta", new XElement(ns + "NumeroLote", lote.Numero),
                             new XElement(ns + "DataRecebimento", Data(lote.Recebimento)), new XElement(ns + "Protocolo", lote.Protocolo));
+                    }
+                case "EnviarLoteRpsSincronoEnvio":
+                    {
+                        Lote lote = this.RecebeLote(leiaute.Provedor, prestador, Texto(dados, "NumeroLote"), RpsDoLote(dados));
+                        XName resposta = ns + "EnviarLoteRpsSincronoResposta";
+                        if (lote.Repetida != null)
+                            return ErroAbrasf(resposta, ns, "E10", "RPS já informado. Para essa Inscrição Municipal/CNPJ já existe um RPS informado com o mesmo número, série e tipo",
+                                "Consulte a NFS-e do RPS " + lote.Repetida.Rps.Numero);
+                        return new XElement(resposta, new XElement(ns + "NumeroLote", lote.Numero), new XElement(ns + "DataRecebimento", Data(lote.Recebimento)),
+                            new XElement(ns + "Protocolo", lote.Protocolo), new XElement(ns + "ListaNfse", lote.Notas.Select(n => CompNfse(ns, n))));
                     }
                 case "ConsultarSituacaoLoteRpsEnvio":
                     {
