@@ -104,6 +104,7 @@ namespace APP.BraneTo.MonitorNFe.Tests
         [InlineData("ES", "VITORIA")]
         [InlineData("SP", "SAO JOSE DO RIO PRETO")]
         [InlineData("SP", "ITANHAEM")]
+        [InlineData("SP", "ARACATUBA")]
         public void LoteEnviadoERetornoLido_NotaArquivadaEmRetorno(string estado, string cidade)
         {
             NaCidade(estado, cidade);
@@ -131,6 +132,7 @@ namespace APP.BraneTo.MonitorNFe.Tests
         [InlineData("ES", "VITORIA")]
         [InlineData("SP", "SAO JOSE DO RIO PRETO")]
         [InlineData("SP", "ITANHAEM")]
+        [InlineData("SP", "ARACATUBA")]
         public void CancelaNFSe_ConfirmacaoArquivadaEmRetorno(string estado, string cidade)
         {
             NaCidade(estado, cidade);
@@ -139,7 +141,7 @@ namespace APP.BraneTo.MonitorNFe.Tests
             {
                 string cancelamento = Cancela(322, EnviaELeRetorno(322));
 
-                Assert.Matches("<RetCancNfse><chNfe>" + EmpresaExemplo.Chave(322) + "</chNfe><Conteudo><DataCanc>[-0-9T:]+</DataCanc><autorizacao>\\w*</autorizacao></Conteudo>", cancelamento);
+                Assert.Matches("<RetCancNfse><chNfe>" + EmpresaExemplo.Chave(322) + "</chNfe><Conteudo><DataCanc>[-0-9T:]+</DataCanc><autorizacao>[^<]*</autorizacao></Conteudo>", cancelamento);
             }
         }
 
