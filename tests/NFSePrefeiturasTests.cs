@@ -105,6 +105,7 @@ namespace APP.BraneTo.MonitorNFe.Tests
         [InlineData("SP", "SAO JOSE DO RIO PRETO")]
         [InlineData("SP", "ITANHAEM")]
         [InlineData("SP", "ARACATUBA")]
+        [InlineData("MG", "ALFENAS")]
         public void LoteEnviadoERetornoLido_NotaArquivadaEmRetorno(string estado, string cidade)
         {
             NaCidade(estado, cidade);
@@ -133,6 +134,7 @@ namespace APP.BraneTo.MonitorNFe.Tests
         [InlineData("SP", "SAO JOSE DO RIO PRETO")]
         [InlineData("SP", "ITANHAEM")]
         [InlineData("SP", "ARACATUBA")]
+        [InlineData("MG", "ALFENAS")]
         public void CancelaNFSe_ConfirmacaoArquivadaEmRetorno(string estado, string cidade)
         {
             NaCidade(estado, cidade);
