@@ -106,6 +106,7 @@ namespace APP.BraneTo.MonitorNFe.Tests
         [InlineData("SP", "ITANHAEM")]
         [InlineData("SP", "ARACATUBA")]
         [InlineData("MG", "ALFENAS")]
+        [InlineData("MG", "MONTES CLAROS")]
         public void LoteEnviadoERetornoLido_NotaArquivadaEmRetorno(string estado, string cidade)
         {
             NaCidade(estado, cidade);
@@ -135,6 +136,7 @@ namespace APP.BraneTo.MonitorNFe.Tests
         [InlineData("SP", "ITANHAEM")]
         [InlineData("SP", "ARACATUBA")]
         [InlineData("MG", "ALFENAS")]
+        [InlineData("MG", "MONTES CLAROS")]
         public void CancelaNFSe_ConfirmacaoArquivadaEmRetorno(string estado, string cidade)
         {
             NaCidade(estado, cidade);
