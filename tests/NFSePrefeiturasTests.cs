@@ -107,6 +107,7 @@ namespace APP.BraneTo.MonitorNFe.Tests
         [InlineData("SP", "ARACATUBA")]
         [InlineData("MG", "ALFENAS")]
         [InlineData("MG", "MONTES CLAROS")]
+        [InlineData("MT", "PRIMAVERA DO LESTE")]
         public void LoteEnviadoERetornoLido_NotaArquivadaEmRetorno(string estado, string cidade)
         {
             NaCidade(estado, cidade);
@@ -137,6 +138,7 @@ namespace APP.BraneTo.MonitorNFe.Tests
         [InlineData("SP", "ARACATUBA")]
         [InlineData("MG", "ALFENAS")]
         [InlineData("MG", "MONTES CLAROS")]
+        [InlineData("MT", "PRIMAVERA DO LESTE")]
         public void CancelaNFSe_ConfirmacaoArquivadaEmRetorno(string estado, string cidade)
         {
             NaCidade(estado, cidade);
