@@ -108,6 +108,7 @@ namespace APP.BraneTo.MonitorNFe.Tests
         [InlineData("MG", "ALFENAS")]
         [InlineData("MG", "MONTES CLAROS")]
         [InlineData("MT", "PRIMAVERA DO LESTE")]
+        [InlineData("MS", "TRES LAGOAS")]
         public void LoteEnviadoERetornoLido_NotaArquivadaEmRetorno(string estado, string cidade)
         {
             NaCidade(estado, cidade);
@@ -139,6 +140,7 @@ namespace APP.BraneTo.MonitorNFe.Tests
         [InlineData("MG", "ALFENAS")]
         [InlineData("MG", "MONTES CLAROS")]
         [InlineData("MT", "PRIMAVERA DO LESTE")]
+        [InlineData("MS", "TRES LAGOAS")]
         public void CancelaNFSe_ConfirmacaoArquivadaEmRetorno(string estado, string cidade)
         {
             NaCidade(estado, cidade);
