@@ -19,7 +19,7 @@ namespace APP.BraneTo.MonitorNFe.Tests
         private const string Endereco = "http://127.0.0.1:18765/";
 
         /// <summary>Carrega a empresa de exemplo como a janela principal, na cidade e no ambiente dados, com uma tentativa por chamada.</summary>
-        private static void NaCidade(string estado, string cidade, string ambiente = "Homologação")
+        private static void NaCidade(string estado, string cidade, string ambiente = "Produção")
         {
             EmpresaExemplo.Carrega();
             ConfiguracaoEmpresa.Ambiente = ambiente;
@@ -96,19 +96,33 @@ namespace APP.BraneTo.MonitorNFe.Tests
         [InlineData("MG", "PASSOS")]
         [InlineData("MG", "UBERABA")]
         [InlineData("PR", "APUCARANA")]
-        [InlineData("SP", "AGUAS DE SAO PEDRO", "Produção")]
-        [InlineData("SP", "GUARARAPES", "Produção")]
-        [InlineData("SP", "ASSIS", "Produção")]
-        [InlineData("SP", "VALENTIM GENTIL", "Produção")]
-        [InlineData("MS", "AQUIDAUANA")]
-        [InlineData("ES", "ARACRUZ")]
-        [InlineData("SP", "BAURU")]
-        [InlineData("SP", "BARRETOS", "Produção")]
-        [InlineData("PR", "LONDRINA")]
-        [InlineData("SP", "BIRIGUI", "Produção")]
-        [InlineData("SP", "MATAO")]
-        [InlineData("SP", "OURINHOS")]
-        public void LoteEnviadoERetornoLido_NotaArquivadaEmRetorno(string estado, string cidade, string ambiente = "Homologação")
+        [InlineData("RJ", "ANGRA DOS REIS")]
+        [InlineData("PE", "RECIFE")]
+        [InlineData("PR", "CASCAVEL")]
+        [InlineData("PR", "SAO JOSE DOS PINHAIS")]
+        [InlineData("PR", "FOZ DO IGUACU")]
+        [InlineData("MG", "CONTAGEM")]
+        [InlineData("ES", "VITORIA")]
+        [InlineData("SP", "SAO JOSE DO RIO PRETO")]
+        [InlineData("SP", "ITANHAEM")]
+        [InlineData("SP", "ARACATUBA")]
+        [InlineData("MG", "ALFENAS")]
+        [InlineData("MG", "MONTES CLAROS")]
+        [InlineData("MT", "PRIMAVERA DO LESTE")]
+        [InlineData("MS", "TRES LAGOAS")]
+        [InlineData("SP", "AGUAS DE SAO PEDRO")]
+        [InlineData("SP", "GUARARAPES")]
+        [InlineData("SP", "ASSIS")]
+        [InlineData("SP", "VALENTIM GENTIL")]
+        [InlineData("MS", "AQUIDAUANA", "Homologação")]
+        [InlineData("ES", "ARACRUZ", "Homologação")]
+        [InlineData("SP", "BAURU", "Homologação")]
+        [InlineData("SP", "BARRETOS")]
+        [InlineData("PR", "LONDRINA", "Homologação")]
+        [InlineData("SP", "BIRIGUI")]
+        [InlineData("SP", "MATAO", "Homologação")]
+        [InlineData("SP", "OURINHOS", "Homologação")]
+        public void LoteEnviadoERetornoLido_NotaArquivadaEmRetorno(string estado, string cidade, string ambiente = "Produção")
         {
             NaCidade(estado, cidade, ambiente);
             using (new CertificadoNaLoja())
@@ -126,19 +140,33 @@ namespace APP.BraneTo.MonitorNFe.Tests
         [InlineData("MG", "PASSOS")]
         [InlineData("MG", "UBERABA")]
         [InlineData("PR", "APUCARANA")]
-        [InlineData("SP", "AGUAS DE SAO PEDRO", "Produção")]
-        [InlineData("SP", "GUARARAPES", "Produção")]
-        [InlineData("SP", "ASSIS", "Produção")]
-        [InlineData("SP", "VALENTIM GENTIL", "Produção")]
-        [InlineData("MS", "AQUIDAUANA")]
-        [InlineData("ES", "ARACRUZ")]
-        [InlineData("SP", "BAURU")]
-        [InlineData("SP", "BARRETOS", "Produção")]
-        [InlineData("PR", "LONDRINA")]
-        [InlineData("SP", "BIRIGUI", "Produção")]
-        [InlineData("SP", "MATAO")]
-        [InlineData("SP", "OURINHOS")]
-        public void CancelaNFSe_ConfirmacaoArquivadaEmRetorno(string estado, string cidade, string ambiente = "Homologação")
+        [InlineData("RJ", "ANGRA DOS REIS")]
+        [InlineData("PE", "RECIFE")]
+        [InlineData("PR", "CASCAVEL")]
+        [InlineData("PR", "SAO JOSE DOS PINHAIS")]
+        [InlineData("PR", "FOZ DO IGUACU")]
+        [InlineData("MG", "CONTAGEM")]
+        [InlineData("ES", "VITORIA")]
+        [InlineData("SP", "SAO JOSE DO RIO PRETO")]
+        [InlineData("SP", "ITANHAEM")]
+        [InlineData("SP", "ARACATUBA")]
+        [InlineData("MG", "ALFENAS")]
+        [InlineData("MG", "MONTES CLAROS")]
+        [InlineData("MT", "PRIMAVERA DO LESTE")]
+        [InlineData("MS", "TRES LAGOAS")]
+        [InlineData("SP", "AGUAS DE SAO PEDRO")]
+        [InlineData("SP", "GUARARAPES")]
+        [InlineData("SP", "ASSIS")]
+        [InlineData("SP", "VALENTIM GENTIL")]
+        [InlineData("MS", "AQUIDAUANA", "Homologação")]
+        [InlineData("ES", "ARACRUZ", "Homologação")]
+        [InlineData("SP", "BAURU", "Homologação")]
+        [InlineData("SP", "BARRETOS")]
+        [InlineData("PR", "LONDRINA", "Homologação")]
+        [InlineData("SP", "BIRIGUI")]
+        [InlineData("SP", "MATAO", "Homologação")]
+        [InlineData("SP", "OURINHOS", "Homologação")]
+        public void CancelaNFSe_ConfirmacaoArquivadaEmRetorno(string estado, string cidade, string ambiente = "Produção")
         {
             NaCidade(estado, cidade, ambiente);
             using (new CertificadoNaLoja())
@@ -146,7 +174,7 @@ namespace APP.BraneTo.MonitorNFe.Tests
             {
                 string cancelamento = Cancela(322, EnviaELeRetorno(322));
 
-                Assert.Matches("<RetCancNfse><chNfe>" + EmpresaExemplo.Chave(322) + "</chNfe><Conteudo>(<DataCanc>[-0-9T:]+</DataCanc><autorizacao>\\w*</autorizacao>|100)</Conteudo>", cancelamento);
+                Assert.Matches("<RetCancNfse><chNfe>" + EmpresaExemplo.Chave(322) + "</chNfe><Conteudo>(<DataCanc>[-0-9T:]+</DataCanc><autorizacao>[^<]*</autorizacao>|100)</Conteudo>", cancelamento);
             }
         }
 
@@ -172,10 +200,10 @@ namespace APP.BraneTo.MonitorNFe.Tests
 
         [Theory]
         [InlineData("MG", "BELO HORIZONTE")]
-        [InlineData("MS", "AQUIDAUANA")]
-        public void ConsultaDeRpsNuncaEnviado_ErroDaPrefeituraEmRetornoEArquivoEmErro(string estado, string cidade)
+        [InlineData("MS", "AQUIDAUANA", "Homologação")]
+        public void ConsultaDeRpsNuncaEnviado_ErroDaPrefeituraEmRetornoEArquivoEmErro(string estado, string cidade, string ambiente = "Produção")
         {
-            NaCidade(estado, cidade);
+            NaCidade(estado, cidade, ambiente);
             using (new CertificadoNaLoja())
             using (new Sefaz(Endereco))
             {
@@ -206,7 +234,7 @@ namespace APP.BraneTo.MonitorNFe.Tests
         [Fact]
         public void Matao_RpsJaEmitido_RecusaDoNfdEmRetornoEArquivoEmErro()
         {
-            NaCidade("SP", "MATAO");
+            NaCidade("SP", "MATAO", "Homologação");
             using (new CertificadoNaLoja())
             using (new Sefaz(Endereco))
             {

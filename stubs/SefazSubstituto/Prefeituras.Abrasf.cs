@@ -1,5 +1,6 @@
 // Substituto das prefeituras: as mensagens do modelo ABRASF 1.00 (EnviarLoteRpsEnvio, ConsultarSituacaoLoteRpsEnvio,
-// ConsultarLoteRpsEnvio, ConsultarNfseRpsEnvio, CancelarNfseEnvio e suas respostas), comuns aos provedores que as usam
+// ConsultarLoteRpsEnvio, ConsultarNfseRpsEnvio, CancelarNfseEnvio e suas respostas), e as do 2.0x que os provedores
+// daqui usam do mesmo jeito (mais o EnviarLoteRpsSincronoEnvio, que gera as notas já na resposta), comuns aos que as usam
 // (BHISS, WebISS, ISSNet, GINFES e outros): cada provedor diz, num LeiauteAbrasf, o namespace das respostas e o seu
 // jeito de confirmar o cancelamento, e embrulha a resposta no SOAP do seu serviço. Erros no leiaute ABRASF
 // (ListaMensagemRetorno/MensagemRetorno com Codigo, Mensagem e Correcao), com os códigos da tabela do modelo.
@@ -19,8 +20,17 @@ namespace SefazSubstituto
             public string Provedor;
             /// <summary>O namespace das respostas.</summary>
             public XNamespace Ns = XNamespace.None;
-            /// <summary>O cancelamento confirmado em RetCancelamento/NfseCancelamento/Confirmacao (falso: em Cancelamento/Confirmacao/InfConfirmacaoCancelamento).</summary>
-            public bool RetCancelamento = true;
+            /// <summary>
+            /// Como o cancelamento se confirma: RetCancelamento/NfseCancelamento/Confirmacao (ABRASF 2), Cancelamento/
+            /// Confirmacao/InfConfirmacaoCancelamento (ABRASF 1.00, ISSNet) ou Sucesso e DataHora (GINFES).
+            /// </summary>
+            public string Cancelamento = "RetCancelamento";
+        }
+
+        /// <summary>O leiaute do provedor dado com as respostas no namespace em que a mensagem chegou (sem mensagem, o do ABRASF).</summary>
+        protected static LeiauteAbrasf LeiauteDoPedido(string provedor, Pedido pedido)
+        {
+            return new LeiauteAbrasf { Provedor = provedor, Ns = pedido.Dados == null ? (XNamespace)"http://www.abrasf.org.br/nfse.xsd" : pedido.Dados.Name.Namespace };
         }
 
         /// <summary>
@@ -46,6 +56,16 @@ namespace SefazSubstituto
                         Lote lote = this.RecebeLote(leiaute.Provedor, prestador, Texto(dados, "NumeroLote"), RpsDoLote(dados));
                         return new XElement(ns + "EnviarLoteRpsResposta", new XElement(ns + "NumeroLote", lote.Numero),
                             new XElement(ns + "DataRecebimento", Data(lote.Recebimento)), new XElement(ns + "Protocolo", lote.Protocolo));
+                    }
+                case "EnviarLoteRpsSincronoEnvio":
+                    {
+                        Lote lote = this.RecebeLote(leiaute.Provedor, prestador, Texto(dados, "NumeroLote"), RpsDoLote(dados));
+                        XName resposta = ns + "EnviarLoteRpsSincronoResposta";
+                        if (lote.Repetida != null)
+                            return ErroAbrasf(resposta, ns, "E10", "RPS já informado. Para essa Inscrição Municipal/CNPJ já existe um RPS informado com o mesmo número, série e tipo",
+                                "Consulte a NFS-e do RPS " + lote.Repetida.Rps.Numero);
+                        return new XElement(resposta, new XElement(ns + "NumeroLote", lote.Numero), new XElement(ns + "DataRecebimento", Data(lote.Recebimento)),
+                            new XElement(ns + "Protocolo", lote.Protocolo), new XElement(ns + "ListaNfse", lote.Notas.Select(n => CompNfse(ns, n))));
                     }
                 case "ConsultarSituacaoLoteRpsEnvio":
                     {
@@ -75,30 +95,34 @@ namespace SefazSubstituto
                     }
                 case "CancelarNfseEnvio":
                     {
-                        Nota nota = this.NotaDeNumero(leiaute.Provedor, prestador, Texto(dados, "Numero"));
+                        Nota nota = this.NotaDeNumero(leiaute.Provedor, prestador, Texto(dados, "Numero") ?? Texto(dados, "NumeroNfse"));
                         XName resposta = ns + "CancelarNfseResposta";
-                        if (nota == null)
-                            return ErroAbrasf(resposta, ns, "E78", "Número da NFS-e inexistente na base de dados para esse prestador de serviço", "Confira o número da NFS-e");
-                        if (nota.Cancelamento != null)
-                            return ErroAbrasf(resposta, ns, "E79", "Essa NFS-e já está cancelada", "A NFS-e foi cancelada em " + Data(nota.Cancelamento.Value));
+                        XElement recusa = nota == null ? ErroAbrasf(resposta, ns, "E78", "Número da NFS-e inexistente na base de dados para esse prestador de serviço", "Confira o número da NFS-e")
+                            : nota.Cancelamento != null ? ErroAbrasf(resposta, ns, "E79", "Essa NFS-e já está cancelada", "A NFS-e foi cancelada em " + Data(nota.Cancelamento.Value)) : null;
+                        if (recusa != null && leiaute.Cancelamento == "Sucesso")
+                            recusa.AddFirst(new XElement(ns + "Sucesso", "false"));
+                        if (recusa != null)
+                            return recusa;
                         nota.Cancelamento = DateTime.Now;
-                        XElement pedidoCanc = NoNamespace(Elemento(dados, "Pedido"), ns);
-                        XElement confirmacao = leiaute.RetCancelamento
-                            ? new XElement(ns + "RetCancelamento", new XElement(ns + "NfseCancelamento", new XElement(ns + "Confirmacao",
-                                new XAttribute("Id", "cancelamento_" + nota.CodigoVerificacao), pedidoCanc, new XElement(ns + "DataHora", Data(nota.Cancelamento.Value)))))
-                            : new XElement(ns + "Cancelamento", new XElement(ns + "Confirmacao", new XAttribute("Id", "cancelamento_" + nota.CodigoVerificacao), pedidoCanc,
-                                new XElement(ns + "InfConfirmacaoCancelamento", new XElement(ns + "Sucesso", "true"), new XElement(ns + "DataHora", Data(nota.Cancelamento.Value)))));
-                        return new XElement(resposta, confirmacao);
+                        XElement pedidoCanc = Elemento(dados, "Pedido") == null ? null : NoNamespace(Elemento(dados, "Pedido"), ns);
+                        XElement dataHora = new XElement(ns + "DataHora", Data(nota.Cancelamento.Value));
+                        XAttribute id = new XAttribute("Id", "cancelamento_" + nota.CodigoVerificacao);
+                        if (leiaute.Cancelamento == "Sucesso")
+                            return new XElement(resposta, new XElement(ns + "Sucesso", "true"), dataHora);
+                        if (leiaute.Cancelamento == "Cancelamento")
+                            return new XElement(resposta, new XElement(ns + "Cancelamento", new XElement(ns + "Confirmacao", id, pedidoCanc,
+                                new XElement(ns + "InfConfirmacaoCancelamento", new XElement(ns + "Sucesso", "true"), dataHora))));
+                        return new XElement(resposta, new XElement(ns + "RetCancelamento", new XElement(ns + "NfseCancelamento", new XElement(ns + "Confirmacao", id, pedidoCanc, dataHora))));
                     }
                 default:
                     return ErroAbrasf(ns + dados.Name.LocalName.Replace("Envio", "Resposta"), ns, "E160", "Arquivo em desacordo com o XML Schema", "Mensagem não atendida");
             }
         }
 
-        /// <summary>Os RPS de um lote ABRASF (ListaRps/Rps/InfRps com IdentificacaoRps).</summary>
+        /// <summary>Os RPS de um lote ABRASF (ListaRps/Rps/InfRps, ou InfDeclaracaoPrestacaoServico no 2.0x, com IdentificacaoRps).</summary>
         protected static IEnumerable<Rps> RpsDoLote(XElement lote)
         {
-            return lote.Descendants().Where(e => e.Name.LocalName == "InfRps").Select(inf => new Rps
+            return lote.Descendants().Where(e => e.Name.LocalName == "InfRps" || e.Name.LocalName == "InfDeclaracaoPrestacaoServico").Select(inf => new Rps
             {
                 Numero = Texto(inf, "Numero"), Serie = Texto(inf, "Serie"), Tipo = Texto(inf, "Tipo"), Dados = inf
             });
