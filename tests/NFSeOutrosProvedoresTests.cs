@@ -138,7 +138,7 @@ namespace APP.BraneTo.MonitorNFe.Tests
             XmlDocument lote = Xml(new MontaXMLDSFNet(Documento()).ReqEnvioLoteRPS());
 
             Assert.Equal("6291", Texto(lote, "CodCidade"));
-            Assert.Equal("lote:57", ((XmlElement)lote.GetElementsByTagName("Lote")[0]).GetAttribute("Id"));
+            Assert.Equal("lote57", ((XmlElement)lote.GetElementsByTagName("Lote")[0]).GetAttribute("Id"));
             Assert.Equal("250.00", Texto(lote, "ValorTotalServicos"));
             Assert.Equal("321", Texto(lote, "NumeroRPS"));
             Assert.Equal("2024-03-15T10:30:00", Texto(lote, "DataEmissaoRPS"));

@@ -94,6 +94,8 @@ namespace APP.BraneTo.MonitorNFe.Tests
         [InlineData("MG", "PASSOS")]
         [InlineData("MG", "UBERABA")]
         [InlineData("PR", "APUCARANA")]
+        [InlineData("SP", "CAMPINAS")]
+        [InlineData("MA", "SAO LUIS")]
         public void LoteEnviadoERetornoLido_NotaArquivadaEmRetorno(string estado, string cidade)
         {
             NaCidade(estado, cidade);
@@ -155,6 +157,48 @@ namespace APP.BraneTo.MonitorNFe.Tests
 
                 Assert.Contains("<Erros><Erro>E4</Erro><DescErro>Esse RPS não foi enviado para a nossa base de dados</DescErro></Erros>", Retorno("324-RETCONS-NFSE.XML"));
                 Assert.True(File.Exists(Path.Combine(ConfiguracaoEmpresa.PastaErroEnvio, "324-NFSE-CONS.XML")));
+            }
+        }
+
+        // ---------- parte 3: DSF, STM, Memory, EL, Governa, ISSWeb, e-ISS, Governo Digital, SimplISS, FGMAISS, e-Transparência, Varitus
+
+        /// <summary>Cancela a nota do retorno dado levando em xNfseProtoc o código de verificação (o do retorno, se não for dado), como pedem os provedores que o conferem.</summary>
+        private static string CancelaComCodigo(int rps, string retornoDoLote, string codigo = null)
+        {
+            string nfse = Regex.Match(retornoDoLote, "<nfse>(\\d+)</nfse>").Groups[1].Value;
+            codigo = codigo ?? Regex.Match(retornoDoLote, "<autorizacao>(\\w+)</autorizacao>").Groups[1].Value;
+            string pedido = Cancelamento(rps, nfse).Replace("<xNfseProtoc></xNfseProtoc>", "<xNfseProtoc>" + codigo + "</xNfseProtoc>");
+            new OperacoesNFe { XMLNFeDados = EmAssinados(rps + "-NFSE-CAN.XML", pedido) }.EnvioNFSe();
+            return Retorno(rps + "-RETNFSE-CAN.XML");
+        }
+
+        [Theory]
+        [InlineData("SP", "CAMPINAS")]
+        [InlineData("MA", "SAO LUIS")]
+        public void CancelaNFSeComCodigoDeVerificacao_ConfirmacaoArquivadaEmRetorno(string estado, string cidade)
+        {
+            NaCidade(estado, cidade);
+            using (new CertificadoNaLoja())
+            using (new Sefaz(Endereco))
+            {
+                string cancelamento = CancelaComCodigo(331, EnviaELeRetorno(331));
+
+                Assert.Matches("<RetCancNfse><chNfe>" + EmpresaExemplo.Chave(331) + "</chNfe><Conteudo><DataCanc>[-0-9T:]+</DataCanc><autorizacao>[0-9A-F]{8}</autorizacao></Conteudo>", cancelamento);
+                Assert.True(File.Exists(Path.Combine(ConfiguracaoEmpresa.PastaEnviadoAutorizadoProcessados, "331-NFSE-CAN.XML")));
+            }
+        }
+
+        [Fact]
+        public void Campinas_CancelamentoComCodigoDeVerificacaoErrado_RecusaDoDsfEmRetornoEArquivoEmErro()
+        {
+            NaCidade("SP", "CAMPINAS");
+            using (new CertificadoNaLoja())
+            using (new Sefaz(Endereco))
+            {
+                string cancelamento = CancelaComCodigo(332, EnviaELeRetorno(332), "00000000");
+
+                Assert.Contains("<Erro>1302</Erro><DescErro>Código de verificação não confere com o da NFS-e 1</DescErro>", cancelamento);
+                Assert.True(File.Exists(Path.Combine(ConfiguracaoEmpresa.PastaErroEnvio, "332-NFSE-CAN.XML")));
             }
         }
     }

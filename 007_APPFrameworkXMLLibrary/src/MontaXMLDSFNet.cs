@@ -101,7 +101,8 @@ namespace APP.Framework.XMLLibrary
             sb.Append("<Versao>1</Versao>");
             sb.Append("<MetodoEnvio>WS</MetodoEnvio>");
             sb.Append("</Cabecalho>");
-            sb.AppendFormat("<Lote Id=\"lote:{0}\">{1}</Lote>", docto.NumeroLote, Rps());
+            // o Id do Lote, que a assinatura referencia, é um NCName (sem ":"): o SignedXml não acha um Id que não o seja
+            sb.AppendFormat("<Lote Id=\"lote{0}\">{1}</Lote>", docto.NumeroLote, Rps());
             sb.Append("</ns1:ReqEnvioLoteRPS>");
             return sb.ToString();
         }
@@ -133,7 +134,7 @@ namespace APP.Framework.XMLLibrary
             sb.Append("<transacao>true</transacao>");
             sb.Append("<Versao>1</Versao>");
             sb.Append("</Cabecalho>");
-            sb.AppendFormat("<Lote Id=\"lote:{0}\">", docto.NumeroLote);
+            sb.AppendFormat("<Lote Id=\"lote{0}\">", docto.NumeroLote);
             sb.Append("<RPSConsulta>");
             sb.AppendFormat("<RPS Id=\"rps:{0}\">", docto.Numero);
             sb.AppendFormat("<InscricaoMunicipalPrestador>{0}</InscricaoMunicipalPrestador>", SoNumeros(docto.Prestador.InscricaoMunicipal));
@@ -158,7 +159,7 @@ namespace APP.Framework.XMLLibrary
             sb.Append("<transacao>true</transacao>");
             sb.Append("<Versao>1</Versao>");
             sb.Append("</Cabecalho>");
-            sb.AppendFormat("<Lote Id=\"lote:{0}\">", docto.Numero);
+            sb.AppendFormat("<Lote Id=\"lote{0}\">", docto.Numero);
             sb.AppendFormat("<Nota Id=\"nota:{0}\">", docto.Numero);
             sb.AppendFormat("<InscricaoMunicipalPrestador>{0}</InscricaoMunicipalPrestador>", SoNumeros(docto.Prestador.InscricaoMunicipal));
             sb.AppendFormat("<NumeroNota>{0}</NumeroNota>", docto.Numero);

@@ -440,6 +440,7 @@ namespace APP.Framework.XMLLibrary
                 if (!string.IsNullOrEmpty(_nfAutorizada))
                 {
                     objNfeType.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new object[] { _nfAutorizada });
+                    if (XmlRetorno == string.Empty) XmlRetorno = "100"; //Cancelar devolve vazio quando não há erros
                 }
                 else
                 {
