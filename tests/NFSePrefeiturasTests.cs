@@ -96,6 +96,7 @@ namespace APP.BraneTo.MonitorNFe.Tests
         [InlineData("PR", "APUCARANA")]
         [InlineData("SP", "CAMPINAS")]
         [InlineData("MA", "SAO LUIS")]
+        [InlineData("MG", "CONSELHEIRO LAFAIETE")]
         public void LoteEnviadoERetornoLido_NotaArquivadaEmRetorno(string estado, string cidade)
         {
             NaCidade(estado, cidade);
@@ -199,6 +200,23 @@ namespace APP.BraneTo.MonitorNFe.Tests
 
                 Assert.Contains("<Erro>1302</Erro><DescErro>Código de verificação não confere com o da NFS-e 1</DescErro>", cancelamento);
                 Assert.True(File.Exists(Path.Combine(ConfiguracaoEmpresa.PastaErroEnvio, "332-NFSE-CAN.XML")));
+            }
+        }
+
+        [Fact]
+        public void ConselheiroLafaiete_RpsJaInformado_TesteDoLoteRecusaEArquivoViraConsultaDaNotaJaEmitida()
+        {
+            NaCidade("MG", "CONSELHEIRO LAFAIETE");
+            using (new CertificadoNaLoja())
+            using (new Sefaz(Endereco))
+            {
+                string nota = Regex.Match(EnviaELeRetorno(333), "<Conteudo>.*</Conteudo>").Value;
+                new OperacoesNFe { XMLNFeDados = EmAssinados("333_ENV_NFSE.XML", Rps(333)) }.EnvioNFSe();
+
+                string consulta = Path.Combine(ConfiguracaoEmpresa.PastaAssinados, "333-NFSE-CONS.XML");
+                Assert.True(File.Exists(consulta), "o lote recusado não virou consulta");
+                new OperacoesNFe { XMLNFeDados = consulta }.EnvioNFSe();
+                Assert.Contains(nota, Retorno("333-RETCONS-NFSE.XML"));
             }
         }
     }
