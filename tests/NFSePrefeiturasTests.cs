@@ -174,9 +174,25 @@ namespace APP.BraneTo.MonitorNFe.Tests
         }
 
         [Theory]
-        [InlineData("SP", "CAMPINAS")]
-        [InlineData("MA", "SAO LUIS")]
-        public void CancelaNFSeComCodigoDeVerificacao_ConfirmacaoArquivadaEmRetorno(string estado, string cidade)
+        [InlineData("ES", "DOMINGOS MARTINS", "<autorizacao>\\d+</autorizacao>")] // EL: o Id do RPS
+        [InlineData("MG", "GUANHAES", "<autorizacao>\\d+</autorizacao>")]
+        public void LoteEnviadoERetornoLido_NotaEIdentificacaoDoProvedorArquivadas(string estado, string cidade, string autorizacao)
+        {
+            NaCidade(estado, cidade);
+            using (new CertificadoNaLoja())
+            using (new Sefaz(Endereco))
+            {
+                Assert.Matches("<chNfe>" + EmpresaExemplo.Chave(330) + "</chNfe><Conteudo><nfse>1</nfse>" + autorizacao + "</Conteudo>", EnviaELeRetorno(330));
+                Assert.True(File.Exists(Path.Combine(ConfiguracaoEmpresa.PastaEnviadoAutorizadoProcessados, "330_ENV_NFSE.XML")));
+            }
+        }
+
+        [Theory]
+        [InlineData("SP", "CAMPINAS", "<autorizacao>[0-9A-F]{8}</autorizacao>")]
+        [InlineData("MA", "SAO LUIS", "<autorizacao>[0-9A-F]{8}</autorizacao>")]
+        [InlineData("ES", "DOMINGOS MARTINS", "<autorizacao></autorizacao>")]
+        [InlineData("MG", "GUANHAES", "<autorizacao></autorizacao>")]
+        public void CancelaNFSeComCodigoDeVerificacao_ConfirmacaoArquivadaEmRetorno(string estado, string cidade, string autorizacao)
         {
             NaCidade(estado, cidade);
             using (new CertificadoNaLoja())
@@ -184,7 +200,7 @@ namespace APP.BraneTo.MonitorNFe.Tests
             {
                 string cancelamento = CancelaComCodigo(331, EnviaELeRetorno(331));
 
-                Assert.Matches("<RetCancNfse><chNfe>" + EmpresaExemplo.Chave(331) + "</chNfe><Conteudo><DataCanc>[-0-9T:]+</DataCanc><autorizacao>[0-9A-F]{8}</autorizacao></Conteudo>", cancelamento);
+                Assert.Matches("<RetCancNfse><chNfe>" + EmpresaExemplo.Chave(331) + "</chNfe><Conteudo><DataCanc>[-0-9T:]+</DataCanc>" + autorizacao + "</Conteudo>", cancelamento);
                 Assert.True(File.Exists(Path.Combine(ConfiguracaoEmpresa.PastaEnviadoAutorizadoProcessados, "331-NFSE-CAN.XML")));
             }
         }
@@ -217,6 +233,21 @@ namespace APP.BraneTo.MonitorNFe.Tests
                 Assert.True(File.Exists(consulta), "o lote recusado não virou consulta");
                 new OperacoesNFe { XMLNFeDados = consulta }.EnvioNFSe();
                 Assert.Contains(nota, Retorno("333-RETCONS-NFSE.XML"));
+            }
+        }
+
+        [Fact]
+        public void DomingosMartins_SenhaDaPrefeituraVazia_LoteRecusadoSemSessaoEArquivoEmErro()
+        {
+            NaCidade("ES", "DOMINGOS MARTINS");
+            ConfiguracaoEmpresa.SenhaPrefeitura = "";
+            using (new CertificadoNaLoja())
+            using (new Sefaz(Endereco))
+            {
+                new OperacoesNFe { XMLNFeDados = EmAssinados("334_ENV_NFSE.XML", Rps(334)) }.EnvioNFSe();
+
+                Assert.Contains("<Erro>EL02 </Erro><DescErro> Hash identificador inválido ou sessão encerrada: autentique o contribuinte</DescErro>", Retorno("334_RETENV_NFSE.XML"));
+                Assert.True(File.Exists(Path.Combine(ConfiguracaoEmpresa.PastaErroEnvio, "334_ENV_NFSE.XML")));
             }
         }
     }

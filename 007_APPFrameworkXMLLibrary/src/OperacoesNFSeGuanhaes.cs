@@ -306,7 +306,8 @@ namespace APP.Framework.XMLLibrary
                                                                                 new object[] { }
                                                                                );
 
-                                retorno += Convert.ToString(numero);
+                                //número|idRps, como RetornoXMLEL.ConsultaReciboResposta o lê
+                                retorno += Convert.ToString(numero) + "|" + typeNfseProvedor.InvokeMember("idRps", BindingFlags.GetProperty, null, nf, new object[] { });
                             }
                         }
                     }
