@@ -97,6 +97,7 @@ namespace APP.BraneTo.MonitorNFe.Tests
         [InlineData("SP", "CAMPINAS")]
         [InlineData("MA", "SAO LUIS")]
         [InlineData("MG", "CONSELHEIRO LAFAIETE")]
+        [InlineData("GO", "JATAI")]
         public void LoteEnviadoERetornoLido_NotaArquivadaEmRetorno(string estado, string cidade)
         {
             NaCidade(estado, cidade);
@@ -192,6 +193,7 @@ namespace APP.BraneTo.MonitorNFe.Tests
         [InlineData("MA", "SAO LUIS", "<autorizacao>[0-9A-F]{8}</autorizacao>")]
         [InlineData("ES", "DOMINGOS MARTINS", "<autorizacao></autorizacao>")]
         [InlineData("MG", "GUANHAES", "<autorizacao></autorizacao>")]
+        [InlineData("GO", "JATAI", "<autorizacao></autorizacao>")]
         public void CancelaNFSeComCodigoDeVerificacao_ConfirmacaoArquivadaEmRetorno(string estado, string cidade, string autorizacao)
         {
             NaCidade(estado, cidade);
@@ -219,10 +221,12 @@ namespace APP.BraneTo.MonitorNFe.Tests
             }
         }
 
-        [Fact]
-        public void ConselheiroLafaiete_RpsJaInformado_TesteDoLoteRecusaEArquivoViraConsultaDaNotaJaEmitida()
+        [Theory]
+        [InlineData("MG", "CONSELHEIRO LAFAIETE")]
+        [InlineData("GO", "JATAI")]
+        public void RpsJaInformado_EnvioRecusadoEArquivoViraConsultaDaNotaJaEmitida(string estado, string cidade)
         {
-            NaCidade("MG", "CONSELHEIRO LAFAIETE");
+            NaCidade(estado, cidade);
             using (new CertificadoNaLoja())
             using (new Sefaz(Endereco))
             {
@@ -248,6 +252,46 @@ namespace APP.BraneTo.MonitorNFe.Tests
 
                 Assert.Contains("<Erro>EL02 </Erro><DescErro> Hash identificador inválido ou sessão encerrada: autentique o contribuinte</DescErro>", Retorno("334_RETENV_NFSE.XML"));
                 Assert.True(File.Exists(Path.Combine(ConfiguracaoEmpresa.PastaErroEnvio, "334_ENV_NFSE.XML")));
+            }
+        }
+
+        /// <summary>Ituiutaba (Governa): a chave de acesso, o regime como o cadastro da empresa o guarda e o arquivo AIDF com o código de verificação de cada RPS, que o lote leva.</summary>
+        private static void EmItuiutaba(params int[] rps)
+        {
+            NaCidade("MG", "ITUIUTABA");
+            ConfiguracaoEmpresa.CodChaveAcesso = "chave-de-acesso";
+            Empresa.RegimeEspTrib = "1 - Microempresa municipal"; // o lote leva o código antes do " - "
+            ConfiguracaoEmpresa.CaminhoArqAIDF = Path.Combine(ConfiguracaoEmpresa.AppDir, "AIDF.TXT");
+            File.WriteAllLines(ConfiguracaoEmpresa.CaminhoArqAIDF, rps.Select(n => "AIDF1000001" + n.ToString("D10") + "V" + n));
+        }
+
+        [Fact]
+        public void Ituiutaba_LoteGeraANotaNaHora_RetornoLidoECancelamentoComOCodigo()
+        {
+            EmItuiutaba(336);
+            using (new CertificadoNaLoja())
+            using (new Sefaz(Endereco))
+            {
+                string retorno = EnviaELeRetorno(336);
+                Assert.Matches("<chNfe>" + EmpresaExemplo.Chave(336) + "</chNfe><Conteudo><nfse>1</nfse><autorizacao>[0-9A-F]{8}</autorizacao></Conteudo>", retorno);
+
+                Assert.Matches("<Conteudo><DataCanc>[-0-9T:]+</DataCanc><autorizacao>[0-9A-F]{8}</autorizacao></Conteudo>", CancelaComCodigo(336, retorno));
+                Assert.True(File.Exists(Path.Combine(ConfiguracaoEmpresa.PastaEnviadoAutorizadoProcessados, "336-NFSE-CAN.XML")));
+            }
+        }
+
+        [Fact]
+        public void Ituiutaba_RpsJaInformado_RecusaDoGovernaEmRetornoEArquivoEmErro()
+        {
+            EmItuiutaba(337);
+            using (new CertificadoNaLoja())
+            using (new Sefaz(Endereco))
+            {
+                EnviaELeRetorno(337);
+                new OperacoesNFe { XMLNFeDados = EmAssinados("337_ENV_NFSE.XML", Rps(337)) }.EnvioNFSe();
+
+                Assert.Contains("<Erro>I</Erro><DescErro>RPS 337 já informado: gerou a nota 1</DescErro>", Retorno("337_RETENV_NFSE.XML"));
+                Assert.True(File.Exists(Path.Combine(ConfiguracaoEmpresa.PastaErroEnvio, "337_ENV_NFSE.XML")));
             }
         }
     }
