@@ -122,6 +122,10 @@ namespace APP.BraneTo.MonitorNFe.Tests
         [InlineData("SP", "BIRIGUI")]
         [InlineData("SP", "MATAO", "Homologação")]
         [InlineData("SP", "OURINHOS", "Homologação")]
+        [InlineData("SP", "CAMPINAS", "Homologação")]
+        [InlineData("MA", "SAO LUIS", "Homologação")]
+        [InlineData("MG", "CONSELHEIRO LAFAIETE", "Homologação")]
+        [InlineData("GO", "JATAI", "Homologação")]
         public void LoteEnviadoERetornoLido_NotaArquivadaEmRetorno(string estado, string cidade, string ambiente = "Produção")
         {
             NaCidade(estado, cidade, ambiente);
@@ -231,6 +235,51 @@ namespace APP.BraneTo.MonitorNFe.Tests
             }
         }
 
+        // ---------- parte 3: DSF, STM, Memory, EL, Governa, ISSWeb, e-ISS, Governo Digital, SimplISS, FGMAISS, e-Transparência, Varitus
+
+        /// <summary>Cancela a nota do retorno dado levando em xNfseProtoc o código de verificação (o do retorno, se não for dado), como pedem os provedores que o conferem.</summary>
+        private static string CancelaComCodigo(int rps, string retornoDoLote, string codigo = null)
+        {
+            string nfse = Regex.Match(retornoDoLote, "<nfse>(\\d+)</nfse>").Groups[1].Value;
+            codigo = codigo ?? Regex.Match(retornoDoLote, "<autorizacao>(\\w+)</autorizacao>").Groups[1].Value;
+            string pedido = Cancelamento(rps, nfse).Replace("<xNfseProtoc></xNfseProtoc>", "<xNfseProtoc>" + codigo + "</xNfseProtoc>");
+            new OperacoesNFe { XMLNFeDados = EmAssinados(rps + "-NFSE-CAN.XML", pedido) }.EnvioNFSe();
+            return Retorno(rps + "-RETNFSE-CAN.XML");
+        }
+
+        [Theory]
+        [InlineData("ES", "DOMINGOS MARTINS", "<autorizacao>\\d+</autorizacao>")] // EL: o Id do RPS
+        [InlineData("MG", "GUANHAES", "<autorizacao>\\d+</autorizacao>")]
+        public void LoteEnviadoERetornoLido_NotaEIdentificacaoDoProvedorArquivadas(string estado, string cidade, string autorizacao)
+        {
+            NaCidade(estado, cidade, "Homologação");
+            using (new CertificadoNaLoja())
+            using (new Sefaz(Endereco))
+            {
+                Assert.Matches("<chNfe>" + EmpresaExemplo.Chave(330) + "</chNfe><Conteudo><nfse>1</nfse>" + autorizacao + "</Conteudo>", EnviaELeRetorno(330));
+                Assert.True(File.Exists(Path.Combine(ConfiguracaoEmpresa.PastaEnviadoAutorizadoProcessados, "330_ENV_NFSE.XML")));
+            }
+        }
+
+        [Theory]
+        [InlineData("SP", "CAMPINAS", "<autorizacao>[0-9A-F]{8}</autorizacao>")]
+        [InlineData("MA", "SAO LUIS", "<autorizacao>[0-9A-F]{8}</autorizacao>")]
+        [InlineData("ES", "DOMINGOS MARTINS", "<autorizacao></autorizacao>")]
+        [InlineData("MG", "GUANHAES", "<autorizacao></autorizacao>")]
+        [InlineData("GO", "JATAI", "<autorizacao></autorizacao>")]
+        public void CancelaNFSeComCodigoDeVerificacao_ConfirmacaoArquivadaEmRetorno(string estado, string cidade, string autorizacao)
+        {
+            NaCidade(estado, cidade, "Homologação");
+            using (new CertificadoNaLoja())
+            using (new Sefaz(Endereco))
+            {
+                string cancelamento = CancelaComCodigo(331, EnviaELeRetorno(331));
+
+                Assert.Matches("<RetCancNfse><chNfe>" + EmpresaExemplo.Chave(331) + "</chNfe><Conteudo><DataCanc>[-0-9T:]+</DataCanc>" + autorizacao + "</Conteudo>", cancelamento);
+                Assert.True(File.Exists(Path.Combine(ConfiguracaoEmpresa.PastaEnviadoAutorizadoProcessados, "331-NFSE-CAN.XML")));
+            }
+        }
+
         [Fact]
         public void Matao_RpsJaEmitido_RecusaDoNfdEmRetornoEArquivoEmErro()
         {
@@ -243,6 +292,94 @@ namespace APP.BraneTo.MonitorNFe.Tests
 
                 Assert.Contains("<Erro>999</Erro><DescErro>Erro: a nota fiscal 1 já foi emitida para o RPS 326", Retorno("326_RETENV_NFSE.XML"));
                 Assert.True(File.Exists(Path.Combine(ConfiguracaoEmpresa.PastaErroEnvio, "326_ENV_NFSE.XML")));
+            }
+        }
+
+        [Fact]
+        public void Campinas_CancelamentoComCodigoDeVerificacaoErrado_RecusaDoDsfEmRetornoEArquivoEmErro()
+        {
+            NaCidade("SP", "CAMPINAS", "Homologação");
+            using (new CertificadoNaLoja())
+            using (new Sefaz(Endereco))
+            {
+                string cancelamento = CancelaComCodigo(332, EnviaELeRetorno(332), "00000000");
+
+                Assert.Contains("<Erro>1302</Erro><DescErro>Código de verificação não confere com o da NFS-e 1</DescErro>", cancelamento);
+                Assert.True(File.Exists(Path.Combine(ConfiguracaoEmpresa.PastaErroEnvio, "332-NFSE-CAN.XML")));
+            }
+        }
+
+        [Theory]
+        [InlineData("MG", "CONSELHEIRO LAFAIETE")]
+        [InlineData("GO", "JATAI")]
+        public void RpsJaInformado_EnvioRecusadoEArquivoViraConsultaDaNotaJaEmitida(string estado, string cidade)
+        {
+            NaCidade(estado, cidade, "Homologação");
+            using (new CertificadoNaLoja())
+            using (new Sefaz(Endereco))
+            {
+                string nota = Regex.Match(EnviaELeRetorno(333), "<Conteudo>.*</Conteudo>").Value;
+                new OperacoesNFe { XMLNFeDados = EmAssinados("333_ENV_NFSE.XML", Rps(333)) }.EnvioNFSe();
+
+                string consulta = Path.Combine(ConfiguracaoEmpresa.PastaAssinados, "333-NFSE-CONS.XML");
+                Assert.True(File.Exists(consulta), "o lote recusado não virou consulta");
+                new OperacoesNFe { XMLNFeDados = consulta }.EnvioNFSe();
+                Assert.Contains(nota, Retorno("333-RETCONS-NFSE.XML"));
+            }
+        }
+
+        [Fact]
+        public void DomingosMartins_SenhaDaPrefeituraVazia_LoteRecusadoSemSessaoEArquivoEmErro()
+        {
+            NaCidade("ES", "DOMINGOS MARTINS", "Homologação");
+            ConfiguracaoEmpresa.SenhaPrefeitura = "";
+            using (new CertificadoNaLoja())
+            using (new Sefaz(Endereco))
+            {
+                new OperacoesNFe { XMLNFeDados = EmAssinados("334_ENV_NFSE.XML", Rps(334)) }.EnvioNFSe();
+
+                Assert.Contains("<Erro>EL02 </Erro><DescErro> Hash identificador inválido ou sessão encerrada: autentique o contribuinte</DescErro>", Retorno("334_RETENV_NFSE.XML"));
+                Assert.True(File.Exists(Path.Combine(ConfiguracaoEmpresa.PastaErroEnvio, "334_ENV_NFSE.XML")));
+            }
+        }
+
+        /// <summary>Ituiutaba (Governa): a chave de acesso, o regime como o cadastro da empresa o guarda e o arquivo AIDF com o código de verificação de cada RPS, que o lote leva.</summary>
+        private static void EmItuiutaba(params int[] rps)
+        {
+            NaCidade("MG", "ITUIUTABA", "Homologação");
+            ConfiguracaoEmpresa.CodChaveAcesso = "chave-de-acesso";
+            Empresa.RegimeEspTrib = "1 - Microempresa municipal"; // o lote leva o código antes do " - "
+            ConfiguracaoEmpresa.CaminhoArqAIDF = Path.Combine(ConfiguracaoEmpresa.AppDir, "AIDF.TXT");
+            File.WriteAllLines(ConfiguracaoEmpresa.CaminhoArqAIDF, rps.Select(n => "AIDF1000001" + n.ToString("D10") + "V" + n));
+        }
+
+        [Fact]
+        public void Ituiutaba_LoteGeraANotaNaHora_RetornoLidoECancelamentoComOCodigo()
+        {
+            EmItuiutaba(336);
+            using (new CertificadoNaLoja())
+            using (new Sefaz(Endereco))
+            {
+                string retorno = EnviaELeRetorno(336);
+                Assert.Matches("<chNfe>" + EmpresaExemplo.Chave(336) + "</chNfe><Conteudo><nfse>1</nfse><autorizacao>[0-9A-F]{8}</autorizacao></Conteudo>", retorno);
+
+                Assert.Matches("<Conteudo><DataCanc>[-0-9T:]+</DataCanc><autorizacao>[0-9A-F]{8}</autorizacao></Conteudo>", CancelaComCodigo(336, retorno));
+                Assert.True(File.Exists(Path.Combine(ConfiguracaoEmpresa.PastaEnviadoAutorizadoProcessados, "336-NFSE-CAN.XML")));
+            }
+        }
+
+        [Fact]
+        public void Ituiutaba_RpsJaInformado_RecusaDoGovernaEmRetornoEArquivoEmErro()
+        {
+            EmItuiutaba(337);
+            using (new CertificadoNaLoja())
+            using (new Sefaz(Endereco))
+            {
+                EnviaELeRetorno(337);
+                new OperacoesNFe { XMLNFeDados = EmAssinados("337_ENV_NFSE.XML", Rps(337)) }.EnvioNFSe();
+
+                Assert.Contains("<Erro>I</Erro><DescErro>RPS 337 já informado: gerou a nota 1</DescErro>", Retorno("337_RETENV_NFSE.XML"));
+                Assert.True(File.Exists(Path.Combine(ConfiguracaoEmpresa.PastaErroEnvio, "337_ENV_NFSE.XML")));
             }
         }
     }
