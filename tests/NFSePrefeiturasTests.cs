@@ -90,25 +90,31 @@ namespace APP.BraneTo.MonitorNFe.Tests
             return Retorno(rps + "-RETNFSE-CAN.XML");
         }
 
+        /// <summary>Uma cidade de cada classe (ou provedor) da parte 1.</summary>
+        public static readonly TheoryData<string, string> Cidades = new TheoryData<string, string>
+        {
+            { "MG", "BELO HORIZONTE" },
+            { "MG", "PASSOS" },
+            { "MG", "UBERABA" },
+            { "PR", "APUCARANA" },
+            { "RJ", "ANGRA DOS REIS" },
+            { "PE", "RECIFE" },
+            { "PR", "CASCAVEL" },
+            { "PR", "SAO JOSE DOS PINHAIS" },
+            { "PR", "FOZ DO IGUACU" },
+            { "MG", "CONTAGEM" },
+            { "ES", "VITORIA" },
+            { "SP", "SAO JOSE DO RIO PRETO" },
+            { "SP", "ITANHAEM" },
+            { "SP", "ARACATUBA" },
+            { "MG", "ALFENAS" },
+            { "MG", "MONTES CLAROS" },
+            { "MT", "PRIMAVERA DO LESTE" },
+            { "MS", "TRES LAGOAS" },
+        };
+
         [Theory]
-        [InlineData("MG", "BELO HORIZONTE")]
-        [InlineData("MG", "PASSOS")]
-        [InlineData("MG", "UBERABA")]
-        [InlineData("PR", "APUCARANA")]
-        [InlineData("RJ", "ANGRA DOS REIS")]
-        [InlineData("PE", "RECIFE")]
-        [InlineData("PR", "CASCAVEL")]
-        [InlineData("PR", "SAO JOSE DOS PINHAIS")]
-        [InlineData("PR", "FOZ DO IGUACU")]
-        [InlineData("MG", "CONTAGEM")]
-        [InlineData("ES", "VITORIA")]
-        [InlineData("SP", "SAO JOSE DO RIO PRETO")]
-        [InlineData("SP", "ITANHAEM")]
-        [InlineData("SP", "ARACATUBA")]
-        [InlineData("MG", "ALFENAS")]
-        [InlineData("MG", "MONTES CLAROS")]
-        [InlineData("MT", "PRIMAVERA DO LESTE")]
-        [InlineData("MS", "TRES LAGOAS")]
+        [MemberData(nameof(Cidades))]
         public void LoteEnviadoERetornoLido_NotaArquivadaEmRetorno(string estado, string cidade)
         {
             NaCidade(estado, cidade);
@@ -123,24 +129,7 @@ namespace APP.BraneTo.MonitorNFe.Tests
         }
 
         [Theory]
-        [InlineData("MG", "BELO HORIZONTE")]
-        [InlineData("MG", "PASSOS")]
-        [InlineData("MG", "UBERABA")]
-        [InlineData("PR", "APUCARANA")]
-        [InlineData("RJ", "ANGRA DOS REIS")]
-        [InlineData("PE", "RECIFE")]
-        [InlineData("PR", "CASCAVEL")]
-        [InlineData("PR", "SAO JOSE DOS PINHAIS")]
-        [InlineData("PR", "FOZ DO IGUACU")]
-        [InlineData("MG", "CONTAGEM")]
-        [InlineData("ES", "VITORIA")]
-        [InlineData("SP", "SAO JOSE DO RIO PRETO")]
-        [InlineData("SP", "ITANHAEM")]
-        [InlineData("SP", "ARACATUBA")]
-        [InlineData("MG", "ALFENAS")]
-        [InlineData("MG", "MONTES CLAROS")]
-        [InlineData("MT", "PRIMAVERA DO LESTE")]
-        [InlineData("MS", "TRES LAGOAS")]
+        [MemberData(nameof(Cidades))]
         public void CancelaNFSe_ConfirmacaoArquivadaEmRetorno(string estado, string cidade)
         {
             NaCidade(estado, cidade);
