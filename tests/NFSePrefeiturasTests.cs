@@ -98,6 +98,8 @@ namespace APP.BraneTo.MonitorNFe.Tests
         [InlineData("MA", "SAO LUIS")]
         [InlineData("MG", "CONSELHEIRO LAFAIETE")]
         [InlineData("GO", "JATAI")]
+        [InlineData("MG", "PARACATU")]
+        [InlineData("SP", "PRESIDENTE PRUDENTE")]
         public void LoteEnviadoERetornoLido_NotaArquivadaEmRetorno(string estado, string cidade)
         {
             NaCidade(estado, cidade);
@@ -164,22 +166,39 @@ namespace APP.BraneTo.MonitorNFe.Tests
 
         // ---------- parte 3: DSF, STM, Memory, EL, Governa, ISSWeb, e-ISS, Governo Digital, SimplISS, FGMAISS, e-Transparência, Varitus
 
+        /// <summary>
+        /// Na cidade dada com a chave de acesso dada (a do Governa, a de autenticação do e-ISS, o CNPJ da prefeitura no FGMAISS),
+        /// o regime da empresa como o seu cadastro o guarda ("código - descrição") e o arquivo AIDF com o código de cada RPS,
+        /// que o lote do Governa leva.
+        /// </summary>
+        private static void NaCidade(string estado, string cidade, string chave)
+        {
+            NaCidade(estado, cidade);
+            ConfiguracaoEmpresa.CodChaveAcesso = chave;
+            Empresa.RegimeEspTrib = "1 - Microempresa municipal";
+            ConfiguracaoEmpresa.CaminhoArqAIDF = Path.Combine(ConfiguracaoEmpresa.AppDir, "AIDF.TXT");
+            File.WriteAllLines(ConfiguracaoEmpresa.CaminhoArqAIDF, Enumerable.Range(330, 20).Select(n => "AIDF1000001" + n.ToString("D10") + "V" + n));
+        }
+
         /// <summary>Cancela a nota do retorno dado levando em xNfseProtoc o código de verificação (o do retorno, se não for dado), como pedem os provedores que o conferem.</summary>
         private static string CancelaComCodigo(int rps, string retornoDoLote, string codigo = null)
         {
             string nfse = Regex.Match(retornoDoLote, "<nfse>(\\d+)</nfse>").Groups[1].Value;
-            codigo = codigo ?? Regex.Match(retornoDoLote, "<autorizacao>(\\w+)</autorizacao>").Groups[1].Value;
+            codigo = codigo ?? Regex.Match(retornoDoLote, "<autorizacao>([^<]*)</autorizacao>").Groups[1].Value;
             string pedido = Cancelamento(rps, nfse).Replace("<xNfseProtoc></xNfseProtoc>", "<xNfseProtoc>" + codigo + "</xNfseProtoc>");
             new OperacoesNFe { XMLNFeDados = EmAssinados(rps + "-NFSE-CAN.XML", pedido) }.EnvioNFSe();
             return Retorno(rps + "-RETNFSE-CAN.XML");
         }
 
         [Theory]
-        [InlineData("ES", "DOMINGOS MARTINS", "<autorizacao>\\d+</autorizacao>")] // EL: o Id do RPS
-        [InlineData("MG", "GUANHAES", "<autorizacao>\\d+</autorizacao>")]
-        public void LoteEnviadoERetornoLido_NotaEIdentificacaoDoProvedorArquivadas(string estado, string cidade, string autorizacao)
+        [InlineData("ES", "DOMINGOS MARTINS", "", "<autorizacao>\\d+</autorizacao>")] // EL: o Id do RPS
+        [InlineData("MG", "GUANHAES", "", "<autorizacao>\\d+</autorizacao>")]
+        [InlineData("MG", "ITUIUTABA", "chave-de-acesso", "<autorizacao>[0-9A-F]{8}</autorizacao>")]
+        [InlineData("SP", "OSASCO", "chave-de-autenticacao", "<autorizacao>[0-9A-F]{8}</autorizacao>")]
+        [InlineData("SP", "SAO PEDRO", "45738799000101", "<autorizacao>[0-9A-F]{8}\\|00000330</autorizacao>")] // autenticação|controle
+        public void LoteEnviadoERetornoLido_NotaEIdentificacaoDoProvedorArquivadas(string estado, string cidade, string chave, string autorizacao)
         {
-            NaCidade(estado, cidade);
+            NaCidade(estado, cidade, chave);
             using (new CertificadoNaLoja())
             using (new Sefaz(Endereco))
             {
@@ -189,14 +208,19 @@ namespace APP.BraneTo.MonitorNFe.Tests
         }
 
         [Theory]
-        [InlineData("SP", "CAMPINAS", "<autorizacao>[0-9A-F]{8}</autorizacao>")]
-        [InlineData("MA", "SAO LUIS", "<autorizacao>[0-9A-F]{8}</autorizacao>")]
-        [InlineData("ES", "DOMINGOS MARTINS", "<autorizacao></autorizacao>")]
-        [InlineData("MG", "GUANHAES", "<autorizacao></autorizacao>")]
-        [InlineData("GO", "JATAI", "<autorizacao></autorizacao>")]
-        public void CancelaNFSeComCodigoDeVerificacao_ConfirmacaoArquivadaEmRetorno(string estado, string cidade, string autorizacao)
+        [InlineData("SP", "CAMPINAS", "", "<autorizacao>[0-9A-F]{8}</autorizacao>")]
+        [InlineData("MA", "SAO LUIS", "", "<autorizacao>[0-9A-F]{8}</autorizacao>")]
+        [InlineData("ES", "DOMINGOS MARTINS", "", "<autorizacao></autorizacao>")]
+        [InlineData("MG", "GUANHAES", "", "<autorizacao></autorizacao>")]
+        [InlineData("MG", "ITUIUTABA", "chave-de-acesso", "<autorizacao>[0-9A-F]{8}</autorizacao>")]
+        [InlineData("GO", "JATAI", "", "<autorizacao></autorizacao>")]
+        [InlineData("SP", "OSASCO", "chave-de-autenticacao", "<autorizacao></autorizacao>")]
+        [InlineData("MG", "PARACATU", "", "<autorizacao></autorizacao>")]
+        [InlineData("SP", "PRESIDENTE PRUDENTE", "", "<autorizacao></autorizacao>")]
+        [InlineData("SP", "SAO PEDRO", "45738799000101", "<autorizacao></autorizacao>")]
+        public void CancelaNFSeComCodigoDeVerificacao_ConfirmacaoArquivadaEmRetorno(string estado, string cidade, string chave, string autorizacao)
         {
-            NaCidade(estado, cidade);
+            NaCidade(estado, cidade, chave);
             using (new CertificadoNaLoja())
             using (new Sefaz(Endereco))
             {
@@ -207,26 +231,14 @@ namespace APP.BraneTo.MonitorNFe.Tests
             }
         }
 
-        [Fact]
-        public void Campinas_CancelamentoComCodigoDeVerificacaoErrado_RecusaDoDsfEmRetornoEArquivoEmErro()
-        {
-            NaCidade("SP", "CAMPINAS");
-            using (new CertificadoNaLoja())
-            using (new Sefaz(Endereco))
-            {
-                string cancelamento = CancelaComCodigo(332, EnviaELeRetorno(332), "00000000");
-
-                Assert.Contains("<Erro>1302</Erro><DescErro>Código de verificação não confere com o da NFS-e 1</DescErro>", cancelamento);
-                Assert.True(File.Exists(Path.Combine(ConfiguracaoEmpresa.PastaErroEnvio, "332-NFSE-CAN.XML")));
-            }
-        }
-
         [Theory]
-        [InlineData("MG", "CONSELHEIRO LAFAIETE")]
-        [InlineData("GO", "JATAI")]
-        public void RpsJaInformado_EnvioRecusadoEArquivoViraConsultaDaNotaJaEmitida(string estado, string cidade)
+        [InlineData("MG", "CONSELHEIRO LAFAIETE", "")]
+        [InlineData("GO", "JATAI", "")]
+        [InlineData("MG", "PARACATU", "")]
+        [InlineData("SP", "SAO PEDRO", "45738799000101")]
+        public void RpsJaInformado_EnvioRecusadoEArquivoViraConsultaDaNotaJaEmitida(string estado, string cidade, string chave)
         {
-            NaCidade(estado, cidade);
+            NaCidade(estado, cidade, chave);
             using (new CertificadoNaLoja())
             using (new Sefaz(Endereco))
             {
@@ -240,58 +252,33 @@ namespace APP.BraneTo.MonitorNFe.Tests
             }
         }
 
-        [Fact]
-        public void DomingosMartins_SenhaDaPrefeituraVazia_LoteRecusadoSemSessaoEArquivoEmErro()
+        [Theory]
+        [InlineData("SP", "CAMPINAS", "", 1, "<Erro>1302</Erro><DescErro>Código de verificação não confere com o da NFS-e 1</DescErro>")]
+        [InlineData("ES", "DOMINGOS MARTINS", "", 0, "<Erro>EL02 </Erro><DescErro> Hash identificador inválido ou sessão encerrada: autentique o contribuinte</DescErro>")]
+        [InlineData("MG", "ITUIUTABA", "chave-de-acesso", 2, "<Erro>I</Erro><DescErro>RPS 334 já informado: gerou a nota 1</DescErro>")]
+        [InlineData("SP", "OSASCO", "", 0, "<Erros>200|</Erros>")] // sem chave; a classe não leva a MensagemErro ao retorno
+        [InlineData("SP", "PRESIDENTE PRUDENTE", "", 0, "<Erro>E157</Erro><DescErro>Usuário ou senha do contribuinte não informados (ddDuasStrings)</DescErro>")]
+        public void Recusa_ErroDoProvedorEmRetornoEArquivoEmErro(string estado, string cidade, string chave, int caso, string erro)
         {
-            NaCidade("ES", "DOMINGOS MARTINS");
-            ConfiguracaoEmpresa.SenhaPrefeitura = "";
+            // caso 0: sem a senha da prefeitura; 1: cancelamento com código de verificação errado; 2: o mesmo RPS enviado de novo
+            NaCidade(estado, cidade, chave);
+            if (caso == 0)
+                ConfiguracaoEmpresa.SenhaPrefeitura = "";
             using (new CertificadoNaLoja())
             using (new Sefaz(Endereco))
             {
-                new OperacoesNFe { XMLNFeDados = EmAssinados("334_ENV_NFSE.XML", Rps(334)) }.EnvioNFSe();
+                string arquivo = caso == 1 ? "334-NFSE-CAN.XML" : "334_ENV_NFSE.XML", retorno = caso == 1 ? "334-RETNFSE-CAN.XML" : "334_RETENV_NFSE.XML";
+                if (caso == 1)
+                    CancelaComCodigo(334, EnviaELeRetorno(334), "00000000");
+                else
+                {
+                    if (caso == 2)
+                        EnviaELeRetorno(334);
+                    new OperacoesNFe { XMLNFeDados = EmAssinados(arquivo, Rps(334)) }.EnvioNFSe();
+                }
 
-                Assert.Contains("<Erro>EL02 </Erro><DescErro> Hash identificador inválido ou sessão encerrada: autentique o contribuinte</DescErro>", Retorno("334_RETENV_NFSE.XML"));
-                Assert.True(File.Exists(Path.Combine(ConfiguracaoEmpresa.PastaErroEnvio, "334_ENV_NFSE.XML")));
-            }
-        }
-
-        /// <summary>Ituiutaba (Governa): a chave de acesso, o regime como o cadastro da empresa o guarda e o arquivo AIDF com o código de verificação de cada RPS, que o lote leva.</summary>
-        private static void EmItuiutaba(params int[] rps)
-        {
-            NaCidade("MG", "ITUIUTABA");
-            ConfiguracaoEmpresa.CodChaveAcesso = "chave-de-acesso";
-            Empresa.RegimeEspTrib = "1 - Microempresa municipal"; // o lote leva o código antes do " - "
-            ConfiguracaoEmpresa.CaminhoArqAIDF = Path.Combine(ConfiguracaoEmpresa.AppDir, "AIDF.TXT");
-            File.WriteAllLines(ConfiguracaoEmpresa.CaminhoArqAIDF, rps.Select(n => "AIDF1000001" + n.ToString("D10") + "V" + n));
-        }
-
-        [Fact]
-        public void Ituiutaba_LoteGeraANotaNaHora_RetornoLidoECancelamentoComOCodigo()
-        {
-            EmItuiutaba(336);
-            using (new CertificadoNaLoja())
-            using (new Sefaz(Endereco))
-            {
-                string retorno = EnviaELeRetorno(336);
-                Assert.Matches("<chNfe>" + EmpresaExemplo.Chave(336) + "</chNfe><Conteudo><nfse>1</nfse><autorizacao>[0-9A-F]{8}</autorizacao></Conteudo>", retorno);
-
-                Assert.Matches("<Conteudo><DataCanc>[-0-9T:]+</DataCanc><autorizacao>[0-9A-F]{8}</autorizacao></Conteudo>", CancelaComCodigo(336, retorno));
-                Assert.True(File.Exists(Path.Combine(ConfiguracaoEmpresa.PastaEnviadoAutorizadoProcessados, "336-NFSE-CAN.XML")));
-            }
-        }
-
-        [Fact]
-        public void Ituiutaba_RpsJaInformado_RecusaDoGovernaEmRetornoEArquivoEmErro()
-        {
-            EmItuiutaba(337);
-            using (new CertificadoNaLoja())
-            using (new Sefaz(Endereco))
-            {
-                EnviaELeRetorno(337);
-                new OperacoesNFe { XMLNFeDados = EmAssinados("337_ENV_NFSE.XML", Rps(337)) }.EnvioNFSe();
-
-                Assert.Contains("<Erro>I</Erro><DescErro>RPS 337 já informado: gerou a nota 1</DescErro>", Retorno("337_RETENV_NFSE.XML"));
-                Assert.True(File.Exists(Path.Combine(ConfiguracaoEmpresa.PastaErroEnvio, "337_ENV_NFSE.XML")));
+                Assert.Contains(erro, Retorno(retorno));
+                Assert.True(File.Exists(Path.Combine(ConfiguracaoEmpresa.PastaErroEnvio, arquivo)));
             }
         }
     }

@@ -123,7 +123,7 @@ namespace APP.Framework.XMLLibrary {
             sb.AppendFormat("<Bairro>{0}</Bairro>", EscapaXml(docto.Tomador.Bairro));
             sb.AppendFormat("<CodigoMunicipio>{0}</CodigoMunicipio>", docto.Tomador.CodMunicipio);
             sb.AppendFormat("<Uf>{0}</Uf>", docto.Tomador.Uf);
-            if (docto.Tomador.CodPais.Length > 0) {
+            if (!string.IsNullOrEmpty(docto.Tomador.CodPais)) { // cPais é opcional no enderDest
                 sb.AppendFormat("<CodigoPais>{0}</CodigoPais>", docto.Tomador.CodPais);
             }
             sb.AppendFormat("<Cep>{0}</Cep>", EscapaXml(docto.Tomador.Cep));
@@ -242,7 +242,8 @@ namespace APP.Framework.XMLLibrary {
         private string InfPedidoCancelamento() {
             StringBuilder sb = new StringBuilder();
 
-            sb.AppendFormat("<InfPedidoCancelamento Id=\"{0}\">", docto.Numero);
+            // o Id, que a assinatura referencia, é um NCName (não começa por dígito): o SignedXml não acha um Id que não o seja
+            sb.AppendFormat("<InfPedidoCancelamento Id=\"Canc{0}\">", docto.Numero);
             sb.Append("<IdentificacaoNfse>");
             sb.Append(IdentificacaoNfse());
             sb.Append("</IdentificacaoNfse>");
