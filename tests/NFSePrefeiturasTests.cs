@@ -100,6 +100,7 @@ namespace APP.BraneTo.MonitorNFe.Tests
         [InlineData("GO", "JATAI")]
         [InlineData("MG", "PARACATU")]
         [InlineData("SP", "PRESIDENTE PRUDENTE")]
+        [InlineData("XX", "VARITUS")]
         public void LoteEnviadoERetornoLido_NotaArquivadaEmRetorno(string estado, string cidade)
         {
             NaCidade(estado, cidade);
@@ -196,6 +197,8 @@ namespace APP.BraneTo.MonitorNFe.Tests
         [InlineData("MG", "ITUIUTABA", "chave-de-acesso", "<autorizacao>[0-9A-F]{8}</autorizacao>")]
         [InlineData("SP", "OSASCO", "chave-de-autenticacao", "<autorizacao>[0-9A-F]{8}</autorizacao>")]
         [InlineData("SP", "SAO PEDRO", "45738799000101", "<autorizacao>[0-9A-F]{8}\\|00000330</autorizacao>")] // autenticação|controle
+        [InlineData("MG", "VARGINHA", "contribuinte", "<autorizacao>\\d+</autorizacao>")] // e-Transparência: o protocolo
+        [InlineData("SP", "TAUBATE", "contribuinte", "<autorizacao>\\d+</autorizacao>")]
         public void LoteEnviadoERetornoLido_NotaEIdentificacaoDoProvedorArquivadas(string estado, string cidade, string chave, string autorizacao)
         {
             NaCidade(estado, cidade, chave);
@@ -218,6 +221,9 @@ namespace APP.BraneTo.MonitorNFe.Tests
         [InlineData("MG", "PARACATU", "", "<autorizacao></autorizacao>")]
         [InlineData("SP", "PRESIDENTE PRUDENTE", "", "<autorizacao></autorizacao>")]
         [InlineData("SP", "SAO PEDRO", "45738799000101", "<autorizacao></autorizacao>")]
+        [InlineData("MG", "VARGINHA", "contribuinte", "<autorizacao></autorizacao>")]
+        [InlineData("SP", "TAUBATE", "contribuinte", "<autorizacao></autorizacao>")]
+        [InlineData("XX", "VARITUS", "", "<autorizacao></autorizacao>")]
         public void CancelaNFSeComCodigoDeVerificacao_ConfirmacaoArquivadaEmRetorno(string estado, string cidade, string chave, string autorizacao)
         {
             NaCidade(estado, cidade, chave);
@@ -236,6 +242,7 @@ namespace APP.BraneTo.MonitorNFe.Tests
         [InlineData("GO", "JATAI", "")]
         [InlineData("MG", "PARACATU", "")]
         [InlineData("SP", "SAO PEDRO", "45738799000101")]
+        [InlineData("XX", "VARITUS", "")] // recusado com uma falha SOAP
         public void RpsJaInformado_EnvioRecusadoEArquivoViraConsultaDaNotaJaEmitida(string estado, string cidade, string chave)
         {
             NaCidade(estado, cidade, chave);
@@ -258,6 +265,7 @@ namespace APP.BraneTo.MonitorNFe.Tests
         [InlineData("MG", "ITUIUTABA", "chave-de-acesso", 2, "<Erro>I</Erro><DescErro>RPS 334 já informado: gerou a nota 1</DescErro>")]
         [InlineData("SP", "OSASCO", "", 0, "<Erros>200|</Erros>")] // sem chave; a classe não leva a MensagemErro ao retorno
         [InlineData("SP", "PRESIDENTE PRUDENTE", "", 0, "<Erro>E157</Erro><DescErro>Usuário ou senha do contribuinte não informados (ddDuasStrings)</DescErro>")]
+        [InlineData("MG", "VARGINHA", "", 0, "<Erro>L01</Erro><DescErro>Login inválido: código do usuário e do contribuinte são obrigatórios- Ln:0</DescErro>")]
         public void Recusa_ErroDoProvedorEmRetornoEArquivoEmErro(string estado, string cidade, string chave, int caso, string erro)
         {
             // caso 0: sem a senha da prefeitura; 1: cancelamento com código de verificação errado; 2: o mesmo RPS enviado de novo
