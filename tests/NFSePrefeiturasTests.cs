@@ -289,5 +289,21 @@ namespace APP.BraneTo.MonitorNFe.Tests
                 Assert.True(File.Exists(Path.Combine(ConfiguracaoEmpresa.PastaErroEnvio, arquivo)));
             }
         }
+
+        [Fact]
+        public void Varginha_ConsultaDoProtocoloAceito_ArquivoEReciboEmProcessamento()
+        {
+            NaCidade("MG", "VARGINHA", "contribuinte");
+            using (new CertificadoNaLoja())
+            using (new Sefaz(Endereco))
+            {
+                string protocolo = Regex.Match(EnviaELeRetorno(335), "<autorizacao>(\\d+)</autorizacao>").Groups[1].Value;
+                string consulta = "<ConsultaProtocolo><LoteRPS><chNFe>" + EmpresaExemplo.Chave(335) + "</chNFe><Protocolo>" + protocolo + "</Protocolo></LoteRPS></ConsultaProtocolo>";
+                new OperacoesNFe { XMLNFeDados = EmAssinados("335-CONS-PROT.XML", consulta) }.ConsultarProtocoloNFSe();
+
+                Assert.True(File.Exists(Path.Combine(ConfiguracaoEmpresa.PastaEnviadoProcessamento, "335-CONS-PROT.XML")));
+                Assert.Contains("103|" + protocolo, Directory.GetFiles(ConfiguracaoEmpresa.PastaEnviadoProcessamento, "*_RETENV_NFSE.XML").Select(f => File.ReadAllText(f).Trim()));
+            }
+        }
     }
 }

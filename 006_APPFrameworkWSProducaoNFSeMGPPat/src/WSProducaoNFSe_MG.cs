@@ -744,6 +744,8 @@ namespace APP.Framework.WSProducaoNFSe.MG_P_Varginha
         public string PrtLFinGrv { get; set; }
         public string PnfCNfe_1 { get; set; }
         public string PnfCnfe_2 { get; set; }
+        /// <summary>O protocolo consultado, que ConsultarProtocolo lê (MontaXMLETransparencia.TrataProcessoRps).</summary>
+        public string Protocolo { get; set; }
         [XmlArrayItem("Message", IsNullable = false)] public SDT_ConsultaProtocoloOutMessage[] Messages { get; set; }
     }
 
