@@ -1,7 +1,7 @@
 // Substituto das prefeituras: FGMAISS / MGM Tributação de São Pedro (saopedrohomologacao/webservice.php e os de produção,
 // serviço http://tempuri.org/). As operações levam só textos, lidos na ordem em que a classe da cidade os passa:
 // EnvNfe (prf, o CNPJ da prefeitura; usr, o do prestador; ctr, o controle, que é o número do RPS; depois o tomador, os
-// itens e os valores) emite a nota na hora; ConsultaNfe (usuário, senha, prf, usr, ctr, tipo) traz a nota do controle;
+// itens e os valores; em produção, depois do usuário e da senha) emite a nota na hora; ConsultaNfe (usuário, senha, prf, usr, ctr, tipo) traz a nota do controle;
 // CancelaNfe (usuário, senha, prf, usr, ctr, tipo, observação) a cancela. As respostas são listas: RetornoEnvio com okk
 // (o resultado; no cancelamento, o endereço da nota cancelada no portal) e RetornoConsulta (nfenumero, nfecontrole,
 // nfeautenticacao ou DescricaoErro).
