@@ -261,6 +261,7 @@ namespace APP.BraneTo.MonitorNFe.Tests
 
         [Theory]
         [InlineData("SP", "CAMPINAS", "", 1, "<Erro>1302</Erro><DescErro>Código de verificação não confere com o da NFS-e 1</DescErro>")]
+        [InlineData("MA", "SAO LUIS", "", 1, "<Erro>1302</Erro><DescErro>Código de verificação não confere com o da NFS-e 1</DescErro>")]
         [InlineData("ES", "DOMINGOS MARTINS", "", 0, "<Erro>EL02 </Erro><DescErro> Hash identificador inválido ou sessão encerrada: autentique o contribuinte</DescErro>")]
         [InlineData("MG", "ITUIUTABA", "chave-de-acesso", 2, "<Erro>I</Erro><DescErro>RPS 334 já informado: gerou a nota 1</DescErro>")]
         [InlineData("SP", "OSASCO", "", 0, "<Erros>200|</Erros>")] // sem chave; a classe não leva a MensagemErro ao retorno
