@@ -74,6 +74,35 @@ namespace APP.BraneTo.MonitorNFe.Tests
             Assert.Contains(chave, distribuicao);
         }
 
+        /// <summary>Venda paga em dinheiro e no cartão (com o CNPJ da credenciadora, procurado em Sat\OperadorasCartoes.xml a partir da pasta atual, a do programa como o início a deixa).</summary>
+        [Fact]
+        public void VendaComCartao_OsDoisPagamentosNoCFe()
+        {
+            NovoSat("DIMEP");
+            string pagamentos = "<pag><tpag>1</tpag><vpag>10.00</vpag></pag>" +
+                                "<pag><tpag>3</tpag><vpag>11.00</vpag><card><CNPJ>01027058000191</CNPJ><tBand>01</tBand></card></pag>";
+            string pastaAtual = Environment.CurrentDirectory;
+            Environment.CurrentDirectory = AppDomain.CurrentDomain.BaseDirectory;
+            XmlDocument retorno;
+            try
+            {
+                retorno = Processa("106-SAT-ENV.XML", Venda(106).Replace("</infNFe>", pagamentos + "</infNFe>"));
+            }
+            finally
+            {
+                Environment.CurrentDirectory = pastaAtual;
+            }
+
+            Assert.Equal("06000", Campo(retorno, "codigoRetorno"));
+            XmlNodeList mp = ((XmlElement)retorno.GetElementsByTagName("arquivoCFeBase")[0]).GetElementsByTagName("MP");
+            Assert.Equal(2, mp.Count);
+            Assert.Equal("01", mp[0]["cMP"].InnerText);
+            Assert.Equal("10.00", mp[0]["vMP"].InnerText);
+            Assert.Equal("03", mp[1]["cMP"].InnerText);
+            Assert.Equal("11.00", mp[1]["vMP"].InnerText);
+            Assert.Equal("001", mp[1]["cAdmC"].InnerText);
+        }
+
         [Fact]
         public void Cancelamento_SoDaUltimaVenda()
         {
