@@ -151,6 +151,8 @@ namespace APP.BraneTo.MonitorNFe.Tests
                     {
                         var consulta = FormularioTeste.AbrePeloMenu<frmConsultaSituacao>(principal, "Consulta Situação");
                         FormularioTeste.Campo<TextBox>(consulta, "txbArqXml").Text = arquivo;
+                        FormularioTeste.Campo<ToolStripButton>(consulta, "tsbGeraRet").PerformClick();
+                        Assert.Empty(Directory.GetFiles(ConfiguracaoEmpresa.PastaEnviadoProcessamento));
                         FormularioTeste.Campo<ToolStripButton>(consulta, "tsbConsulta").PerformClick();
                         FormularioTeste.Campo<ToolStripButton>(consulta, "tsbGeraRet").PerformClick();
                         Application.DoEvents();

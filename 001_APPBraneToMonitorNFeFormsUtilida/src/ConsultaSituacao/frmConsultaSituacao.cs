@@ -129,7 +129,7 @@ namespace APP.BraneTo.MonitorNFe.Forms.Utilidades.ConsultaSituacao
                             XmlNodeList retorno = elem.GetElementsByTagName("retEvento");
                             string tpEvento = elem.GetElementsByTagName("tpEvento")[0].InnerText;
                             string nSeqEvento = elem.GetElementsByTagName("nSeqEvento")[0].InnerText;
-                            if (System.Convert.ToInt32(_nSeqEvento) < System.Convert.ToInt32(nSeqEvento))
+                            if ((tpEvento == _tpEventoEnv) && (System.Convert.ToInt32(_nSeqEvento) < System.Convert.ToInt32(nSeqEvento)))
                             {
                                 throw new Exception("Está sendo utilizado o envento incorreto para consulta." + Environment.NewLine + "Verifique o XML selecionado." + Environment.NewLine);
                             }
@@ -147,6 +147,7 @@ namespace APP.BraneTo.MonitorNFe.Forms.Utilidades.ConsultaSituacao
                 }
                 catch (Exception erro)
                 {
+                    this.Retorno = string.Empty;
                     this.rtbMsg.Text = erro.Message;
                 }
             }
@@ -158,6 +159,10 @@ namespace APP.BraneTo.MonitorNFe.Forms.Utilidades.ConsultaSituacao
             {
                 Auxiliar auxiliar = new Auxiliar();
                 string _TipoArq = string.Empty;
+                if (string.IsNullOrEmpty(this.Retorno))
+                {
+                    throw new Exception("Nenhum retorno de consulta disponível. Execute a consulta antes de gerar o retorno.");
+                }
                 if (this.txbArqXml.Text.ToUpper().Contains(ConfiguracaoEmpresa.EXT_CONSNFE + ".XML"))
                 {
                     _TipoArq = ConfiguracaoEmpresa.EXT_CONSNFE + ".XML";
