@@ -54,12 +54,12 @@ namespace APP.BraneTo.MonitorNFe.Forms.Utilidades.SAT
                 foreach (object node in documentoXML.GetElementsByTagName("infNFe"))
                 {
                     XmlElement noParticular = (XmlElement)(XmlNode)node;
-                    XmlElement det = documentoXML.CreateElement("det");
+                    XmlElement det = documentoXML.CreateElement("det", noParticular.NamespaceURI);
                     
                     det.SetAttribute("nItem", "1");
                     det.InnerXml = itemXML["prod"].OuterXml + itemXML["imposto"].OuterXml;
 
-                    noParticular.InsertAfter(det, noParticular["emit"]);
+                    noParticular.InsertBefore(det, noParticular["total"]);
                     
                     foreach (object no in noParticular.GetElementsByTagName("total"))
                     {
