@@ -140,7 +140,7 @@ namespace APP.BraneTo.MonitorNFe.Forms.Utilidades.Update
 				{
 					string versionServer = strLocalVersion.ReadLine();
 
-					if ((versionServer != Resources.Versao) && (Convert.ToInt32(versionServer.Replace(".", "")) > Convert.ToInt32(Resources.Versao.Replace(".", ""))))
+					if ((versionServer.Trim() != string.Empty) && (versionServer.Trim() != Resources.Versao) && (new Version(versionServer.Trim()) > new Version(Resources.Versao)))
 					{
 						atualiza = true;
 					}
