@@ -56,8 +56,11 @@ namespace APP.BraneTo.MonitorNFe.Tests
         {
             string pasta = EmpresaExemplo.Carrega();
             string arquivo = GravaNFe(pasta, Chave);
+            string cadastro = Path.Combine(pasta, "APPNF-e_emp.xml");
+            using (CertificadoNaLoja certificado = new CertificadoNaLoja())
             using (new Sefaz(Endereco))
             {
+                File.WriteAllText(cadastro, File.ReadAllText(cadastro).Replace("<Certificado></Certificado>", "<Certificado>" + certificado.Assunto + "</Certificado>"));
                 Autoriza(Chave);
                 string mensagem = null;
                 FormularioTeste.Roda(() =>

@@ -211,6 +211,13 @@ namespace APP.Database.XMLDatabase
             CpfContribuinte = "";
             Certificado = "";
             CpfCnpjEscritorioContabil = "";
+            RegimeEspTrib = "";
+            SimplesNacional = "";
+            AdesaoSimplesNacional = "";
+            IncentivadorCultural = "";
+            Cnae = "";
+            Email = "";
+            X509Certificado = null;
 
             FileStream cfgFile = null;
             if (File.Exists(ArqConfig))
