@@ -239,7 +239,7 @@ namespace APP.Framework.WSProducaoNFSe.SP_P_Assis
         public decimal Aliquota { get; set; }
         [XmlIgnore] public bool AliquotaSpecified { get; set; }
         public decimal DescontoIncondicionado { get; set; }
-        public int DescontoCondicionado { get; set; }
+        public decimal DescontoCondicionado { get; set; }
     }
 
     [XmlType(Namespace = "http://www.abrasf.org.br/nfse.xsd")]
@@ -815,7 +815,7 @@ namespace APP.Framework.WSProducaoNFSe.SP_P_Guararapes
         public decimal ValorCsll { get; set; }
         public decimal OutrasRetencoes { get; set; }
         public decimal ValorIss { get; set; }
-        public int Aliquota { get; set; }
+        public decimal Aliquota { get; set; }
         public decimal DescontoIncondicionado { get; set; }
         public decimal DescontoCondicionado { get; set; }
     }
