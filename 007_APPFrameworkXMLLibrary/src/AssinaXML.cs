@@ -29,7 +29,7 @@ namespace APP.Framework.XMLLibrary
                 string strXml_2 = SW_2.ReadToEnd();
 
                 if (Empresa.CpfCnpjEscritorioContabil != "" && strXml_2.IndexOf("<autXML>") == -1 &&
-                    strArqXMLAssinar.IndexOf("_EMISSAO") >= 0)
+                    strArqXMLAssinar.IndexOf("_EMISSAO") >= 0 && strXml_2.IndexOf("</dest>") >= 0)
                 {
                     System.Text.StringBuilder buffer_2 = new System.Text.StringBuilder();
                     var t_2 = new System.Text.StringBuilder();
