@@ -53,11 +53,13 @@ namespace APP.BraneTo.MonitorNFe.Tests
                 "<descEvento>Cancelamento</descEvento><nProt>135000000000001</nProt><xJust>Venda desfeita pelo consumidor</xJust>");
         }
 
-        [Fact]
-        public void Emissao_AutorizadaComProtocoloEQRCode()
+        [Theory]
+        [InlineData("")]
+        [InlineData("<infAdic><infCpl>Troca em {7} dias</infCpl></infAdic>")]
+        public void Emissao_AutorizadaComProtocoloEQRCode(string infAdic)
         {
             using (new Sefaz(Monitora.Endereco))
-                Emite("1-NFCE-ENV.XML", NFCe(1));
+                Emite("1-NFCE-ENV.XML", NFCe(1).Replace("</infNFe>", infAdic + "</infNFe>"));
 
             Assert.Equal("100", Monitora.Campo("1-NFCE-RETENV.XML", "cStat"));
             Assert.StartsWith("https://www.homologacao.nfce.fazenda.sp.gov.br/", Monitora.Campo("1-NFCE-RETENV.XML", "urlConsulta"));

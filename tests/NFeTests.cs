@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows.Forms;
 using System.Xml;
@@ -213,6 +214,7 @@ namespace APP.BraneTo.MonitorNFe.Tests
                 Monitora.Processa(ConfiguracaoEmpresa.PastaEnviadoProcessamento, "8_DPEC.XML", n => n.LeRetornoDPEC());
             }
             Assert.Contains("<cStat>125</cStat>", Monitora.Retorno("8_RETDPEC.XML"));
+            Assert.Single(Regex.Matches(Monitora.Retorno("8_RETDPEC.XML"), "<retDPEC><infDPECReg><envDPEC>"));
             Assert.True(File.Exists(Path.Combine(ConfiguracaoEmpresa.PastaEnviadoAutorizadoProcessados, "8_DPEC.XML")));
         }
 

@@ -121,7 +121,7 @@ namespace APP.Framework.XMLLibrary
             try
             {
                 Byte[] arrayXMLOrig = new Byte[xmlOrig.Length];
-                ASCIIEncoding encoding = new ASCIIEncoding();
+                UTF8Encoding encoding = new UTF8Encoding();
                 stmXMLOrig = new MemoryStream(encoding.GetBytes(xmlOrig));
                 stmXMLOrig.Seek(0, SeekOrigin.Begin);
             }
@@ -2051,7 +2051,7 @@ namespace APP.Framework.XMLLibrary
 
             StringBuilder sb = new StringBuilder();
             sb.Append("<?xml version=\"1.0\" encoding=\"UTF-8\"?>");
-            sb.AppendFormat(newXml);
+            sb.Append(newXml);
 
             XmlNode xmlOUT = StringToXmlNode(sb.ToString().Trim(), false);
 
@@ -2266,6 +2266,8 @@ namespace APP.Framework.XMLLibrary
                     sentSuccessfully = false;
                 }
 
+                message.Dispose();
+                smtpClient.Dispose();
                 message = null;
                 filesInFolder = null;
                 return sentSuccessfully;
@@ -2764,10 +2766,14 @@ namespace APP.Framework.XMLLibrary
             StreamReader sr = new StreamReader(nomeArquivoDPEC);
             string contStr = string.Empty;
             string stringXmlRet = string.Empty;
+            bool blocoIncluido = false;
             while ((contStr = sr.ReadLine()) != null)
             {
-                if (stringXmlRet.Contains("Motivo"))
+                if (!blocoIncluido && stringXmlRet.Contains("Motivo"))
+                {
                     stringXmlRet = stringXmlRet + "<retDPEC><infDPECReg><envDPEC><infDPEC><resNFe><chNFe>" + PedRecibo + @"</chNFe></resNFe></infDPEC></envDPEC></infDPECReg></retDPEC>";
+                    blocoIncluido = true;
+                }
                 stringXmlRet += contStr;
             }
             sr.Close();
