@@ -221,7 +221,7 @@ namespace APP.Framework.XMLLibrary.Dimep
         public virtual string CFeConsultarNumeroSessao(
             int numeroSessao,
             [MarshalAs(UnmanagedType.AnsiBStr)] string codigoDeAtivacao,
-            [MarshalAs(UnmanagedType.AnsiBStr)] int numeroSessaoConsultada
+            int numeroSessaoConsultada
         )
         {
             string retorno = string.Empty;
