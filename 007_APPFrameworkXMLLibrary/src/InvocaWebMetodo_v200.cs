@@ -128,7 +128,7 @@ namespace APP.Framework.XMLLibrary
                 catch (Exception ex)
                 {
                     RetornoOk = false;
-                    if (i == Convert.ToInt32(ConfiguracaoEmpresa.Tentativas))
+                    if (i == Convert.ToInt32(tentativasEnvio))
                     {
                         LogApp.WriteMsg("Erro ao enviar solicitação para Web-Service: " + ex.Message);
                         if (ex.InnerException != null)
