@@ -18,6 +18,7 @@ namespace APP.Framework.XMLLibrary
                 {
                     LogApp.WriteMsg("Problemas com o manifesto: " + e.Message);
                 }
+                Thread.Sleep(86400000);
             }
         }
 
@@ -35,9 +36,6 @@ namespace APP.Framework.XMLLibrary
                 x.GeraXMLManifesto();
                 ConfiguracaoEmpresa.GeraDataSincManifesto();
             }
-
-            Thread.Sleep(86400000);
-
         }
     }
 }
