@@ -2,6 +2,7 @@ using APP.Database.XMLDatabase;
 using APP.Framework.ModeloNFSe;
 using System;
 using System.Linq;
+using System.Security;
 using System.Text;
 
 namespace APP.Framework.XMLLibrary
@@ -48,7 +49,7 @@ namespace APP.Framework.XMLLibrary
                 discriminacao += "item: " + item.Discriminacao + " qtde: " + item.Quantidade + " | ";
             }
             xml.AppendFormat("<OUTRAS_INFORMACOES>{0}</OUTRAS_INFORMACOES>", "NOTA FISCAL DE PRESTAÇÃO DE SERVIÇOS");
-            xml.AppendFormat("<DESCRICAO_SERVICOS>{0}</DESCRICAO_SERVICOS>", discriminacao);
+            xml.AppendFormat("<DESCRICAO_SERVICOS>{0}</DESCRICAO_SERVICOS>", SecurityElement.Escape(discriminacao));
             return xml.ToString();
         }
 
@@ -90,13 +91,13 @@ namespace APP.Framework.XMLLibrary
                 xml.AppendFormat("<TOMADOR_ESTRANGEIRO>{0}</TOMADOR_ESTRANGEIRO>", "N");
                 xml.AppendFormat("<TOMADOR_DOCUMENTO>{0}</TOMADOR_DOCUMENTO>", doctoNFe.Tomador.Cpf);
             }
-            xml.AppendFormat("<TOMADOR_RAZAO>{0}</TOMADOR_RAZAO>", doctoNFe.Tomador.RazaoSocial);
-            xml.AppendFormat("<TOMADOR_LOGRADOURO>{0} {1}</TOMADOR_LOGRADOURO>", doctoNFe.Tomador.Endereco, doctoNFe.Tomador.Numero);
-            xml.AppendFormat("<TOMADOR_BAIRRO>{0}</TOMADOR_BAIRRO>", doctoNFe.Tomador.Bairro);
+            xml.AppendFormat("<TOMADOR_RAZAO>{0}</TOMADOR_RAZAO>", SecurityElement.Escape(doctoNFe.Tomador.RazaoSocial));
+            xml.AppendFormat("<TOMADOR_LOGRADOURO>{0} {1}</TOMADOR_LOGRADOURO>", SecurityElement.Escape(doctoNFe.Tomador.Endereco), SecurityElement.Escape(doctoNFe.Tomador.Numero));
+            xml.AppendFormat("<TOMADOR_BAIRRO>{0}</TOMADOR_BAIRRO>", SecurityElement.Escape(doctoNFe.Tomador.Bairro));
             xml.AppendFormat("<TOMADOR_CEP>{0}</TOMADOR_CEP>", doctoNFe.Tomador.Cep);
             xml.AppendFormat("<TOMADOR_INSCRICAO_ESTADUAL>{0}</TOMADOR_INSCRICAO_ESTADUAL>", doctoNFe.Tomador.InscricaoEstadual);
             xml.AppendFormat("<TOMADOR_INSCRICAO_MUNICIPAL>{0}</TOMADOR_INSCRICAO_MUNICIPAL>", doctoNFe.Tomador.InscricaoMunicipal);
-            xml.AppendFormat("<TOMADOR_EMAIL>{0}</TOMADOR_EMAIL>", doctoNFe.Tomador.Email);
+            xml.AppendFormat("<TOMADOR_EMAIL>{0}</TOMADOR_EMAIL>", SecurityElement.Escape(doctoNFe.Tomador.Email));
             xml.AppendFormat("<TOMADOR_TELEFONE>{0}</TOMADOR_TELEFONE>", doctoNFe.Tomador.Fone);
             xml.AppendFormat("<TOMADOR_MUNICIPIO>{0}</TOMADOR_MUNICIPIO>", doctoNFe.Tomador.CodMunicipio);
             return xml.ToString();
