@@ -149,7 +149,7 @@ namespace APP.Framework.XMLLibrary
                 sb.AppendFormat("<ValorOutrasRetencoes>{0}</ValorOutrasRetencoes>", string.Format("{0:0.00}", docto.OutrasRetencoes).Replace(",", "."));
             }
 
-            sb.AppendFormat("<ValorLiquidoNfse>{0}</ValorLiquidoNfse>", string.Format("{0:0.00}", (docto.ValorServicos - docto.ValorIssRetido)).Replace(",", "."));
+            sb.AppendFormat("<ValorLiquidoNfse>{0}</ValorLiquidoNfse>", string.Format("{0:0.00}", (docto.ValorServicos - docto.ValorPisRetido - docto.ValorCofinsRetido - docto.ValorInssRetido - docto.ValorIRRetido - docto.ValorCsllRetido - docto.OutrasRetencoes - docto.ValorIssRetido)).Replace(",", "."));
 
             if (docto.ValorIssRetido > (decimal)0)
             {
