@@ -2,6 +2,7 @@ using APP.Database.XMLDatabase;
 using APP.Framework.ModeloNFSe;
 using System;
 using System.Linq;
+using System.Security;
 using System.Text;
 
 namespace APP.Framework.XMLLibrary
@@ -31,7 +32,7 @@ namespace APP.Framework.XMLLibrary
                 sb.AppendFormat("<tsVrsArq>{0}</tsVrsArq>", _integracao == "GOSAO SIMAO" ? "1" : "3");
             }
             sb.AppendFormat("<tsChvAcs>{0}</tsChvAcs>", ConfiguracaoEmpresa.CodChaveAcesso);
-            sb.AppendFormat("<tcInfConsultaRPS>{0}</tcInfConsultaRPS>", tcInfConsultaRPS(_protocolo, _numeroLote));
+            sb.Append(tcInfConsultaRPS(_protocolo, _numeroLote));
             sb.Append("</tcConsultaRPS>");
             return sb.ToString();
         }
@@ -115,10 +116,10 @@ namespace APP.Framework.XMLLibrary
             {
                 sb.AppendFormat("<tsInsMunTmd>{0}</tsInsMunTmd>", "");
             }
-            sb.AppendFormat("<tsNomTmd>{0}</tsNomTmd>", docto.Tomador.RazaoSocial);
-            sb.AppendFormat("<tsDesEndTmd>{0}</tsDesEndTmd>", docto.Tomador.Endereco);
-            sb.AppendFormat("<tsNomBaiTmd>{0}</tsNomBaiTmd>", docto.Tomador.Bairro);
-            sb.AppendFormat("<tsNomCidTmd>{0}</tsNomCidTmd>", docto.Tomador.NomeMunicipio);
+            sb.AppendFormat("<tsNomTmd>{0}</tsNomTmd>", SecurityElement.Escape(docto.Tomador.RazaoSocial));
+            sb.AppendFormat("<tsDesEndTmd>{0}</tsDesEndTmd>", SecurityElement.Escape(docto.Tomador.Endereco));
+            sb.AppendFormat("<tsNomBaiTmd>{0}</tsNomBaiTmd>", SecurityElement.Escape(docto.Tomador.Bairro));
+            sb.AppendFormat("<tsNomCidTmd>{0}</tsNomCidTmd>", SecurityElement.Escape(docto.Tomador.NomeMunicipio));
             sb.AppendFormat("<tsCodEstTmd>{0}</tsCodEstTmd>", docto.Tomador.Uf);
             if (!String.IsNullOrEmpty(docto.Tomador.Cep))
             {
@@ -275,7 +276,7 @@ namespace APP.Framework.XMLLibrary
             sb.AppendFormat("<tsDesOtrRtn>{0}</tsDesOtrRtn>", "");
             if (_integracao == "MGPATOS DE MINAS")
             {
-                sb.AppendFormat("<tsObs>{0}</tsObs>", docto.InfComplementar);
+                sb.AppendFormat("<tsObs>{0}</tsObs>", SecurityElement.Escape(docto.InfComplementar));
             }
             else
             {
@@ -298,7 +299,7 @@ namespace APP.Framework.XMLLibrary
             var sb = new StringBuilder();
             seq = seq + 1;
             sb.AppendFormat("<tsSeqItem>{0}</tsSeqItem>", seq);
-            sb.AppendFormat("<tsDesSvc>{0}</tsDesSvc>", item.Discriminacao);
+            sb.AppendFormat("<tsDesSvc>{0}</tsDesSvc>", SecurityElement.Escape(item.Discriminacao));
             if (_integracao == "GOSAO SIMAO")
             {
                 sb.AppendFormat("<tsQdeSvc>{0}</tsQdeSvc>", item.Quantidade);
@@ -374,10 +375,10 @@ namespace APP.Framework.XMLLibrary
             {
                 sb.AppendFormat("<tsInsMunTmd>{0}</tsInsMunTmd>", "");
             }
-            sb.AppendFormat("<tsNomTmd>{0}</tsNomTmd>", docto.Tomador.RazaoSocial);
-            sb.AppendFormat("<tsDesEndTmd>{0}</tsDesEndTmd>", docto.Tomador.Endereco);
-            sb.AppendFormat("<tsNomBaiTmd>{0}</tsNomBaiTmd>", docto.Tomador.Bairro);
-            sb.AppendFormat("<tsNomCidTmd>{0}</tsNomCidTmd>", docto.Tomador.NomeMunicipio);
+            sb.AppendFormat("<tsNomTmd>{0}</tsNomTmd>", SecurityElement.Escape(docto.Tomador.RazaoSocial));
+            sb.AppendFormat("<tsDesEndTmd>{0}</tsDesEndTmd>", SecurityElement.Escape(docto.Tomador.Endereco));
+            sb.AppendFormat("<tsNomBaiTmd>{0}</tsNomBaiTmd>", SecurityElement.Escape(docto.Tomador.Bairro));
+            sb.AppendFormat("<tsNomCidTmd>{0}</tsNomCidTmd>", SecurityElement.Escape(docto.Tomador.NomeMunicipio));
             sb.AppendFormat("<tsCodEstTmd>{0}</tsCodEstTmd>", docto.Tomador.Uf);
             if (!String.IsNullOrEmpty(docto.Tomador.Cep))
             {
@@ -508,7 +509,7 @@ namespace APP.Framework.XMLLibrary
             sb.AppendFormat("<tsDesOtrRtn>{0}</tsDesOtrRtn>", "");
             if (_integracao == "MGPATOS DE MINAS")
             {
-                sb.AppendFormat("<tsObs>{0}</tsObs>", docto.InfComplementar);
+                sb.AppendFormat("<tsObs>{0}</tsObs>", SecurityElement.Escape(docto.InfComplementar));
             }
             else
             {
@@ -533,7 +534,7 @@ namespace APP.Framework.XMLLibrary
             var sb = new StringBuilder();
             seq = seq + 1;
             sb.AppendFormat("<tsSeqItem>{0}</tsSeqItem>", seq);
-            sb.AppendFormat("<tsDesSvc>{0}</tsDesSvc>", item.Discriminacao);
+            sb.AppendFormat("<tsDesSvc>{0}</tsDesSvc>", SecurityElement.Escape(item.Discriminacao));
             sb.AppendFormat("<tsQdeSvc>{0}</tsQdeSvc>", item.Quantidade);
             sb.AppendFormat("<tsVlrUnt>{0}</tsVlrUnt>", String.Format("{0:0.00}", item.ValorUnit * item.Quantidade).Replace(".", ","));
             return sb.ToString();
