@@ -27,7 +27,7 @@ namespace APP.Framework.XMLLibrary {
 
             sb.Append("<LoteRps versao=\"2.01\">");
             sb.AppendFormat("<NumeroLote>{0}</NumeroLote>", docto.NumeroLote);
-            sb.AppendFormat("<CpfCnpj>{0}</CpfCnpj>", docto.Prestador.Cnpj);
+            sb.AppendFormat("<CpfCnpj>{0}</CpfCnpj>", CpfCnpjPrestador());
             string im = docto.Prestador.InscricaoMunicipal.Replace(".", "").Replace("-", "").Replace("/", "");
             sb.AppendFormat("<InscricaoMunicipal>{0}</InscricaoMunicipal>", im);
             sb.AppendFormat("<QuantidadeRps>{0}</QuantidadeRps>", 1);
@@ -257,7 +257,7 @@ namespace APP.Framework.XMLLibrary {
 
             sb.AppendFormat("<Numero>{0}</Numero>", docto.Numero);
             sb.AppendFormat("<CpfCnpj>{0}</CpfCnpj>", CpfCnpjPrestador());
-            sb.AppendFormat("<InscricaoMunicipal>{0}</InscricaoMunicipal>", docto.Prestador.InscricaoMunicipal);
+            sb.AppendFormat("<InscricaoMunicipal>{0}</InscricaoMunicipal>", docto.Prestador.InscricaoMunicipal.Replace(".", "").Replace("-", "").Replace("/", ""));
             if (docto.Tomador.Uf == "EX") {
                 sb.AppendFormat("<CodigoMunicipio>{0}</CodigoMunicipio>", "9999999");
             } else {
