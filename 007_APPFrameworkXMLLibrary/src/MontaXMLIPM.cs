@@ -88,9 +88,9 @@ namespace APP.Framework.XMLLibrary
             if (docto.Tomador.Uf == "EX")//se for exportação
             {
                 XMLTomador.AppendFormat("<tipo>{0}</tipo>", "E");
-                XMLTomador.AppendFormat("<identificador></identificador>", docto.Tomador.InscricaoEstadual);
-                XMLTomador.AppendFormat("<estado></estado>", docto.Tomador.Uf);
-                XMLTomador.AppendFormat("<pais></pais>", docto.Tomador.NomePais);
+                XMLTomador.AppendFormat("<identificador>{0}</identificador>", Texto(docto.Tomador.InscricaoEstadual));
+                XMLTomador.AppendFormat("<estado>{0}</estado>", Texto(docto.Tomador.Uf));
+                XMLTomador.AppendFormat("<pais>{0}</pais>", Texto(docto.Tomador.NomePais));
             }
             else//cnpj
             {
@@ -141,7 +141,7 @@ namespace APP.Framework.XMLLibrary
             }
             else
             {
-                XMLTomador.AppendFormat("<ddd_fone_comercial>{0}</ddd_fone_comercial>", Texto(docto.Tomador.Fone.Substring(docto.Tomador.Fone.Length - 8, 8)));
+                XMLTomador.AppendFormat("<ddd_fone_comercial>{0}</ddd_fone_comercial>", "");
             }
 
             if (docto.Tomador.Fone.Length > 8 && !string.IsNullOrEmpty(docto.Tomador.Fone))
@@ -154,7 +154,7 @@ namespace APP.Framework.XMLLibrary
             }
 
 
-            XMLTomador.AppendFormat("<ddd_fone_residencial>{0}</ddd_fone_residencial>", Texto("0" + docto.Tomador.Fone.Substring(0, 2)));
+            XMLTomador.AppendFormat("<ddd_fone_residencial>{0}</ddd_fone_residencial>", docto.Tomador.Fone.Length > 8 ? Texto("0" + docto.Tomador.Fone.Substring(0, 2)) : "");
 
             if (docto.Tomador.Fone.Length > 8 && !string.IsNullOrEmpty(docto.Tomador.Fone))
             {
@@ -166,7 +166,7 @@ namespace APP.Framework.XMLLibrary
             }
 
 
-            XMLTomador.AppendFormat("<ddd_fax>{0}</ddd_fax>", Texto("0" + docto.Tomador.Fone.Substring(0, 2)));
+            XMLTomador.AppendFormat("<ddd_fax>{0}</ddd_fax>", docto.Tomador.Fone.Length > 8 ? Texto("0" + docto.Tomador.Fone.Substring(0, 2)) : "");
             if (docto.Tomador.Fone.Length > 8 && !string.IsNullOrEmpty(docto.Tomador.Fone))
             {
                 XMLTomador.AppendFormat("<fone_fax>{0}</fone_fax>", Texto(docto.Tomador.Fone.Substring(docto.Tomador.Fone.Length - 8, 8)));
@@ -299,9 +299,9 @@ namespace APP.Framework.XMLLibrary
             if (docto.Tomador.Uf == "EX")//se for exportação
             {
                 XMLTomador.AppendFormat("<tipo>{0}</tipo>", "E");
-                XMLTomador.AppendFormat("<identificador></identificador>", docto.Tomador.InscricaoEstadual);
-                XMLTomador.AppendFormat("<estado></estado>", docto.Tomador.Uf);
-                XMLTomador.AppendFormat("<pais></pais>", docto.Tomador.NomePais);
+                XMLTomador.AppendFormat("<identificador>{0}</identificador>", Texto(docto.Tomador.InscricaoEstadual));
+                XMLTomador.AppendFormat("<estado>{0}</estado>", Texto(docto.Tomador.Uf));
+                XMLTomador.AppendFormat("<pais>{0}</pais>", Texto(docto.Tomador.NomePais));
             }
             else//cnpj
             {
@@ -352,7 +352,7 @@ namespace APP.Framework.XMLLibrary
             }
             else
             {
-                XMLTomador.AppendFormat("<ddd_fone_comercial>{0}</ddd_fone_comercial>", Texto(docto.Tomador.Fone.Substring(docto.Tomador.Fone.Length - 8, 8)));
+                XMLTomador.AppendFormat("<ddd_fone_comercial>{0}</ddd_fone_comercial>", "");
             }
 
             if (docto.Tomador.Fone.Length > 8 && !string.IsNullOrEmpty(docto.Tomador.Fone))
@@ -365,7 +365,7 @@ namespace APP.Framework.XMLLibrary
             }
 
 
-            XMLTomador.AppendFormat("<ddd_fone_residencial>{0}</ddd_fone_residencial>", Texto("0" + docto.Tomador.Fone.Substring(0, 2)));
+            XMLTomador.AppendFormat("<ddd_fone_residencial>{0}</ddd_fone_residencial>", docto.Tomador.Fone.Length > 8 ? Texto("0" + docto.Tomador.Fone.Substring(0, 2)) : "");
 
             if (docto.Tomador.Fone.Length > 8 && !string.IsNullOrEmpty(docto.Tomador.Fone))
             {
@@ -377,7 +377,7 @@ namespace APP.Framework.XMLLibrary
             }
 
 
-            XMLTomador.AppendFormat("<ddd_fax>{0}</ddd_fax>", Texto("0" + docto.Tomador.Fone.Substring(0, 2)));
+            XMLTomador.AppendFormat("<ddd_fax>{0}</ddd_fax>", docto.Tomador.Fone.Length > 8 ? Texto("0" + docto.Tomador.Fone.Substring(0, 2)) : "");
             if (docto.Tomador.Fone.Length > 8 && !string.IsNullOrEmpty(docto.Tomador.Fone))
             {
                 XMLTomador.AppendFormat("<fone_fax>{0}</fone_fax>", Texto(docto.Tomador.Fone.Substring(docto.Tomador.Fone.Length - 8, 8)));
