@@ -3,6 +3,7 @@ namespace APP.Framework.XMLLibrary
     using System;
     using System.Text;
     using System.Linq;
+    using System.Security;
     using APP.Framework.ModeloNFSe;
     using APP.Database.XMLDatabase;
 
@@ -101,7 +102,7 @@ namespace APP.Framework.XMLLibrary
             {
                 discriminacao = discriminacao.Substring(0, 1999);
             }
-            builder.AppendFormat("<Discriminacao>{0}</Discriminacao>", discriminacao);
+            builder.AppendFormat("<Discriminacao>{0}</Discriminacao>", SecurityElement.Escape(discriminacao));
             builder.AppendFormat("<CodigoMunicipio>{0}</CodigoMunicipio>", this.docto.Item.ElementAt(0).CodigoMunicipio);
             return builder.ToString();
         }
@@ -160,9 +161,9 @@ namespace APP.Framework.XMLLibrary
             {
                 builder.AppendFormat("<Aliquota>{0}</Aliquota>", $"{this.docto.Aliquota / 100:0.0000}".Replace(",", "."));
             }
-            if (((((this.docto.ValorServicos - this.docto.ValorIRRetido) - this.docto.ValorIssRetido) - this.docto.ValorPisRetido) - this.docto.ValorCofinsRetido - this.docto.ValorCsllRetido - this.docto.ValorDescontoDoc) > Decimal.Zero)
+            if (((((this.docto.ValorServicos - this.docto.ValorIRRetido) - this.docto.ValorIssRetido) - this.docto.ValorPisRetido) - this.docto.ValorCofinsRetido - this.docto.ValorCsllRetido - this.docto.ValorInssRetido - this.docto.OutrasRetencoes - this.docto.ValorDescontoDoc) > Decimal.Zero)
             {
-                builder.AppendFormat("<ValorLiquidoNfse>{0}</ValorLiquidoNfse>", $"{(((((this.docto.ValorServicos - this.docto.ValorIRRetido) - this.docto.ValorIssRetido) - this.docto.ValorPisRetido) - this.docto.ValorCofinsRetido - this.docto.ValorCsllRetido) - this.docto.ValorDescontoDoc):0.00}".Replace(",", "."));
+                builder.AppendFormat("<ValorLiquidoNfse>{0}</ValorLiquidoNfse>", $"{(((((this.docto.ValorServicos - this.docto.ValorIRRetido) - this.docto.ValorIssRetido) - this.docto.ValorPisRetido) - this.docto.ValorCofinsRetido - this.docto.ValorCsllRetido - this.docto.ValorInssRetido - this.docto.OutrasRetencoes) - this.docto.ValorDescontoDoc):0.00}".Replace(",", "."));
             }
             if (this.docto.ValorDescontoDoc > Decimal.Zero)
             {
@@ -178,7 +179,7 @@ namespace APP.Framework.XMLLibrary
             {
                 builder.AppendFormat("<IdentificacaoTomador>{0}</IdentificacaoTomador>", this.IdentificacaoTomador());
             }
-            builder.AppendFormat("<RazaoSocial>{0}</RazaoSocial>", this.docto.Tomador.RazaoSocial);
+            builder.AppendFormat("<RazaoSocial>{0}</RazaoSocial>", SecurityElement.Escape(this.docto.Tomador.RazaoSocial));
             builder.AppendFormat("<Endereco>{0}</Endereco>", this.Endereco());
             return builder.ToString();
         }
@@ -186,13 +187,13 @@ namespace APP.Framework.XMLLibrary
         private string Endereco()
         {
             StringBuilder builder = new StringBuilder();
-            builder.AppendFormat("<Endereco>{0}</Endereco>", this.docto.Tomador.Endereco);
-            builder.AppendFormat("<Numero>{0}</Numero>", this.docto.Tomador.Numero);
+            builder.AppendFormat("<Endereco>{0}</Endereco>", SecurityElement.Escape(this.docto.Tomador.Endereco));
+            builder.AppendFormat("<Numero>{0}</Numero>", SecurityElement.Escape(this.docto.Tomador.Numero));
             if ((this.docto.Tomador.Uf != "EX") && !(string.IsNullOrEmpty(this.docto.Tomador.Complemento)))
             {
-                builder.AppendFormat("<Complemento>{0}</Complemento>", this.docto.Tomador.Complemento);
+                builder.AppendFormat("<Complemento>{0}</Complemento>", SecurityElement.Escape(this.docto.Tomador.Complemento));
             }
-            builder.AppendFormat("<Bairro>{0}</Bairro>", this.docto.Tomador.Bairro);
+            builder.AppendFormat("<Bairro>{0}</Bairro>", SecurityElement.Escape(this.docto.Tomador.Bairro));
             builder.AppendFormat("<CodigoMunicipio>{0}</CodigoMunicipio>", this.docto.Tomador.CodMunicipio);
             builder.AppendFormat("<Uf>{0}</Uf>", this.docto.Tomador.Uf);
             if (!(string.IsNullOrEmpty(this.docto.Tomador.Cep)) && (this.docto.Tomador.Uf != "EX"))
