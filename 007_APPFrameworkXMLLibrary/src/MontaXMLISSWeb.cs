@@ -70,10 +70,10 @@ namespace APP.Framework.XMLLibrary
                 var dataAtual2 = dataAtual.Subtract(new System.TimeSpan(0, 10, 0));
                 if (dataAtual.ToString("yyyy-MM-dd") != dataAtual2.ToString("yyyy-MM-dd"))
                 {
-                    dataAtual = System.Convert.ToDateTime(dataAtual.ToString("yyyy-MM-dd") + "T00:00:00");
+                    dataAtual2 = System.Convert.ToDateTime(dataAtual.ToString("yyyy-MM-dd") + "T00:00:00");
                 }
 
-                sb.AppendFormat("<" + tipos + "DataEmissao>{0}</" + tipos + "DataEmissao>", dataAtual.ToString("yyyy-MM-ddTHH:mm:ss")); //DataEmissao
+                sb.AppendFormat("<" + tipos + "DataEmissao>{0}</" + tipos + "DataEmissao>", dataAtual2.ToString("yyyy-MM-ddTHH:mm:ss")); //DataEmissao
             }
             else
             {
