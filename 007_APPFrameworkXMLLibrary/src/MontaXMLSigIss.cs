@@ -92,7 +92,7 @@ namespace APP.Framework.XMLLibrary
             result.valor = string.Format("{0:0.00}", docto.ValorServicos).Replace(".", ",");
             result.@base = System.Convert.ToString(docto.BaseCalculo);
 
-            if (result.situacao == "nt")
+            if (result.situacao == "tt")
             {
                 result.retencao_iss = System.Convert.ToString(docto.ValorIssRetido);
             }
@@ -108,7 +108,7 @@ namespace APP.Framework.XMLLibrary
                 result.descricaoNF += string.Format("{0:0.0}", item.Quantidade) + " " + item.Discriminacao + " " + string.Format("R$ {0:N2}", item.ValorUnit) + " _ ";
             }
 
-            result.tomador_tipo = string.IsNullOrEmpty(docto.Tomador.Cnpj) && string.IsNullOrEmpty(docto.Tomador.Cpf) ? 1 : string.IsNullOrEmpty(docto.Tomador.Cnpj) ? 2 : docto.Tomador.Uf == "EX" ? 5 : docto.Prestador.CodMun == docto.Tomador.CodMunicipio ? 3 : 4;
+            result.tomador_tipo = docto.Tomador.Uf == "EX" ? 5 : string.IsNullOrEmpty(docto.Tomador.Cnpj) && string.IsNullOrEmpty(docto.Tomador.Cpf) ? 1 : string.IsNullOrEmpty(docto.Tomador.Cnpj) ? 2 : docto.Prestador.CodMun == docto.Tomador.CodMunicipio ? 3 : 4;
             if (docto.Tomador.Uf != "EX")
             {
                 result.tomador_cnpj = string.IsNullOrEmpty(docto.Tomador.Cnpj) ? docto.Tomador.Cpf : docto.Tomador.Cnpj;
