@@ -98,9 +98,9 @@ namespace APP.Framework.XMLLibrary
             }
 
             // 1 sem documento, 2 CPF, 3 CNPJ do município, 4 CNPJ de fora, 5 exterior
-            rps.tomador_tipo = string.IsNullOrEmpty(docto.Tomador.Cnpj) && string.IsNullOrEmpty(docto.Tomador.Cpf) ? 1
+            rps.tomador_tipo = docto.Tomador.Uf == "EX" ? 5
+                : string.IsNullOrEmpty(docto.Tomador.Cnpj) && string.IsNullOrEmpty(docto.Tomador.Cpf) ? 1
                 : string.IsNullOrEmpty(docto.Tomador.Cnpj) ? 2
-                : docto.Tomador.Uf == "EX" ? 5
                 : docto.Prestador.CodMun == docto.Tomador.CodMunicipio ? 3 : 4;
             if (docto.Tomador.Uf != "EX")
             {
