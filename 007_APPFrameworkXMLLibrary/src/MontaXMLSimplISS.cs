@@ -275,7 +275,7 @@ namespace APP.Framework.XMLLibrary
                     // ABRASF 1: alíquota em fração (5% = 0.05)
                     Aliquota = Math.Round(docto.Aliquota / 100, 4),
                     ValorLiquidoNfse = Valor(docto.ValorServicos - docto.ValorPisRetido - docto.ValorCofinsRetido - docto.ValorInssRetido
-                                             - docto.ValorIRRetido - docto.ValorCsllRetido - docto.ValorIssRetido - docto.ValorDescontoDoc),
+                                             - docto.ValorIRRetido - docto.ValorCsllRetido - docto.ValorIssRetido - docto.OutrasRetencoes - docto.ValorDescontoDoc),
                     DescontoIncondicionado = Valor(docto.ValorDescontoDoc),
                     DescontoCondicionado = 0
                 },
