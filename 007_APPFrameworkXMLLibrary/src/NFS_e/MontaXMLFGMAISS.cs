@@ -240,11 +240,11 @@ namespace APP.Framework.XMLLibrary.NFS_e
             bcsll = docto.ValorCsllRetido > 0 ? string.Format("{0:0.00}", docto.BaseCalculo).Replace(",", ".") : "0.00";
             bpis = docto.ValorPisRetido > 0 ? string.Format("{0:0.00}", docto.BaseCalculo).Replace(",", ".") : "0.00";
             bcofins = docto.ValorCofinsRetido > 0 ? string.Format("{0:0.00}", docto.BaseCalculo).Replace(",", ".") : "0.00";
-            ainss = string.Format("{0:0.00}", Math.Round(docto.ValorInssRetido / docto.ValorServicos * 100, 0)).Replace(",", ".");
-            airrf = string.Format("{0:0.00}", Math.Round(docto.ValorIRRetido / docto.ValorServicos * 100, 0)).Replace(",", ".");
-            acsll = string.Format("{0:0.00}", Math.Round(docto.ValorCsllRetido / docto.ValorServicos * 100, 0)).Replace(",", ".");
-            apis = string.Format("{0:0.00}", Math.Round(docto.ValorPisRetido / docto.ValorServicos * 100, 0)).Replace(",", ".");
-            acofins = string.Format("{0:0.00}", Math.Round(docto.ValorCofinsRetido / docto.ValorServicos * 100, 0)).Replace(",", ".");
+            ainss = string.Format("{0:0.00}", Math.Round(docto.ValorInssRetido / docto.ValorServicos * 100, 2)).Replace(",", ".");
+            airrf = string.Format("{0:0.00}", Math.Round(docto.ValorIRRetido / docto.ValorServicos * 100, 2)).Replace(",", ".");
+            acsll = string.Format("{0:0.00}", Math.Round(docto.ValorCsllRetido / docto.ValorServicos * 100, 2)).Replace(",", ".");
+            apis = string.Format("{0:0.00}", Math.Round(docto.ValorPisRetido / docto.ValorServicos * 100, 2)).Replace(",", ".");
+            acofins = string.Format("{0:0.00}", Math.Round(docto.ValorCofinsRetido / docto.ValorServicos * 100, 2)).Replace(",", ".");
             inss = string.Format("{0:0.00}", docto.ValorInss).Replace(",", ".");
             irrf = string.Format("{0:0.00}", docto.ValorIR).Replace(",", ".");
             csll = string.Format("{0:0.00}", docto.ValorCsll).Replace(",", ".");
