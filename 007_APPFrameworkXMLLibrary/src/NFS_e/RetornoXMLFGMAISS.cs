@@ -55,6 +55,11 @@ namespace APP.Framework.XMLLibrary.NFS_e
             {
                 GeraErro("888| NOTA RECEBIDA, PORÉM A CONSULTA NÃO FOI REALIZADA POR INDISPONIBILIDADE DO WEBSERVICE" + '^', sb);
             }
+            else if (retorno.Contains("^") && !retorno.Contains("OK^"))
+            {
+                // se retornou algum erro - {numero|descricao^}
+                GeraErro(retorno, sb);
+            }
             else
             {
                 sb.Append("100");
