@@ -525,7 +525,7 @@ namespace APP.Framework.XMLLibrary
                 ret.descricaoNF += String.Format("{0:0.0}", item.Quantidade) + " " + item.Discriminacao + " " + String.Format("R$ {0:N2}", item.ValorUnit) + " _ ";
             }
             LogApp.WriteMsg("17 - RPS");
-            ret.tomador_tipo = string.IsNullOrEmpty(docto.Tomador.Cnpj) && string.IsNullOrEmpty(docto.Tomador.Cpf) ? 1 : (string.IsNullOrEmpty(docto.Tomador.Cnpj) ? 2 : (docto.Tomador.Uf == "EX" ? 5 : (docto.Prestador.CodMun == docto.Tomador.CodMunicipio ? 3 : 4)));
+            ret.tomador_tipo = docto.Tomador.Uf == "EX" ? 5 : (string.IsNullOrEmpty(docto.Tomador.Cnpj) && string.IsNullOrEmpty(docto.Tomador.Cpf) ? 1 : (string.IsNullOrEmpty(docto.Tomador.Cnpj) ? 2 : (docto.Prestador.CodMun == docto.Tomador.CodMunicipio ? 3 : 4)));
             LogApp.WriteMsg("18 - RPS");
             if (docto.Tomador.Uf != "EX")
             {
@@ -533,7 +533,7 @@ namespace APP.Framework.XMLLibrary
             }
             LogApp.WriteMsg("19 - RPS");
             ret.tomador_email = docto.Tomador.Email;
-            if (docto.Tomador.InscricaoMunicipal != "ISENTO" || docto.Tomador.InscricaoMunicipal != "")
+            if (docto.Tomador.InscricaoMunicipal != "ISENTO" && docto.Tomador.InscricaoMunicipal != "")
             {
                 ret.tomador_im = docto.Tomador.CodMunicipio == docto.Prestador.CodMun ? docto.Tomador.InscricaoMunicipal : "";
             }
