@@ -89,10 +89,10 @@ namespace APP.Framework.XMLLibrary
                     else
                         if (partOne != null)
                         {
-                            foreach (string item in partOne)
+                            foreach (string item in partOne.Skip(1))
                             {
-                                string[] xx = partOne[1].Split(new string[] { "-" }, StringSplitOptions.None);
-                                resultado += xx[0] + "|" + xx[1] + "^";
+                                string[] xx = item.Split(new string[] { "-" }, StringSplitOptions.None);
+                                resultado += xx[0] + "|" + (xx.Length > 1 ? xx[1] : string.Empty) + "^";
                             }
                         }
 
@@ -194,8 +194,8 @@ namespace APP.Framework.XMLLibrary
                     else
                         if (partOne != null)
                         {
-                            foreach (string item in partOne)
-                                resultado += "|" + partOne[1] + "^";
+                            foreach (string item in partOne.Skip(1))
+                                resultado += "|" + item + "^";
                         }
 
                     oType.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new object[] { resultado });
