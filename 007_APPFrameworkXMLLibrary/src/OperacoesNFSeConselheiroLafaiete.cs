@@ -77,12 +77,15 @@ namespace APP.Framework.XMLLibrary
                     doc.XmlResolver = null;
                     doc.LoadXml(strRetorno);
 
+                    protocolo = string.Empty;
+                    _xmlRetorno2 = String.Empty;
+
                     foreach (System.Xml.XmlElement element in doc.GetElementsByTagName("RespostaLoteRps"))
                     {
                         if (element.GetElementsByTagName("protocolo").Count > 0)
                             protocolo = element.GetElementsByTagName("protocolo")[0].InnerText;
 
-                        if (protocolo != "Não foi gerado número de protocolo para essa transação.")
+                        if (!string.IsNullOrEmpty(protocolo) && protocolo != "Não foi gerado número de protocolo para essa transação.")
                         {
                             _xmlRetorno2 = (string)tipoServiceClient.InvokeMember("tm_lote_rps_serviceimportarLoteRPS", System.Reflection.BindingFlags.InvokeMethod, null, oServiceClient, new object[] { XmlEnvio, codMunicipio, cnpjPrestador, HashValidador });
                         }
@@ -94,7 +97,7 @@ namespace APP.Framework.XMLLibrary
 
                     if (protocolo != "Não foi gerado número de protocolo para essa transação.")
                     {
-                        tipoService.InvokeMember("XMLNFeRetorno", System.Reflection.BindingFlags.SetProperty, null, servicoNFe, new object[] { _xmlRetorno2 });
+                        tipoService.InvokeMember("XMLNFeRetorno", System.Reflection.BindingFlags.SetProperty, null, servicoNFe, new object[] { string.IsNullOrEmpty(_xmlRetorno2) ? _retorno : _xmlRetorno2 });
                     }
 
                     execWEBServive = true;
