@@ -589,7 +589,7 @@ namespace APP.Framework.XMLLibrary
         /// </summary>
         public bool VerificaRPSJaInformado(string retorno)
         {
-            if (retorno.ToUpper().Contains("E10") || retorno.ToUpper().Contains("RPS JÁ INFORMADO"))
+            if (retorno.ToUpper().Contains(">E10<") || retorno.ToUpper().Contains("RPS JÁ INFORMADO"))
                 return true;    
             
             return false;
