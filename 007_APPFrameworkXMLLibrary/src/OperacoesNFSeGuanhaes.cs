@@ -289,7 +289,7 @@ namespace APP.Framework.XMLLibrary
                                 if (!erros.Trim().Equals(string.Empty))
                                 {
                                     string[] msg = erros.Split(new string[] { "Mensagem:" }, StringSplitOptions.None);
-                                    retorno += (msg[0] + "|" + msg[0] + "^");
+                                    retorno += (msg[0] + "|" + msg[msg.Length - 1] + "^");
                                 }
                             }
                         }
@@ -432,7 +432,7 @@ namespace APP.Framework.XMLLibrary
                                 if (!erros.Trim().Equals(string.Empty))
                                 {
                                     string[] msg = erros.Split(new string[] { "Mensagem:" }, StringSplitOptions.None);
-                                    retorno += (msg[0] + "|" + msg[0] + "^");
+                                    retorno += (msg[0] + "|" + msg[msg.Length - 1] + "^");
                                 }
                             }
                         }
