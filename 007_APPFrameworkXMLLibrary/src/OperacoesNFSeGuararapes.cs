@@ -170,6 +170,7 @@ namespace APP.Framework.XMLLibrary
                     LogApp.WriteMsg("Enviando ConsultarNfsePorRps: " + (new List<ConsultarNfseRpsEnvio> { consulta }.SerializeXml().OuterXml));
                     var respConsNFSeRps = (ConsultarNfseRpsResposta)t.InvokeMember("consultarNfsePorRps", BindingFlags.InvokeMethod, null, objRecepcaoLote, new object[] { consulta, ConfiguracaoEmpresa.CodPrefeitura, ConfiguracaoEmpresa.SenhaPrefeitura });                    
                     th.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new object[] { new List<ConsultarNfseRpsResposta> { respConsNFSeRps }.SerializeXml().OuterXml });
+                    break;
                 }
                 catch (Exception mn)
                 {
