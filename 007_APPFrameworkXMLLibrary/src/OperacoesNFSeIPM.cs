@@ -81,10 +81,10 @@ namespace APP.Framework.XMLLibrary
                     }
                     else if (retorno != null)
                     {
-                        foreach (String ret in retorno)
+                        for (int k = 1; k < retorno.Length; k++)
                         {
-                            String[] msgs = retorno[1].Split(new String[] { "-" }, StringSplitOptions.None);
-                            Retornoo = Retornoo + msgs[0] + "|" + msgs[1] + "^";
+                            String[] msgs = retorno[k].Split(new String[] { "-" }, StringSplitOptions.None);
+                            Retornoo = Retornoo + msgs[0] + "|" + (msgs.Length > 1 ? msgs[1] : String.Empty) + "^";
                         }
                     }
 
@@ -194,9 +194,9 @@ namespace APP.Framework.XMLLibrary
                     }
                     else if (retorno != null)
                     {
-                        foreach (String ret in retorno)
+                        for (int k = 1; k < retorno.Length; k++)
                         {
-                            Retornoo2 = Retornoo2 + "|" + retorno[1] + "^";
+                            Retornoo2 = Retornoo2 + "|" + retorno[k] + "^";
                         }
                     }
 
