@@ -212,7 +212,7 @@ namespace APP.Framework.XMLLibrary
 
         private static void TrataRetornoConsultaNfse(string _retorno, ref string _strRetorno, ref string _msgErro)
         {
-            if (_retorno != null)
+            if (_retorno != null && _retorno.Contains("<Numero>") && _retorno.Contains("</Numero>") && _retorno.Contains("<CodigoVerificacao>") && _retorno.Contains("</CodigoVerificacao>"))
             {
                 string textoInicio = "<Numero>";
                 int indiceInicio = _retorno.IndexOf(textoInicio) + textoInicio.Length;
