@@ -413,7 +413,7 @@ namespace APP.Framework.XMLLibrary
 
         public Boolean VerificaRPSJaInformado(string retorno)
         {
-            if(retorno.ToUpper().Contains("E10") || retorno.ToUpper().Contains("RPS JÁ INFORMADO"))
+            if(retorno.ToUpper().Contains(">E10<") || retorno.ToUpper().Contains("RPS JÁ INFORMADO"))
             {
                 return true;
             }            
