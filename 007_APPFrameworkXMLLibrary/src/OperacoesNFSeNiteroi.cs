@@ -208,6 +208,7 @@ namespace APP.Framework.XMLLibrary
 
                     // grava o xml do retorno na nota
                     servicoNFeType.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new object[] { retorno });
+                    break; //sai do loop
                 }
                 catch (Exception excecao)
                 {
