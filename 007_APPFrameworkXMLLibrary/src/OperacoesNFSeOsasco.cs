@@ -157,6 +157,7 @@ namespace APP.Framework.XMLLibrary
                         
 
                         TSvcNfe.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new object[] { AuxiliarNFSe.SerializeXml<EmissaoNotaFiscalResponse>(new List<EmissaoNotaFiscalResponse>() { emissaoRetorno }).OuterXml });
+                        break;
                        
                     }
                     catch (Exception ex)
