@@ -212,6 +212,7 @@ namespace APP.BraneTo.MonitorNFe.Tests
 
             Assert.True(op.VerificaRPSJaInformado("<Erro>E10</Erro><DescErro>RPS já informado.</DescErro>"));
             Assert.False(op.VerificaRPSJaInformado("<Erro>E160</Erro><DescErro>Campo alíquota inválido.</DescErro>"));
+            Assert.False(op.VerificaRPSJaInformado("<Erro>E105</Erro><DescErro>Campo série do RPS inválido.</DescErro>"));
         }
 
         [Fact]
