@@ -685,7 +685,7 @@ namespace APP.Framework.XMLLibrary
         /// <returns>true -> se NFe ja enviado; false -> se NFe não enviado ainda</returns>
         public bool VerificaRPSJaInformado(string retorno)
         {
-            return (retorno.ToUpper().Contains("E10") || retorno.ToUpper().Contains("RPS JÁ INFORMADO"));
+            return (retorno.ToUpper().Contains(">E10<") || retorno.ToUpper().Contains("RPS JÁ INFORMADO"));
         }
 
         /// <summary>
