@@ -39,6 +39,7 @@ namespace APP.Framework.XMLLibrary
             var nAux = servico2.InvokeMember("XMLNFeDados", BindingFlags.GetProperty, null, servicoNFe, new Object[] { }).ToString();
 
             ////** Gera o arquivo com a cópia do XML enviado a prefeitura 
+            XmlEnvio = AuxiliarNFSe.SerializeXml(new List<eISSWService_RPSInfo> { rpsInfo[0] }).OuterXml;
             GeraXmlPrefeitura(XmlEnvio, nAux);
 
 
@@ -373,7 +374,7 @@ namespace APP.Framework.XMLLibrary
 
         public void GeraXmlPrefeitura(object xml, string nomeArquivoEnvio)
         {
-            var nProcNFCe = AuxiliarNFSe.SerializeXml((eISSWService_NFeInfo)xml).OuterXml;
+            var nProcNFCe = xml as string ?? AuxiliarNFSe.SerializeXml((eISSWService_NFeInfo)xml).OuterXml;
             var finalEnvio = Database.XMLDatabase.ConfiguracaoEmpresa.PastaEnviadoProcessamento + "\\" + OperacoesArquivo.ExtraiNomeArq(nomeArquivoEnvio, Database.XMLDatabase.ConfiguracaoEmpresa.EXT_NFCE_ENV + ".XML") + "-NFCE-ENV-TRANSF.XML";
             OperacoesArquivo.CriaArquivo(finalEnvio, nProcNFCe);
             OperacoesArquivo.GravaBackup(finalEnvio, "");
