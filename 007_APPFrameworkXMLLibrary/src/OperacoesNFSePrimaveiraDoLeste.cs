@@ -90,6 +90,12 @@ namespace APP.Framework.XMLLibrary
 
                     WSProducaoNFSe.MT_P_PrimaveraDoLeste.RecepcionarLoteRPS servico = new WSProducaoNFSe.MT_P_PrimaveraDoLeste.RecepcionarLoteRPS();
                     servico.Url = "https://www.e-nfs.com.br/e-nfs_primavera/servlet/arecepcionarloterps";
+                    Certificado.RelacionarCertObj(servico);
+                    if (ConfiguracaoEmpresa.UtilizaProxy.Equals("SIM"))
+                    {
+                        servico.GetType().InvokeMember("Proxy", BindingFlags.SetProperty, null, servico, new object[] { Proxy.DefinirProxy() });
+                    }
+                    servico.GetType().InvokeMember("Timeout", BindingFlags.SetProperty, null, servico, new object[] { timeOut });
                     LogApp.WriteMsg("Enviando XML: " + XmlEnvio);
                     retLoteEnvio = servico.Execute(cabecalho, XmlEnvio);
 
@@ -181,6 +187,12 @@ namespace APP.Framework.XMLLibrary
 
                     WSProducaoNFSe.MT_P_PrimaveraDoLesteCons.ConsultarSituacaoLoteRps servico = new WSProducaoNFSe.MT_P_PrimaveraDoLesteCons.ConsultarSituacaoLoteRps();
                     servico.Url = "https://www.e-nfs.com.br/e-nfs_primavera/servlet/aconsultarsituacaoloterps";
+                    Certificado.RelacionarCertObj(servico);
+                    if (ConfiguracaoEmpresa.UtilizaProxy.Equals("SIM"))
+                    {
+                        servico.GetType().InvokeMember("Proxy", BindingFlags.SetProperty, null, servico, new object[] { Proxy.DefinirProxy() });
+                    }
+                    servico.GetType().InvokeMember("Timeout", BindingFlags.SetProperty, null, servico, new object[] { timeOut });
 
                     retSituacao = servico.Execute(cabecalho, XmlEnvio);
 
@@ -267,6 +279,12 @@ namespace APP.Framework.XMLLibrary
 
                     WSProducaoNFSe.MT_P_PrimaveraDoLesteConsNfsePorRps.ConsultarNfsePorRps servico = new WSProducaoNFSe.MT_P_PrimaveraDoLesteConsNfsePorRps.ConsultarNfsePorRps();                    
                     servico.Url = "https://www.e-nfs.com.br/e-nfs_primavera/servlet/aconsultarnfseporrps";
+                    Certificado.RelacionarCertObj(servico);
+                    if (ConfiguracaoEmpresa.UtilizaProxy.Equals("SIM"))
+                    {
+                        servico.GetType().InvokeMember("Proxy", BindingFlags.SetProperty, null, servico, new object[] { Proxy.DefinirProxy() });
+                    }
+                    servico.GetType().InvokeMember("Timeout", BindingFlags.SetProperty, null, servico, new object[] { timeOut });
 
                     LogApp.WriteMsg("Enviando consulta de NFS-e por RPS: " + XmlEnvio);
                     retNFSePorRps = servico.Execute(cabecalho, XmlEnvio);
@@ -355,6 +373,12 @@ namespace APP.Framework.XMLLibrary
 
                     WSProducaoNFSe.MT_P_PrimaveraDoLesteConsLoteRps.ConsultarLoteRps servico = new WSProducaoNFSe.MT_P_PrimaveraDoLesteConsLoteRps.ConsultarLoteRps();
                     servico.Url = "https://www.e-nfs.com.br/e-nfs_primavera/servlet/aconsultarloterps";
+                    Certificado.RelacionarCertObj(servico);
+                    if (ConfiguracaoEmpresa.UtilizaProxy.Equals("SIM"))
+                    {
+                        servico.GetType().InvokeMember("Proxy", BindingFlags.SetProperty, null, servico, new object[] { Proxy.DefinirProxy() });
+                    }
+                    servico.GetType().InvokeMember("Timeout", BindingFlags.SetProperty, null, servico, new object[] { timeOut });
 
                     retLoteRps = servico.Execute(cabecalho, XmlEnvio);
 
@@ -442,6 +466,12 @@ namespace APP.Framework.XMLLibrary
 
                     WSProducaoNFSe.MT_P_PrimaveraDoLesteCanc.CancelarNfse servico = new WSProducaoNFSe.MT_P_PrimaveraDoLesteCanc.CancelarNfse();
                     servico.Url = "https://www.e-nfs.com.br/e-nfs_primavera/servlet/acancelarnfse";
+                    Certificado.RelacionarCertObj(servico);
+                    if (ConfiguracaoEmpresa.UtilizaProxy.Equals("SIM"))
+                    {
+                        servico.GetType().InvokeMember("Proxy", BindingFlags.SetProperty, null, servico, new object[] { Proxy.DefinirProxy() });
+                    }
+                    servico.GetType().InvokeMember("Timeout", BindingFlags.SetProperty, null, servico, new object[] { timeOut });
 
                     LogApp.WriteMsg("XmlEnvio Assinado " + XmlEnvio);
                     retCancelamento = servico.Execute(cabecalho, XmlEnvio);
@@ -556,7 +586,7 @@ namespace APP.Framework.XMLLibrary
 
         public bool VerificaRPSJaInformado(string retorno)
         {
-            return retorno.ToUpper().Contains("E10") || retorno.ToUpper().Contains("RPS JÁ INFORMADO");
+            return retorno.ToUpper().Contains(">E10<") || retorno.ToUpper().Contains("RPS JÁ INFORMADO");
         }
         #endregion
 
