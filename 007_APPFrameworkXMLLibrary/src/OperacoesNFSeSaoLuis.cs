@@ -201,6 +201,7 @@ namespace APP.Framework.XMLLibrary
 
                     string strRetorno = (string)executar.InvokeMember("consultarNFSeRps", BindingFlags.InvokeMethod, null, objExecutar, new object[1] { strXml });
                     servicoNfe.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new object[1] { strRetorno });
+                    break;
 
 
                 }
