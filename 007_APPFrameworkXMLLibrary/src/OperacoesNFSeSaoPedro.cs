@@ -323,7 +323,7 @@ namespace APP.Framework.XMLLibrary
                     }
                     else
                     {
-                        object[] parambase = (object[])objParams;
+                        object[] parambase = (object[])objParams ?? new object[0];
                         string descErro = string.Empty;
                         foreach (object param in parambase)
                         {
