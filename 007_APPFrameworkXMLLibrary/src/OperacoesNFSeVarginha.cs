@@ -269,9 +269,9 @@ namespace APP.Framework.XMLLibrary
                         MontaXMLETransparencia cancelaRps = new MontaXMLETransparencia(docto);
                         var dadosParaCancelarRps = cancelaNFS.CancelamentoRPS();
 
-                        objectType.InvokeMember("PROCESSARPS", System.Reflection.BindingFlags.InvokeMethod, null, objectNFSe, new object[] { dadosParaCancelarRps });
+                        object objRetornoRps = objectType.InvokeMember("PROCESSARPS", System.Reflection.BindingFlags.InvokeMethod, null, objectNFSe, new object[] { dadosParaCancelarRps });
 
-                        if (cancelaNFS.TrataProcessoRpsCancelamento(objAuxiliar, respostaDosUmDois))
+                        if (cancelaNFS.TrataProcessoRpsCancelamento(objRetornoRps, respostaDosUmDois))
                         {
                             LogApp.WriteMsg("RPS cancelado com sucesso!");
                         }
