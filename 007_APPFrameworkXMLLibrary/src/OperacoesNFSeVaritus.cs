@@ -34,6 +34,13 @@ namespace APP.Framework.XMLLibrary
             en_operacaoWSNFSe.RecepcaoLote(ref servico, ref Header);
             Type tipoServico = servico.GetType();
             Type tipoServicoNFe = servicoNFe.GetType();
+
+            if (ConfiguracaoEmpresa.UtilizaProxy.Equals("SIM"))
+                tipoServico.InvokeMember("Proxy", BindingFlags.SetProperty, null, servico, new object[] { Proxy.DefinirProxy() });
+
+            int timeOut = Convert.ToInt32(ConfiguracaoEmpresa.AguardaConexao) * 1000;
+            tipoServico.InvokeMember("Timeout", BindingFlags.SetProperty, null, servico, new object[] { timeOut });
+
             string aux = string.Empty;
             LogApp.WriteMsg("XML de Envio Varitus: " + XmlEnvio);
             for (int i = 1; i <= Convert.ToInt32(APP.Database.XMLDatabase.ConfiguracaoEmpresa.Tentativas); i++)
