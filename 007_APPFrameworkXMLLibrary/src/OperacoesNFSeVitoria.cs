@@ -389,7 +389,7 @@ namespace APP.Framework.XMLLibrary
 
         public bool VerificaRPSJaInformado(String retorno)
         {
-            return retorno.ToUpper().Contains("E10") || retorno.ToUpper().Contains("RPS JÁ INFORMADO");
+            return retorno.ToUpper().Contains(">E10<") || retorno.ToUpper().Contains("RPS JÁ INFORMADO");
         }
 
         public void GeraXmlPrefeitura(object xml, string nomeArquivoEnvio)
