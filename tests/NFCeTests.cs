@@ -70,6 +70,19 @@ namespace APP.BraneTo.MonitorNFe.Tests
         }
 
         [Fact]
+        public void EmissaoRepetida_DuplicidadeViraConsultaDaNota()
+        {
+            using (new Sefaz(Monitora.Endereco))
+            {
+                Emite("6-NFCE-ENV.XML", NFCe(6));
+                Emite("6-NFCE-ENV.XML", NFCe(6));
+            }
+
+            Assert.Equal("204", Monitora.Campo("6-NFCE-RETENV.XML", "cStat"));
+            Assert.True(File.Exists(Path.Combine(ConfiguracaoEmpresa.PastaEnvio, "6-NFCE-CONS.XML")));
+        }
+
+        [Fact]
         public void QRCode_UrlEHashCalculadosDaNotaEDoCSC()
         {
             string qrCode;

@@ -867,7 +867,7 @@ namespace APP.Framework.XMLLibrary
                         {
                             LogApp.WriteMsg("Lote **não** recebido: " + this.XMLNFeDados);
 
-                            this.XmlErroNaoCatalogado(ConfiguracaoEmpresa.EXT_SVCRS + ".XML", ConfiguracaoEmpresa.EXT_SVCRS + ".XML", this.aux.DadosStat, this.aux.DadosxMotivo, OperacoesWebNFeEnum.NfeRecepcao);
+                            this.XmlErroNaoCatalogado(ConfiguracaoEmpresa.EXT_SVCRS + ".XML", ConfiguracaoEmpresa.EXT_RETEMISSAO + ".XML", this.aux.DadosStat, this.aux.DadosxMotivo, OperacoesWebNFeEnum.NfeRecepcao);
                             OperacoesArquivo.Move(this.XMLNFeDados, ConfiguracaoEmpresa.PastaErroEnvio + "\\");
                         }
                     }
@@ -1230,7 +1230,7 @@ namespace APP.Framework.XMLLibrary
                         else
                         if (Convert.ToInt32(this.aux.DadosStat) == 204)
                         {
-                            string arqProc = OperacoesArquivo.ExtraiNomeArq(this.XMLNFeDadosEnvio, ConfiguracaoEmpresa.EXT_NFCE_ENV + ".XML") + ConfiguracaoEmpresa.EXT_NFCE_RETCONS + ".XML";
+                            string arqProc = OperacoesArquivo.ExtraiNomeArq(this.XMLNFeDadosEnvio, ConfiguracaoEmpresa.EXT_NFCE_ENV + ".XML") + ConfiguracaoEmpresa.EXT_NFCE_CONS + ".XML";
 
                             OperacoesArquivo.Renomeia(this.XMLNFeDadosEnvio, arqProc);
 
@@ -1701,7 +1701,7 @@ namespace APP.Framework.XMLLibrary
             LogApp.WriteMsg("Gravando retorno de erro não catalogado: " + this.XMLNFeDados);
             try
             {
-                this.aux.XmlErroNaoCatalogado(ConfiguracaoEmpresa.EXT_EMISSAO + ".XML", finalArqRetorno, this.XMLNFeDadosEnvio, status, motivo, operacao);
+                this.aux.XmlErroNaoCatalogado(finalArqEnvio, finalArqRetorno, this.XMLNFeDadosEnvio, status, motivo, operacao);
             }
             catch (Exception exc)
             {
