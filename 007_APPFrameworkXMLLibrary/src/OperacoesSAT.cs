@@ -206,7 +206,7 @@ namespace APP.Framework.XMLLibrary
                         if (_emitido)
                         {
                             byte[] outArray = Convert.FromBase64String(result[6]);
-                            string xmlAutorizado = Encoding.ASCII.GetString(outArray);
+                            string xmlAutorizado = Encoding.UTF8.GetString(outArray);
                             stringXmlRet = FormataRetornoEnvioSucesso(Database.XMLDatabase.ConfiguracaoEmpresa.Ambiente.ToUpper() == "PRODUÇÃO" ? "1" : "2", Database.XMLDatabase.ConfiguracaoEmpresa.Versao, result[0], result[1], result[2], result[3], result[4], result[5], xmlAutorizado, result[7], result[8], chNFe, result[9], result[10], result[11]);
                             TrataRetornoSAT(stringXmlRet, Database.XMLDatabase.ConfiguracaoEmpresa.EXT_SAT_RETENV);
                             #region Gera distribuição XML
@@ -310,7 +310,7 @@ namespace APP.Framework.XMLLibrary
 
                     string resposta2 = conexaoSAT.CFeConsultarSat(_numeroSessaoCanc);
 
-                    if (resposta2 != "Erro ao tentar abrir a porta de comunicacao" || resposta2.Contains("08000"))
+                    if (resposta2 != "Erro ao tentar abrir a porta de comunicacao" && resposta2.Contains("08000"))
                     {
                         _numeroSessaoCanc = conexaoSAT.CFeNumeroSessao();
                         resposta = conexaoSAT.CFeCancelarUltimaVenda(_numeroSessaoCanc, _codigoSAT, chCFe, docToString);
@@ -367,7 +367,7 @@ namespace APP.Framework.XMLLibrary
                         if (_cancInconclusivo == true)
                         {
                             byte[] outArray = Convert.FromBase64String(_retornoCancelar[6]);
-                            string xmlAutorizado = Encoding.ASCII.GetString(outArray);
+                            string xmlAutorizado = Encoding.UTF8.GetString(outArray);
                             stringXmlRet = FormataRetornoCancelamentoSucesso(Database.XMLDatabase.ConfiguracaoEmpresa.Ambiente.ToUpper() == "PRODUÇÃO" ? "1" : "2", Database.XMLDatabase.ConfiguracaoEmpresa.Versao, _retornoCancelar[0], _retornoCancelar[1], _retornoCancelar[2], _retornoCancelar[3], _retornoCancelar[4], _retornoCancelar[5], xmlAutorizado, _retornoCancelar[7], _retornoCancelar[8], chNFe, chCFe, _retornoCancelar[9], _retornoCancelar[10], _retornoCancelar[11]);
                             TrataRetornoSAT(stringXmlRet, Database.XMLDatabase.ConfiguracaoEmpresa.EXT_SAT_RETEVENT);
                             #region Gera distribuição XML
@@ -829,15 +829,17 @@ namespace APP.Framework.XMLLibrary
 
             string result = "";
 
-            for (int i = 0; i <= 6; i++)
+            string[] campos = conversao.Split('|');
+            for (int i = 0; i < campos.Length; i++)
             {
-                result += conversao.Substring(1, (conversao.IndexOf("|") + 1));
-                conversao = conversao.Substring((conversao.IndexOf("|") + 1));
-
                 if (i == 5)
                 {
-                    byte[] outArray = Convert.FromBase64String(conversao);
-                    result += Encoding.ASCII.GetString(outArray);
+                    byte[] outArray = Convert.FromBase64String(campos[i]);
+                    result += Encoding.UTF8.GetString(outArray);
+                }
+                else
+                {
+                    result += campos[i] + "|";
                 }
             }
             result = result.Replace("||", "");
@@ -903,7 +905,7 @@ namespace APP.Framework.XMLLibrary
                 if (i == 5)
                 {
                     byte[] outArray = Convert.FromBase64String(resultAux1[i].ToString());
-                    resposta.Mensagem = resposta.Mensagem + Encoding.ASCII.GetString(outArray);
+                    resposta.Mensagem = resposta.Mensagem + Encoding.UTF8.GetString(outArray);
                 }
                 else
                 {
