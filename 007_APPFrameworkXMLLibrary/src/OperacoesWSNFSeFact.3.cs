@@ -302,7 +302,7 @@ namespace APP.Framework.XMLLibrary
                         case "SPARARAS":
                             //UAI SISTEMAS - Prefeitura de Araras/SP
                             APP.Framework.WSProducaoNFSe.SP_P_PresidentePrudente.NfseService NfseServico_SP_P_Araras = new APP.Framework.WSProducaoNFSe.SP_P_PresidentePrudente.NfseService();
-                            NfseServico_SP_P_Araras.Url = "http://200.144.16.82:8080/ws_araras/nfseservice.sv";
+                            NfseServico_SP_P_Araras.Url = "http://200.144.16.82:8080/ws_araras/nfseservice.svc";
                             servico = NfseServico_SP_P_Araras;
                             cabecMsg = null;
                             break;
