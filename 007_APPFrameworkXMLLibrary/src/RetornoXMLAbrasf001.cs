@@ -92,7 +92,7 @@ namespace APP.Framework.XMLLibrary
                 XmlNodeList nodeListNFSe = xmlElemetLote.GetElementsByTagName("ListaNfse");
                 if (nodeListNFSe.Count == 0)
                 {
-                    nodeListNFSe = xmlElemetLote.GetElementsByTagName("CompNfse");
+                    nodeListNFSe = xmlElemetLote.SelectNodes(".");
                 }
                 foreach (XmlElement itemNFSe in nodeListNFSe)
                 {
@@ -156,6 +156,7 @@ namespace APP.Framework.XMLLibrary
             {
                 sb.Append("200|");
                 this.GeraErro("888|RETORNO ABORTADO: NOTA RECEBIDA, PORÉM A CONSULTA NÃO FOI REALIZADA POR INDISPONIBILIDADE DO WEBSERVICE^", sb);
+                erros = sb.ToString();
             }
             else
             {
@@ -288,9 +289,11 @@ namespace APP.Framework.XMLLibrary
                 throw new Exception("Situação: 2");
             }
 
+            if (msgRetorno.Count > 0)
+                retorno = string.Empty;
+
             foreach (XmlNode msg in msgRetorno)
             {
-                retorno = string.Empty;
                 XmlElement itemMsg = (XmlElement)msg;
                 retorno += "<Erro>" + itemMsg.GetElementsByTagName("Codigo")[0].InnerText + "</Erro><DescErro>" + itemMsg.GetElementsByTagName("Mensagem")[0].InnerText.Replace("(<", "").Replace(">)", "") + "</DescErro>";
             }
