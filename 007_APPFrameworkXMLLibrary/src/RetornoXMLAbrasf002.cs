@@ -73,7 +73,7 @@ namespace APP.Framework.XMLLibrary
                     XmlNodeList listaCompNfse = itemLista.GetElementsByTagName("CompNfse");
 
                     if (listaCompNfse.Count == 0)
-                        listaCompNfse = resposta.GetElementsByTagName("CompNfse");
+                        listaCompNfse = itemLista.SelectNodes(".");
 
                     foreach (XmlElement compNfse in listaCompNfse)
                     {
@@ -173,10 +173,11 @@ namespace APP.Framework.XMLLibrary
             if (retorno == "200" && listaMensagem.Count == 0)
                 throw new Exception("Situação: 2");
 
-            foreach (XmlNode node in listaMensagem)
-            {
+            if (listaMensagem.Count > 0)
                 retorno = String.Empty;
 
+            foreach (XmlNode node in listaMensagem)
+            {
                 XmlElement mensagem = (XmlElement)node;
 
                 retorno += "<Erro>" + mensagem.GetElementsByTagName("Codigo")[0].InnerText + "</Erro><DescErro>" + mensagem.GetElementsByTagName("Mensagem")[0].InnerText.Replace("(<", "").Replace(">)", "") + "</DescErro>";
