@@ -129,6 +129,7 @@ namespace APP.Framework.XMLLibrary
             {
                 sb.Append("200|");
                 GeraErro("888|RETORNO ABORTADO: NOTA RECEBIDA, PORÉM A CONSULTA NÃO FOI REALIZADA POR INDISPONIBILIDADE DO WEBSERVICE^", sb);
+                retorno = sb.ToString();
             }
             else
             {
