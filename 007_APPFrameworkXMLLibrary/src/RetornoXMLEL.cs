@@ -21,8 +21,11 @@ namespace APP.Framework.XMLLibrary
                 {
                     foreach (String msg in mensagens)
                     {
-                        String[] it = msg.Split('-');
-                        strRetorno += it[0] + "|" + it[1] + "^";
+                        if (!msg.Trim().Equals(String.Empty))
+                        {
+                            String[] it = msg.Split('-');
+                            strRetorno += it[0] + "|" + (it.Length > 1 ? it[1] : String.Empty) + "^";
+                        }
                     }
                 }
                 else
@@ -52,7 +55,7 @@ namespace APP.Framework.XMLLibrary
                         if (!msg.Trim().Equals(String.Empty))
                         {
                             String[] it = msg.Split('-');
-                            strRetorno += it[0] + "|" + it[1] + "^";
+                            strRetorno += it[0] + "|" + (it.Length > 1 ? it[1] : String.Empty) + "^";
                         }
                     }
                 }
@@ -92,7 +95,7 @@ namespace APP.Framework.XMLLibrary
                         if (!msg.Trim().Equals(String.Empty))
                         {
                             String[] it = msg.Split(new string[] { "Mensagem:" }, StringSplitOptions.None);
-                            strRetorno += it[0] + "|" + it[0] + "^";
+                            strRetorno += it[0] + "|" + (it.Length > 1 ? it[1] : it[0]) + "^";
                         }
                     }
                 }
@@ -121,19 +124,21 @@ namespace APP.Framework.XMLLibrary
                         if (!msg.Trim().Equals(String.Empty))
                         {
                             String[] it = msg.Split('-');
-                            strRetorno += it[0] + "|" + it[1] + "^";
+                            strRetorno += it[0] + "|" + (it.Length > 1 ? it[1] : String.Empty) + "^";
                         }
                     }
                 }
                 else if(nfeRpsNotaFiscal != null)
                 {
+                    String separador = String.Empty;
                     foreach (object notaFiscal in nfeRpsNotaFiscal)
                     {
                         Type nfeRps = notaFiscal.GetType();
                         object numero = nfeRps.InvokeMember("numero", BindingFlags.GetProperty, null, notaFiscal, null);
                         object idRps = nfeRps.InvokeMember("idRps", BindingFlags.GetProperty, null, notaFiscal, null);
 
-                        strRetorno += Convert.ToString(numero) + "|" + Convert.ToString(idRps);
+                        strRetorno += separador + Convert.ToString(numero) + "|" + Convert.ToString(idRps);
+                        separador = "|";
                     }
                 }
                 else
