@@ -352,7 +352,7 @@ namespace APP.BraneTo.MonitorNFe.Tests
         [InlineData("MA", "SAO LUIS", "", 1, "<Erro>1302</Erro><DescErro>Código de verificação não confere com o da NFS-e 1</DescErro>")]
         [InlineData("ES", "DOMINGOS MARTINS", "", 0, "<Erro>EL02 </Erro><DescErro> Hash identificador inválido ou sessão encerrada: autentique o contribuinte</DescErro>")]
         [InlineData("MG", "ITUIUTABA", "chave-de-acesso", 2, "<Erro>I</Erro><DescErro>RPS 334 já informado: gerou a nota 1</DescErro>")]
-        [InlineData("SP", "OSASCO", "", 0, "<Erros>200|</Erros>")] // sem chave; a classe não leva a MensagemErro ao retorno
+        [InlineData("SP", "OSASCO", "", 0, "<Erros>200|<Erro>999</Erro><DescErro>Chave de autenticação não informada ou inválida</DescErro></Erros>")] // sem chave
         [InlineData("SP", "PRESIDENTE PRUDENTE", "", 0, "<Erro>E157</Erro><DescErro>Usuário ou senha do contribuinte não informados (ddDuasStrings)</DescErro>")]
         [InlineData("MG", "VARGINHA", "", 0, "<Erro>L01</Erro><DescErro>Login inválido: código do usuário e do contribuinte são obrigatórios- Ln:0</DescErro>")]
         public void Recusa_ErroDoProvedorEmRetornoEArquivoEmErro(string estado, string cidade, string chave, int caso, string erro)

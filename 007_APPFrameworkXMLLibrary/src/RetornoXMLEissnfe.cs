@@ -33,14 +33,14 @@ namespace APP.Framework.XMLLibrary
                 XmlNodeList nfse = doc.GetElementsByTagName("Numero");
                 strRetorno = "103|";
                 XmlNodeList protocolo = doc.GetElementsByTagName("Autenticador");
-                xmlRetorno += string.Format("<nfse>{0}</nfse><autorizacao>{1}</autorizacao>", nfse[0].InnerText, protocolo[0].InnerText);
+                strRetorno += string.Format("<nfse>{0}</nfse><autorizacao>{1}</autorizacao>", nfse[0].InnerText, protocolo[0].InnerText);
             }
             else
             {
                 strRetorno = "200" + "|";
                
                 XmlNodeList mensagem = doc.GetElementsByTagName("MensagemErro");
-                xmlRetorno += "<Erro>999</Erro><DescErro>" + mensagem[0].InnerText + "</DescErro>";
+                strRetorno += "<Erro>999</Erro><DescErro>" + mensagem[0].InnerText + "</DescErro>";
                 
             }          
 
