@@ -84,7 +84,7 @@ namespace APP.Framework.XMLLibrary
                 {
                     XmlNodeList listaNfse = foreachConsultarNfseResposta.GetElementsByTagName("CompNfse");
                     if(listaNfse.Count == 0)
-                        listaNfse = xm.GetElementsByTagName("CompNfse");
+                        listaNfse = foreachConsultarNfseResposta.SelectNodes(".");
                     
                     foreach (XmlElement compNfse in listaNfse)
                     { 
@@ -173,7 +173,7 @@ namespace APP.Framework.XMLLibrary
             foreach (var xm in oXml.GetElementsByTagName("CancelarNfseResposta"))
             {
                 var xmXmlElement = (XmlElement)xm;
-                if (xmXmlElement.GetElementsByTagName("Sucesso")[0].InnerText.ToUpper().Equals("TRUE"))
+                if (xmXmlElement.GetElementsByTagName("Sucesso").Count > 0 && xmXmlElement.GetElementsByTagName("Sucesso")[0].InnerText.ToUpper().Equals("TRUE"))
                 {
                     cancelamento = string.Format("<DataCanc>{0}</DataCanc><autorizacao>{1}</autorizacao>", DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss"), "");
                     retorno = "100";
@@ -195,10 +195,11 @@ namespace APP.Framework.XMLLibrary
         /// <returns></returns>
         private string TrataErroRetorno(string retorno, XmlElement element)
         {
-            foreach (XmlNode mensagem in element.GetElementsByTagName("MensagemRetorno"))
-            {
+            XmlNodeList mensagens = element.GetElementsByTagName("MensagemRetorno");
+            if (mensagens.Count > 0)
                 retorno = string.Empty;
-
+            foreach (XmlNode mensagem in mensagens)
+            {
                 var xe = (XmlElement)mensagem;
                 retorno += "<Erro>" + xe.GetElementsByTagName("Codigo")[0].InnerText + "</Erro>" +
                            "<DescErro>" + xe.GetElementsByTagName("Mensagem")[0].InnerText + "</DescErro>";
