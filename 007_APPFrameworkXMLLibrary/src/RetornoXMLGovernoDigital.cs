@@ -66,7 +66,7 @@ namespace APP.Framework.XMLLibrary {
             xml.XmlResolver = null;
             xml.LoadXml(xmlRetorno);
             foreach (XmlElement rsp in xml.GetElementsByTagName("CancelarNfseResposta")) {
-                if (rsp.GetElementsByTagName("Sucesso")[0].InnerText.ToUpper().Equals("TRUE")) {
+                if (rsp.GetElementsByTagName("Sucesso").Count > 0 && rsp.GetElementsByTagName("Sucesso")[0].InnerText.ToUpper().Equals("TRUE")) {
                     cancelamento = String.Format("<DataCanc>{0}</DataCanc><autorizacao>{1}</autorizacao>"
                         , DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss")
                         , "");
