@@ -71,7 +71,7 @@ namespace APP.Framework.XMLLibrary
 
                 if (lista.Count == 0)
                 {
-                    lista = element.GetElementsByTagName("CompNfse");
+                    lista = element.SelectNodes(".");
                 }
 
                 foreach (XmlElement e in lista)
@@ -188,9 +188,11 @@ namespace APP.Framework.XMLLibrary
                 throw new Exception("Situação: 2");
             }
 
+            if (nErros.Count > 0)
+                retorno = string.Empty;
+
             foreach (XmlNode nodeError in nErros)
             {
-                retorno = string.Empty;
                 XmlElement xmlErrp = (XmlElement)nodeError;
 
                 retorno += "<Erro>" + xmlErrp.GetElementsByTagName("Codigo")[0].InnerText +
