@@ -74,7 +74,7 @@ namespace APP.Framework.XMLLibrary
                         XmlNodeList xnCompNfse = listaNfse.GetElementsByTagName("CompNfse");
                         if (xnCompNfse.Count == 0)
                         {
-                            xnCompNfse = retEvento.GetElementsByTagName("CompNfse");
+                            xnCompNfse = listaNfse.SelectNodes(".");
                         }
                         foreach (XmlElement compNfse in xnCompNfse)
                         {
@@ -114,6 +114,7 @@ namespace APP.Framework.XMLLibrary
             {
                 sb.Append("200|");
                 this.GeraErro("888|RETORNO ABORTADO: NOTA RECEBIDA, PORÉM A CONSULTA NÃO FOI REALIZADA POR INDISPONIBILIDADE DO WEBSERVICE^", sb);
+                retorno = sb.ToString();
             }
             else
             {
@@ -151,7 +152,7 @@ namespace APP.Framework.XMLLibrary
             foreach (XmlElement cancelaNfse in cancelaNfseResponse)
             {
                 XmlNodeList respCancelamento = cancelaNfse.GetElementsByTagName("RetCancelamento");
-                if (respCancelamento != null)
+                if (respCancelamento.Count > 0)
                 {
                     foreach (XmlElement respCancelamentoElement in respCancelamento)
                     {
@@ -191,9 +192,10 @@ namespace APP.Framework.XMLLibrary
             {
                 throw new Exception("Situação: 2");
             }
+            if (xnMensagemRetorno.Count > 0)
+                retorno = string.Empty;
             foreach (XmlNode mensRetorno in xnMensagemRetorno)
             {
-                retorno = string.Empty;
                 XmlElement mensRetornoEl = (XmlElement)mensRetorno;
                 retorno += "<Erro>" + mensRetornoEl.GetElementsByTagName("Codigo")[0].InnerText + "</Erro>" +
                            "<DescErro>" + mensRetornoEl.GetElementsByTagName("Mensagem")[0].InnerText.Replace("(<", "").Replace(">)", "") + "</DescErro>";
