@@ -78,7 +78,7 @@ namespace APP.Framework.XMLLibrary
         {  
             xmlRetorno = auxNFSe.RemoveTipos(xmlRetorno);
 
-            string retorno = "100";
+            string retorno = "200";
             XmlDocument xDoc = new XmlDocument();
             xDoc.XmlResolver = null;
             xDoc.LoadXml(xmlRetorno);
@@ -93,6 +93,7 @@ namespace APP.Framework.XMLLibrary
                         {
                             string data = item3.GetElementsByTagName("DataHora")[0].InnerText.Substring(0, 19);
                             cancelamento = string.Format("<DataCanc>{0}</DataCanc><autorizacao>{1}</autorizacao>", data, "");
+                            retorno = "100";
                         }
                     }
                 }      
