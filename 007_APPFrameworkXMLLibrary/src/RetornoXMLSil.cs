@@ -46,6 +46,7 @@ namespace APP.Framework.XMLLibrary
             {
                 sb.Append("200|");
                 TratamentoErro("888|RETORNO ABORTADO: NOTA RECEBIDA, PORÉM A CONSULTA NÃO FOI REALIZADA POR INDISPONIBILIDADE DO WEBSERVICE^", sb);
+                codigo = sb.ToString();
             }
             else
             {
