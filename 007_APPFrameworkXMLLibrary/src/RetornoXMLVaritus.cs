@@ -80,7 +80,8 @@ namespace APP.Framework.XMLLibrary
 
             string confirmacao = Texto(doc.DocumentElement, "DataHora");
             string mensagem = Texto(doc.DocumentElement, "mensagem").ToLower();
-            if (doc.GetElementsByTagName("Confirmacao").Count > 0 || mensagem.Contains("cancelada") || mensagem.Contains("sucesso"))
+            bool negada = mensagem.Contains("não") || mensagem.Contains("nao");
+            if (doc.GetElementsByTagName("Confirmacao").Count > 0 || (!negada && (mensagem.Contains("cancelada") || mensagem.Contains("sucesso"))))
             {
                 string data = confirmacao.Length >= 19 ? confirmacao.Substring(0, 19) : DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss");
                 xmlString = string.Format("<DataCanc>{0}</DataCanc><autorizacao>{1}</autorizacao>", data, "");
