@@ -15,8 +15,6 @@ namespace APP.Framework.XMLLibrary
             if (arquivo.ToUpper().Contains(APP.Database.XMLDatabase.
                 ConfiguracaoEmpresa.EXT_EMISSAO + ".XML") 
                 || arquivo.ToUpper().Contains(APP.Database.XMLDatabase.
-                ConfiguracaoEmpresa.EXT_ENVNFSE) 
-                || arquivo.ToUpper().Contains(APP.Database.XMLDatabase.
                 ConfiguracaoEmpresa.EXT_NFCE_ENV)
                 || arquivo.ToUpper().Contains(APP.Database.XMLDatabase.
                 ConfiguracaoEmpresa.EXT_SVCAN + ".XML")
