@@ -64,10 +64,10 @@ namespace APP.BraneTo.MonitorNFe.Tests
         /// Envia o lote do RPS (EnvioNFSe, do arquivo em Assinados), lê o retorno que ficou em Enviados\Processamento
         /// (LeRetornoNFSe) e devolve o retorno arquivado em Retorno.
         /// </summary>
-        private static string EnviaELeRetorno(int numero)
+        private static string EnviaELeRetorno(int numero, string rps = null)
         {
             string nome = numero + "_ENV_NFSE.XML";
-            new OperacoesNFe { XMLNFeDados = EmAssinados(nome, Rps(numero)) }.EnvioNFSe();
+            new OperacoesNFe { XMLNFeDados = EmAssinados(nome, rps ?? Rps(numero)) }.EnvioNFSe();
             string processamento = Path.Combine(ConfiguracaoEmpresa.PastaEnviadoProcessamento, nome);
             Assert.True(File.Exists(processamento), "o lote não ficou em processamento");
             new OperacoesNFe { XMLNFeDados = processamento }.LeRetornoNFSe();
@@ -308,6 +308,15 @@ namespace APP.BraneTo.MonitorNFe.Tests
                 Assert.Matches("<RetCancNfse><chNfe>" + EmpresaExemplo.Chave(331) + "</chNfe><Conteudo><DataCanc>[-0-9T:]+</DataCanc>" + autorizacao + "</Conteudo>", cancelamento);
                 Assert.True(File.Exists(Path.Combine(ConfiguracaoEmpresa.PastaEnviadoAutorizadoProcessados, "331-NFSE-CAN.XML")));
             }
+        }
+
+        [Fact]
+        public void RpsSemNomeFantasiaNemDataDeSaida_NotaArquivadaEmRetorno()
+        {
+            NaCidade("MG", "BELO HORIZONTE");
+            using (new CertificadoNaLoja())
+            using (new Sefaz(Endereco))
+                Assert.Contains("<nfse>1</nfse>", EnviaELeRetorno(336, Rps(336).Replace("<xFant>Exemplo</xFant>", "").Replace("dhSaiEnt", "dhEmi")));
         }
 
         [Fact]

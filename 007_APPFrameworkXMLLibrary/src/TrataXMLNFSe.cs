@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Windows.Forms;
 using System.Xml;
 
@@ -32,13 +33,14 @@ namespace APP.Framework.XMLLibrary
 
                         if (iDe.GetElementsByTagName("hSaiEnt")[0] == null) 
                         {
-                            if (iDe.GetElementsByTagName("dhSaiEnt")[0] == null)
+                            string tagData = iDe.GetElementsByTagName("dhSaiEnt")[0] != null ? "dhSaiEnt" : "dhEmi";
+                            if (iDe.GetElementsByTagName(tagData)[0] == null)
                             {
                                 throw new Exception("Versão incorreta do XML de serviço que se encontra na pasta de 'Envio'.");
                             }
 
-                            string dt = iDe.GetElementsByTagName("dhSaiEnt")[0].InnerText.ToString().Substring(0, iDe.GetElementsByTagName("dhSaiEnt")[0].InnerText.ToString().Length - 6) + " " +
-                                iDe.GetElementsByTagName("dhSaiEnt")[0].InnerText.ToString().Substring(iDe.GetElementsByTagName("dhSaiEnt")[0].InnerText.ToString().Length - 6);
+                            string dt = iDe.GetElementsByTagName(tagData)[0].InnerText.ToString().Substring(0, iDe.GetElementsByTagName(tagData)[0].InnerText.ToString().Length - 6) + " " +
+                                iDe.GetElementsByTagName(tagData)[0].InnerText.ToString().Substring(iDe.GetElementsByTagName(tagData)[0].InnerText.ToString().Length - 6);
 
                             dt = dt.Substring(0, 19);
 
@@ -55,7 +57,10 @@ namespace APP.Framework.XMLLibrary
                     foreach (System.Xml.XmlElement emitente in nfeinf.GetElementsByTagName("emit"))
                     {
                         Modelo.Prestador.RazaoSocial = emitente.GetElementsByTagName("xNome")[0].InnerText;
-                        Modelo.Prestador.NomeFantasia = emitente.GetElementsByTagName("xFant")[0].InnerText;
+                        if (emitente.GetElementsByTagName("xFant")[0] != null)
+                        {
+                            Modelo.Prestador.NomeFantasia = emitente.GetElementsByTagName("xFant")[0].InnerText;
+                        }
                         Modelo.Prestador.Cnpj = emitente.GetElementsByTagName("CNPJ")[0].InnerText;
 
                         if (emitente.GetElementsByTagName("CNAE")[0] != null) 
@@ -199,22 +204,22 @@ namespace APP.Framework.XMLLibrary
                             Item.CodigoItem = prod.GetElementsByTagName("cProd")[0].InnerText;
                             Item.Discriminacao = (prod.GetElementsByTagName("xProd")[0].InnerText);
                             Item.Unidade = prod.GetElementsByTagName("uTrib")[0].InnerText;
-                            Item.Quantidade = Convert.ToDecimal(prod.GetElementsByTagName("qTrib")[0].InnerText.Replace(".", ","));
-                            Item.ValorUnit = Convert.ToDecimal(prod.GetElementsByTagName("vUnTrib")[0].InnerText.Replace(".", ","));
+                            Item.Quantidade = Convert.ToDecimal(prod.GetElementsByTagName("qTrib")[0].InnerText, CultureInfo.InvariantCulture);
+                            Item.ValorUnit = Convert.ToDecimal(prod.GetElementsByTagName("vUnTrib")[0].InnerText, CultureInfo.InvariantCulture);
                             if (prod.GetElementsByTagName("vDesc")[0] != null) 
                             {
-                                Item.Desconto = Convert.ToDecimal(prod.GetElementsByTagName("vDesc")[0].InnerText.Replace(".", ","));
+                                Item.Desconto = Convert.ToDecimal(prod.GetElementsByTagName("vDesc")[0].InnerText, CultureInfo.InvariantCulture);
                             }
-                            Item.ValorTotal = Convert.ToDecimal(prod.GetElementsByTagName("vProd")[0].InnerText.Replace(".", ","));
+                            Item.ValorTotal = Convert.ToDecimal(prod.GetElementsByTagName("vProd")[0].InnerText, CultureInfo.InvariantCulture);
                         }
 
                         foreach (System.Xml.XmlElement imposto in atr.GetElementsByTagName("imposto"))
                         {
                             foreach (System.Xml.XmlElement iss in imposto.GetElementsByTagName("ISSQN"))
                             {
-                                Item.BaseCalculo = Convert.ToDecimal(iss.GetElementsByTagName("vBC")[0].InnerText.Replace(".", ","));
-                                Item.Aliquota = Convert.ToDecimal(iss.GetElementsByTagName("vAliq")[0].InnerText.Replace(".", ","));
-                                Item.IssQnValor = Convert.ToDecimal(iss.GetElementsByTagName("vISSQN")[0].InnerText.Replace(".", ","));
+                                Item.BaseCalculo = Convert.ToDecimal(iss.GetElementsByTagName("vBC")[0].InnerText, CultureInfo.InvariantCulture);
+                                Item.Aliquota = Convert.ToDecimal(iss.GetElementsByTagName("vAliq")[0].InnerText, CultureInfo.InvariantCulture);
+                                Item.IssQnValor = Convert.ToDecimal(iss.GetElementsByTagName("vISSQN")[0].InnerText, CultureInfo.InvariantCulture);
                                 Item.CodigoMunicipio = iss.GetElementsByTagName("cMunFG")[0].InnerText;
                                 Item.ListServ = iss.GetElementsByTagName("cListServ")[0].InnerText;
 
@@ -229,9 +234,9 @@ namespace APP.Framework.XMLLibrary
                                 foreach (System.Xml.XmlElement pisAliq in pis.GetElementsByTagName("PISAliq"))
                                 {
                                     Item.PisCST = pisAliq.GetElementsByTagName("CST")[0].InnerText;
-                                    Item.PisBaseCalculo = Convert.ToDecimal(pisAliq.GetElementsByTagName("vBC")[0].InnerText.Replace(".", ","));
-                                    Item.PisAliquota = Convert.ToDecimal(pisAliq.GetElementsByTagName("pPIS")[0].InnerText.Replace(".", ","));
-                                    Item.PisValor = Convert.ToDecimal(pisAliq.GetElementsByTagName("vPIS")[0].InnerText.Replace(".", ","));
+                                    Item.PisBaseCalculo = Convert.ToDecimal(pisAliq.GetElementsByTagName("vBC")[0].InnerText, CultureInfo.InvariantCulture);
+                                    Item.PisAliquota = Convert.ToDecimal(pisAliq.GetElementsByTagName("pPIS")[0].InnerText, CultureInfo.InvariantCulture);
+                                    Item.PisValor = Convert.ToDecimal(pisAliq.GetElementsByTagName("vPIS")[0].InnerText, CultureInfo.InvariantCulture);
                                 }
                             }
 
@@ -240,9 +245,9 @@ namespace APP.Framework.XMLLibrary
                                 foreach (System.Xml.XmlElement cofinsAliq in cofins.GetElementsByTagName("COFINSAliq"))
                                 {
                                     Item.CofinsCST = cofinsAliq.GetElementsByTagName("CST")[0].InnerText;
-                                    Item.CofinsBaseCalculo = Convert.ToDecimal(cofinsAliq.GetElementsByTagName("vBC")[0].InnerText.Replace(".", ","));
-                                    Item.CofinsAliquota = Convert.ToDecimal(cofinsAliq.GetElementsByTagName("pCOFINS")[0].InnerText.Replace(".", ","));
-                                    Item.CofinsValor = Convert.ToDecimal(cofinsAliq.GetElementsByTagName("vCOFINS")[0].InnerText.Replace(".", ","));
+                                    Item.CofinsBaseCalculo = Convert.ToDecimal(cofinsAliq.GetElementsByTagName("vBC")[0].InnerText, CultureInfo.InvariantCulture);
+                                    Item.CofinsAliquota = Convert.ToDecimal(cofinsAliq.GetElementsByTagName("pCOFINS")[0].InnerText, CultureInfo.InvariantCulture);
+                                    Item.CofinsValor = Convert.ToDecimal(cofinsAliq.GetElementsByTagName("vCOFINS")[0].InnerText, CultureInfo.InvariantCulture);
                                 }
                             }
                         }
@@ -256,34 +261,34 @@ namespace APP.Framework.XMLLibrary
                         {
                             if (icmsTot.GetElementsByTagName("vDesc")[0] != null)
                             {
-                                Modelo.ValorDescontoDoc = Convert.ToDecimal(icmsTot.GetElementsByTagName("vDesc")[0].InnerText.Replace(".", ","));
+                                Modelo.ValorDescontoDoc = Convert.ToDecimal(icmsTot.GetElementsByTagName("vDesc")[0].InnerText, CultureInfo.InvariantCulture);
                             }
 
-                            Modelo.ValorDocumento = Convert.ToDecimal(icmsTot.GetElementsByTagName("vNF")[0].InnerText.Replace(".", ","));
+                            Modelo.ValorDocumento = Convert.ToDecimal(icmsTot.GetElementsByTagName("vNF")[0].InnerText, CultureInfo.InvariantCulture);
                         }
 
                         foreach (System.Xml.XmlElement issqnTot in total.GetElementsByTagName("ISSQNtot"))
                         {
-                            Modelo.ValorServicos = Convert.ToDecimal(issqnTot.GetElementsByTagName("vServ")[0].InnerText.Replace(".", ","));
+                            Modelo.ValorServicos = Convert.ToDecimal(issqnTot.GetElementsByTagName("vServ")[0].InnerText, CultureInfo.InvariantCulture);
 
                             if (issqnTot.GetElementsByTagName("vBC")[0] != null)
                             {
-                                Modelo.BaseCalculo = Convert.ToDecimal(issqnTot.GetElementsByTagName("vBC")[0].InnerText.Replace(".", ","));
+                                Modelo.BaseCalculo = Convert.ToDecimal(issqnTot.GetElementsByTagName("vBC")[0].InnerText, CultureInfo.InvariantCulture);
                             }
 
                             Modelo.ValorIss = 0;
                             if (issqnTot.GetElementsByTagName("vISS")[0] != null)
                             {
-                                Modelo.ValorIss = Convert.ToDecimal(issqnTot.GetElementsByTagName("vISS")[0].InnerText.Replace(".", ","));
+                                Modelo.ValorIss = Convert.ToDecimal(issqnTot.GetElementsByTagName("vISS")[0].InnerText, CultureInfo.InvariantCulture);
                             }
 
                             if (issqnTot.GetElementsByTagName("vPIS")[0] != null) 
                             {
-                                Modelo.ValorPis = Convert.ToDecimal(issqnTot.GetElementsByTagName("vPIS")[0].InnerText.Replace(".", ","));
+                                Modelo.ValorPis = Convert.ToDecimal(issqnTot.GetElementsByTagName("vPIS")[0].InnerText, CultureInfo.InvariantCulture);
                             }
                             if (issqnTot.GetElementsByTagName("vCOFINS")[0] != null)
                             {
-                                Modelo.ValorCofins = Convert.ToDecimal(issqnTot.GetElementsByTagName("vCOFINS")[0].InnerText.Replace(".", ","));
+                                Modelo.ValorCofins = Convert.ToDecimal(issqnTot.GetElementsByTagName("vCOFINS")[0].InnerText, CultureInfo.InvariantCulture);
                             }
 
                             Modelo.ValorDeducoes = Modelo.ValorServicos - Modelo.ValorDescontoDoc - Modelo.BaseCalculo;
@@ -293,27 +298,27 @@ namespace APP.Framework.XMLLibrary
                         {
                             if (retTrib.GetElementsByTagName("vRetPIS")[0] != null)
                             {
-                                Modelo.ValorPisRetido = Convert.ToDecimal(retTrib.GetElementsByTagName("vRetPIS")[0].InnerText.Replace(".", ","));
+                                Modelo.ValorPisRetido = Convert.ToDecimal(retTrib.GetElementsByTagName("vRetPIS")[0].InnerText, CultureInfo.InvariantCulture);
                             }
                             if (retTrib.GetElementsByTagName("vRetCOFINS")[0] != null)
                             {
-                                Modelo.ValorCofinsRetido = Convert.ToDecimal(retTrib.GetElementsByTagName("vRetCOFINS")[0].InnerText.Replace(".", ","));
+                                Modelo.ValorCofinsRetido = Convert.ToDecimal(retTrib.GetElementsByTagName("vRetCOFINS")[0].InnerText, CultureInfo.InvariantCulture);
                             }
                             if (retTrib.GetElementsByTagName("vRetCSLL")[0] != null)
                             {
-                                Modelo.ValorCsllRetido = Convert.ToDecimal(retTrib.GetElementsByTagName("vRetCSLL")[0].InnerText.Replace(".", ","));
+                                Modelo.ValorCsllRetido = Convert.ToDecimal(retTrib.GetElementsByTagName("vRetCSLL")[0].InnerText, CultureInfo.InvariantCulture);
                             }
                             if (retTrib.GetElementsByTagName("vIRRF")[0] != null)
                             {
-                                Modelo.ValorIRRetido = Convert.ToDecimal(retTrib.GetElementsByTagName("vIRRF")[0].InnerText.Replace(".", ","));
+                                Modelo.ValorIRRetido = Convert.ToDecimal(retTrib.GetElementsByTagName("vIRRF")[0].InnerText, CultureInfo.InvariantCulture);
                             }
                             if (retTrib.GetElementsByTagName("vRetPrev")[0] != null)
                             {
-                                Modelo.ValorInssRetido = Convert.ToDecimal(retTrib.GetElementsByTagName("vRetPrev")[0].InnerText.Replace(".", ","));
+                                Modelo.ValorInssRetido = Convert.ToDecimal(retTrib.GetElementsByTagName("vRetPrev")[0].InnerText, CultureInfo.InvariantCulture);
                             }
                             if (retTrib.GetElementsByTagName("vRetISSQN")[0] != null)
                             {
-                                Modelo.ValorIssRetido = Convert.ToDecimal(retTrib.GetElementsByTagName("vRetISSQN")[0].InnerText.Replace(".", ","));
+                                Modelo.ValorIssRetido = Convert.ToDecimal(retTrib.GetElementsByTagName("vRetISSQN")[0].InnerText, CultureInfo.InvariantCulture);
                             }
                         }
                     }
@@ -332,14 +337,17 @@ namespace APP.Framework.XMLLibrary
                             }
                             if (dup.GetElementsByTagName("vDup")[0] != null)
                             {
-                                Modelo.ValorDuplicata = Convert.ToDecimal(dup.GetElementsByTagName("vDup")[0].InnerText.Replace(".", ","));
+                                Modelo.ValorDuplicata = Convert.ToDecimal(dup.GetElementsByTagName("vDup")[0].InnerText, CultureInfo.InvariantCulture);
                             }
                         }
                     }
 
                     foreach (System.Xml.XmlElement infAdic in nfeinf.GetElementsByTagName("infAdic"))
                     {
-                        Modelo.InfComplementar = infAdic.GetElementsByTagName("infCpl")[0].InnerText;
+                        if (infAdic.GetElementsByTagName("infCpl")[0] != null)
+                        {
+                            Modelo.InfComplementar = infAdic.GetElementsByTagName("infCpl")[0].InnerText;
+                        }
                     }
                 }
             }
