@@ -1157,7 +1157,7 @@ namespace APP.Framework.XMLLibrary
 						cabecMsg = cabecalho;
 						break;
 					case "AM":
-						recepcaoEvento.Url = "https://homnfce.sefaz.am.gov.br/nfce-services/services/NfeRecepcao2";
+						recepcaoEvento.Url = "https://homnfce.sefaz.am.gov.br/nfce-services/services/RecepcaoEvento";
 						servico = recepcaoEvento;
 						cabecMsg = cabecalho;
 						break;
@@ -1262,7 +1262,7 @@ namespace APP.Framework.XMLLibrary
 						cabecMsg = cabecalho;
 						break;
 					case "AM":
-						recepcaoEvento.Url = "https://nfce.sefaz.am.gov.br/nfce-services/services/NfeRecepcao2";
+						recepcaoEvento.Url = "https://nfce.sefaz.am.gov.br/nfce-services/services/RecepcaoEvento";
 						servico = recepcaoEvento;
 						cabecMsg = cabecalho;
 						break;
