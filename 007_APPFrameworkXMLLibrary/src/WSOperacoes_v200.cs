@@ -795,7 +795,6 @@ namespace APP.Framework.XMLLibrary
 								break;
 							}
 							case "DF":
-							case "ES":
 							case "MA":
 							case "PA":
 							case "PI":
@@ -804,6 +803,16 @@ namespace APP.Framework.XMLLibrary
 								nfeCancelamento2 = new APP.Framework.HomologaWebServices.SVRS_200_H_NfeCancelamento.NfeCancelamento2()
 								{
 									Url = "https://hom.sefazvirtual.fazenda.gov.br/NfeCancelamento2/NfeCancelamento2.asmx"
+								};
+								servico = nfeCancelamento2;
+								cabecMsg = new APP.Framework.HomologaWebServices.SVRS_200_H_NfeCancelamento.nfeCabecMsg();
+								break;
+							}
+							case "ES":
+							{
+								nfeCancelamento2 = new APP.Framework.HomologaWebServices.SVRS_200_H_NfeCancelamento.NfeCancelamento2()
+								{
+									Url = "https://homologacao.nfe.sefazvirtual.rs.gov.br/ws/NfeCancelamento/NfeCancelamento2.asmx"
 								};
 								servico = nfeCancelamento2;
 								cabecMsg = new APP.Framework.HomologaWebServices.SVRS_200_H_NfeCancelamento.nfeCabecMsg();
