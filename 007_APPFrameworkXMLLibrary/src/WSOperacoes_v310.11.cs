@@ -111,10 +111,10 @@ namespace APP.Framework.XMLLibrary
 						cabecMsg = new global::APP.Framework.HomologaWebServices.SVRS_310_H_NfeConsultaNF.nfeCabecMsg();
 						break;
 					case "RS":
-						APP.Framework.HomologaWebServices.AM_310_H_NFC_NfeConsultaNF.NfeConsulta2 nfeConsultaNFRSHomologacao = new APP.Framework.HomologaWebServices.AM_310_H_NFC_NfeConsultaNF.NfeConsulta2();
+						APP.Framework.HomologaWebServices.SVRS_310_H_NfeConsultaNF.NfeConsulta2 nfeConsultaNFRSHomologacao = new APP.Framework.HomologaWebServices.SVRS_310_H_NfeConsultaNF.NfeConsulta2();
 
 						servico = nfeConsultaNFRSHomologacao;
-						cabecMsg = new HomologaWebServices.AM_310_H_NFC_NfeConsultaNF.nfeCabecMsg();
+						cabecMsg = new global::APP.Framework.HomologaWebServices.SVRS_310_H_NfeConsultaNF.nfeCabecMsg();
 						break;
 					case "RO":
 						servico = null;
