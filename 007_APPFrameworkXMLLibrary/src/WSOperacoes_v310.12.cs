@@ -230,7 +230,7 @@ namespace APP.Framework.XMLLibrary
                     case "AM":
 
                         HomologaWebServices.AM_310_H_NFC_NfeInutilizacao.NfeInutilizacao2 NFC_NfeInutilizacao = new HomologaWebServices.AM_310_H_NFC_NfeInutilizacao.NfeInutilizacao2();
-                        NFC_NfeInutilizacao.Url = "nfce.sefaz.am.gov.br/nfce-services/services/NfeInutilizacao2?wsdl";
+                        NFC_NfeInutilizacao.Url = "https://nfce.sefaz.am.gov.br/nfce-services/services/NfeInutilizacao2?wsdl";
                         servico = NFC_NfeInutilizacao;
                         cabecMsg = new HomologaWebServices.AM_310_H_NFC_NfeInutilizacao.nfeCabecMsg();
                         break;
