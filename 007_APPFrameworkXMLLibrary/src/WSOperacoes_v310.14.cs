@@ -196,7 +196,7 @@ namespace APP.Framework.XMLLibrary
 
                         case "AM":
                             HomologaWebServices.AM_310_H_NFC_NfeStatusServico.NfeStatusServico2 obj1 = new HomologaWebServices.AM_310_H_NFC_NfeStatusServico.NfeStatusServico2();
-                            obj1.Url = ".sefaz.am.gov.br/nfce-services/services/NfeStatusServico2?wsdl";
+                            obj1.Url = "https://nfce.sefaz.am.gov.br/nfce-services/services/NfeStatusServico2?wsdl";
                             servico = obj1;
                             cabecMsg = new HomologaWebServices.AM_310_H_NFC_NfeStatusServico.nfeCabecMsg();
                             break;
@@ -514,7 +514,7 @@ namespace APP.Framework.XMLLibrary
 
                         case "AM":
                             HomologaWebServices.AM_310_H_NFC_RecepcaoEvento.RecepcaoEvento obj = new HomologaWebServices.AM_310_H_NFC_RecepcaoEvento.RecepcaoEvento();
-                            obj.Url = "nfce.sefaz.am.gov.br/nfce-services/services/RecepcaoEvento?wsdl";
+                            obj.Url = "https://nfce.sefaz.am.gov.br/nfce-services/services/RecepcaoEvento?wsdl";
                             servico = obj;
                             cabecMsg = new HomologaWebServices.AM_310_H_NFC_RecepcaoEvento.nfeCabecMsg();
                             break;
