@@ -45,7 +45,7 @@ namespace APP.Framework.XMLLibrary
                             cabecMsg = new HomologaWebServices.CE_200_H_NfeInutilizacao.nfeCabecMsg();
                             break;
                         case "DF":
-                            servico = new HomologaWebServices.SVRS_310_H_NfeInutilizacao.NfeInutilizacao2 { Url = "https://hom.sefazvirtual.fazenda.gov.br/NfeInutilizacao2/NfeInutilizacao2.asmx" };
+                            servico = new HomologaWebServices.SVRS_310_H_NfeInutilizacao.NfeInutilizacao2();
                             cabecMsg = new HomologaWebServices.SVRS_310_H_NfeInutilizacao.nfeCabecMsg();
                             break;
                         case "ES":
