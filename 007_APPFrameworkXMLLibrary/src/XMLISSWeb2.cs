@@ -88,8 +88,11 @@ namespace APP.Framework.XMLLibrary
                     throw new Exception("Para esta integração não é permitido informar 0-Tributação Normal no Regime Especial de Tributação nas configurações da empresa!");
                 }
 
-                infDecServ.RegimeEspecialTributacao = Convert.ToSByte(regimeEspecialTributacao);
-                infDecServ.RegimeEspecialTributacaoSpecified = true;
+                if (regimeEspecialTributacao != "")
+                {
+                    infDecServ.RegimeEspecialTributacao = Convert.ToSByte(regimeEspecialTributacao);
+                    infDecServ.RegimeEspecialTributacaoSpecified = true;
+                }
             }
 
             if (XMLDatabase.Empresa.IncentivadorCultural.Equals("SIM"))
