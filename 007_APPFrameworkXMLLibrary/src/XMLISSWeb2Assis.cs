@@ -116,8 +116,11 @@ namespace APP.Framework.XMLLibrary
                     throw new Exception("Para esta integração não é permitido informar 0-Tributação Normal no Regime Especial de Tributação nas configurações da empresa!");
                 }
 
-                infRps.RegimeEspecialTributacao = Convert.ToSByte(regimeEspTrib);
-                infRps.RegimeEspecialTributacaoSpecified = true;
+                if (regimeEspTrib != "")
+                {
+                    infRps.RegimeEspecialTributacao = Convert.ToSByte(regimeEspTrib);
+                    infRps.RegimeEspecialTributacaoSpecified = true;
+                }
             }
 
             if (XMLDatabase.Empresa.IncentivadorCultural.Equals("SIM"))
