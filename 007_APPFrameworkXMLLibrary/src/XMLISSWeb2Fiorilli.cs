@@ -121,8 +121,11 @@ namespace APP.Framework.XMLLibrary
                     throw new Exception("Para esta integração não é permitido informar 0-Tributação Normal no Regime Especial de Tributação nas configurações da empresa!");                    
                 }
 
-                retorno.RegimeEspecialTributacao = Convert.ToSByte(regime);
-                retorno.RegimeEspecialTributacaoSpecified = true;
+                if (regime != "")
+                {
+                    retorno.RegimeEspecialTributacao = Convert.ToSByte(regime);
+                    retorno.RegimeEspecialTributacaoSpecified = true;
+                }
             }
 
             if (DatabaseEntidade.Empresa.IncentivadorCultural.Equals("SIM"))
