@@ -111,8 +111,11 @@ namespace APP.Framework.XMLLibrary
                 if (RET == "0")
                     throw new Exception("Para esta integração não é permitido informar 0-Tributação Normal no Regime Especial de Tributação nas configurações da empresa!");
 
-                info.RegimeEspecialTributacao = Convert.ToSByte(RET);
-                info.RegimeEspecialTributacaoSpecified = true;
+                if (RET != "")
+                {
+                    info.RegimeEspecialTributacao = Convert.ToSByte(RET);
+                    info.RegimeEspecialTributacaoSpecified = true;
+                }
             }
 
             if (Database.XMLDatabase.Empresa.IncentivadorCultural.Equals("SIM"))
