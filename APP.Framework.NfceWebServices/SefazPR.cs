@@ -98,8 +98,8 @@ namespace APP.Framework.NfceWebServices.PR_310_NfceStatusServicoNF2
         public NfeStatusServico3() { this.Url = "https://homologacao.nfce.fazenda.pr.gov.br/nfce/NFeStatusServico3?wsdl"; }
 
         [SoapHeader("nfeCabecMsgValue")]
-        [SoapDocumentMethod("http://www.portalfiscal.inf.br/nfe/wsdl/NfeStatusServico3/nfeStatusServicoNF2", Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Bare)]
-        [return: XmlElement("nfeStatusServicoNF2Result", Namespace = "http://www.portalfiscal.inf.br/nfe/wsdl/NfeStatusServico3")]
+        [SoapDocumentMethod("http://www.portalfiscal.inf.br/nfe/wsdl/NfeStatusServico3/nfeStatusServicoNF", Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Bare)]
+        [return: XmlElement("nfeStatusServicoNFResult", Namespace = "http://www.portalfiscal.inf.br/nfe/wsdl/NfeStatusServico3")]
         public XmlNode nfeStatusServicoNF2([XmlElement(Namespace = "http://www.portalfiscal.inf.br/nfe/wsdl/NfeStatusServico3")] XmlNode nfeDadosMsg)
         {
             return this.Chama("nfeStatusServicoNF2", nfeDadosMsg);
