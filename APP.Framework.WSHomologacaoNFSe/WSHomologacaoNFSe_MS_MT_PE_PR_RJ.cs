@@ -40,7 +40,7 @@ namespace APP.Framework.WSHomologacaoNFSe.MT_H_PrimaveraDoLesteConsLoteRps
     [WebServiceBinding(Name = "ConsultarLoteRpsSoapBinding", Namespace = "NFSe")]
     public class ConsultarLoteRps : ServicoNFSe
     {
-        public ConsultarLoteRps() : base("http://www.e-nfs.com.br/e-nfs_primavera/servlet/aconsultarloterps?wsdl") { }
+        public ConsultarLoteRps() : base("http://homologa.e-nfs.com.br/primavera/servlet/aconsultarloterps?wsdl") { }
     }
 }
 
