@@ -176,7 +176,7 @@ namespace APP.Framework.WSHomologacaoNFSe.SP_H_AguasSaoPedro
         public decimal ValorIss { get; set; }
         public decimal Aliquota { get; set; }
         public decimal DescontoIncondicionado { get; set; }
-        public int DescontoCondicionado { get; set; }
+        public decimal DescontoCondicionado { get; set; }
     }
 
     [XmlType(Namespace = "http://www.abrasf.org.br/nfse.xsd")]
