@@ -461,7 +461,7 @@ namespace APP.Framework.XMLLibrary
         #region Métodos Auxiliares
         public bool VerificaRPSJaInformado(string retorno)
         {
-            return (retorno.ToUpper().Contains("E10") || (retorno.ToUpper().Contains("RPS JÁ INFORMADO")) || retorno.ToUpper().Contains("RPS JA PROCESSADO"));
+            return (retorno.ToUpper().Contains(">E10<") || (retorno.ToUpper().Contains("RPS JÁ INFORMADO")) || retorno.ToUpper().Contains("RPS JA PROCESSADO"));
         }
 
         public void GeraXmlPrefeitura(object xml, string nomeArquivoEnvio)

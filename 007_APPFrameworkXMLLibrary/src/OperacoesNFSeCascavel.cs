@@ -494,7 +494,7 @@ namespace APP.Framework.XMLLibrary
 
         public bool VerificaRPSJaInformado(string retorno)
         {
-            return retorno.ToUpper().Contains("E10") || retorno.ToUpper().Contains("RPS JÁ INFORMADO") || retorno.ToUpper().Contains("99999") || retorno.ToUpper().Contains("NOTA NÃO PROCESSADA, OU ERRO DESCONHECIDO");
+            return retorno.ToUpper().Contains(">E10<") || retorno.ToUpper().Contains("RPS JÁ INFORMADO") || retorno.ToUpper().Contains("99999") || retorno.ToUpper().Contains("NOTA NÃO PROCESSADA, OU ERRO DESCONHECIDO");
         }
 
         public void GeraXmlPrefeitura(object xml, string nomeArquivoEnvio)

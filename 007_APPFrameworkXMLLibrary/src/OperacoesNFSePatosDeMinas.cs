@@ -368,7 +368,7 @@ namespace APP.Framework.XMLLibrary
 
         public bool VerificaRPSJaInformado(string retorno)
         {
-            return retorno.ToUpper().Contains("E10") || retorno.ToUpper().Contains("RPS JÁ INFORMADO") || 
+            return retorno.ToUpper().Contains(">E10<") || retorno.ToUpper().Contains("RPS JÁ INFORMADO") || 
                             (retorno.ToUpper().Contains("NOTA FISCAL") && retorno.ToUpper().Contains("TRANSMITIDA"));
         }
 

@@ -553,7 +553,7 @@ namespace APP.Framework.XMLLibrary
         public bool VerificaRPSJaInformado(string retorno)
         {
             LogApp.WriteMsg("VerificaRPSJaInformado: " + retorno);
-            bool x = retorno.ToUpper().Contains("E10") || retorno.ToUpper().Contains("RPS JÁ INFORMADO") || (retorno.ToUpper().Contains("NOTA FISCAL") && retorno.ToUpper().Contains("TRANSMITIDA"));            
+            bool x = retorno.ToUpper().Contains(">E10<") || retorno.ToUpper().Contains("RPS JÁ INFORMADO") || (retorno.ToUpper().Contains("NOTA FISCAL") && retorno.ToUpper().Contains("TRANSMITIDA"));            
             LogApp.WriteMsg("Resultado VerificaRPSJaInformado: " + x.ToString());
             return x;
         }        

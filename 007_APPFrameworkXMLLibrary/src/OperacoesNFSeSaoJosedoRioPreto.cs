@@ -604,7 +604,7 @@ namespace APP.Framework.XMLLibrary
 
         public bool VerificaRPSJaInformado(string retorno)
         {
-            return (retorno.ToUpper().Contains("E10") || retorno.ToUpper().Contains("RPS JÁ INFORMADO") || retorno.ToUpper().Contains("<CODIGO>335</CODIGO>") || retorno.ToUpper().Contains("NUMERO DO RPS DEVE SER SUBSEQUENTE"));
+            return (retorno.ToUpper().Contains(">E10<") || retorno.ToUpper().Contains("RPS JÁ INFORMADO") || retorno.ToUpper().Contains("<CODIGO>335</CODIGO>") || retorno.ToUpper().Contains("NUMERO DO RPS DEVE SER SUBSEQUENTE"));
         }
 
         public void GeraXmlPrefeitura(object xml, string nomeArquivoEnvio)

@@ -377,7 +377,7 @@ namespace APP.Framework.XMLLibrary
 
         public bool VerificaRPSJaInformado(string retorno)
         {
-            if ((retorno.ToUpper().Contains("E10")) || 
+            if ((retorno.ToUpper().Contains(">E10<")) || 
                 (retorno.ToUpper().Contains("RPS JÁ INFORMADO")))
             {
                 return true;

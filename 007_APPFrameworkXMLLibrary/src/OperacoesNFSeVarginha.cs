@@ -411,7 +411,7 @@ namespace APP.Framework.XMLLibrary
 
         public bool VerificaRPSJaInformado(string retorno)
         {
-            return retorno.ToUpper().Contains("E10")
+            return retorno.ToUpper().Contains(">E10<")
                    || retorno.ToUpper().Contains("RPS JÁ INFORMADO")
                    || (retorno.ToUpper().Contains("NOTA FISCAL") && retorno.ToUpper().Contains("TRANSMITIDA"));
         }

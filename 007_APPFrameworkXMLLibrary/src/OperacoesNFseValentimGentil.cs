@@ -107,7 +107,7 @@ namespace APP.Framework.XMLLibrary
 
         public bool VerificaRPSJaInformado(string retorno)
         {
-            return retorno.ToUpper().Contains("E10") || retorno.ToUpper().Contains("RPS JÁ INFORMADO");
+            return retorno.ToUpper().Contains(">E10<") || retorno.ToUpper().Contains("RPS JÁ INFORMADO");
         }
 
         public void GeraXmlPrefeitura(object xml, string nomeArquivoEnvio)
