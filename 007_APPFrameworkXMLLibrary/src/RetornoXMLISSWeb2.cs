@@ -72,7 +72,7 @@ namespace APP.Framework.XMLLibrary
         public string CancelarNfseResposta(string xmlRetorno, ref string cancelamento)
         {
             xmlRetorno = auxNFSe.RemoveTipos(xmlRetorno);
-            string retorno = "100";
+            string retorno = "200";
             XmlDocument xmldoc = new XmlDocument();
             xmldoc.LoadXml(xmlRetorno);
 
@@ -88,6 +88,7 @@ namespace APP.Framework.XMLLibrary
 
                             cancelamento = string.Format("<DataCanc>{0}</DataCanc><autorizacao>{1}</autorizacao>", 
                                 dataCancelamento, "");
+                            retorno = "100";
 
                         }
                     }

@@ -76,7 +76,7 @@ namespace APP.Framework.XMLLibrary
         public string CancelarNfseResposta(string xmlRetorno, ref string cancelamento)
         {
             xmlRetorno = auxNFSe.RemoveTipos(xmlRetorno);
-            string retorno = "100";
+            string retorno = "200";
 
             XmlDocument xmlRetornoPai = new XmlDocument();
             xmlRetornoPai.LoadXml(xmlRetorno);
@@ -91,6 +91,7 @@ namespace APP.Framework.XMLLibrary
                             var DataCancTmp = (resultado.GetElementsByTagName("DataHora")[0]).InnerText.Substring(0, 19);
                             var DataCanc = DataCancTmp;
                             cancelamento = string.Format("<DataCanc>{0}</DataCanc><autorizacao>{1}</autorizacao>", DataCanc, "");
+                            retorno = "100";
                         }
                     }
                 }

@@ -86,7 +86,7 @@ namespace APP.Framework.XMLLibrary
         public string CancelarNfseResposta(string xmlRetorno, ref string cancelamento)
         {
             xmlRetorno = auxNFSe.RemoveTipos(xmlRetorno);
-            var retorno = "100";
+            var retorno = "200";
 
             XmlDocument xmlDoc = new XmlDocument();
             xmlDoc.XmlResolver = null;
@@ -104,6 +104,7 @@ namespace APP.Framework.XMLLibrary
 
                             cancelamento =
                                 string.Format("<DataCanc>{0}</DataCanc><autorizacao>{1}</autorizacao>", data, "");
+                            retorno = "100";
                         }
                     }
                 }
