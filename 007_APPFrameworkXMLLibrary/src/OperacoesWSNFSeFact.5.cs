@@ -62,7 +62,7 @@ namespace APP.Framework.XMLLibrary
                             break;
                         case "MTPRIMAVERA DO LESTE":
                             Framework.WSHomologacaoNFSe.MT_H_PrimaveraDoLesteConsLoteRps.ConsultarLoteRps webservicePrimaveraLeste_c = new WSHomologacaoNFSe.MT_H_PrimaveraDoLesteConsLoteRps.ConsultarLoteRps();
-                            webservicePrimaveraLeste_c.Url = "http://www.e-nfs.com.br/e-nfs_primavera/servlet/aconsultarloterps?wsdl";
+                            webservicePrimaveraLeste_c.Url = "http://homologa.e-nfs.com.br/primavera/servlet/aconsultarloterps?wsdl";
                             servico = webservicePrimaveraLeste_c;
                             cabecMsg = null;
                             break;
