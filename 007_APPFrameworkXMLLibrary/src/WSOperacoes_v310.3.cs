@@ -47,7 +47,6 @@ namespace APP.Framework.XMLLibrary
                         break;
                     case "DF":
                         var _servicoDF = new HomologaWebServices.SVRS_200_H_NfeCancelamento.NfeCancelamento2();
-                        _servicoDF.Url = "https://hom.sefazvirtual.fazenda.gov.br/NfeCancelamento2/NfeCancelamento2.asmx";
                         servico = _servicoDF;
                         cabecMsg = new HomologaWebServices.SVRS_200_H_NfeCancelamento.nfeCabecMsg();
                         break;

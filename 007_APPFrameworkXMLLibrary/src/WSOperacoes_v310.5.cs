@@ -77,7 +77,6 @@ namespace APP.Framework.XMLLibrary
                         case "DF":
                             //#SVRS
                             HomologaWebServices.SVRS_310_H_NfeStatusServico.NfeStatusServico2 webServiceRetornoDF = new HomologaWebServices.SVRS_310_H_NfeStatusServico.NfeStatusServico2();
-                            webServiceRetornoDF.Url = "https://hom.sefazvirtual.fazenda.gov.br/NfeStatusServico2/NfeStatusServico2.asmx";
 
                             servico = webServiceRetornoDF;
                             cabecMsg = new HomologaWebServices.SVRS_310_H_NfeStatusServico.nfeCabecMsg();

@@ -76,7 +76,6 @@ namespace APP.Framework.XMLLibrary
                         //DF
                         case "DF":
                             HomologaWebServices.SVRS_310_H_NfeConsultaNF.NfeConsulta2 servicoPL_008i2_DF_HOM = new Framework.HomologaWebServices.SVRS_310_H_NfeConsultaNF.NfeConsulta2();
-                            servicoPL_008i2_DF_HOM.Url = "https://hom.sefazvirtual.fazenda.gov.br/NfeConsulta2/NfeConsulta2.asmx";
                             servico = servicoPL_008i2_DF_HOM;
                             cabecMsg = new Framework.HomologaWebServices.SVRS_310_H_NfeConsultaNF.nfeCabecMsg();
                             break;

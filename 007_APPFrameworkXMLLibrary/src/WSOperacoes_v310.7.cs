@@ -61,7 +61,6 @@ namespace APP.Framework.XMLLibrary
                             break;
                         case "DF":
                             HomologaWebServices.SVRS_200_H_NfeRecepcaoEvento.RecepcaoEvento DFHom_2_0_NfeRecepcaoEvento = new HomologaWebServices.SVRS_200_H_NfeRecepcaoEvento.RecepcaoEvento();
-                            DFHom_2_0_NfeRecepcaoEvento.Url = "https://hom.sefazvirtual.fazenda.gov.br/RecepcaoEvento/RecepcaoEvento.asmx";
                             servico = DFHom_2_0_NfeRecepcaoEvento;
                             cabecMsg = new HomologaWebServices.SVRS_200_H_NfeRecepcaoEvento.nfeCabecMsg();
                             break;
