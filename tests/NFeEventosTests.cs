@@ -13,7 +13,7 @@ namespace APP.BraneTo.MonitorNFe.Tests
     [Collection("Estado global")]
     public class NFeEventosTests : IDisposable
     {
-        private const string Empresa = "11222333000181";
+        private const string CnpjEmpresa = "11222333000181";
         private readonly CertificadoNaLoja certificado;
 
         public NFeEventosTests()
@@ -41,12 +41,12 @@ namespace APP.BraneTo.MonitorNFe.Tests
         /// <summary>Autoriza, pelo envio do monitor, a NF-e de número nNF destinada à própria empresa.</summary>
         private static void AutorizaDestinadaAEmpresa(int nNF)
         {
-            Monitora.Envia(nNF + "_EMISSAO.XML", EmpresaExemplo.NFe(nNF, Empresa));
+            Monitora.Envia(nNF + "_EMISSAO.XML", EmpresaExemplo.NFe(nNF, CnpjEmpresa));
         }
 
         private static string PedidoDestinadas()
         {
-            return "<consNFeDest" + Monitora.Ns + " versao=\"1.01\"><tpAmb>2</tpAmb><xServ>CONSULTAR NFE DEST</xServ><CNPJ>" + Empresa +
+            return "<consNFeDest" + Monitora.Ns + " versao=\"1.01\"><tpAmb>2</tpAmb><xServ>CONSULTAR NFE DEST</xServ><CNPJ>" + CnpjEmpresa +
                    "</CNPJ><indNFe>0</indNFe><indEmi>0</indEmi><ultNSU>0</ultNSU></consNFeDest>";
         }
 
@@ -123,7 +123,7 @@ namespace APP.BraneTo.MonitorNFe.Tests
             using (new Sefaz(Monitora.Endereco))
             {
                 AutorizaDestinadaAEmpresa(6);
-                Monitora.Envia("6-ENV-DOW.XML", "<downloadNFe" + Monitora.Ns + " versao=\"1.00\"><tpAmb>2</tpAmb><xServ>DOWNLOAD NFE</xServ><CNPJ>" + Empresa +
+                Monitora.Envia("6-ENV-DOW.XML", "<downloadNFe" + Monitora.Ns + " versao=\"1.00\"><tpAmb>2</tpAmb><xServ>DOWNLOAD NFE</xServ><CNPJ>" + CnpjEmpresa +
                     "</CNPJ><chNFe>" + EmpresaExemplo.Chave(6) + "</chNFe></downloadNFe>");
             }
 

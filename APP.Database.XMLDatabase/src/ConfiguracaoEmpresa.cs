@@ -496,23 +496,23 @@ namespace APP.Database.XMLDatabase
                             break;
                     }
 
-                    string[] Aux = AppDir.Split(new char[] { '\\' });
-                    string Aux2 = Aux[Aux.Count() - 1];
-                    Aux2 = AppDir.Replace(@"\" + Aux2, "");
-                    PastaSchema = Aux2 + @"\" + @"Schema";
+                    string[] partesAppDir = AppDir.Split(new char[] { '\\' });
+                    string pastaBase = partesAppDir[partesAppDir.Count() - 1];
+                    pastaBase = AppDir.Replace(@"\" + pastaBase, "");
+                    PastaSchema = pastaBase + @"\" + @"Schema";
                     if (!string.IsNullOrEmpty(CodEmpresa))
                     {
-                        Aux2 = Aux2 + @"\Arquivos" + CodEmpresa;
+                        pastaBase = pastaBase + @"\Arquivos" + CodEmpresa;
                     }
-                    if (!Directory.Exists(Aux2))
+                    if (!Directory.Exists(pastaBase))
                     {
-                        Directory.CreateDirectory(Aux2);
+                        Directory.CreateDirectory(pastaBase);
                     }
-                    PastaEnvio = Aux2 + @"\" + @"Envio";
-                    PastaRetorno = Aux2 + @"\" + @"Retorno";
-                    PastaEnviado = Aux2 + @"\" + @"Enviados";
-                    PastaErroEnvio = Aux2 + @"\" + @"Erro";
-                    PastaBackupEnvio = Aux2 + @"\" + @"Backup";
+                    PastaEnvio = pastaBase + @"\" + @"Envio";
+                    PastaRetorno = pastaBase + @"\" + @"Retorno";
+                    PastaEnviado = pastaBase + @"\" + @"Enviados";
+                    PastaErroEnvio = pastaBase + @"\" + @"Erro";
+                    PastaBackupEnvio = pastaBase + @"\" + @"Backup";
 
                     if (!Directory.Exists(PastaEnvio))
                     {

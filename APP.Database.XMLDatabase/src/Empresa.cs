@@ -304,9 +304,9 @@ namespace APP.Database.XMLDatabase
                     {
                         X509Store store = new X509Store("MY", StoreLocation.CurrentUser);
                         store.Open(OpenFlags.OpenExistingOnly);
-                        X509Certificate2Collection collection1 = store.Certificates.Find(X509FindType.FindBySubjectDistinguishedName, Certificado, false);
-                        if (collection1.Count != 0)
-                            X509Certificado = collection1[0];
+                        X509Certificate2Collection certificados = store.Certificates.Find(X509FindType.FindBySubjectDistinguishedName, Certificado, false);
+                        if (certificados.Count != 0)
+                            X509Certificado = certificados[0];
                     }
                 }
                 catch (Exception ex)

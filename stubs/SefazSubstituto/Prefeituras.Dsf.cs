@@ -114,12 +114,12 @@ namespace SefazSubstituto
         }
 
         /// <summary>Os campos da NFS-e nas consultas DSF (o número no elemento dado), com o RPS que a gerou.</summary>
-        private static object[] NotaDsf(Nota nota, string numero)
+        private static object[] NotaDsf(Nota nota, string elementoNumero)
         {
             XElement rps = nota.Rps.Dados;
             return new object[]
             {
-                new XElement("InscricaoPrestador", Texto(rps, "InscricaoMunicipalPrestador")), new XElement(numero, nota.Numero),
+                new XElement("InscricaoPrestador", Texto(rps, "InscricaoMunicipalPrestador")), new XElement(elementoNumero, nota.Numero),
                 new XElement("CodigoVerificacao", nota.CodigoVerificacao), new XElement("DataEmissao", Data(nota.Emissao)),
                 new XElement("SerieRPS", Texto(rps, "SerieRPS")), new XElement("NumeroRPS", nota.Rps.Numero),
                 new XElement("SituacaoNota", nota.Cancelamento == null ? "N" : "C")

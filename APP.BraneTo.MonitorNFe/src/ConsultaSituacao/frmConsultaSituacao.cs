@@ -28,7 +28,7 @@ namespace APP.BraneTo.MonitorNFe.Forms.Utilidades.ConsultaSituacao
             this.ofdXML.Filter = "Arquivos XML|*.xml";
             if (this.ofdXML.ShowDialog() == DialogResult.OK)
             {
-                this.txbArqXml.Text = this.ofdXML.FileName.ToString();
+                this.txbArqXml.Text = this.ofdXML.FileName;
                 this.ValidarXML.TipoArquivoXML(this.txbArqXml.Text);
                 this.txbTipoArq.Text = this.ValidarXML.RetornoTipArq;
             }
@@ -92,23 +92,23 @@ namespace APP.BraneTo.MonitorNFe.Forms.Utilidades.ConsultaSituacao
             {
                 try
                 {
-                    WSOperacoes envioLote = WSOperacoesFact.CriaWsOperacoes();
-                    object ooServidor = null;
-                    object ooMetodo = null;
+                    WSOperacoes ws = WSOperacoesFact.CriaWsOperacoes();
+                    object servico = null;
+                    object cabecMsg = null;
                     InvocaWebMetodo invocaWebMetodo = WSOperacoesFact.CriaInvocaWebMetodo();
-                    envioLote.NfeConsultaNF(ref ooServidor, ref ooMetodo);
+                    ws.NfeConsultaNF(ref servico, ref cabecMsg);
                     string ConsNFArqEmpresa = System.IO.Path.GetTempPath() + OperacoesArquivo.ExtraiNomeArq(this.txbArqXml.Text, string.Empty);
                     Auxiliar auxiliar = new Auxiliar();
                     auxiliar.MontaConsultaNF(this.txbArqXml.Text, ConsNFArqEmpresa, false);
                     XmlDocument xmld = new XmlDocument();
-                    this.Retorno = invocaWebMetodo.Invocar(this,ConfiguracaoEmpresa.VersaoConsulta,ooServidor,ooMetodo, ConfiguracaoEmpresa.MetodoConsultaNF, ConsNFArqEmpresa);
-                    XmlDocument xmlEvento = new XmlDocument();
-                    xmlEvento.LoadXml(this.Retorno);
-                    XmlNodeList evento = xmlEvento.GetElementsByTagName("procEventoNFe");
-                    if ((evento.Count > 0) && ((((xmlEvento.GetElementsByTagName("tpEvento")[0].InnerText != "210200") 
-                                        && (xmlEvento.GetElementsByTagName("tpEvento")[0].InnerText != "210210")) 
-                                        && (xmlEvento.GetElementsByTagName("tpEvento")[0].InnerText != "210220")) 
-                                        && (xmlEvento.GetElementsByTagName("tpEvento")[0].InnerText != "210240")))
+                    this.Retorno = invocaWebMetodo.Invocar(this,ConfiguracaoEmpresa.VersaoConsulta,servico,cabecMsg, ConfiguracaoEmpresa.MetodoConsultaNF, ConsNFArqEmpresa);
+                    XmlDocument xmlRetorno = new XmlDocument();
+                    xmlRetorno.LoadXml(this.Retorno);
+                    XmlNodeList evento = xmlRetorno.GetElementsByTagName("procEventoNFe");
+                    if ((evento.Count > 0) && ((((xmlRetorno.GetElementsByTagName("tpEvento")[0].InnerText != "210200") 
+                                        && (xmlRetorno.GetElementsByTagName("tpEvento")[0].InnerText != "210210")) 
+                                        && (xmlRetorno.GetElementsByTagName("tpEvento")[0].InnerText != "210220")) 
+                                        && (xmlRetorno.GetElementsByTagName("tpEvento")[0].InnerText != "210240")))
                     {
                         string _ArqRetNFe = OperacoesArquivo.ExtraiNomeArq(this.txbArqXml.Text, "");
                         _ArqRetNFe = ConfiguracaoEmpresa.PastaRetorno + @"\" + _ArqRetNFe + ConfiguracaoEmpresa.EXT_RETCONSNFE + ".XML";

@@ -132,13 +132,13 @@ namespace APP.BraneTo.MonitorNFe.Forms.Utilidades.Update
 		{
 			bool atualiza = false;
 
-			StreamReader strLocalVersion = new StreamReader("newvs.txt");
+			StreamReader strServerVersion = new StreamReader("newvs.txt");
 
 			try
 			{
-				while (strLocalVersion.EndOfStream == false)
+				while (strServerVersion.EndOfStream == false)
 				{
-					string versionServer = strLocalVersion.ReadLine();
+					string versionServer = strServerVersion.ReadLine();
 
 					if ((versionServer.Trim() != string.Empty) && (versionServer.Trim() != Resources.Versao) && (new Version(versionServer.Trim()) > new Version(Resources.Versao)))
 					{
@@ -148,9 +148,9 @@ namespace APP.BraneTo.MonitorNFe.Forms.Utilidades.Update
 			}
 			finally
 			{
-				strLocalVersion.Close();
-				strLocalVersion.Dispose();
-				strLocalVersion = null;
+				strServerVersion.Close();
+				strServerVersion.Dispose();
+				strServerVersion = null;
 			}
 
 			return atualiza;
