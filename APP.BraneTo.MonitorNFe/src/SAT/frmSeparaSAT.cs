@@ -23,7 +23,7 @@ namespace APP.BraneTo.MonitorNFe.Forms.Utilidades.SAT
             ofdXML.Filter = "Arquivos XML|*.xml";
             if (ofdXML.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
-                textBox_arqxml.Text = ofdXML.FileName.ToString();
+                textBox_arqxml.Text = ofdXML.FileName;
             }
 
 
@@ -45,7 +45,7 @@ namespace APP.BraneTo.MonitorNFe.Forms.Utilidades.SAT
                 XmlElement itemXML = (XmlElement)item;
                 foreach (object node in itemXML.GetElementsByTagName("prod"))
                 {
-                    XmlElement noParticular = (XmlElement)(XmlNode)node;
+                    XmlElement noParticular = (XmlElement)node;
                     produto.valor = noParticular.GetElementsByTagName("vProd")[0].InnerText;
                 }
 
@@ -53,7 +53,7 @@ namespace APP.BraneTo.MonitorNFe.Forms.Utilidades.SAT
                 
                 foreach (object node in documentoXML.GetElementsByTagName("infNFe"))
                 {
-                    XmlElement noParticular = (XmlElement)(XmlNode)node;
+                    XmlElement noParticular = (XmlElement)node;
                     XmlElement det = documentoXML.CreateElement("det", noParticular.NamespaceURI);
                     
                     det.SetAttribute("nItem", "1");
@@ -63,9 +63,9 @@ namespace APP.BraneTo.MonitorNFe.Forms.Utilidades.SAT
                     
                     foreach (object no in noParticular.GetElementsByTagName("total"))
                     {
-                        foreach (object node2 in ((XmlElement)(XmlNode)no).GetElementsByTagName("ICMSTot"))
+                        foreach (object node2 in ((XmlElement)no).GetElementsByTagName("ICMSTot"))
                         {
-                            XmlElement noParticular2 = (XmlElement)(XmlNode)node2;
+                            XmlElement noParticular2 = (XmlElement)node2;
                             noParticular2.GetElementsByTagName("vNF")[0].InnerText = produto.valor;
                             noParticular2.GetElementsByTagName("vProd")[0].InnerText = produto.valor;
                         }
@@ -73,8 +73,8 @@ namespace APP.BraneTo.MonitorNFe.Forms.Utilidades.SAT
 
                     foreach (object nodePag in noParticular.GetElementsByTagName("pag"))
                     {
-                        XmlElement noParticular2 = (XmlElement)(XmlNode)nodePag;
-                        noParticular2.GetElementsByTagName("vpag")[0].InnerText = Convert.ToString(produto.valor).Replace(",",".");
+                        XmlElement noParticular2 = (XmlElement)nodePag;
+                        noParticular2.GetElementsByTagName("vpag")[0].InnerText = produto.valor.Replace(",",".");
                     }
 
                     string filename = OperacoesArquivo.ExtrairDiretorio(textBox_arqxml.Text) + "\\" + "SAT-" + cont + ".xml";
