@@ -52,7 +52,7 @@ namespace APP.BraneTo.MonitorNFe.Tests
                   "<ChaveDocto>" + chave + "</ChaveDocto><ChaveConsultaDocto>" + chave + "</ChaveConsultaDocto><ArquivoDist>" + NfeProc(301) + "</ArquivoDist></procIntegracaoFiscal>"
                 : NfeProc(301);
 
-            using (Sefaz sefaz = new Sefaz("http://127.0.0.1:18765/"))
+            using (Sefaz sefaz = new Sefaz(Monitora.Endereco))
             {
                 string arquivo = Armazena(nome, documento);
 
@@ -71,7 +71,7 @@ namespace APP.BraneTo.MonitorNFe.Tests
             string pasta = EmpresaExemplo.Carrega();
             ConfiguracaoEmpresa.Arm_Utiliza = "SIM";
 
-            using (Sefaz sefaz = new Sefaz("http://127.0.0.1:18765/"))
+            using (Sefaz sefaz = new Sefaz(Monitora.Endereco))
             {
                 string arquivo = Armazena("302-procNFe.xml", NfeProc(302, autorizada: false));
 

@@ -16,8 +16,8 @@ using SimplISS = APP.Framework.WSProducaoNFSe.SP_P_PresidentePrudente;
 namespace APP.BraneTo.MonitorNFe.Tests
 {
     /// <summary>
-    /// Montagem e leitura das mensagens dos provedores da parte 3 (SimplISS, DSF, e-Receita, Varitus,
-    /// Memory, SigISS, Governa) e o conector POST do IPM, chamados como as classes das cidades os chamam.
+    /// Montagem e leitura das mensagens dos provedores SimplISS, DSF, e-Receita, Varitus,
+    /// Memory, SigISS, Governa e o conector POST do IPM, chamados como as classes das cidades os chamam.
     /// </summary>
     [Collection("Estado global")]
     public class NFSeOutrosProvedoresTests

@@ -238,7 +238,7 @@ namespace APP.BraneTo.MonitorNFe.Tests
             }
         }
 
-        // ---------- parte 3: DSF, STM, Memory, EL, Governa, ISSWeb, e-ISS, Governo Digital, SimplISS, FGMAISS, e-Transparência, Varitus
+        // ---------- DSF, STM, Memory, EL, Governa, ISSWeb, e-ISS, Governo Digital, SimplISS, FGMAISS, e-Transparência, Varitus
 
         /// <summary>
         /// Na cidade dada com a chave de acesso dada (a do Governa, a de autenticação do e-ISS, o CNPJ da prefeitura no FGMAISS),

@@ -170,7 +170,7 @@ namespace APP.BraneTo.MonitorNFe.Tests
         {
             OperacoesSAT sat = NovoSat("BEMATECH");
             string assinatura;
-            using (new Sefaz("http://127.0.0.1:18765/"))
+            using (new Sefaz(Monitora.Endereco))
                 assinatura = sat.Assinatura("http://sat.fabricante.example/ServiceSat.asmx");
 
             MensagemSat associacao = sat.AssociarAssinatura(assinatura);

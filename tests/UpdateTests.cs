@@ -16,7 +16,7 @@ namespace APP.BraneTo.MonitorNFe.Tests
         public void IniciarAtualizacao_ParaNaPermissaoRecusadaSemBaixarNada()
         {
             string pasta = EmpresaExemplo.CriaPasta("");
-            using (Sefaz sefaz = new Sefaz("http://127.0.0.1:18765/"))
+            using (Sefaz sefaz = new Sefaz(Monitora.Endereco))
             {
                 var mensagens = FormularioTeste.Roda(() =>
                 {
