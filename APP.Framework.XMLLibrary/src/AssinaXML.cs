@@ -44,7 +44,7 @@ namespace APP.Framework.XMLLibrary
                             t_2.Append("<autXML><CNPJ>" + Empresa.CpfCnpjEscritorioContabil + "</CNPJ></autXML>");
 
                         t_2.Append(strXml_2.Substring(strXml_2.IndexOf("</dest>") + 7,
-                            strXml_2.ToString().Length - (strXml_2.IndexOf("</dest>") + 7)));
+                            strXml_2.Length - (strXml_2.IndexOf("</dest>") + 7)));
                     }
                     catch (Exception)
                     {
@@ -62,7 +62,7 @@ namespace APP.Framework.XMLLibrary
 
                     if (x509Certificado != null)
                     {
-                        x509SN_2 = x509Certificado.Subject.ToString();
+                        x509SN_2 = x509Certificado.Subject;
                     }
 
                     X509Certificate2 certificado_2 = new X509Certificate2();
@@ -85,7 +85,7 @@ namespace APP.Framework.XMLLibrary
                         certificado_2 = colecao_2[0];
                     }
 
-                    String x509Alg_2 = certificado_2.GetKeyAlgorithm().ToString();
+                    String x509Alg_2 = certificado_2.GetKeyAlgorithm();
 
                     XmlDocument doc2_2 = new XmlDocument();
                     doc2_2.PreserveWhitespace = false;
@@ -178,7 +178,7 @@ namespace APP.Framework.XMLLibrary
 
                                             // Recupera a representação XML de assinatura e armazena ela em um objeto xmlDocument.
                                             XmlElement xmlDigitalSignature = signedXml.GetXml();
-                                            sDigitalSignature = xmlDigitalSignature.InnerXml.ToString();
+                                            sDigitalSignature = xmlDigitalSignature.InnerXml;
 
                                             noRaiz.AppendChild(doc2_2.ImportNode(xmlDigitalSignature, true));
 

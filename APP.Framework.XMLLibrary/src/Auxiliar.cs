@@ -305,7 +305,7 @@ namespace APP.Framework.XMLLibrary
                                 chave = infNode.Attributes["Id"].Value.Replace("ID", "");
                             }
 
-                            XmlElement eInf = ((XmlElement)infNode);
+                            XmlElement eInf = infNode;
                             if (eInf.GetElementsByTagName("serie")[0] != null)
                             {
                                 distribuicao.Serie = eInf.GetElementsByTagName("serie")[0].InnerText;
@@ -422,60 +422,60 @@ namespace APP.Framework.XMLLibrary
                             foreach (XmlElement infNFe in ((XmlElement)node).GetElementsByTagName("infNFe"))
                             {
 
-                                foreach (XmlElement ide in ((XmlElement)infNFe).GetElementsByTagName("ide"))
+                                foreach (XmlElement ide in infNFe.GetElementsByTagName("ide"))
                                 {
 
-                                    if (((XmlElement)ide).GetElementsByTagName("serie")[0] != null)
+                                    if (ide.GetElementsByTagName("serie")[0] != null)
                                     {
-                                        distribuicao.Serie = ((XmlElement)ide).GetElementsByTagName("serie")[0].InnerText;
+                                        distribuicao.Serie = ide.GetElementsByTagName("serie")[0].InnerText;
                                     }
-                                    if (((XmlElement)ide).GetElementsByTagName("nNF")[0] != null)
+                                    if (ide.GetElementsByTagName("nNF")[0] != null)
                                     {
-                                        distribuicao.Numero = ((XmlElement)ide).GetElementsByTagName("nNF")[0].InnerText.PadLeft(9, '0');
+                                        distribuicao.Numero = ide.GetElementsByTagName("nNF")[0].InnerText.PadLeft(9, '0');
                                     }
                                 }
 
-                                foreach (XmlElement emit in ((XmlElement)infNFe).GetElementsByTagName("emit"))
+                                foreach (XmlElement emit in infNFe.GetElementsByTagName("emit"))
                                 {
-                                    if (((XmlElement)emit).GetElementsByTagName("CNPJ")[0] != null && !string.IsNullOrEmpty(((XmlElement)emit).GetElementsByTagName("CNPJ")[0].InnerText))
+                                    if (emit.GetElementsByTagName("CNPJ")[0] != null && !string.IsNullOrEmpty(emit.GetElementsByTagName("CNPJ")[0].InnerText))
                                     {
-                                        distribuicao.CnpjEmitente = ((XmlElement)emit).GetElementsByTagName("CNPJ")[0].InnerText.ToString().PadLeft(14, '0');
+                                        distribuicao.CnpjEmitente = emit.GetElementsByTagName("CNPJ")[0].InnerText.PadLeft(14, '0');
                                     }
                                 }
 
-                                foreach (XmlElement dest in ((XmlElement)infNFe).GetElementsByTagName("dest"))
+                                foreach (XmlElement dest in infNFe.GetElementsByTagName("dest"))
                                 {
 
-                                    if (((XmlElement)dest).GetElementsByTagName("CNPJ")[0] != null)
+                                    if (dest.GetElementsByTagName("CNPJ")[0] != null)
                                     {
-                                        if (!string.IsNullOrEmpty(((XmlElement)dest).GetElementsByTagName("CNPJ")[0].InnerText))
+                                        if (!string.IsNullOrEmpty(dest.GetElementsByTagName("CNPJ")[0].InnerText))
                                         {
-                                            distribuicao.CpfCnpjDestinatario = ((XmlElement)dest).GetElementsByTagName("CNPJ")[0].InnerText.ToString().PadLeft(14, '0');
+                                            distribuicao.CpfCnpjDestinatario = dest.GetElementsByTagName("CNPJ")[0].InnerText.PadLeft(14, '0');
                                         }
                                     }
-                                    else if (((XmlElement)dest).GetElementsByTagName("CPF")[0] != null)
+                                    else if (dest.GetElementsByTagName("CPF")[0] != null)
                                     {
-                                        if (!string.IsNullOrEmpty(((XmlElement)dest).GetElementsByTagName("CPF")[0].InnerText))
+                                        if (!string.IsNullOrEmpty(dest.GetElementsByTagName("CPF")[0].InnerText))
                                         {
-                                            distribuicao.CpfCnpjDestinatario = ((XmlElement)dest).GetElementsByTagName("CPF")[0].InnerText.ToString().PadLeft(11, '0');
+                                            distribuicao.CpfCnpjDestinatario = dest.GetElementsByTagName("CPF")[0].InnerText.PadLeft(11, '0');
                                         }
                                     }
 
-                                    if (((XmlElement)dest).GetElementsByTagName("xNome")[0] != null)
+                                    if (dest.GetElementsByTagName("xNome")[0] != null)
                                     {
-                                        distribuicao.RazaoSocialDestinatario = ((XmlElement)dest).GetElementsByTagName("xNome")[0].InnerText;
+                                        distribuicao.RazaoSocialDestinatario = dest.GetElementsByTagName("xNome")[0].InnerText;
                                     }
                                     
-                                    if (((XmlElement)dest).GetElementsByTagName("xFant")[0] != null)
+                                    if (dest.GetElementsByTagName("xFant")[0] != null)
                                     {
-                                        distribuicao.NomeDestinatario = ((XmlElement)dest).GetElementsByTagName("xFant")[0].InnerText;
+                                        distribuicao.NomeDestinatario = dest.GetElementsByTagName("xFant")[0].InnerText;
                                     }
 
-                                    foreach (XmlElement enderDest in ((XmlElement)dest).GetElementsByTagName("enderDest"))
+                                    foreach (XmlElement enderDest in dest.GetElementsByTagName("enderDest"))
                                     {
-                                        if (((XmlElement)enderDest).GetElementsByTagName("UF")[0] != null)
+                                        if (enderDest.GetElementsByTagName("UF")[0] != null)
                                         {
-                                            distribuicao.UfDestino = ((XmlElement)enderDest).GetElementsByTagName("UF")[0].InnerText;
+                                            distribuicao.UfDestino = enderDest.GetElementsByTagName("UF")[0].InnerText;
                                         }
                                     }
 
@@ -726,7 +726,7 @@ namespace APP.Framework.XMLLibrary
                     _sw.Dispose();
                 }
 
-                if (strXmlProcEventoNfe.ToString().IndexOf("Carta de Correcao") != -1)
+                if (strXmlProcEventoNfe.IndexOf("Carta de Correcao") != -1)
                 {
                     EnviaEmailEvento(chaveNFe + "_CORRECAO", strXmlProcEventoNfe, arqEvent);
                 }
@@ -825,7 +825,7 @@ namespace APP.Framework.XMLLibrary
                     {
                         foreach (XmlElement nodeRetInf in nodeRet.GetElementsByTagName("infCanc"))
                         {
-                            if (((XmlElement)nodeRetInf).GetElementsByTagName("chNFe").Count == 0)
+                            if (nodeRetInf.GetElementsByTagName("chNFe").Count == 0)
                             {
                                 stringXmlRet = this.LeArquivoEnvioGeraRetorno(nomeArquivo, stringXmlRet, OperacoesWebNFeEnum.NfeCancelamento);
                                 if (stringXmlRet.IndexOf("</retCancNFe>") == -1)
@@ -1086,7 +1086,7 @@ namespace APP.Framework.XMLLibrary
                 {
                     foreach (XmlElement infNode in ((XmlElement)nodePedCanc).GetElementsByTagName("infCanc"))
                     {
-                        chaveCancel = ((XmlElement)infNode).GetElementsByTagName("chNFe")[0].InnerText;
+                        chaveCancel = infNode.GetElementsByTagName("chNFe")[0].InnerText;
                         break;
                     }
                 }
@@ -1151,7 +1151,7 @@ namespace APP.Framework.XMLLibrary
                         chaveEnvi = infNode.Attributes["Id"].Value.Replace("NFe", "");
                         foreach (XmlElement ideNode in infNode.GetElementsByTagName("ide"))
                         {
-                            tpAmb = ((XmlElement)ideNode).ChildNodes[15].InnerText;
+                            tpAmb = ideNode.ChildNodes[15].InnerText;
                             break;
                         }
                     }
@@ -1856,7 +1856,7 @@ namespace APP.Framework.XMLLibrary
                         {
                             foreach (XmlElement infEnvi in ((XmlElement)nodeEnvi).GetElementsByTagName("infNFe"))
                             {
-                                _id = ((XmlElement)infEnvi).GetAttribute("Id");
+                                _id = infEnvi.GetAttribute("Id");
                                 break;
                             }
                         }
@@ -2036,7 +2036,7 @@ namespace APP.Framework.XMLLibrary
 
             foreach (XmlNode node in nfe)
             {
-                infnfe = ((XmlElement)node).GetElementsByTagName("infNFe")[0].OuterXml.ToString();
+                infnfe = ((XmlElement)node).GetElementsByTagName("infNFe")[0].OuterXml;
             }
 
             infnfe = infnfe.Replace(" xmlns=\"http://www.portalfiscal.inf.br/nfe\"", string.Empty);
@@ -2310,7 +2310,7 @@ namespace APP.Framework.XMLLibrary
                     {
                         foreach (XmlElement chave in ((XmlElement)node).GetElementsByTagName("infCanc"))
                         {
-                            Id = ((XmlElement)chave).GetElementsByTagName("chNFe")[0].InnerText;
+                            Id = chave.GetElementsByTagName("chNFe")[0].InnerText;
                             break;
                         }
                     }
@@ -2323,9 +2323,9 @@ namespace APP.Framework.XMLLibrary
 
                         foreach (XmlElement eventos in ((XmlElement)node).GetElementsByTagName("evento"))
                         {
-                            foreach (XmlElement chave in ((XmlElement)eventos).GetElementsByTagName("infEvento"))
+                            foreach (XmlElement chave in eventos.GetElementsByTagName("infEvento"))
                             {
-                                Id = ((XmlElement)chave).GetElementsByTagName("chNFe")[0].InnerText;
+                                Id = chave.GetElementsByTagName("chNFe")[0].InnerText;
                             }
                         }
                     }
@@ -3070,7 +3070,7 @@ namespace APP.Framework.XMLLibrary
                                 {
                                     if (!string.IsNullOrEmpty(node.GetElementsByTagName("CNPJ")[0].InnerText))
                                     {
-                                        distribuicao.CpfCnpjDestinatario = node.GetElementsByTagName("CNPJ")[0].InnerText.ToString().PadLeft(14, '0');
+                                        distribuicao.CpfCnpjDestinatario = node.GetElementsByTagName("CNPJ")[0].InnerText.PadLeft(14, '0');
                                     }
                                     else
                                     {
@@ -3082,7 +3082,7 @@ namespace APP.Framework.XMLLibrary
                                 {
                                     if (!string.IsNullOrEmpty(node.GetElementsByTagName("CPF")[0].InnerText))
                                     {
-                                        distribuicao.CpfCnpjDestinatario = node.GetElementsByTagName("CPF")[0].InnerText.ToString().PadLeft(11, '0');
+                                        distribuicao.CpfCnpjDestinatario = node.GetElementsByTagName("CPF")[0].InnerText.PadLeft(11, '0');
                                     }
                                     else
                                     {
@@ -3107,7 +3107,7 @@ namespace APP.Framework.XMLLibrary
                                     distribuicao.RazaoSocialDestinatario = "CONSUMIDOR";
                                 }
 
-                                foreach (XmlNode nodeEnder in ((XmlElement)node).GetElementsByTagName("enderDest"))
+                                foreach (XmlNode nodeEnder in node.GetElementsByTagName("enderDest"))
                                 {
                                     XmlElement eEnderDest = (XmlElement)nodeEnder;
 

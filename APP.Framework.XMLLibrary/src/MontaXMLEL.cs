@@ -109,28 +109,28 @@ namespace APP.Framework.XMLLibrary
             StringBuilder sb = new StringBuilder();
             sb.Append("<Valores>");
             sb.AppendFormat("<ValorServicos>{0}</ValorServicos>", string.Format("{0:0.00}", docto.ValorServicos).Replace(",", "."));
-            if (docto.ValorDeducoes > (decimal)0) sb.AppendFormat("<ValorDeducoes>{0}</ValorDeducoes>", string.Format("{0:0.00}", docto.ValorDeducoes).Replace(",", "."));
-            if (docto.ValorPisRetido > (decimal)0)
+            if (docto.ValorDeducoes > 0) sb.AppendFormat("<ValorDeducoes>{0}</ValorDeducoes>", string.Format("{0:0.00}", docto.ValorDeducoes).Replace(",", "."));
+            if (docto.ValorPisRetido > 0)
             {
                 sb.AppendFormat("<ValorPis>{0}</ValorPis>", string.Format("{0:0.00}", docto.ValorPisRetido).Replace(",", "."));
             }
 
-            if (docto.ValorCofinsRetido > (decimal)0)
+            if (docto.ValorCofinsRetido > 0)
             {
                 sb.AppendFormat("<ValorCofins>{0}</ValorCofins>", string.Format("{0:0.00}", docto.ValorCofinsRetido).Replace(",", "."));
             }
 
-            if (docto.ValorInssRetido > (decimal)0)
+            if (docto.ValorInssRetido > 0)
             {
                 sb.AppendFormat("<ValorInss>{0}</ValorInss>", string.Format("{0:0.00}", docto.ValorInssRetido).Replace(",", "."));
             }
 
-            if (docto.ValorIRRetido > (decimal)0)
+            if (docto.ValorIRRetido > 0)
             {
                 sb.AppendFormat("<ValorIr>{0}</ValorIr>", string.Format("{0:0.00}", docto.ValorIRRetido).Replace(",", "."));
             }
 
-            if (docto.ValorCsllRetido > (decimal)0)
+            if (docto.ValorCsllRetido > 0)
             {
                 sb.AppendFormat("<ValorCsll>{0}</ValorCsll>", string.Format("{0:0.00}", docto.ValorCsllRetido).Replace(",", "."));
             }
@@ -139,19 +139,19 @@ namespace APP.Framework.XMLLibrary
             {
                 sb.AppendFormat("<ValorIss>{0}</ValorIss>", "0.00");
             }
-            else if (docto.ValorIss > (decimal)0)
+            else if (docto.ValorIss > 0)
             {
                 sb.AppendFormat("<ValorIss>{0}</ValorIss>", string.Format("{0:0.00}", docto.ValorIss).Replace(",", "."));
             }
 
-            if (docto.OutrasRetencoes > (decimal)0)
+            if (docto.OutrasRetencoes > 0)
             {
                 sb.AppendFormat("<ValorOutrasRetencoes>{0}</ValorOutrasRetencoes>", string.Format("{0:0.00}", docto.OutrasRetencoes).Replace(",", "."));
             }
 
             sb.AppendFormat("<ValorLiquidoNfse>{0}</ValorLiquidoNfse>", string.Format("{0:0.00}", (docto.ValorServicos - docto.ValorPisRetido - docto.ValorCofinsRetido - docto.ValorInssRetido - docto.ValorIRRetido - docto.ValorCsllRetido - docto.OutrasRetencoes - docto.ValorIssRetido)).Replace(",", "."));
 
-            if (docto.ValorIssRetido > (decimal)0)
+            if (docto.ValorIssRetido > 0)
             {
                 sb.AppendFormat("<ValorIssRetido>{0}</ValorIssRetido>", string.Format("{0:0.00}", docto.ValorIssRetido).Replace(",", "."));
             }
