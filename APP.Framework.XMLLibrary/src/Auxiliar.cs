@@ -1743,7 +1743,6 @@ namespace APP.Framework.XMLLibrary
 
             //Montando QRCode com a URL
 
-            string chNFeOut = chNFe;
             string nVersao = "100";
             string tpAmb = ConfiguracaoEmpresa.Ambiente.ToUpper() == "PRODUÇÃO" ? "1" : "2";
             string cDest = string.Empty;
@@ -1770,18 +1769,18 @@ namespace APP.Framework.XMLLibrary
             if (!string.IsNullOrEmpty(cDest))
             {
                 parametrosUrl = string.Format("chNFe={0}&nVersao={1}&tpAmb={2}&cDest={3}&dhEmi={4}&vNF={5}&vICMS={6}&digVal={7}&cIdToken={8}",
-                                                                 chNFeOut, nVersao, tpAmb, cDest, dataEmissao,vNFOut, vICMSOut, digestValue, cIdToken);
+                                                                 chNFe, nVersao, tpAmb, cDest, dataEmissao,vNFOut, vICMSOut, digestValue, cIdToken);
 
                 hash = string.Format("chNFe={0}&nVersao={1}&tpAmb={2}&cDest={3}&dhEmi={4}&vNF={5}&vICMS={6}&digVal={7}&cIdToken={8}{9}",
-                                               chNFeOut, nVersao, tpAmb, cDest, dataEmissao, vNFOut, vICMSOut, digestValue, cIdToken, csc);
+                                               chNFe, nVersao, tpAmb, cDest, dataEmissao, vNFOut, vICMSOut, digestValue, cIdToken, csc);
             }
             else
             {
                 parametrosUrl = string.Format("chNFe={0}&nVersao={1}&tpAmb={2}&dhEmi={3}&vNF={4}&vICMS={5}&digVal={6}&cIdToken={7}",
-                                                                 chNFeOut, nVersao, tpAmb, dataEmissao, vNFOut, vICMSOut, digestValue, cIdToken);
+                                                                 chNFe, nVersao, tpAmb, dataEmissao, vNFOut, vICMSOut, digestValue, cIdToken);
 
                 hash = string.Format("chNFe={0}&nVersao={1}&tpAmb={2}&dhEmi={3}&vNF={4}&vICMS={5}&digVal={6}&cIdToken={7}{8}",
-                                               chNFeOut, nVersao, tpAmb, dataEmissao, vNFOut, vICMSOut, digestValue, cIdToken, csc);
+                                               chNFe, nVersao, tpAmb, dataEmissao, vNFOut, vICMSOut, digestValue, cIdToken, csc);
             }
 
             string cHashQRCode = GerarHashSHA1(hash, System.Text.Encoding.ASCII);
@@ -2628,15 +2627,14 @@ namespace APP.Framework.XMLLibrary
                 return;
             }
 
-            string xmlFator = text;
-            while (!xmlFator.IndexOf("<vFator>").Equals(-1))
+            while (!text.IndexOf("<vFator>").Equals(-1))
             {
-                int i = xmlFator.IndexOf("<vFator>");
-                int p = xmlFator.IndexOf("</vFator>") - i + 9;
-                xmlFator = xmlFator.Remove(i, p);
+                int i = text.IndexOf("<vFator>");
+                int p = text.IndexOf("</vFator>") - i + 9;
+                text = text.Remove(i, p);
             }
             OperacoesArquivo.Deleta(xmlDados);
-            OperacoesArquivo.CriaArquivo(xmlDados, xmlFator);
+            OperacoesArquivo.CriaArquivo(xmlDados, text);
         }
 
         public void AjustaFuso(string xmlDados, bool envio)
@@ -2649,12 +2647,11 @@ namespace APP.Framework.XMLLibrary
             string text = string.Empty;
             if (envio)
             {
-                string xZero = this.XmlToString(xmlDados);
-                if (xZero.IndexOf("-03:00").Equals(-1))
+                text = this.XmlToString(xmlDados);
+                if (text.IndexOf("-03:00").Equals(-1))
                 {
                     return;
                 }
-                text = xZero;
 
                 while (!text.IndexOf("-03:00").Equals(-1))
                 {
@@ -2663,12 +2660,11 @@ namespace APP.Framework.XMLLibrary
             }
             else
             {
-                string xUm = this.XmlToString(xmlDados);
-                if (xUm.IndexOf(ConfiguracaoEmpresa.Fuso).Equals(-1))
+                text = this.XmlToString(xmlDados);
+                if (text.IndexOf(ConfiguracaoEmpresa.Fuso).Equals(-1))
                 {
                     return;
                 }
-                text = xUm;
                 while (!text.IndexOf(ConfiguracaoEmpresa.Fuso).Equals(-1))
                 {
                     text = text.Replace(ConfiguracaoEmpresa.Fuso, "-03:00");
