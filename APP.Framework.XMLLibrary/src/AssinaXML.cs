@@ -22,54 +22,54 @@ namespace APP.Framework.XMLLibrary
         {
             bool retorno = true;
 
-            StreamReader SW_2 = null;
+            StreamReader leitor = null;
             try
             {
-                SW_2 = File.OpenText(strArqXMLAssinar);
-                string strXml_2 = SW_2.ReadToEnd();
+                leitor = File.OpenText(strArqXMLAssinar);
+                string strXml = leitor.ReadToEnd();
 
-                if (Empresa.CpfCnpjEscritorioContabil != "" && strXml_2.IndexOf("<autXML>") == -1 &&
-                    strArqXMLAssinar.IndexOf("_EMISSAO") >= 0 && strXml_2.IndexOf("</dest>") >= 0)
+                if (Empresa.CpfCnpjEscritorioContabil != "" && strXml.IndexOf("<autXML>") == -1 &&
+                    strArqXMLAssinar.IndexOf("_EMISSAO") >= 0 && strXml.IndexOf("</dest>") >= 0)
                 {
-                    System.Text.StringBuilder buffer_2 = new System.Text.StringBuilder();
-                    var t_2 = new System.Text.StringBuilder();
+                    System.Text.StringBuilder buffer = new System.Text.StringBuilder();
+                    var novoXml = new System.Text.StringBuilder();
 
                     try
                     {
-                        t_2.Append(strXml_2.Substring(0, strXml_2.IndexOf("</dest>") + 7));
+                        novoXml.Append(strXml.Substring(0, strXml.IndexOf("</dest>") + 7));
 
                         if (Empresa.CpfCnpjEscritorioContabil.Length == 11)
-                            t_2.Append("<autXML><CPF>" + Empresa.CpfCnpjEscritorioContabil + "</CPF></autXML>");
+                            novoXml.Append("<autXML><CPF>" + Empresa.CpfCnpjEscritorioContabil + "</CPF></autXML>");
                         else if (Empresa.CpfCnpjEscritorioContabil.Length == 14)
-                            t_2.Append("<autXML><CNPJ>" + Empresa.CpfCnpjEscritorioContabil + "</CNPJ></autXML>");
+                            novoXml.Append("<autXML><CNPJ>" + Empresa.CpfCnpjEscritorioContabil + "</CNPJ></autXML>");
 
-                        t_2.Append(strXml_2.Substring(strXml_2.IndexOf("</dest>") + 7,
-                            strXml_2.Length - (strXml_2.IndexOf("</dest>") + 7)));
+                        novoXml.Append(strXml.Substring(strXml.IndexOf("</dest>") + 7,
+                            strXml.Length - (strXml.IndexOf("</dest>") + 7)));
                     }
                     catch (Exception)
                     {
                         throw;
                     }
 
-                    strXml_2 = t_2.ToString();
+                    strXml = novoXml.ToString();
                 }
 
-                SW_2.Close();
+                leitor.Close();
 
                 try
                 {
-                    var x509SN_2 = string.Empty;
+                    var x509SN = string.Empty;
 
                     if (x509Certificado != null)
                     {
-                        x509SN_2 = x509Certificado.Subject;
+                        x509SN = x509Certificado.Subject;
                     }
 
-                    X509Certificate2 certificado_2 = new X509Certificate2();
-                    X509Store st_2 = new X509Store("MY", StoreLocation.CurrentUser);
-                    st_2.Open(OpenFlags.OpenExistingOnly);
-                    X509Certificate2Collection colecao_2 = st_2.Certificates.Find(X509FindType.FindBySubjectDistinguishedName, x509SN_2, false);
-                    if (colecao_2.Count == 0)
+                    X509Certificate2 certificado = new X509Certificate2();
+                    X509Store store = new X509Store("MY", StoreLocation.CurrentUser);
+                    store.Open(OpenFlags.OpenExistingOnly);
+                    X509Certificate2Collection colecao = store.Certificates.Find(X509FindType.FindBySubjectDistinguishedName, x509SN, false);
+                    if (colecao.Count == 0)
                     {
                         retorno = false;
                         throw new Exception("Problemas com o certificado digital.");
@@ -82,69 +82,69 @@ namespace APP.Framework.XMLLibrary
                             throw new Exception("Certificado digital vencido.");
                         }
 
-                        certificado_2 = colecao_2[0];
+                        certificado = colecao[0];
                     }
 
-                    String x509Alg_2 = certificado_2.GetKeyAlgorithm();
+                    String x509Alg = certificado.GetKeyAlgorithm();
 
-                    XmlDocument doc2_2 = new XmlDocument();
-                    doc2_2.PreserveWhitespace = false;
+                    XmlDocument doc = new XmlDocument();
+                    doc.PreserveWhitespace = false;
                     try
                     {
-                        doc2_2.LoadXml(strXml_2);
+                        doc.LoadXml(strXml);
 
-                        int confirmaContem_2 = 0;
+                        int confirmaContem = 0;
 
                         if (strUri == null)
                         {
                             strUri = new string[1] {"infNFe"};
                         }
 
-                        foreach (string uriEach_2 in strUri)
+                        foreach (string uriEach in strUri)
                         {
-                            confirmaContem_2 = doc2_2.GetElementsByTagName(prefixo + uriEach_2).Count;
+                            confirmaContem = doc.GetElementsByTagName(prefixo + uriEach).Count;
 
-                            if (confirmaContem_2 > 0)
+                            if (confirmaContem > 0)
                             {
                                 break;
                             }
                         }
 
-                        if (confirmaContem_2 == 0)
+                        if (confirmaContem == 0)
                         {
                             retorno = false;
                             throw new Exception("A tag de assinatura " + strUri[0].Trim() + " não existe no XML.");
                         }
-                        if (confirmaContem_2 > 1)
+                        if (confirmaContem > 1)
                         {
                             retorno = false;
                             throw new Exception("A tag de assinatura " + strUri[0].Trim() + " não é unica.");
                         }
                         else
                         {
-                            if (doc2_2.GetElementsByTagName("Signature").Count == 0)
+                            if (doc.GetElementsByTagName("Signature").Count == 0)
                             {
                                 try
                                 {
-                                    XMLStringAssinado = doc2_2.OuterXml;
+                                    XMLStringAssinado = doc.OuterXml;
 
                                     foreach (var tagAssinatura in strUri)
                                     {
-                                        SignedXml signedXml = new SignedXml(doc2_2); // Cria um objeto SignedXml a partir do arquivo xml.
-                                        signedXml.SigningKey = certificado_2.PrivateKey; // Adiciona a chave privada ao processo de assinatura
+                                        SignedXml signedXml = new SignedXml(doc); // Cria um objeto SignedXml a partir do arquivo xml.
+                                        signedXml.SigningKey = certificado.PrivateKey; // Adiciona a chave privada ao processo de assinatura
 
                                         Reference reference = new Reference();
                                         reference.Uri = "";
                                         XmlNode noRaiz = null;
 
                                         // Pega o uri que deve ser assinada.
-                                        XmlNodeList elemento = doc2_2.GetElementsByTagName(prefixo + tagAssinatura);
+                                        XmlNodeList elemento = doc.GetElementsByTagName(prefixo + tagAssinatura);
                                         if (elemento.Count != 0)
                                         {
 
                                             noRaiz = ((XmlElement)elemento[0]).ParentNode;
 
-                                            foreach (System.Xml.XmlAttribute att in doc2_2.GetElementsByTagName(prefixo + tagAssinatura).Item(0).Attributes)
+                                            foreach (System.Xml.XmlAttribute att in doc.GetElementsByTagName(prefixo + tagAssinatura).Item(0).Attributes)
                                             {
                                                 if (att.Name.ToUpper() == "ID")
                                                 {
@@ -169,7 +169,7 @@ namespace APP.Framework.XMLLibrary
 
                                             // Cria um objeto KeyInfor, adiciona uma cláusula X509Data a ele e, em seguida, fornece a informação como KeyInfo para o objeto signedXml.
                                             KeyInfo keyInfo = new KeyInfo();
-                                            keyInfo.AddClause(new KeyInfoX509Data(certificado_2));
+                                            keyInfo.AddClause(new KeyInfoX509Data(certificado));
 
                                             signedXml.KeyInfo = keyInfo;
 
@@ -180,20 +180,20 @@ namespace APP.Framework.XMLLibrary
                                             XmlElement xmlDigitalSignature = signedXml.GetXml();
                                             sDigitalSignature = xmlDigitalSignature.InnerXml;
 
-                                            noRaiz.AppendChild(doc2_2.ImportNode(xmlDigitalSignature, true));
+                                            noRaiz.AppendChild(doc.ImportNode(xmlDigitalSignature, true));
 
                                             XMLDoc = new XmlDocument();
                                             XMLDoc.PreserveWhitespace = false;
-                                            XMLDoc = doc2_2;
+                                            XMLDoc = doc;
 
                                             XMLStringAssinado = XMLDoc.OuterXml;
-                                            doc2_2.LoadXml(XMLStringAssinado);
+                                            doc.LoadXml(XMLStringAssinado);
                                         }
                                     }
 
-                                    using (StreamWriter SW_ = File.CreateText(strArqXMLAssinado))
+                                    using (StreamWriter sw = File.CreateText(strArqXMLAssinado))
                                     {
-                                        SW_.Write(XMLStringAssinado);
+                                        sw.Write(XMLStringAssinado);
                                     }
                                 }
                                 catch (Exception e)
@@ -223,12 +223,12 @@ namespace APP.Framework.XMLLibrary
             }
             finally
             {
-                if (SW_2 != null)
+                if (leitor != null)
                 {
-                    SW_2.Close();
-                    SW_2.Dispose();
+                    leitor.Close();
+                    leitor.Dispose();
                 }
-                SW_2 = null;
+                leitor = null;
             }
             return retorno;
         }
