@@ -279,16 +279,16 @@ namespace APP.Framework.XMLLibrary
                 xmlDocUnico.Load(arqInut);
                 XmlNodeList inut = xmlDocUnico.GetElementsByTagName("inutNFe");
 
-                string procinutNFe = ((XmlElement)inut[0]).OuterXml;
+                string xmlInutNFe = ((XmlElement)inut[0]).OuterXml;
 
                 string procInutNFe = @"<?xml version=""1.0"" encoding=""utf-8"" ?>" +
                                       "<procInutNFe xmlns=\"http://www.portalfiscal.inf.br/nfe\" versao=\"" +
-                                      ConfiguracaoEmpresa.VersaoInut + "\">" + procinutNFe + retInutNFe + "</procInutNFe>";
+                                      ConfiguracaoEmpresa.VersaoInut + "\">" + xmlInutNFe + retInutNFe + "</procInutNFe>";
 
                 if (ConfiguracaoEmpresa.GeraXMLDistribuicaoModelo2 == "SIM")
                 {
                     procInutNFe = "<procInutNFe xmlns=\"http://www.portalfiscal.inf.br/nfe" + "\" versao=\"" +
-                                      ConfiguracaoEmpresa.VersaoInut + "\">" + procinutNFe + retInutNFe + "</procInutNFe>";
+                                      ConfiguracaoEmpresa.VersaoInut + "\">" + xmlInutNFe + retInutNFe + "</procInutNFe>";
                     
                     MDistribuicao distribuicao = new MDistribuicao();
                     distribuicao.EmpresaFilial = ConfiguracaoEmpresa.CodEmpresa;
@@ -1200,8 +1200,8 @@ namespace APP.Framework.XMLLibrary
             else if (operacoesWebNFeEnum == OperacoesWebNFeEnum.NfceEnvio)
             {
                 string chaveEnvi = string.Empty;
-                string cpfDestNmfce = string.Empty;
-                string cnpjDestNmfce = string.Empty;
+                string cpfDestNfce = string.Empty;
+                string cnpjDestNfce = string.Empty;
                 string dataEmissao = string.Empty;
                 string valorTotal = string.Empty;
                 string vlICMSTotal = string.Empty;
@@ -1227,11 +1227,11 @@ namespace APP.Framework.XMLLibrary
 
                         if (dest.GetElementsByTagName("CNPJ")[0] != null)
                         {
-                            cnpjDestNmfce = dest.GetElementsByTagName("CNPJ")[0].InnerText;
+                            cnpjDestNfce = dest.GetElementsByTagName("CNPJ")[0].InnerText;
                         }
                         else if (dest.GetElementsByTagName("CPF")[0] != null)
                         {
-                            cpfDestNmfce = dest.GetElementsByTagName("CPF")[0].InnerText;
+                            cpfDestNfce = dest.GetElementsByTagName("CPF")[0].InnerText;
                         }
                     }
 
@@ -1250,8 +1250,8 @@ namespace APP.Framework.XMLLibrary
                 stringXmlRet = "<dadosQRCODE>" +
                                "<chNFe>" + chaveEnvi + "</chNFe>" +
                                "<dataEmissao>" + dataEmissao + "</dataEmissao>" +
-                               "<CPF>" + cpfDestNmfce + "</CPF>" +
-                               "<CNPJ>" + cnpjDestNmfce + "</CNPJ>" +
+                               "<CPF>" + cpfDestNfce + "</CPF>" +
+                               "<CNPJ>" + cnpjDestNfce + "</CNPJ>" +
                                "<vNF>" + valorTotal + "</vNF>" +
                                "<vICMS>" + vlICMSTotal + "</vICMS>" +
                                "</dadosQRCODE>";
@@ -1278,14 +1278,14 @@ namespace APP.Framework.XMLLibrary
             }
 
             //MONTANDO RETORNO
-            StringBuilder retInutNFe = new StringBuilder();
+            StringBuilder retorno = new StringBuilder();
 
             if (operacoesWebNFeEnum == OperacoesWebNFeEnum.NfeRecepcao)
             {
-                retInutNFe.Append(this.LeArquivoEnvioGeraRetorno(arquivoXml, retInutNFe.ToString(), operacoesWebNFeEnum));
-                retInutNFe.AppendFormat("<verAplic>MONITOR_NFE</verAplic>");
-                retInutNFe.AppendFormat("<dhRecbto>{0}</dhRecbto><cStat>225</cStat>", this.FormataDataXML(DateTime.Now));
-                retInutNFe.AppendFormat("<xMotivo>{0}</xMotivo></infProt>", sFalhaOrigem);
+                retorno.Append(this.LeArquivoEnvioGeraRetorno(arquivoXml, retorno.ToString(), operacoesWebNFeEnum));
+                retorno.AppendFormat("<verAplic>MONITOR_NFE</verAplic>");
+                retorno.AppendFormat("<dhRecbto>{0}</dhRecbto><cStat>225</cStat>", this.FormataDataXML(DateTime.Now));
+                retorno.AppendFormat("<xMotivo>{0}</xMotivo></infProt>", sFalhaOrigem);
             }
             else if (operacoesWebNFeEnum == OperacoesWebNFeEnum.NfeCancelamento)
             {
@@ -1296,11 +1296,11 @@ namespace APP.Framework.XMLLibrary
                 cancNFe.Append(@"<cStat>225</cStat>");
                 cancNFe.AppendFormat(@"<xMotivo>{0}</xMotivo>",  sFalhaOrigem);
                 cancNFe.AppendFormat("<cUF>{0}</cUF>", ConvertUF.returnCodigoUF(ConfiguracaoEmpresa.Estado));
-                retInutNFe.Append(this.LeArquivoEnvioGeraRetorno(arquivoXml, cancNFe.ToString(), OperacoesWebNFeEnum.NfeCancelamento));
+                retorno.Append(this.LeArquivoEnvioGeraRetorno(arquivoXml, cancNFe.ToString(), OperacoesWebNFeEnum.NfeCancelamento));
 
-                if (retInutNFe.ToString().IndexOf("</retCancNFe>") == -1)
+                if (retorno.ToString().IndexOf("</retCancNFe>") == -1)
                 {
-                    retInutNFe.Append(@"</infCanc></retCancNFe>");
+                    retorno.Append(@"</infCanc></retCancNFe>");
                 }
             }
             else if (operacoesWebNFeEnum == OperacoesWebNFeEnum.NfeInutilizacao)
@@ -1311,14 +1311,14 @@ namespace APP.Framework.XMLLibrary
                 inutNFe.AppendFormat(@"<xMotivo>{0}</xMotivo>", sFalhaOrigem);
 
 
-                retInutNFe.Append(this.LeArquivoEnvioGeraRetorno(arquivoXml, inutNFe.ToString(), OperacoesWebNFeEnum.NfeInutilizacao));
-                if (retInutNFe.ToString().IndexOf("</retInutNFe>") == -1)
+                retorno.Append(this.LeArquivoEnvioGeraRetorno(arquivoXml, inutNFe.ToString(), OperacoesWebNFeEnum.NfeInutilizacao));
+                if (retorno.ToString().IndexOf("</retInutNFe>") == -1)
                 {
-                    retInutNFe.Append(@"</infInut></retInutNFe>");
+                    retorno.Append(@"</infInut></retInutNFe>");
                 }
             }
 
-            this.XmlRetorno(finalArqEnvio, finalArqRetorno, retInutNFe.ToString(), arquivoXml);
+            this.XmlRetorno(finalArqEnvio, finalArqRetorno, retorno.ToString(), arquivoXml);
         }
 
 
@@ -1326,14 +1326,14 @@ namespace APP.Framework.XMLLibrary
                                             string finalArqRetorno)
         {
             //MONTANDO RETORNO
-            StringBuilder retInutNFe = new StringBuilder();
+            StringBuilder retorno = new StringBuilder();
 
             if (operacoesWebNFeEnum == OperacoesWebNFeEnum.NfeRecepcao)
             {
-                retInutNFe.Append(this.LeArquivoEnvioGeraRetorno(arquivoXml, retInutNFe.ToString(), operacoesWebNFeEnum));
-                retInutNFe.AppendFormat("<verAplic>MONITOR_NFE</verAplic>");
-                retInutNFe.AppendFormat("<dhRecbto>{0}</dhRecbto><cStat>225</cStat>", this.FormataDataXML(DateTime.Now));
-                retInutNFe.Append("<xMotivo>Rejeição: Certificado digital vencido</xMotivo></infProt>");
+                retorno.Append(this.LeArquivoEnvioGeraRetorno(arquivoXml, retorno.ToString(), operacoesWebNFeEnum));
+                retorno.AppendFormat("<verAplic>MONITOR_NFE</verAplic>");
+                retorno.AppendFormat("<dhRecbto>{0}</dhRecbto><cStat>225</cStat>", this.FormataDataXML(DateTime.Now));
+                retorno.Append("<xMotivo>Rejeição: Certificado digital vencido</xMotivo></infProt>");
             }
             else if (operacoesWebNFeEnum == OperacoesWebNFeEnum.NfeCancelamento)
             {
@@ -1344,11 +1344,11 @@ namespace APP.Framework.XMLLibrary
                 cancNFe.Append(@"<cStat>225</cStat>");
                 cancNFe.Append(@"<xMotivo>Rejeição: Certificado digital vencido</xMotivo>");
                 cancNFe.AppendFormat("<cUF>{0}</cUF>", ConvertUF.returnCodigoUF(ConfiguracaoEmpresa.Estado));
-                retInutNFe.Append(this.LeArquivoEnvioGeraRetorno(arquivoXml, cancNFe.ToString(), OperacoesWebNFeEnum.NfeCancelamento));
+                retorno.Append(this.LeArquivoEnvioGeraRetorno(arquivoXml, cancNFe.ToString(), OperacoesWebNFeEnum.NfeCancelamento));
 
-                if (retInutNFe.ToString().IndexOf("</retCancNFe>") == -1)
+                if (retorno.ToString().IndexOf("</retCancNFe>") == -1)
                 {
-                    retInutNFe.Append(@"</infCanc></retCancNFe>");
+                    retorno.Append(@"</infCanc></retCancNFe>");
                 }
             }
             else if (operacoesWebNFeEnum == OperacoesWebNFeEnum.NfeInutilizacao)
@@ -1359,45 +1359,45 @@ namespace APP.Framework.XMLLibrary
                 inutNFe.Append(@"<xMotivo>Rejeição: Certificado digital vencido</xMotivo>");
 
 
-                retInutNFe.Append(this.LeArquivoEnvioGeraRetorno(arquivoXml, inutNFe.ToString(), OperacoesWebNFeEnum.NfeInutilizacao));
-                if (retInutNFe.ToString().IndexOf("</retInutNFe>") == -1)
+                retorno.Append(this.LeArquivoEnvioGeraRetorno(arquivoXml, inutNFe.ToString(), OperacoesWebNFeEnum.NfeInutilizacao));
+                if (retorno.ToString().IndexOf("</retInutNFe>") == -1)
                 {
-                    retInutNFe.Append(@"</infInut></retInutNFe>");
+                    retorno.Append(@"</infInut></retInutNFe>");
                 }
             }
 
             //MONTANDO RETORNO
-            this.XmlRetorno(finalArqEnvio, finalArqRetorno, retInutNFe.ToString(), arquivoXml);
+            this.XmlRetorno(finalArqEnvio, finalArqRetorno, retorno.ToString(), arquivoXml);
         }
 
         public void RegistraPendenciaEnvioRetorno(string arquivoXml, string finalArqEnvio, string finalArqRetorno,
                                             string status, string motivo, OperacoesWebNFeEnum operacao, string sufixo = "")
         {
             //MONTANDO RETORNO
-            StringBuilder retInutNFe = new StringBuilder();
-            retInutNFe.Append(this.LeArquivoEnvioGeraRetorno(arquivoXml, retInutNFe.ToString(), operacao, sufixo));
+            StringBuilder retorno = new StringBuilder();
+            retorno.Append(this.LeArquivoEnvioGeraRetorno(arquivoXml, retorno.ToString(), operacao, sufixo));
 
-            retInutNFe.Append(@"<verAplic>MONITOR_NFE</verAplic>");
-            retInutNFe.AppendFormat(@"<dhRecbto>{0}</dhRecbto><cStat>{1}</cStat>", this.FormataDataXML(DateTime.Now), status);
-            retInutNFe.AppendFormat(@"<xMotivo>{0}</xMotivo>", motivo);
+            retorno.Append(@"<verAplic>MONITOR_NFE</verAplic>");
+            retorno.AppendFormat(@"<dhRecbto>{0}</dhRecbto><cStat>{1}</cStat>", this.FormataDataXML(DateTime.Now), status);
+            retorno.AppendFormat(@"<xMotivo>{0}</xMotivo>", motivo);
             if (operacao == OperacoesWebNFeEnum.NfeRecepcao ||
                 operacao == OperacoesWebNFeEnum.NfeRetRecepcao)
-                retInutNFe.AppendFormat(@"</infProt{0}>", sufixo);
+                retorno.AppendFormat(@"</infProt{0}>", sufixo);
             else if (operacao == OperacoesWebNFeEnum.NfeCancelamento)
-                retInutNFe.AppendFormat(@"</infCanc></retCancNFe{0}>", sufixo);
+                retorno.AppendFormat(@"</infCanc></retCancNFe{0}>", sufixo);
             else if (operacao == OperacoesWebNFeEnum.NfeInutilizacao)
-                retInutNFe.AppendFormat(@"</infInut></retInutNFe{0}>", sufixo);
+                retorno.AppendFormat(@"</infInut></retInutNFe{0}>", sufixo);
             else if (operacao == OperacoesWebNFeEnum.NfeRecepcaoEvento)
-                retInutNFe.AppendFormat(@"</infEvento></retEvento{0}>", sufixo);
+                retorno.AppendFormat(@"</infEvento></retEvento{0}>", sufixo);
 
             //MONTANDO RETORNO
-            this.XmlRetorno(finalArqEnvio, finalArqRetorno, retInutNFe.ToString(), arquivoXml);
+            this.XmlRetorno(finalArqEnvio, finalArqRetorno, retorno.ToString(), arquivoXml);
         }
 
         public void RegistraPendenciaEnvioRetornoCanc(string arquivoXml, string finalArqEnvio, string finalArqRetorno,string status, string motivo, OperacoesWebNFeEnum operacao)
         {
             //MONTANDO RETORNO
-            StringBuilder retInutNFe = new StringBuilder();
+            StringBuilder retorno = new StringBuilder();
             string conteudoArq = string.Empty;
 
             XmlDocument xmlDocUnico = new XmlDocument();
@@ -1405,20 +1405,20 @@ namespace APP.Framework.XMLLibrary
             conteudoArq = xmlDocUnico.InnerXml;
             xmlDocUnico.LoadXml(conteudoArq);
             
-            retInutNFe.Append(this.LeArquivoEnvioGeraRetorno(arquivoXml, retInutNFe.ToString(), operacao));
+            retorno.Append(this.LeArquivoEnvioGeraRetorno(arquivoXml, retorno.ToString(), operacao));
 
-            retInutNFe.Append(@"<verAplic>MONITOR_NFE</verAplic>");
-            retInutNFe.AppendFormat(@"<dhRecbto>{0}</dhRecbto><cStat>{1}</cStat>", this.FormataDataXML(DateTime.Now), status);
-            retInutNFe.AppendFormat(@"<xMotivo>{0}</xMotivo>", motivo);
+            retorno.Append(@"<verAplic>MONITOR_NFE</verAplic>");
+            retorno.AppendFormat(@"<dhRecbto>{0}</dhRecbto><cStat>{1}</cStat>", this.FormataDataXML(DateTime.Now), status);
+            retorno.AppendFormat(@"<xMotivo>{0}</xMotivo>", motivo);
             if (operacao == OperacoesWebNFeEnum.NfeRecepcao)
-                retInutNFe.Append(@"</infProt>");
+                retorno.Append(@"</infProt>");
             else if (operacao == OperacoesWebNFeEnum.NfeCancelamento)
-                retInutNFe.Append(@"</infCanc></retCancNFe>");
+                retorno.Append(@"</infCanc></retCancNFe>");
             else if (operacao == OperacoesWebNFeEnum.NfeInutilizacao)
-                retInutNFe.Append(@"</infInut></retInutNFe>");
+                retorno.Append(@"</infInut></retInutNFe>");
 
             //MONTANDO RETORNO
-            this.XmlRetorno(finalArqEnvio, finalArqRetorno, retInutNFe.ToString(), arquivoXml);
+            this.XmlRetorno(finalArqEnvio, finalArqRetorno, retorno.ToString(), arquivoXml);
         }
 
         internal XmlNode StringToXmlNode(string xmlNfeDadosMsg)
@@ -2746,7 +2746,7 @@ namespace APP.Framework.XMLLibrary
 
         public string LeArquivoEnvioGeraRetorno(string xmlRetorno, string ArquivoXmlEnvio)
         {
-            string PedRecibo = string.Empty;
+            string chaveNFe = string.Empty;
 
             XmlDocument xlArqEnvio = new XmlDocument();
             XmlDocument xlArqRetorno = new XmlDocument();
@@ -2755,7 +2755,7 @@ namespace APP.Framework.XMLLibrary
             xlArqEnvio.Load(ArquivoXmlEnvio);
             xlArqRetorno.LoadXml(xmlRetorno);
 
-            PedRecibo = xlArqEnvio.GetElementsByTagName("chNFe")[0].InnerText;
+            chaveNFe = xlArqEnvio.GetElementsByTagName("chNFe")[0].InnerText;
 
             string nomeArquivoDPEC = ConfiguracaoEmpresa.PastaRetorno + "\\" + "tratandoRetornoDPEC.xml";
             xlArqRetorno.Save(nomeArquivoDPEC);
@@ -2767,7 +2767,7 @@ namespace APP.Framework.XMLLibrary
             {
                 if (!blocoIncluido && stringXmlRet.Contains("Motivo"))
                 {
-                    stringXmlRet = stringXmlRet + "<retDPEC><infDPECReg><envDPEC><infDPEC><resNFe><chNFe>" + PedRecibo + @"</chNFe></resNFe></infDPEC></envDPEC></infDPECReg></retDPEC>";
+                    stringXmlRet = stringXmlRet + "<retDPEC><infDPECReg><envDPEC><infDPEC><resNFe><chNFe>" + chaveNFe + @"</chNFe></resNFe></infDPEC></envDPEC></infDPECReg></retDPEC>";
                     blocoIncluido = true;
                 }
                 stringXmlRet += contStr;
