@@ -194,7 +194,7 @@ namespace APP.Framework.XMLLibrary
         {
             // Invocar o método do Web Service da SEFAZ que retorna string
 
-            string RetornoOk = string.Empty;
+            string retorno = string.Empty;
             Type servicoWSType = servicoWS.GetType();
             Type cabecrWS_200Type = cabecWS.GetType();
             Type servicoNFeType = servicoNFe.GetType();            
@@ -248,20 +248,20 @@ namespace APP.Framework.XMLLibrary
 
                 retornonfe = (XmlNode)servicoWSType.InvokeMember(metodo, BindingFlags.InvokeMethod, null, servicoWS, new object[] { XmlNfeDadosMsgNode });
 
-                RetornoOk = retornonfe.OuterXml;
+                retorno = retornonfe.OuterXml;
             }
 
             #region Tratamento de erro...
 
             catch (Exception ex)
             {
-                RetornoOk = ex.Message;
+                retorno = ex.Message;
             }
 
             #endregion
 
 
-            return RetornoOk;
+            return retorno;
         }
 
         #endregion // Invocar

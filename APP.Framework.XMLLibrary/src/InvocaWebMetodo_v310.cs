@@ -33,7 +33,7 @@ namespace APP.Framework.XMLLibrary
                 LogApp.WriteMsg("Validado pelo schema: " + XmlNfeDadosMsg);
             }
 
-            string Result = (string)componenteTipo.InvokeMember("CabecMsg", System.Reflection.BindingFlags.InvokeMethod, null, servicoNFe, new object[] { versaoDados });
+            string cabecMsg = (string)componenteTipo.InvokeMember("CabecMsg", System.Reflection.BindingFlags.InvokeMethod, null, servicoNFe, new object[] { versaoDados });
             XmlNode nfeDadosMsg = auxiliar.StringToXmlNode(XmlNfeDadosMsg);
 
             LogApp.WriteMsg("Relacionando o certificado: " + XmlNfeDadosMsg);
@@ -42,9 +42,9 @@ namespace APP.Framework.XMLLibrary
             if (ConfiguracaoEmpresa.UtilizaProxy.Equals("SIM"))
                 tipoServicoWS.InvokeMember("Proxy", System.Reflection.BindingFlags.SetProperty, null, servicoWS, new object[] { Proxy.DefinirProxy() });
             LogApp.WriteMsg("Definindo timeout: " + XmlNfeDadosMsg);
-            int segundos = Convert.ToInt32(ConfiguracaoEmpresa.AguardaConexao) * 1000;
-            tipoServicoWS.InvokeMember("Timeout", System.Reflection.BindingFlags.SetProperty, null, servicoWS, new object[] { segundos });
-            XmlNode retornoString;
+            int milissegundos = Convert.ToInt32(ConfiguracaoEmpresa.AguardaConexao) * 1000;
+            tipoServicoWS.InvokeMember("Timeout", System.Reflection.BindingFlags.SetProperty, null, servicoWS, new object[] { milissegundos });
+            XmlNode retornoWS;
             
             // Atendendo a nova versão do send.
             if (metodo == ConfiguracaoEmpresa.MetodoRecepcao)
@@ -84,14 +84,14 @@ namespace APP.Framework.XMLLibrary
                         System.Threading.Thread.Sleep(10000);
 
                     LogApp.WriteMsg("Invocando (" + metodo + "): " + XmlNfeDadosMsg);
-                    retornoString = (XmlNode)tipoServicoWS.InvokeMember(metodo, System.Reflection.BindingFlags.InvokeMethod, null, servicoWS, new object[] { nfeDadosMsg });
-                    if (metodo == ConfiguracaoEmpresa.MetodoRetRecepcao && retornoString.OuterXml.IndexOf("103") != -1 && retornoString.OuterXml.ToUpper().IndexOf("LOTE RECEBIDO") != -1)
+                    retornoWS = (XmlNode)tipoServicoWS.InvokeMember(metodo, System.Reflection.BindingFlags.InvokeMethod, null, servicoWS, new object[] { nfeDadosMsg });
+                    if (metodo == ConfiguracaoEmpresa.MetodoRetRecepcao && retornoWS.OuterXml.IndexOf("103") != -1 && retornoWS.OuterXml.ToUpper().IndexOf("LOTE RECEBIDO") != -1)
                     {
                         throw new Exception("Lote em processamento");
                     }
 
                     LogApp.WriteMsg("Atualizando retorno: " + XmlNfeDadosMsg);
-                    componenteTipo.InvokeMember("XMLNFeRetorno", System.Reflection.BindingFlags.SetProperty, null, servicoNFe, new object[] { retornoString.OuterXml });
+                    componenteTipo.InvokeMember("XMLNFeRetorno", System.Reflection.BindingFlags.SetProperty, null, servicoNFe, new object[] { retornoWS.OuterXml });
                     if (metodo == ConfiguracaoEmpresa.MetodoRetRecepcao)
                     {
                         componenteTipo.InvokeMember("TrataStatusConsulta", System.Reflection.BindingFlags.InvokeMethod, null, servicoNFe, null);
@@ -205,8 +205,8 @@ namespace APP.Framework.XMLLibrary
             Certificado.RelacionarCertObj(servicoWS);
             if (ConfiguracaoEmpresa.UtilizaProxy.Equals("SIM"))
                 tipoServicoWS.InvokeMember("Proxy", System.Reflection.BindingFlags.SetProperty, null, servicoWS, new object[] { Proxy.DefinirProxy() });
-            int segundos = Convert.ToInt32(ConfiguracaoEmpresa.AguardaConexao) * 1000;
-            tipoServicoWS.InvokeMember("Timeout", System.Reflection.BindingFlags.SetProperty, null, servicoWS, new object[] { segundos });
+            int milissegundos = Convert.ToInt32(ConfiguracaoEmpresa.AguardaConexao) * 1000;
+            tipoServicoWS.InvokeMember("Timeout", System.Reflection.BindingFlags.SetProperty, null, servicoWS, new object[] { milissegundos });
 
             if (metodo == ConfiguracaoEmpresa.MetodoRecepcao)
             {
