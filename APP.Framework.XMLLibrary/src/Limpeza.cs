@@ -72,18 +72,18 @@ namespace APP.Framework.XMLLibrary
 
             var diretorios = Directory.GetDirectories(diretorio);
 
-            foreach (var diretorio_ in diretorios)
+            foreach (var subdiretorio in diretorios)
             {
                 // Data lida antes da limpeza: no Mono a criação é a última mudança da pasta, que apagar um arquivo renova
-                var criacao = new DirectoryInfo(diretorio_).CreationTime.Date;
+                var criacao = new DirectoryInfo(subdiretorio).CreationTime.Date;
 
-                LimpaArqDir(diretorio_);
+                LimpaArqDir(subdiretorio);
 
-                var di = new DirectoryInfo(diretorio_);
+                var di = new DirectoryInfo(subdiretorio);
 
                 if ((criacao <= DateTime.Today.AddDays(-60)) && (di.GetFiles().Count() == 0) && (di.GetDirectories().Count() == 0))
                 {
-                    Directory.Delete(diretorio_);
+                    Directory.Delete(subdiretorio);
                 }
             }
         }

@@ -32,8 +32,8 @@ namespace APP.Framework.XMLLibrary
             if (DateTime.Now.Date > Convert.ToDateTime(ConfiguracaoEmpresa.Manifesto_DataSinc).Date)
             {
 
-                Auxiliar x = new Auxiliar();
-                x.GeraXMLManifesto();
+                Auxiliar auxiliar = new Auxiliar();
+                auxiliar.GeraXMLManifesto();
                 ConfiguracaoEmpresa.GeraDataSincManifesto();
             }
         }

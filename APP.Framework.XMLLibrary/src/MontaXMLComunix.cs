@@ -64,8 +64,8 @@ namespace APP.Framework.XMLLibrary
             xml.AppendFormat("<COFINS>{0}</COFINS>", string.Format("{0:0.00}", doctoNFe.ValorCofinsRetido).Replace(".", ","));
             xml.AppendFormat("<CONTRIBUICAO_SOCIAL>{0}</CONTRIBUICAO_SOCIAL>", string.Format("{0:0.00}", doctoNFe.ValorCsllRetido).Replace(".", ","));
 
-            decimal retencoes = doctoNFe.ValorServicos - doctoNFe.ValorIRRetido - doctoNFe.ValorInssRetido - doctoNFe.ValorPisRetido - doctoNFe.ValorCofinsRetido - doctoNFe.ValorCsllRetido;
-            xml.AppendFormat("<VALOR_LIQUIDO>{0}</VALOR_LIQUIDO>", string.Format("{0:0.00}", retencoes).Replace(".", ","));
+            decimal valorLiquido = doctoNFe.ValorServicos - doctoNFe.ValorIRRetido - doctoNFe.ValorInssRetido - doctoNFe.ValorPisRetido - doctoNFe.ValorCofinsRetido - doctoNFe.ValorCsllRetido;
+            xml.AppendFormat("<VALOR_LIQUIDO>{0}</VALOR_LIQUIDO>", string.Format("{0:0.00}", valorLiquido).Replace(".", ","));
             xml.AppendFormat("<VALOR_DEDUCAO_MATERIAIS>{0}</VALOR_DEDUCAO_MATERIAIS>", string.Format("{0:0.00}", doctoNFe.ValorDeducoes).Replace(".", ","));
 
             return xml.ToString();

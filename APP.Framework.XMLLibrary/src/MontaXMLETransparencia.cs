@@ -488,19 +488,19 @@ namespace APP.Framework.XMLLibrary
                 {
                     LogApp.WriteMsg(string.Format("{0}:{1}", "Retorno com sucesso", retornoProcessamento));
 
-                    Object[] mgss = (Object[])tipoRetorno.InvokeMember("Messages", BindingFlags.GetProperty, null, retorno, new Object[]{ });
+                    Object[] mensagens = (Object[])tipoRetorno.InvokeMember("Messages", BindingFlags.GetProperty, null, retorno, new Object[]{ });
 
-                    if(mgss != null)
+                    if(mensagens != null)
                     {
                         LogApp.WriteMsg("Lista de mensagens.");
 
-                        foreach (Object itMgss in mgss)
+                        foreach (Object mensagem in mensagens)
                         {
-                            Type itMgs = itMgss.GetType();
+                            Type tipoMensagem = mensagem.GetType();
 
                             try
                             {
-                                strRetorno = strRetorno + "100|" + (string)itMgs.InvokeMember("Description", BindingFlags.GetProperty, null, itMgss, new Object[] { });
+                                strRetorno = strRetorno + "100|" + (string)tipoMensagem.InvokeMember("Description", BindingFlags.GetProperty, null, mensagem, new Object[] { });
 
                                 LogApp.WriteMsg(string.Format("{0}:{1}", "Mensagem", strRetorno));
                             }

@@ -18,11 +18,11 @@ namespace APP.Framework.XMLLibrary
         {
             return new EmissaoNotaFiscalRequest()
             {
-                NotaFiscal = NotalFiscal()
+                NotaFiscal = MontaNotaFiscal()
             };
         }
 
-        private NotaFiscalDTO NotalFiscal()
+        private NotaFiscalDTO MontaNotaFiscal()
         {
             NotaFiscalDTO notaFiscal = new NotaFiscalDTO();
             notaFiscal.ChaveAutenticacao = ConfiguracaoEmpresa.CodChaveAcesso;

@@ -200,52 +200,52 @@ namespace APP.Framework.XMLLibrary
         /// <summary>
         /// LISTA ENTIDADES ITENS
         /// </summary>
-        private string lista(MDoctoNFSeItem item, int _item)
+        private string lista(MDoctoNFSeItem item, int indice)
         {
-            StringBuilder XMLTomador = new StringBuilder();
+            StringBuilder XMLItem = new StringBuilder();
 
             if (docto.ValorIssRetido > 0)//se retem ISS
             {
-                XMLTomador.AppendFormat("<tributa_municipio_prestador>{0}</tributa_municipio_prestador>", "0");
+                XMLItem.AppendFormat("<tributa_municipio_prestador>{0}</tributa_municipio_prestador>", "0");
             }
             else
             {
-                XMLTomador.AppendFormat("<tributa_municipio_prestador>{0}</tributa_municipio_prestador>", "1");
+                XMLItem.AppendFormat("<tributa_municipio_prestador>{0}</tributa_municipio_prestador>", "1");
             }
 
-            XMLTomador.AppendFormat("<codigo_local_prestacao_servico>{0}</codigo_local_prestacao_servico>", ConfiguracaoEmpresa.CodPrefeitura);
-            XMLTomador.AppendFormat("<unidade_codigo>{0}</unidade_codigo>", "1");
-            XMLTomador.AppendFormat("<unidade_quantidade>{0}</unidade_quantidade>", item.Quantidade);
-            XMLTomador.AppendFormat("<unidade_valor_unitario>{0}</unidade_valor_unitario>", string.Format("{0:0.00000}", item.ValorUnit).Replace(".", ","));
-            XMLTomador.AppendFormat("<codigo_item_lista_servico>{0}</codigo_item_lista_servico>", Texto(item.ListServ));
-            XMLTomador.AppendFormat("<descritivo>{0}</descritivo>", Texto(item.Discriminacao));
-            XMLTomador.AppendFormat("<aliquota_item_lista_servico>{0}</aliquota_item_lista_servico>", item.Aliquota);
+            XMLItem.AppendFormat("<codigo_local_prestacao_servico>{0}</codigo_local_prestacao_servico>", ConfiguracaoEmpresa.CodPrefeitura);
+            XMLItem.AppendFormat("<unidade_codigo>{0}</unidade_codigo>", "1");
+            XMLItem.AppendFormat("<unidade_quantidade>{0}</unidade_quantidade>", item.Quantidade);
+            XMLItem.AppendFormat("<unidade_valor_unitario>{0}</unidade_valor_unitario>", string.Format("{0:0.00000}", item.ValorUnit).Replace(".", ","));
+            XMLItem.AppendFormat("<codigo_item_lista_servico>{0}</codigo_item_lista_servico>", Texto(item.ListServ));
+            XMLItem.AppendFormat("<descritivo>{0}</descritivo>", Texto(item.Discriminacao));
+            XMLItem.AppendFormat("<aliquota_item_lista_servico>{0}</aliquota_item_lista_servico>", item.Aliquota);
 
             if (docto.BaseCalculo > 0)
             {
-                XMLTomador.AppendFormat("<situacao_tributaria>{0}</situacao_tributaria>", "0");
+                XMLItem.AppendFormat("<situacao_tributaria>{0}</situacao_tributaria>", "0");
             }
             else
             {
-                XMLTomador.AppendFormat("<situacao_tributaria>{0}</situacao_tributaria>", "3");
+                XMLItem.AppendFormat("<situacao_tributaria>{0}</situacao_tributaria>", "3");
             }
 
-            XMLTomador.AppendFormat("<valor_tributavel>{0:0.00000}</valor_tributavel>", (item.ValorUnit * item.Quantidade));
-            XMLTomador.AppendFormat("<valor_deducao>{0}</valor_deducao>", "0.00");
+            XMLItem.AppendFormat("<valor_tributavel>{0:0.00000}</valor_tributavel>", (item.ValorUnit * item.Quantidade));
+            XMLItem.AppendFormat("<valor_deducao>{0}</valor_deducao>", "0.00");
 
 
             if (docto.ValorIssRetido > 0)//se reter iss
             {
-                XMLTomador.AppendFormat("<valor_issrf>{0}</valor_issrf>", item.IssQnValor);
+                XMLItem.AppendFormat("<valor_issrf>{0}</valor_issrf>", item.IssQnValor);
             }
             else
             {
-                XMLTomador.AppendFormat("<valor_issrf>{0}</valor_issrf>", "0.00");
+                XMLItem.AppendFormat("<valor_issrf>{0}</valor_issrf>", "0.00");
             }
 
 
 
-            return XMLTomador.ToString();
+            return XMLItem.ToString();
         }
 
 

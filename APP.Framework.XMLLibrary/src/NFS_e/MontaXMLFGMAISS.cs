@@ -14,14 +14,14 @@ namespace APP.Framework.XMLLibrary.NFS_e
 
         public string MontaDescServ()
         {
-            string a = string.Empty;
+            string descricao = string.Empty;
 
             foreach (MDoctoNFSeItem item in docto.Item)
             {
-                a += "item: " + item.Discriminacao + " qtde: " + item.Quantidade + " | ";
+                descricao += "item: " + item.Discriminacao + " qtde: " + item.Quantidade + " | ";
             }
 
-            return a;
+            return descricao;
         }
 
         public void MontaXML(
