@@ -87,19 +87,19 @@ namespace APP.Framework.XMLLibrary
                 nodeListCons = doc.GetElementsByTagName("ConsultarNfseResposta");
             }
 
-            foreach (XmlElement xmlElemetLote in nodeListCons)
+            foreach (XmlElement resposta in nodeListCons)
             {
-                XmlNodeList nodeListNFSe = xmlElemetLote.GetElementsByTagName("ListaNfse");
+                XmlNodeList nodeListNFSe = resposta.GetElementsByTagName("ListaNfse");
                 if (nodeListNFSe.Count == 0)
                 {
-                    nodeListNFSe = xmlElemetLote.SelectNodes(".");
+                    nodeListNFSe = resposta.SelectNodes(".");
                 }
                 foreach (XmlElement itemNFSe in nodeListNFSe)
                 {
                     XmlNodeList nodeListCompNFSe = itemNFSe.GetElementsByTagName("CompNfse");
                     if (nodeListCompNFSe.Count == 0)
                     {
-                        nodeListCompNFSe = xmlElemetLote.GetElementsByTagName("CompNfse");
+                        nodeListCompNFSe = resposta.GetElementsByTagName("CompNfse");
                     }
 
                     if (APP.Database.XMLDatabase.ConfiguracaoEmpresa.Cidade != "CUIABA")
@@ -137,7 +137,7 @@ namespace APP.Framework.XMLLibrary
                     }
                 }
 
-                erros = TrataErroRetorno(erros, xmlElemetLote);
+                erros = TrataErroRetorno(erros, resposta);
             }
             return erros;
         }
@@ -164,18 +164,18 @@ namespace APP.Framework.XMLLibrary
                 doc.LoadXml(xmlRetorno);
 
                 XmlNodeList nodeListCons = doc.GetElementsByTagName("ConsultarSituacaoLoteRpsResposta");
-                foreach (XmlElement xmlElemetLote in nodeListCons)
+                foreach (XmlElement resposta in nodeListCons)
                 {
-                    if (xmlElemetLote.GetElementsByTagName("Situacao").Count > 0)
+                    if (resposta.GetElementsByTagName("Situacao").Count > 0)
                     {
-                        situacao = xmlElemetLote.GetElementsByTagName("Situacao")[0].InnerText;
+                        situacao = resposta.GetElementsByTagName("Situacao")[0].InnerText;
                     }
                     if (situacao == "1")
                     {
                         erros += "<Erro>E00</Erro><DescErro>Lote não recebido</DescErro>";
                         break;
                     }
-                    erros = TrataErroRetorno(erros, xmlElemetLote);
+                    erros = TrataErroRetorno(erros, resposta);
                 }
             }
             return erros;
@@ -198,16 +198,16 @@ namespace APP.Framework.XMLLibrary
             XmlDocument doc = new XmlDocument();
             doc.LoadXml(xmlRetorno);
 
-            XmlNodeList nFeCancNFe = doc.GetElementsByTagName("CancelarNfseResposta");
+            XmlNodeList respostas = doc.GetElementsByTagName("CancelarNfseResposta");
             
-            foreach (XmlElement xmlElemetLote in nFeCancNFe)
+            foreach (XmlElement resposta in respostas)
             {
                 if (APP.Database.XMLDatabase.ConfiguracaoEmpresa.Cidade != "CUIABA")
                 {
-                    XmlNodeList lConfirmCanc = xmlElemetLote.GetElementsByTagName("RetCancelamento");
+                    XmlNodeList lConfirmCanc = resposta.GetElementsByTagName("RetCancelamento");
                     if (lConfirmCanc.Count == 0 && APP.Database.XMLDatabase.ConfiguracaoEmpresa.Cidade == "RECIFE")
                     {
-                        XmlNodeList lmensagem = xmlElemetLote.GetElementsByTagName("ListaMensagemRetorno");
+                        XmlNodeList lmensagem = resposta.GetElementsByTagName("ListaMensagemRetorno");
                         foreach (XmlElement listaMensagem in lmensagem)
                         {
                             XmlNodeList mensagem = listaMensagem.GetElementsByTagName("MensagemRetorno");
@@ -225,7 +225,7 @@ namespace APP.Framework.XMLLibrary
                                 }
                                 else
                                 {
-                                    erros = TrataErroRetorno(erros, xmlElemetLote);
+                                    erros = TrataErroRetorno(erros, resposta);
                                 }
                             }
                         }
@@ -251,11 +251,11 @@ namespace APP.Framework.XMLLibrary
                         }
                     }
 
-                    erros = TrataErroRetorno(erros, xmlElemetLote);
+                    erros = TrataErroRetorno(erros, resposta);
                 }
                 else
                 {
-                    XmlNodeList lConfirmCanc = xmlElemetLote.GetElementsByTagName("Cancelamento");
+                    XmlNodeList lConfirmCanc = resposta.GetElementsByTagName("Cancelamento");
                     foreach (XmlElement itemRetCanc in lConfirmCanc)
                     {
                         XmlNodeList lNfseCanc = itemRetCanc.GetElementsByTagName("Confirmacao");
@@ -272,7 +272,7 @@ namespace APP.Framework.XMLLibrary
                         }
                     }
 
-                    erros = TrataErroRetorno(erros, xmlElemetLote);
+                    erros = TrataErroRetorno(erros, resposta);
                 }
             }
             return erros;

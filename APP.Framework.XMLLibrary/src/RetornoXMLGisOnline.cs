@@ -76,17 +76,17 @@ namespace APP.Framework.XMLLibrary
 
             foreach (XmlElement xm in xms)
             {
-                XmlNodeList consultarNfseResposta = xm.GetElementsByTagName("ListaNfse");
-                if(consultarNfseResposta.Count == 0)
-                    consultarNfseResposta = xm.GetElementsByTagName("CompNfse");
+                XmlNodeList listasNfse = xm.GetElementsByTagName("ListaNfse");
+                if(listasNfse.Count == 0)
+                    listasNfse = xm.GetElementsByTagName("CompNfse");
 
-                foreach (XmlElement foreachConsultarNfseResposta in consultarNfseResposta)
+                foreach (XmlElement listaNfse in listasNfse)
                 {
-                    XmlNodeList listaNfse = foreachConsultarNfseResposta.GetElementsByTagName("CompNfse");
-                    if(listaNfse.Count == 0)
-                        listaNfse = foreachConsultarNfseResposta.SelectNodes(".");
+                    XmlNodeList listaCompNfse = listaNfse.GetElementsByTagName("CompNfse");
+                    if(listaCompNfse.Count == 0)
+                        listaCompNfse = listaNfse.SelectNodes(".");
                     
-                    foreach (XmlElement compNfse in listaNfse)
+                    foreach (XmlElement compNfse in listaCompNfse)
                     { 
                         foreach (XmlNode nfse in compNfse.GetElementsByTagName("Nfse"))
                         { 
@@ -138,10 +138,10 @@ namespace APP.Framework.XMLLibrary
                 oXml.LoadXml(xmlRetorno);
                 foreach (var xm in oXml.GetElementsByTagName("ConsultarSituacaoLoteRpsResposta"))
                 {
-                    var xmXmlElement = (XmlElement)xm;
-                    if (xmXmlElement.GetElementsByTagName("Situacao").Count > 0)
+                    var resposta = (XmlElement)xm;
+                    if (resposta.GetElementsByTagName("Situacao").Count > 0)
                     {
-                        situacao = xmXmlElement.GetElementsByTagName("Situacao")[0].InnerText;
+                        situacao = resposta.GetElementsByTagName("Situacao")[0].InnerText;
                     }
                     if (situacao == "1")
                     {
@@ -149,7 +149,7 @@ namespace APP.Framework.XMLLibrary
                         break;
                     }
 
-                    retorno = TrataErroRetorno(retorno, xmXmlElement);
+                    retorno = TrataErroRetorno(retorno, resposta);
 
                 }
             }
@@ -172,15 +172,15 @@ namespace APP.Framework.XMLLibrary
             oXml.LoadXml(xmlRetorno);
             foreach (var xm in oXml.GetElementsByTagName("CancelarNfseResposta"))
             {
-                var xmXmlElement = (XmlElement)xm;
-                if (xmXmlElement.GetElementsByTagName("Sucesso").Count > 0 && xmXmlElement.GetElementsByTagName("Sucesso")[0].InnerText.ToUpper().Equals("TRUE"))
+                var resposta = (XmlElement)xm;
+                if (resposta.GetElementsByTagName("Sucesso").Count > 0 && resposta.GetElementsByTagName("Sucesso")[0].InnerText.ToUpper().Equals("TRUE"))
                 {
                     cancelamento = string.Format("<DataCanc>{0}</DataCanc><autorizacao>{1}</autorizacao>", DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss"), "");
                     retorno = "100";
                 }
                 else
                 {
-                    retorno = TrataErroRetorno(retorno, xmXmlElement);
+                    retorno = TrataErroRetorno(retorno, resposta);
                 }
 
             }

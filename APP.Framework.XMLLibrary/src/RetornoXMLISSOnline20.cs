@@ -76,14 +76,14 @@ namespace APP.Framework.XMLLibrary
 
                 foreach (XmlElement e in lista)
                 {
-                    System.Xml.XmlNodeList nNFe = e.GetElementsByTagName("CompNfse");
+                    System.Xml.XmlNodeList listaCompNfse = e.GetElementsByTagName("CompNfse");
 
-                    if (nNFe.Count == 0)
+                    if (listaCompNfse.Count == 0)
                     {
-                        nNFe = element.GetElementsByTagName("CompNfse");
+                        listaCompNfse = element.GetElementsByTagName("CompNfse");
                     }
 
-                    foreach (XmlElement nota in nNFe)
+                    foreach (XmlElement nota in listaCompNfse)
                     {
                         foreach (XmlElement n in nota.GetElementsByTagName("Nfse"))
                         {
@@ -193,10 +193,10 @@ namespace APP.Framework.XMLLibrary
 
             foreach (XmlNode nodeError in nErros)
             {
-                XmlElement xmlErrp = (XmlElement)nodeError;
+                XmlElement mensagem = (XmlElement)nodeError;
 
-                retorno += "<Erro>" + xmlErrp.GetElementsByTagName("Codigo")[0].InnerText +
-                    "</Erro><DescErro>" + xmlErrp.GetElementsByTagName("Mensagem")[0].InnerText.Replace("(<", "").Replace(">)", "") + "</DescErro>";
+                retorno += "<Erro>" + mensagem.GetElementsByTagName("Codigo")[0].InnerText +
+                    "</Erro><DescErro>" + mensagem.GetElementsByTagName("Mensagem")[0].InnerText.Replace("(<", "").Replace(">)", "") + "</DescErro>";
             }
 
             return retorno;

@@ -22,24 +22,24 @@ namespace APP.Framework.XMLLibrary
             string retorno = "200|";
             XmlDocument xd = new XmlDocument();
             xd.LoadXml(xmlRetorno);
-            XmlNodeList xnRetEnvEvento = xd.GetElementsByTagName("EnviarLoteRpsResposta");
-            if (xnRetEnvEvento.Count == 0)
+            XmlNodeList xnResposta = xd.GetElementsByTagName("EnviarLoteRpsResposta");
+            if (xnResposta.Count == 0)
             {
-                xnRetEnvEvento = xd.GetElementsByTagName("ConsultarLoteRpsResposta");
+                xnResposta = xd.GetElementsByTagName("ConsultarLoteRpsResposta");
             }
-            if (xnRetEnvEvento.Count == 0)
+            if (xnResposta.Count == 0)
             {
-                xnRetEnvEvento = xd.GetElementsByTagName("EnviarLoteRpsSincronoResposta");
+                xnResposta = xd.GetElementsByTagName("EnviarLoteRpsSincronoResposta");
             }
-            foreach (XmlElement retEvento in xnRetEnvEvento)
+            foreach (XmlElement resposta in xnResposta)
             {
-                if (retEvento.GetElementsByTagName("NumeroLote").Count > 0)
+                if (resposta.GetElementsByTagName("NumeroLote").Count > 0)
                 {
-                    numeroLote = retEvento.GetElementsByTagName("NumeroLote")[0].InnerText;
-                    protocolo = retEvento.GetElementsByTagName("Protocolo")[0].InnerText;
+                    numeroLote = resposta.GetElementsByTagName("NumeroLote")[0].InnerText;
+                    protocolo = resposta.GetElementsByTagName("Protocolo")[0].InnerText;
                     retorno = "103|";
                 }
-                retorno = this.TrataErroRetorno(retorno, retEvento);
+                retorno = this.TrataErroRetorno(retorno, resposta);
             }
             return retorno;
         }
@@ -51,21 +51,21 @@ namespace APP.Framework.XMLLibrary
             string retorno = "200";
             XmlDocument xd = new XmlDocument();
             xd.LoadXml(xmlRetorno);
-            XmlNodeList xnRetEnvEvento = xd.GetElementsByTagName("ConsultarLoteRpsResposta");
-            if (xnRetEnvEvento.Count == 0)
+            XmlNodeList xnResposta = xd.GetElementsByTagName("ConsultarLoteRpsResposta");
+            if (xnResposta.Count == 0)
             {
-                xnRetEnvEvento = xd.GetElementsByTagName("ConsultarNfseRpsResposta");
+                xnResposta = xd.GetElementsByTagName("ConsultarNfseRpsResposta");
             }
-            if (xnRetEnvEvento.Count == 0)
+            if (xnResposta.Count == 0)
             {
-                xnRetEnvEvento = xd.GetElementsByTagName("ConsultarNfseResposta");
+                xnResposta = xd.GetElementsByTagName("ConsultarNfseResposta");
             }
-            foreach (XmlElement retEvento in xnRetEnvEvento)
+            foreach (XmlElement resposta in xnResposta)
             {
-                XmlNodeList xnLisNfse = retEvento.GetElementsByTagName("ListaNfse");
+                XmlNodeList xnLisNfse = resposta.GetElementsByTagName("ListaNfse");
                 if (xnLisNfse.Count == 0)
                 {
-                    xnLisNfse = retEvento.GetElementsByTagName("CompNfse");
+                    xnLisNfse = resposta.GetElementsByTagName("CompNfse");
                 }
                 if (xnLisNfse.Count > 0)
                 {
@@ -90,14 +90,14 @@ namespace APP.Framework.XMLLibrary
                             }
                         }
                     }
-                    retorno = this.TrataErroRetorno(retorno, retEvento);
+                    retorno = this.TrataErroRetorno(retorno, resposta);
                 }
                 else
                 {
-                    xnLisNfse = retEvento.GetElementsByTagName("ListaMensagemRetorno");
-                    foreach (XmlElement listaNfse in xnLisNfse)
+                    xnLisNfse = resposta.GetElementsByTagName("ListaMensagemRetorno");
+                    foreach (XmlElement listaMensagem in xnLisNfse)
                     {
-                        retorno += this.TrataErroRetorno(retorno, listaNfse);
+                        retorno += this.TrataErroRetorno(retorno, listaMensagem);
                     }
                 }
             }
@@ -120,12 +120,12 @@ namespace APP.Framework.XMLLibrary
             {
                 XmlDocument xd = new XmlDocument();
                 xd.LoadXml(xmlRetorno);
-                XmlNodeList xnRetEnvEvento = xd.GetElementsByTagName("ConsultarSituacaoLoteRpsResposta");
-                foreach (XmlElement retEvento in xnRetEnvEvento)
+                XmlNodeList xnResposta = xd.GetElementsByTagName("ConsultarSituacaoLoteRpsResposta");
+                foreach (XmlElement resposta in xnResposta)
                 {
-                    if (retEvento.GetElementsByTagName("Situacao").Count > 0)
+                    if (resposta.GetElementsByTagName("Situacao").Count > 0)
                     {
-                        situacao = retEvento.GetElementsByTagName("Situacao")[0].InnerText;
+                        situacao = resposta.GetElementsByTagName("Situacao")[0].InnerText;
                     }
                     //Situacao 1 - Não Recebido 2 - Não Processado 3 - Processado com Erro 4 - Processado com Sucesso 
                     if (situacao == "1")
@@ -133,7 +133,7 @@ namespace APP.Framework.XMLLibrary
                         retorno += "<Erro>E00</Erro><DescErro>Lote não recebido</DescErro>";
                         break;
                     }
-                    retorno = this.TrataErroRetorno(retorno, retEvento);
+                    retorno = this.TrataErroRetorno(retorno, resposta);
                 }
             }
 
@@ -159,16 +159,16 @@ namespace APP.Framework.XMLLibrary
                         XmlNodeList ltNfseCancelamento = respCancelamentoElement.GetElementsByTagName("NfseCancelamento");
                         foreach (XmlElement itemNfse in ltNfseCancelamento)
                         {
-                            XmlNodeList addList = itemNfse.GetElementsByTagName("Confirmacao");
-                            foreach (XmlElement itemNfse2 in addList)
+                            XmlNodeList xnConfirmacao = itemNfse.GetElementsByTagName("Confirmacao");
+                            foreach (XmlElement confirmacao in xnConfirmacao)
                             {
-                                string nfseAdd = string.Empty;
-                                if (itemNfse2.Attributes["Id"] != null)
+                                string idCancelamento = string.Empty;
+                                if (confirmacao.Attributes["Id"] != null)
                                 {
-                                    nfseAdd = itemNfse2.Attributes["Id"].Value.Replace("cancelamento_", "");
+                                    idCancelamento = confirmacao.Attributes["Id"].Value.Replace("cancelamento_", "");
                                 }
                                 cancelamento = string.Format("<DataCanc>{0}</DataCanc>" +
-                                                             "<autorizacao>{1}</autorizacao>", DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss"), nfseAdd);
+                                                             "<autorizacao>{1}</autorizacao>", DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss"), idCancelamento);
                                 retorno = "100";
                             }
                         }
@@ -176,10 +176,10 @@ namespace APP.Framework.XMLLibrary
                     continue;
                 }
 
-                XmlNodeList xnLisNfse = cancelaNfse.GetElementsByTagName("ListaMensagemRetorno");
-                foreach (XmlElement listaNfse in xnLisNfse)
+                XmlNodeList xnListaMensagem = cancelaNfse.GetElementsByTagName("ListaMensagemRetorno");
+                foreach (XmlElement listaMensagem in xnListaMensagem)
                 {
-                    retorno += this.TrataErroRetorno(retorno, listaNfse);
+                    retorno += this.TrataErroRetorno(retorno, listaMensagem);
                 }
             }
             return retorno;

@@ -34,21 +34,21 @@ namespace APP.Framework.XMLLibrary
             var doc = new XmlDocument();
             doc.XmlResolver = null;
             doc.LoadXml(xmlRetorno);
-            var listaNFSE = doc.GetElementsByTagName("GerarNfseResposta");
-            if (listaNFSE.Count == 0)
+            var respostas = doc.GetElementsByTagName("GerarNfseResposta");
+            if (respostas.Count == 0)
             {
-                listaNFSE = doc.GetElementsByTagName("ConsultarNfseRpsResposta");
+                respostas = doc.GetElementsByTagName("ConsultarNfseRpsResposta");
             }
 
-            foreach (XmlElement elemento in listaNFSE)
+            foreach (XmlElement elemento in respostas)
             {
-                var listaNFSE2 = elemento.GetElementsByTagName("ListaNfse");
-                if (listaNFSE2.Count == 0)
+                var listasNfse = elemento.GetElementsByTagName("ListaNfse");
+                if (listasNfse.Count == 0)
                 {
-                    listaNFSE2 = doc.GetElementsByTagName("ConsultarNfseRpsResposta");
+                    listasNfse = doc.GetElementsByTagName("ConsultarNfseRpsResposta");
                 }
 
-                foreach (XmlElement listaNfse in listaNFSE2)
+                foreach (XmlElement listaNfse in listasNfse)
                 {
                     var CompNfse = listaNfse.GetElementsByTagName("CompNfse");
                     foreach (XmlElement compNfse in CompNfse)

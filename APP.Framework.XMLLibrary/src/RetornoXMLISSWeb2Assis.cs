@@ -43,22 +43,22 @@ namespace APP.Framework.XMLLibrary
             }
             foreach (XmlElement gerarNfseResposta in elementos)
             {
-                var compNfse = gerarNfseResposta.GetElementsByTagName("ListaNfse");
-                if (compNfse.Count == 0)
+                var listasNfse = gerarNfseResposta.GetElementsByTagName("ListaNfse");
+                if (listasNfse.Count == 0)
                 {
-                    compNfse = xmlRetornoPai.GetElementsByTagName("ConsultarNfseRpsResposta");
+                    listasNfse = xmlRetornoPai.GetElementsByTagName("ConsultarNfseRpsResposta");
                 }
-                foreach (XmlElement listaNFSE in compNfse)
+                foreach (XmlElement listaNFSE in listasNfse)
                 {
                     foreach (XmlElement comp in listaNFSE.GetElementsByTagName("CompNfse"))
                     {
-                        foreach (XmlElement nfeProc in comp.GetElementsByTagName("Nfse"))
+                        foreach (XmlElement nfse in comp.GetElementsByTagName("Nfse"))
                         {
-                            foreach (XmlElement nfe in nfeProc.GetElementsByTagName("InfNfse"))
+                            foreach (XmlElement infNfse in nfse.GetElementsByTagName("InfNfse"))
                             {
                                 notaAutorizada += string.Format("<nfse>{0}</nfse><autorizacao>{1}</autorizacao>",
-                                    (nfe.GetElementsByTagName("Numero")[0]).InnerText,
-                                    (nfe.GetElementsByTagName("CodigoVerificacao")[0]).InnerText);
+                                    (infNfse.GetElementsByTagName("Numero")[0]).InnerText,
+                                    (infNfse.GetElementsByTagName("CodigoVerificacao")[0]).InnerText);
 
                                 retorno = "100";
                                 break;
@@ -82,13 +82,13 @@ namespace APP.Framework.XMLLibrary
             xmlRetornoPai.LoadXml(xmlRetorno);
             foreach (XmlElement cancelarNfseResposta in xmlRetornoPai.GetElementsByTagName("CancelarNfseResposta"))
             {
-                foreach (XmlElement sucesso in cancelarNfseResposta.GetElementsByTagName("RetCancelamento"))
+                foreach (XmlElement retCancelamento in cancelarNfseResposta.GetElementsByTagName("RetCancelamento"))
                 {
-                    foreach (XmlElement nfeProc in sucesso.GetElementsByTagName("NfseCancelamento"))
+                    foreach (XmlElement nfseCancelamento in retCancelamento.GetElementsByTagName("NfseCancelamento"))
                     {
-                        foreach (XmlElement resultado in nfeProc.GetElementsByTagName("Confirmacao"))
+                        foreach (XmlElement confirmacao in nfseCancelamento.GetElementsByTagName("Confirmacao"))
                         {
-                            var DataCancTmp = (resultado.GetElementsByTagName("DataHora")[0]).InnerText.Substring(0, 19);
+                            var DataCancTmp = (confirmacao.GetElementsByTagName("DataHora")[0]).InnerText.Substring(0, 19);
                             var DataCanc = DataCancTmp;
                             cancelamento = string.Format("<DataCanc>{0}</DataCanc><autorizacao>{1}</autorizacao>", DataCanc, "");
                             retorno = "100";

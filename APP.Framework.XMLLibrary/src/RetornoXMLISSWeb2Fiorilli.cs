@@ -94,13 +94,13 @@ namespace APP.Framework.XMLLibrary
 
             foreach (XmlElement element in xmlDoc.GetElementsByTagName("CancelarNfseResposta"))
             {
-                foreach (XmlElement item in element.GetElementsByTagName("RetCancelamento"))
+                foreach (XmlElement retCancelamento in element.GetElementsByTagName("RetCancelamento"))
                 {
-                    foreach (XmlElement element2 in item.GetElementsByTagName("NfseCancelamento"))
+                    foreach (XmlElement nfseCancelamento in retCancelamento.GetElementsByTagName("NfseCancelamento"))
                     {
-                        foreach (XmlElement element3 in element2.GetElementsByTagName("Confirmacao"))
+                        foreach (XmlElement confirmacao in nfseCancelamento.GetElementsByTagName("Confirmacao"))
                         {
-                            string data = element3.GetElementsByTagName("DataHora")[0].InnerText.Substring(0, 19);
+                            string data = confirmacao.GetElementsByTagName("DataHora")[0].InnerText.Substring(0, 19);
 
                             cancelamento =
                                 string.Format("<DataCanc>{0}</DataCanc><autorizacao>{1}</autorizacao>", data, "");
@@ -116,16 +116,16 @@ namespace APP.Framework.XMLLibrary
 
         private string TrataErroRetorno(string retorno, XmlElement element)
         {
-            foreach (XmlElement element2 in element.GetElementsByTagName("ListaMensagemRetorno"))
+            foreach (XmlElement listaMensagem in element.GetElementsByTagName("ListaMensagemRetorno"))
             {
-                XmlNodeList nodeList2 = element2.GetElementsByTagName("MensagemRetorno");
+                XmlNodeList mensagens = listaMensagem.GetElementsByTagName("MensagemRetorno");
                 retorno = string.Empty;
 
-                foreach (XmlElement element3 in nodeList2)
+                foreach (XmlElement mensagem in mensagens)
                 {
                     retorno = retorno + 
                         "<Erro>999</Erro><DescErro>" + 
-                        element3.GetElementsByTagName("Mensagem")[0].InnerText +
+                        mensagem.GetElementsByTagName("Mensagem")[0].InnerText +
                         "</DescErro>";
                 }
             }

@@ -14,17 +14,17 @@ namespace APP.Framework.XMLLibrary
         public string GerarNfseResposta(string xmlRetorno)
         {
             xmlRetorno = auxNFSe.RemoveTipos(xmlRetorno);
-            string protocolo = "103|";
+            string retorno = "103|";
             XmlDocument xDoc = new XmlDocument();
             xDoc.XmlResolver = null;
             xDoc.LoadXml(xmlRetorno);
 
             foreach (XmlElement item in xDoc.GetElementsByTagName("GerarNfseResposta"))
             {
-                protocolo = TrataErroRetorno(protocolo, item);
+                retorno = TrataErroRetorno(retorno, item);
             }
 
-            return protocolo;
+            return retorno;
         }
 
         public string ConsultaLoteResposta(string xmlRetorno, ref string notaAutorizada)
@@ -43,24 +43,24 @@ namespace APP.Framework.XMLLibrary
             }
         
 
-            foreach (XmlElement item1 in gerarNfseResposta)
+            foreach (XmlElement resposta in gerarNfseResposta)
             {
-                XmlNodeList structure = item1.GetElementsByTagName("ListaNfse");
+                XmlNodeList listasNfse = resposta.GetElementsByTagName("ListaNfse");
                 
-                if (structure.Count == 0)
+                if (listasNfse.Count == 0)
                 {
-                    structure = xDoc.GetElementsByTagName("ConsultarNfseRpsResposta");
+                    listasNfse = xDoc.GetElementsByTagName("ConsultarNfseRpsResposta");
                 }
 
-                foreach (XmlElement item2 in structure)
+                foreach (XmlElement listaNfse in listasNfse)
                 {
-                    foreach (XmlElement item3 in item2.GetElementsByTagName("CompNfse"))
+                    foreach (XmlElement compNfse in listaNfse.GetElementsByTagName("CompNfse"))
                     {
-                        foreach (XmlElement item4 in item3.GetElementsByTagName("Nfse"))
+                        foreach (XmlElement nfse in compNfse.GetElementsByTagName("Nfse"))
                         {
-                            foreach (XmlElement item5 in item4.GetElementsByTagName("InfNfse"))
+                            foreach (XmlElement infNfse in nfse.GetElementsByTagName("InfNfse"))
                             {
-                                notaAutorizada = notaAutorizada + string.Format("<nfse>{0}</nfse><autorizacao>{1}</autorizacao>", item5.GetElementsByTagName("Numero")[0].InnerText, item5.GetElementsByTagName("CodigoVerificacao")[0].InnerText);
+                                notaAutorizada = notaAutorizada + string.Format("<nfse>{0}</nfse><autorizacao>{1}</autorizacao>", infNfse.GetElementsByTagName("Numero")[0].InnerText, infNfse.GetElementsByTagName("CodigoVerificacao")[0].InnerText);
                                 retorno = "100";
                                 break;
                             }
@@ -68,7 +68,7 @@ namespace APP.Framework.XMLLibrary
                     }
                 }
 
-                retorno = TrataErroRetorno(retorno, item1);
+                retorno = TrataErroRetorno(retorno, resposta);
             }
 
             return retorno;
@@ -83,21 +83,21 @@ namespace APP.Framework.XMLLibrary
             xDoc.XmlResolver = null;
             xDoc.LoadXml(xmlRetorno);
  
-            foreach (XmlElement item1 in xDoc.GetElementsByTagName("CancelarNfseResposta"))
+            foreach (XmlElement resposta in xDoc.GetElementsByTagName("CancelarNfseResposta"))
             {
-                foreach (XmlElement item in item1.GetElementsByTagName("RetCancelamento"))
+                foreach (XmlElement retCancelamento in resposta.GetElementsByTagName("RetCancelamento"))
                 {
-                    foreach (XmlElement item2 in item.GetElementsByTagName("NfseCancelamento"))
+                    foreach (XmlElement nfseCancelamento in retCancelamento.GetElementsByTagName("NfseCancelamento"))
                     {
-                        foreach (XmlElement item3 in item2.GetElementsByTagName("Confirmacao")) 
+                        foreach (XmlElement confirmacao in nfseCancelamento.GetElementsByTagName("Confirmacao")) 
                         {
-                            string data = item3.GetElementsByTagName("DataHora")[0].InnerText.Substring(0, 19);
+                            string data = confirmacao.GetElementsByTagName("DataHora")[0].InnerText.Substring(0, 19);
                             cancelamento = string.Format("<DataCanc>{0}</DataCanc><autorizacao>{1}</autorizacao>", data, "");
                             retorno = "100";
                         }
                     }
                 }      
-                retorno = TrataErroRetorno(retorno, item1);
+                retorno = TrataErroRetorno(retorno, resposta);
             }
 
             return retorno;
@@ -110,9 +110,9 @@ namespace APP.Framework.XMLLibrary
                 XmlNodeList mensagemRetorno = item.GetElementsByTagName("MensagemRetorno");
 
                 retorno = string.Empty;
-                foreach (XmlElement item2 in mensagemRetorno)
+                foreach (XmlElement mensagem in mensagemRetorno)
                 {
-                    retorno = retorno + "<Erro>999</Erro><DescErro>" + item2.GetElementsByTagName("Mensagem")[0].InnerText + "</DescErro>";
+                    retorno = retorno + "<Erro>999</Erro><DescErro>" + mensagem.GetElementsByTagName("Mensagem")[0].InnerText + "</DescErro>";
                 }
             }
 

@@ -78,16 +78,16 @@ namespace APP.Framework.XMLLibrary
 
         public string LeReciboCancelamento(string retorno, ref string cancelamento)
         {
-            StringBuilder notaAutorizada = new StringBuilder();
+            StringBuilder resultado = new StringBuilder();
 
             if (retorno.Contains("já foi cancelada") || retorno.Contains("sucesso"))
             {
-                notaAutorizada.Append("100");
+                resultado.Append("100");
 
                 cancelamento = String.Format("<DataCanc>{0}</DataCanc><autorizacao>{1}</autorizacao>", DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss"), "");
             }
             
-            return notaAutorizada.ToString();
+            return resultado.ToString();
         }
 
         private string GeraErro(string retorno)
