@@ -16,11 +16,11 @@ namespace APP.Framework.XMLLibrary
         {
             MDoctoNFSe Modelo = new MDoctoNFSe();
 
-            XmlDocument dOc = new XmlDocument();
+            XmlDocument doc = new XmlDocument();
 
-            dOc.Load(arquivoXML);
+            doc.Load(arquivoXML);
 
-            foreach (XmlElement nfe in dOc.GetElementsByTagName("NFe"))
+            foreach (XmlElement nfe in doc.GetElementsByTagName("NFe"))
             {
                 foreach (XmlElement nfeinf in nfe.GetElementsByTagName("infNFe"))
                 {
@@ -362,11 +362,11 @@ namespace APP.Framework.XMLLibrary
         {
             ModeloNFSe.MDoctoNFSe Modelo = new ModeloNFSe.MDoctoNFSe();
 
-            XmlDocument dOc = new XmlDocument();
+            XmlDocument doc = new XmlDocument();
             
-            dOc.Load(arquivoXML);
+            doc.Load(arquivoXML);
 
-            foreach (System.Xml.XmlElement cnf in dOc.GetElementsByTagName("cancNFe"))
+            foreach (System.Xml.XmlElement cnf in doc.GetElementsByTagName("cancNFe"))
             {
                 foreach (System.Xml.XmlElement infCan in cnf.GetElementsByTagName("infCanc"))
                 {
@@ -405,11 +405,11 @@ namespace APP.Framework.XMLLibrary
         {
             ModeloNFSe.MProtocoloNFSe Modelo = new ModeloNFSe.MProtocoloNFSe();
 
-            XmlDocument dOc = new XmlDocument();
+            XmlDocument doc = new XmlDocument();
 
-            dOc.Load(arquivoXML);
+            doc.Load(arquivoXML);
 
-            foreach (System.Xml.XmlElement cns in dOc.GetElementsByTagName("ConsultaProtocolo"))
+            foreach (System.Xml.XmlElement cns in doc.GetElementsByTagName("ConsultaProtocolo"))
             {
                 foreach (System.Xml.XmlElement lRps in cns.GetElementsByTagName("LoteRPS"))
                 {

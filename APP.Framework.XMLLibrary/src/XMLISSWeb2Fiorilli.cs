@@ -3,7 +3,7 @@ using APP.Framework.ModeloNFSe;
 using APP.Framework.WSProducaoNFSe.SP_P_Guararapes;
 using System.Linq;
 using System;
-using DatabaseEntidade = APP.Database.XMLDatabase;
+using XMLDatabase = APP.Database.XMLDatabase;
 
 namespace APP.Framework.XMLLibrary
 {
@@ -103,7 +103,7 @@ namespace APP.Framework.XMLLibrary
             retorno.Prestador = Prestador();
             retorno.Tomador = Tomador();
 
-            if (DatabaseEntidade.Empresa.SimplesNacional.Equals("SIM"))
+            if (XMLDatabase.Empresa.SimplesNacional.Equals("SIM"))
             {
                 retorno.OptanteSimplesNacional = 1;
             }
@@ -112,9 +112,9 @@ namespace APP.Framework.XMLLibrary
                 retorno.OptanteSimplesNacional = 2;
             }
 
-            if (DatabaseEntidade.Empresa.SimplesNacional == "SIM")
+            if (XMLDatabase.Empresa.SimplesNacional == "SIM")
             {
-                var regime = DatabaseEntidade.Empresa.RegimeEspTrib == "" ? "" : DatabaseEntidade.Empresa.RegimeEspTrib.Substring(0, 1);
+                var regime = XMLDatabase.Empresa.RegimeEspTrib == "" ? "" : XMLDatabase.Empresa.RegimeEspTrib.Substring(0, 1);
 
                 if (regime == "0")
                 {
@@ -128,7 +128,7 @@ namespace APP.Framework.XMLLibrary
                 }
             }
 
-            if (DatabaseEntidade.Empresa.IncentivadorCultural.Equals("SIM"))
+            if (XMLDatabase.Empresa.IncentivadorCultural.Equals("SIM"))
             {
                 retorno.IncentivoFiscal = 1;
             }
@@ -167,7 +167,7 @@ namespace APP.Framework.XMLLibrary
 
             retorno.Valores = Valores();
 
-            if (DatabaseEntidade.ConfiguracaoEmpresa.Ambiente.ToUpper().Equals("PRODUÇÃO"))
+            if (XMLDatabase.ConfiguracaoEmpresa.Ambiente.ToUpper().Equals("PRODUÇÃO"))
             {
                 if (doctoNFe.ValorIssRetido > 0)
                 {
@@ -191,9 +191,9 @@ namespace APP.Framework.XMLLibrary
                 retorno.ItemListaServico = doctoNFe.Item.ElementAt(0).ListServ;
                 retorno.Discriminacao = Discriminacao(); ;
                 
-                if (!string.IsNullOrEmpty(DatabaseEntidade.ConfiguracaoEmpresa.CodTribMunicipio))
+                if (!string.IsNullOrEmpty(XMLDatabase.ConfiguracaoEmpresa.CodTribMunicipio))
                 {
-                    retorno.CodigoTributacaoMunicipio = DatabaseEntidade.ConfiguracaoEmpresa.CodTribMunicipio.PadLeft(13, '0');    
+                    retorno.CodigoTributacaoMunicipio = XMLDatabase.ConfiguracaoEmpresa.CodTribMunicipio.PadLeft(13, '0');    
                 }
                 
                 retorno.CodigoMunicipio = Convert.ToInt32(doctoNFe.Item.ElementAt(0).CodigoMunicipio);
@@ -255,7 +255,7 @@ namespace APP.Framework.XMLLibrary
 
         private tcValoresDeclaracaoServico Valores()
         {
-            if (DatabaseEntidade.ConfiguracaoEmpresa.Ambiente.ToUpper().Equals("PRODUÇÃO"))
+            if (XMLDatabase.ConfiguracaoEmpresa.Ambiente.ToUpper().Equals("PRODUÇÃO"))
             {
                 return new tcValoresDeclaracaoServico
                 {
@@ -303,7 +303,7 @@ namespace APP.Framework.XMLLibrary
 
             if (doctoNFe.Prestador.InscricaoMunicipal != "ISENTO")
             {
-                if (DatabaseEntidade.ConfiguracaoEmpresa.Ambiente.ToUpper().Equals("PRODUÇÃO"))
+                if (XMLDatabase.ConfiguracaoEmpresa.Ambiente.ToUpper().Equals("PRODUÇÃO"))
                 {
                     retorno.InscricaoMunicipal = doctoNFe.Prestador.InscricaoMunicipal;
                 }
@@ -405,7 +405,7 @@ namespace APP.Framework.XMLLibrary
         {
             tcCpfCnpj retorno = new tcCpfCnpj();
 
-            if (DatabaseEntidade.ConfiguracaoEmpresa.Ambiente.ToUpper().Equals("PRODUÇÃO"))
+            if (XMLDatabase.ConfiguracaoEmpresa.Ambiente.ToUpper().Equals("PRODUÇÃO"))
             {
                 retorno.Cnpj = doctoNFe.Prestador.Cnpj;
             }
@@ -440,7 +440,7 @@ namespace APP.Framework.XMLLibrary
         {
             tcIdentificacaoNfse retorno = new tcIdentificacaoNfse();
 
-            if (DatabaseEntidade.ConfiguracaoEmpresa.Ambiente.ToUpper().Equals("PRODUÇÃO"))
+            if (XMLDatabase.ConfiguracaoEmpresa.Ambiente.ToUpper().Equals("PRODUÇÃO"))
             {
                 retorno.CpfCnpj = CpfCnpjPrestador();
                 retorno.InscricaoMunicipal = doctoNFe.Prestador.InscricaoMunicipal;

@@ -107,13 +107,13 @@ namespace APP.Framework.XMLLibrary
 
             if (Database.XMLDatabase.Empresa.SimplesNacional == "SIM")
             {
-                string RET = Database.XMLDatabase.Empresa.RegimeEspTrib == "" ? "" : Database.XMLDatabase.Empresa.RegimeEspTrib.Substring(0, 1);
-                if (RET == "0")
+                string regime = Database.XMLDatabase.Empresa.RegimeEspTrib == "" ? "" : Database.XMLDatabase.Empresa.RegimeEspTrib.Substring(0, 1);
+                if (regime == "0")
                     throw new Exception("Para esta integração não é permitido informar 0-Tributação Normal no Regime Especial de Tributação nas configurações da empresa!");
 
-                if (RET != "")
+                if (regime != "")
                 {
-                    info.RegimeEspecialTributacao = Convert.ToSByte(RET);
+                    info.RegimeEspecialTributacao = Convert.ToSByte(regime);
                     info.RegimeEspecialTributacaoSpecified = true;
                 }
             }

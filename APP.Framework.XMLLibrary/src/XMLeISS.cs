@@ -141,16 +141,16 @@ namespace APP.Framework.XMLLibrary
             }
             else
             {
-                Type obj = retorno.GetType();
+                Type tipo = retorno.GetType();
 
-                if (Convert.ToInt32(obj.InvokeMember("retorno", BindingFlags.GetProperty, null, retorno, null)) != 0)
+                if (Convert.ToInt32(tipo.InvokeMember("retorno", BindingFlags.GetProperty, null, retorno, null)) != 0)
                 {
                     strRetorno = ObterListaMensagem(retorno);
                 }
                 else
                 {
                     // Sucesso, pegar numero da nota
-                    object num = obj.InvokeMember("primeiraNota", BindingFlags.GetProperty, null, retorno, null);
+                    object num = tipo.InvokeMember("primeiraNota", BindingFlags.GetProperty, null, retorno, null);
                     strRetorno += Convert.ToString(num) + "|" + Convert.ToString(num);
                     LogApp.WriteMsg("TrataProcessoRps 3:" + strRetorno);
                 }
@@ -167,9 +167,9 @@ namespace APP.Framework.XMLLibrary
             }
             else
             {
-                Type obj = retorno.GetType();
+                Type tipo = retorno.GetType();
 
-                if (Convert.ToInt32(obj.InvokeMember("retorno", BindingFlags.GetProperty, null, retorno, null)) != 0)
+                if (Convert.ToInt32(tipo.InvokeMember("retorno", BindingFlags.GetProperty, null, retorno, null)) != 0)
                 {
                     strRetorno = ObterListaMensagemValidaRps(retorno);
                 }
@@ -190,16 +190,16 @@ namespace APP.Framework.XMLLibrary
         private string ObterListaMensagem(object retorno)
         {
             string strRetorno = "";
-            Type obj = retorno.GetType();
+            Type tipo = retorno.GetType();
             StringBuilder sb = new StringBuilder();
             
-            if(obj.InvokeMember("mensagem", BindingFlags.GetProperty, null, retorno, null) != null)
+            if(tipo.InvokeMember("mensagem", BindingFlags.GetProperty, null, retorno, null) != null)
             {
                 try
                 {
 
-                    int codigo = (int)obj.InvokeMember("retorno", BindingFlags.GetProperty, null, retorno, null);
-                    string msg = (string)obj.InvokeMember("mensagem", BindingFlags.GetProperty, null, retorno, null);
+                    int codigo = (int)tipo.InvokeMember("retorno", BindingFlags.GetProperty, null, retorno, null);
+                    string msg = (string)tipo.InvokeMember("mensagem", BindingFlags.GetProperty, null, retorno, null);
 
                     strRetorno += retornoIss.GeraErro(codigo + "|" + msg, sb);
                 }
@@ -216,9 +216,9 @@ namespace APP.Framework.XMLLibrary
         {
             string strRetorno = "";
 
-            Type obj = retorno.GetType();
+            Type tipo = retorno.GetType();
 
-            object[] lista = (object[])obj.InvokeMember("ocorrencia", BindingFlags.GetProperty, null, retorno, null);
+            object[] lista = (object[])tipo.InvokeMember("ocorrencia", BindingFlags.GetProperty, null, retorno, null);
 
             if (lista != null)
             {
@@ -251,10 +251,10 @@ namespace APP.Framework.XMLLibrary
             }
             else
             {
-                Type obj = retorno.GetType();
+                Type tipo = retorno.GetType();
 
-                object codigo = obj.InvokeMember("retorno", BindingFlags.GetProperty, null, retorno, null);
-                object msg = obj.InvokeMember("mensagem", BindingFlags.GetProperty, null, retorno, null);
+                object codigo = tipo.InvokeMember("retorno", BindingFlags.GetProperty, null, retorno, null);
+                object msg = tipo.InvokeMember("mensagem", BindingFlags.GetProperty, null, retorno, null);
 
                 if (Convert.ToInt32(codigo) != 0 && !msg.ToString().ToUpper().Contains("NOTA JÁ CANCELADA")) 
                 {
@@ -280,10 +280,10 @@ namespace APP.Framework.XMLLibrary
             }
             else
             {
-                Type obj = retorno.GetType();
+                Type tipo = retorno.GetType();
 
-                object nState = obj.InvokeMember("numNota", BindingFlags.GetProperty, null, retorno, null);
-                object msg = obj.InvokeMember("mensagem", BindingFlags.GetProperty, null, retorno, null);
+                object nState = tipo.InvokeMember("numNota", BindingFlags.GetProperty, null, retorno, null);
+                object msg = tipo.InvokeMember("mensagem", BindingFlags.GetProperty, null, retorno, null);
 
                 if (msg == null)
                 {

@@ -26,7 +26,7 @@ namespace APP.Framework.XMLLibrary
                 return;
 
 
-            string tagsOmitidas = string.Empty;
+            string xmlProc = string.Empty;
 
             XmlDocument xmlDoc = new XmlDocument { XmlResolver = null };
             retProtNfe = retProtNfe.Replace("<?xml version=\"1.0\" encoding=\"UTF-8\" standalone=\"yes\"?>", "");
@@ -41,7 +41,7 @@ namespace APP.Framework.XMLLibrary
                     var xmlEnvioNfse = gis.EnviarLoteRpsEnvio();
                     xmlEnvioNfse = xmlEnvioNfse.Replace("<?xml version=\"1.0\" encoding=\"UTF-8\"?>", "");
 
-                    tagsOmitidas = "<nfeProc xmlns=\"http://www.portalfiscal.inf.br/nfe\" versao=\"" +
+                    xmlProc = "<nfeProc xmlns=\"http://www.portalfiscal.inf.br/nfe\" versao=\"" +
                                      ConfiguracaoEmpresa.Versao + "\">" + xmlEnvioNfse.ToString() +
                                      retProtNfe +
                                      "</nfeProc>";
@@ -57,17 +57,17 @@ namespace APP.Framework.XMLLibrary
                     //-----------------------------------------------------------------
                     string codigoVerificadorMarcador = "<ns4:CodigoVerificacao>";
                     int codigoVerificadorInicio = retProtNfe.IndexOf(codigoVerificadorMarcador) + codigoVerificadorMarcador.Length;
-                    int codigoVerificadorTamanho = retProtNfe.IndexOf("</ns4:CodigoVerificacao>", codigoVerificadorInicio);
-                    distmodelo2.NumeroRecibo = retProtNfe.Substring(codigoVerificadorInicio, codigoVerificadorTamanho - codigoVerificadorInicio);
+                    int codigoVerificadorFim = retProtNfe.IndexOf("</ns4:CodigoVerificacao>", codigoVerificadorInicio);
+                    distmodelo2.NumeroRecibo = retProtNfe.Substring(codigoVerificadorInicio, codigoVerificadorFim - codigoVerificadorInicio);
 
                     string dataMarcador = "<ns4:DataEmissao>";
                     int dataInicio = retProtNfe.IndexOf(dataMarcador) + dataMarcador.Length;
-                    int dataTamanho = retProtNfe.IndexOf("</ns4:DataEmissao>", dataInicio);
-                    distmodelo2.DataRecibo = retProtNfe.Substring(dataInicio, dataTamanho - dataInicio);
+                    int dataFim = retProtNfe.IndexOf("</ns4:DataEmissao>", dataInicio);
+                    distmodelo2.DataRecibo = retProtNfe.Substring(dataInicio, dataFim - dataInicio);
                     //-----------------------------------------------------------------
                     distmodelo2.ChaveDocto = chaveNFe;
                     distmodelo2.ChaveConsultaDocto = chaveNFe;
-                    distmodelo2.ArquivoDist = tagsOmitidas;
+                    distmodelo2.ArquivoDist = xmlProc;
 
                     //-- PEGA TAGS A PARTIR DA NFe ENVIADA
 
@@ -136,7 +136,7 @@ namespace APP.Framework.XMLLibrary
             }
             finally
             {
-                EnviaEmail(chaveNFe + ConfiguracaoEmpresa.EXT_EMISSAO, tagsOmitidas, arqNFe);
+                EnviaEmail(chaveNFe + ConfiguracaoEmpresa.EXT_EMISSAO, xmlProc, arqNFe);
             }
         }
 
@@ -146,7 +146,7 @@ namespace APP.Framework.XMLLibrary
             if (ConfiguracaoEmpresa.GeraXMLDistribuicaoModelo2 == "NÃO")
                 return;
 
-            string tagsOmitidas = string.Empty;
+            string xmlProc = string.Empty;
 
             XmlDocument xmlDoc = new XmlDocument { XmlResolver = null };
 
@@ -155,14 +155,14 @@ namespace APP.Framework.XMLLibrary
             try
             {
                 xmlDoc.Load(arqEvent);
-                XmlNodeList xmlCan1 = xmlDoc.GetElementsByTagName("cancNFe");
+                XmlNodeList listaCancNFe = xmlDoc.GetElementsByTagName("cancNFe");
                 string cancNfe = string.Empty;
-                if (xmlCan1.Count > 0)
+                if (listaCancNFe.Count > 0)
                 {
-                    cancNfe = xmlCan1[0].OuterXml;
+                    cancNfe = listaCancNFe[0].OuterXml;
                 }
 
-                tagsOmitidas = "<procEventoNFe xmlns=\"http://www.portalfiscal.inf.br/nfe\" versao=\"" +
+                xmlProc = "<procEventoNFe xmlns=\"http://www.portalfiscal.inf.br/nfe\" versao=\"" +
                                ConfiguracaoEmpresa.VersaoEvent + "\">" + cancNfe +
                                retEvent +
                                "</procEventoNFe>";
@@ -186,11 +186,11 @@ namespace APP.Framework.XMLLibrary
                 distmodelo2.NumeroRecibo = "NÃO INFORMADO";
                 string dataMarcador = "<ns5:DataHora>";
                 int dataInicio = retEvent.IndexOf(dataMarcador) + dataMarcador.Length;
-                int dataTamanho = retEvent.IndexOf("</ns5:DataHora>", dataInicio);
-                distmodelo2.DataRecibo = retEvent.Substring(dataInicio, dataTamanho - dataInicio);
+                int dataFim = retEvent.IndexOf("</ns5:DataHora>", dataInicio);
+                distmodelo2.DataRecibo = retEvent.Substring(dataInicio, dataFim - dataInicio);
                 distmodelo2.ChaveDocto = chaveNFe;
                 distmodelo2.ChaveConsultaDocto = chaveNFe;
-                distmodelo2.ArquivoDist = tagsOmitidas;
+                distmodelo2.ArquivoDist = xmlProc;
 
                 GeraXmlDistribuicaoModelo2(distmodelo2, arqEvent);
 
@@ -202,13 +202,13 @@ namespace APP.Framework.XMLLibrary
             finally
             {
                 //APRESENTAÇÃO DO XML -
-                if (tagsOmitidas.ToString().IndexOf("Carta de Correcao") != -1)
+                if (xmlProc.ToString().IndexOf("Carta de Correcao") != -1)
                 {
-                    EnviaEmailEvento(chaveNFe + "_CORRECAO", tagsOmitidas, arqEvent);
+                    EnviaEmailEvento(chaveNFe + "_CORRECAO", xmlProc, arqEvent);
                 }
                 else
                 {
-                    EnviaEmailEvento(chaveNFe + "_EVENTO", tagsOmitidas, arqEvent);
+                    EnviaEmailEvento(chaveNFe + "_EVENTO", xmlProc, arqEvent);
                 }
             }
         }
