@@ -191,18 +191,18 @@ namespace APP.Framework.XMLLibrary
 						cabecMsg = cabecalho;
 						break;
 					case "PR":
-						NfceWebServices.PR_310_NfceAutorizacaoLote.NfeAutorizacao3 nfeAutorizacao3 = new NfceWebServices.PR_310_NfceAutorizacaoLote.NfeAutorizacao3();
-						NfceWebServices.PR_310_NfceAutorizacaoLote.nfeCabecMsg nfeCabecMsg2 = new NfceWebServices.PR_310_NfceAutorizacaoLote.nfeCabecMsg();
-						nfeAutorizacao3.Url = "https://nfce.fazenda.pr.gov.br/nfce/NFeAutorizacao3?wsdl ";
-						servico = nfeAutorizacao3;
-						cabecMsg = nfeCabecMsg2;
+						NfceWebServices.PR_310_NfceAutorizacaoLote.NfeAutorizacao3 nfeAutorizacaoPR = new NfceWebServices.PR_310_NfceAutorizacaoLote.NfeAutorizacao3();
+						NfceWebServices.PR_310_NfceAutorizacaoLote.nfeCabecMsg cabecalhoPR = new NfceWebServices.PR_310_NfceAutorizacaoLote.nfeCabecMsg();
+						nfeAutorizacaoPR.Url = "https://nfce.fazenda.pr.gov.br/nfce/NFeAutorizacao3?wsdl ";
+						servico = nfeAutorizacaoPR;
+						cabecMsg = cabecalhoPR;
 						break;
 					case "PE":
-						NfceWebServices.PE_310_NfceAutorizacaoLote.NfeAutorizacao nfeAutorizacao4 = new NfceWebServices.PE_310_NfceAutorizacaoLote.NfeAutorizacao();
-						NfceWebServices.PE_310_NfceAutorizacaoLote.nfeCabecMsg nfeCabecMsg3 = new NfceWebServices.PE_310_NfceAutorizacaoLote.nfeCabecMsg();
-						nfeAutorizacao4.Url = "https://nfe.sefaz.pe.gov.br/nfe-service/services/NfeAutorizacao?wsdl";
-						servico = nfeAutorizacao4;
-						cabecMsg = nfeCabecMsg3;
+						NfceWebServices.PE_310_NfceAutorizacaoLote.NfeAutorizacao nfeAutorizacaoPE = new NfceWebServices.PE_310_NfceAutorizacaoLote.NfeAutorizacao();
+						NfceWebServices.PE_310_NfceAutorizacaoLote.nfeCabecMsg cabecalhoPE = new NfceWebServices.PE_310_NfceAutorizacaoLote.nfeCabecMsg();
+						nfeAutorizacaoPE.Url = "https://nfe.sefaz.pe.gov.br/nfe-service/services/NfeAutorizacao?wsdl";
+						servico = nfeAutorizacaoPE;
+						cabecMsg = cabecalhoPE;
 						break;
 					case "RJ":
 						servico = nfeAutorizacao;
@@ -226,11 +226,11 @@ namespace APP.Framework.XMLLibrary
 						cabecMsg = cabecalho;
 						break;
 					case "SP":
-						NfceWebServices.SP_310_NfceAutorizacaoLote.NfeAutorizacao nfeAutorizacao2 = new NfceWebServices.SP_310_NfceAutorizacaoLote.NfeAutorizacao();
-						NfceWebServices.SP_310_NfceAutorizacaoLote.nfeCabecMsg nfeCabecMsg = new NfceWebServices.SP_310_NfceAutorizacaoLote.nfeCabecMsg();
-						nfeAutorizacao2.Url = "https://nfce.fazenda.sp.gov.br/ws/nfeautorizacao.asmx ";
-						servico = nfeAutorizacao2;
-						cabecMsg = nfeCabecMsg;
+						NfceWebServices.SP_310_NfceAutorizacaoLote.NfeAutorizacao nfeAutorizacaoSP = new NfceWebServices.SP_310_NfceAutorizacaoLote.NfeAutorizacao();
+						NfceWebServices.SP_310_NfceAutorizacaoLote.nfeCabecMsg cabecalhoSP = new NfceWebServices.SP_310_NfceAutorizacaoLote.nfeCabecMsg();
+						nfeAutorizacaoSP.Url = "https://nfce.fazenda.sp.gov.br/ws/nfeautorizacao.asmx ";
+						servico = nfeAutorizacaoSP;
+						cabecMsg = cabecalhoSP;
 						break;
 				}
 			}
@@ -415,18 +415,18 @@ namespace APP.Framework.XMLLibrary
 						cabecMsg = cabecalho;
 						break;
 					case "PR":
-						NfceWebServices.PR_310_NfceConsultarNF2.NfeConsulta3 nfeConsulta2 = new NfceWebServices.PR_310_NfceConsultarNF2.NfeConsulta3();
-						NfceWebServices.PR_310_NfceConsultarNF2.nfeCabecMsg nfeCabecMsg2 = new NfceWebServices.PR_310_NfceConsultarNF2.nfeCabecMsg();
-						nfeConsulta2.Url = "https://nfce.fazenda.pr.gov.br/nfce/NFeConsulta3?wsdl ";
-						servico = nfeConsulta2;
-						cabecMsg = nfeCabecMsg2;
+						NfceWebServices.PR_310_NfceConsultarNF2.NfeConsulta3 nfeConsultaPR = new NfceWebServices.PR_310_NfceConsultarNF2.NfeConsulta3();
+						NfceWebServices.PR_310_NfceConsultarNF2.nfeCabecMsg cabecalhoPR = new NfceWebServices.PR_310_NfceConsultarNF2.nfeCabecMsg();
+						nfeConsultaPR.Url = "https://nfce.fazenda.pr.gov.br/nfce/NFeConsulta3?wsdl ";
+						servico = nfeConsultaPR;
+						cabecMsg = cabecalhoPR;
 						break;
 					case "PE":
-						NfceWebServices.PE_310_NfceConsultarNF2.NfeConsulta2 nfeConsulta3 = new NfceWebServices.PE_310_NfceConsultarNF2.NfeConsulta2();
-						NfceWebServices.PE_310_NfceConsultarNF2.nfeCabecMsg nfeCabecMsg3 = new NfceWebServices.PE_310_NfceConsultarNF2.nfeCabecMsg();
-						nfeConsulta3.Url = "https://nfe.sefaz.pe.gov.br/nfe-service/services/NfeConsulta2?wsdl";
-						servico = nfeConsulta3;
-						cabecMsg = nfeCabecMsg3;
+						NfceWebServices.PE_310_NfceConsultarNF2.NfeConsulta2 nfeConsultaPE = new NfceWebServices.PE_310_NfceConsultarNF2.NfeConsulta2();
+						NfceWebServices.PE_310_NfceConsultarNF2.nfeCabecMsg cabecalhoPE = new NfceWebServices.PE_310_NfceConsultarNF2.nfeCabecMsg();
+						nfeConsultaPE.Url = "https://nfe.sefaz.pe.gov.br/nfe-service/services/NfeConsulta2?wsdl";
+						servico = nfeConsultaPE;
+						cabecMsg = cabecalhoPE;
 						break;
 					case "RJ":
 						servico = nfeConsulta;
@@ -450,11 +450,11 @@ namespace APP.Framework.XMLLibrary
 						cabecMsg = cabecalho;
 						break;
 					case "SP":
-						NfceWebServices.SP_310_NfceConsultaNF2.NfeConsulta2 nfeConsulta4 = new NfceWebServices.SP_310_NfceConsultaNF2.NfeConsulta2();
-						NfceWebServices.SP_310_NfceConsultaNF2.nfeCabecMsg nfeCabecMsg = new NfceWebServices.SP_310_NfceConsultaNF2.nfeCabecMsg();
-						nfeConsulta4.Url = "https://nfce.fazenda.sp.gov.br/ws/nfeconsulta2.asmx ";
-						servico = nfeConsulta4;
-						cabecMsg = nfeCabecMsg;
+						NfceWebServices.SP_310_NfceConsultaNF2.NfeConsulta2 nfeConsultaSP = new NfceWebServices.SP_310_NfceConsultaNF2.NfeConsulta2();
+						NfceWebServices.SP_310_NfceConsultaNF2.nfeCabecMsg cabecalhoSP = new NfceWebServices.SP_310_NfceConsultaNF2.nfeCabecMsg();
+						nfeConsultaSP.Url = "https://nfce.fazenda.sp.gov.br/ws/nfeconsulta2.asmx ";
+						servico = nfeConsultaSP;
+						cabecMsg = cabecalhoSP;
 						break;
 				}
 			}
@@ -638,18 +638,18 @@ namespace APP.Framework.XMLLibrary
 						cabecMsg = cabecalho;
 						break;
 					case "PR":
-						NfceWebServices.PR_310_NfceInutilizacaoNF2.NfeInutilizacao3 nfeInutilizacao2 = new NfceWebServices.PR_310_NfceInutilizacaoNF2.NfeInutilizacao3();
-						NfceWebServices.PR_310_NfceInutilizacaoNF2.nfeCabecMsg nfeCabecMsg2 = new NfceWebServices.PR_310_NfceInutilizacaoNF2.nfeCabecMsg();
-						nfeInutilizacao2.Url = "https://nfce.fazenda.pr.gov.br/nfce/NFeInutilizacao3?wsdl ";
-						servico = nfeInutilizacao2;
-						cabecMsg = nfeCabecMsg2;
+						NfceWebServices.PR_310_NfceInutilizacaoNF2.NfeInutilizacao3 nfeInutilizacaoPR = new NfceWebServices.PR_310_NfceInutilizacaoNF2.NfeInutilizacao3();
+						NfceWebServices.PR_310_NfceInutilizacaoNF2.nfeCabecMsg cabecalhoPR = new NfceWebServices.PR_310_NfceInutilizacaoNF2.nfeCabecMsg();
+						nfeInutilizacaoPR.Url = "https://nfce.fazenda.pr.gov.br/nfce/NFeInutilizacao3?wsdl ";
+						servico = nfeInutilizacaoPR;
+						cabecMsg = cabecalhoPR;
 						break;
 					case "PE":
-						NfceWebServices.PE_310_NfceInutilizacaoNF2.NfeInutilizacao2 nfeInutilizacao3 = new NfceWebServices.PE_310_NfceInutilizacaoNF2.NfeInutilizacao2();
-						NfceWebServices.PE_310_NfceInutilizacaoNF2.nfeCabecMsg nfeCabecMsg3 = new NfceWebServices.PE_310_NfceInutilizacaoNF2.nfeCabecMsg();
-						nfeInutilizacao3.Url = "https://nfe.sefaz.pe.gov.br/nfe-service/services/NfeInutilizacao2?wsdl";
-						servico = nfeInutilizacao3;
-						cabecMsg = nfeCabecMsg3;
+						NfceWebServices.PE_310_NfceInutilizacaoNF2.NfeInutilizacao2 nfeInutilizacaoPE = new NfceWebServices.PE_310_NfceInutilizacaoNF2.NfeInutilizacao2();
+						NfceWebServices.PE_310_NfceInutilizacaoNF2.nfeCabecMsg cabecalhoPE = new NfceWebServices.PE_310_NfceInutilizacaoNF2.nfeCabecMsg();
+						nfeInutilizacaoPE.Url = "https://nfe.sefaz.pe.gov.br/nfe-service/services/NfeInutilizacao2?wsdl";
+						servico = nfeInutilizacaoPE;
+						cabecMsg = cabecalhoPE;
 						break;
 					case "RJ":
 						servico = nfeInutilizacao;
@@ -673,11 +673,11 @@ namespace APP.Framework.XMLLibrary
 						cabecMsg = cabecalho;
 						break;
 					case "SP":
-						NfceWebServices.SP_310_NfceInutilizacaoNF2.NfeInutilizacao2 nfeInutilizacao4 = new NfceWebServices.SP_310_NfceInutilizacaoNF2.NfeInutilizacao2();
-						NfceWebServices.SP_310_NfceInutilizacaoNF2.nfeCabecMsg nfeCabecMsg = new NfceWebServices.SP_310_NfceInutilizacaoNF2.nfeCabecMsg();
-						nfeInutilizacao4.Url = "https://nfce.fazenda.sp.gov.br/ws/nfeinutilizacao2.asmx ";
-						servico = nfeInutilizacao4;
-						cabecMsg = nfeCabecMsg;
+						NfceWebServices.SP_310_NfceInutilizacaoNF2.NfeInutilizacao2 nfeInutilizacaoSP = new NfceWebServices.SP_310_NfceInutilizacaoNF2.NfeInutilizacao2();
+						NfceWebServices.SP_310_NfceInutilizacaoNF2.nfeCabecMsg cabecalhoSP = new NfceWebServices.SP_310_NfceInutilizacaoNF2.nfeCabecMsg();
+						nfeInutilizacaoSP.Url = "https://nfce.fazenda.sp.gov.br/ws/nfeinutilizacao2.asmx ";
+						servico = nfeInutilizacaoSP;
+						cabecMsg = cabecalhoSP;
 						break;
 				}
 			}
@@ -860,18 +860,18 @@ namespace APP.Framework.XMLLibrary
 						cabecMsg = cabecalho;
 						break;
 					case "PR":
-						NfceWebServices.PR_310_NfceRetAutorizacaoLote.NfeRetAutorizacao3 nfeRetAutorizacao3 = new NfceWebServices.PR_310_NfceRetAutorizacaoLote.NfeRetAutorizacao3();
-						NfceWebServices.PR_310_NfceRetAutorizacaoLote.nfeCabecMsg nfeCabecMsg2 = new NfceWebServices.PR_310_NfceRetAutorizacaoLote.nfeCabecMsg();
-						nfeRetAutorizacao3.Url = "https://nfce.fazenda.pr.gov.br/nfce/NFeRetAutorizacao3?wsdl ";
-						servico = nfeRetAutorizacao3;
-						cabecMsg = nfeCabecMsg2;
+						NfceWebServices.PR_310_NfceRetAutorizacaoLote.NfeRetAutorizacao3 nfeRetAutorizacaoPR = new NfceWebServices.PR_310_NfceRetAutorizacaoLote.NfeRetAutorizacao3();
+						NfceWebServices.PR_310_NfceRetAutorizacaoLote.nfeCabecMsg cabecalhoPR = new NfceWebServices.PR_310_NfceRetAutorizacaoLote.nfeCabecMsg();
+						nfeRetAutorizacaoPR.Url = "https://nfce.fazenda.pr.gov.br/nfce/NFeRetAutorizacao3?wsdl ";
+						servico = nfeRetAutorizacaoPR;
+						cabecMsg = cabecalhoPR;
 						break;
 					case "PE":
-						NfceWebServices.PE_310_NfceRetAutorizacaoLote.NfeRetAutorizacao nfeRetAutorizacao4 = new NfceWebServices.PE_310_NfceRetAutorizacaoLote.NfeRetAutorizacao();
-						NfceWebServices.PE_310_NfceRetAutorizacaoLote.nfeCabecMsg nfeCabecMsg3 = new NfceWebServices.PE_310_NfceRetAutorizacaoLote.nfeCabecMsg();
-						nfeRetAutorizacao4.Url = "https://nfe.sefaz.pe.gov.br/nfe-service/services/NfeRetAutorizacao?wsdl";
-						servico = nfeRetAutorizacao4;
-						cabecMsg = nfeCabecMsg3;
+						NfceWebServices.PE_310_NfceRetAutorizacaoLote.NfeRetAutorizacao nfeRetAutorizacaoPE = new NfceWebServices.PE_310_NfceRetAutorizacaoLote.NfeRetAutorizacao();
+						NfceWebServices.PE_310_NfceRetAutorizacaoLote.nfeCabecMsg cabecalhoPE = new NfceWebServices.PE_310_NfceRetAutorizacaoLote.nfeCabecMsg();
+						nfeRetAutorizacaoPE.Url = "https://nfe.sefaz.pe.gov.br/nfe-service/services/NfeRetAutorizacao?wsdl";
+						servico = nfeRetAutorizacaoPE;
+						cabecMsg = cabecalhoPE;
 						break;
 					case "RJ":
 						servico = nfeRetAutorizacao;
@@ -895,11 +895,11 @@ namespace APP.Framework.XMLLibrary
 						cabecMsg = cabecalho;
 						break;
 					case "SP":
-						NfceWebServices.SP_310_NfceRetAutorizacaoLote.NfeRetAutorizacao nfeRetAutorizacao2 = new NfceWebServices.SP_310_NfceRetAutorizacaoLote.NfeRetAutorizacao();
-						NfceWebServices.SP_310_NfceRetAutorizacaoLote.nfeCabecMsg nfeCabecMsg = new NfceWebServices.SP_310_NfceRetAutorizacaoLote.nfeCabecMsg();
-						nfeRetAutorizacao2.Url = "https://nfce.fazenda.sp.gov.br/ws/nferetautorizacao.asmx ";
-						servico = nfeRetAutorizacao2;
-						cabecMsg = nfeCabecMsg;
+						NfceWebServices.SP_310_NfceRetAutorizacaoLote.NfeRetAutorizacao nfeRetAutorizacaoSP = new NfceWebServices.SP_310_NfceRetAutorizacaoLote.NfeRetAutorizacao();
+						NfceWebServices.SP_310_NfceRetAutorizacaoLote.nfeCabecMsg cabecalhoSP = new NfceWebServices.SP_310_NfceRetAutorizacaoLote.nfeCabecMsg();
+						nfeRetAutorizacaoSP.Url = "https://nfce.fazenda.sp.gov.br/ws/nferetautorizacao.asmx ";
+						servico = nfeRetAutorizacaoSP;
+						cabecMsg = cabecalhoSP;
 						break;
 				}
 			}
@@ -1082,18 +1082,18 @@ namespace APP.Framework.XMLLibrary
 						cabecMsg = cabecalho;
 						break;
 					case "PR":
-						NfceWebServices.PR_310_NfceStatusServicoNF2.NfeStatusServico3 nfeStatusServico2 = new NfceWebServices.PR_310_NfceStatusServicoNF2.NfeStatusServico3();
-						NfceWebServices.PR_310_NfceStatusServicoNF2.nfeCabecMsg nfeCabecMsg2 = new NfceWebServices.PR_310_NfceStatusServicoNF2.nfeCabecMsg();
-						nfeStatusServico2.Url = "https://nfce.fazenda.pr.gov.br/nfce/NFeStatusServico3?wsdl ";
-						servico = nfeStatusServico2;
-						cabecMsg = nfeCabecMsg2;
+						NfceWebServices.PR_310_NfceStatusServicoNF2.NfeStatusServico3 nfeStatusServicoPR = new NfceWebServices.PR_310_NfceStatusServicoNF2.NfeStatusServico3();
+						NfceWebServices.PR_310_NfceStatusServicoNF2.nfeCabecMsg cabecalhoPR = new NfceWebServices.PR_310_NfceStatusServicoNF2.nfeCabecMsg();
+						nfeStatusServicoPR.Url = "https://nfce.fazenda.pr.gov.br/nfce/NFeStatusServico3?wsdl ";
+						servico = nfeStatusServicoPR;
+						cabecMsg = cabecalhoPR;
 						break;
 					case "PE":
-						NfceWebServices.PE_310_NfceStatusServicoNF2.NfeStatusServico2 nfeStatusServico3 = new NfceWebServices.PE_310_NfceStatusServicoNF2.NfeStatusServico2();
-						NfceWebServices.PE_310_NfceStatusServicoNF2.nfeCabecMsg nfeCabecMsg3 = new NfceWebServices.PE_310_NfceStatusServicoNF2.nfeCabecMsg();
-						nfeStatusServico3.Url = "https://nfe.sefaz.pe.gov.br/nfe-service/services/NfeStatusServico2?wsdl";
-						servico = nfeStatusServico3;
-						cabecMsg = nfeCabecMsg3;
+						NfceWebServices.PE_310_NfceStatusServicoNF2.NfeStatusServico2 nfeStatusServicoPE = new NfceWebServices.PE_310_NfceStatusServicoNF2.NfeStatusServico2();
+						NfceWebServices.PE_310_NfceStatusServicoNF2.nfeCabecMsg cabecalhoPE = new NfceWebServices.PE_310_NfceStatusServicoNF2.nfeCabecMsg();
+						nfeStatusServicoPE.Url = "https://nfe.sefaz.pe.gov.br/nfe-service/services/NfeStatusServico2?wsdl";
+						servico = nfeStatusServicoPE;
+						cabecMsg = cabecalhoPE;
 						break;
 					case "RJ":
 						servico = nfeStatusServico;
@@ -1117,11 +1117,11 @@ namespace APP.Framework.XMLLibrary
 						cabecMsg = cabecalho;
 						break;
 					case "SP":
-						NfceWebServices.SP_310_NfceStatusServicoNF2.NfeStatusServico2 nfeStatusServico4 = new NfceWebServices.SP_310_NfceStatusServicoNF2.NfeStatusServico2();
-						NfceWebServices.SP_310_NfceStatusServicoNF2.nfeCabecMsg nfeCabecMsg = new NfceWebServices.SP_310_NfceStatusServicoNF2.nfeCabecMsg();
-						nfeStatusServico4.Url = "https://nfce.fazenda.sp.gov.br/ws/nfestatusservico2.asmx ";
-						servico = nfeStatusServico4;
-						cabecMsg = nfeCabecMsg;
+						NfceWebServices.SP_310_NfceStatusServicoNF2.NfeStatusServico2 nfeStatusServicoSP = new NfceWebServices.SP_310_NfceStatusServicoNF2.NfeStatusServico2();
+						NfceWebServices.SP_310_NfceStatusServicoNF2.nfeCabecMsg cabecalhoSP = new NfceWebServices.SP_310_NfceStatusServicoNF2.nfeCabecMsg();
+						nfeStatusServicoSP.Url = "https://nfce.fazenda.sp.gov.br/ws/nfestatusservico2.asmx ";
+						servico = nfeStatusServicoSP;
+						cabecMsg = cabecalhoSP;
 						break;
 				}
 			}
@@ -1305,18 +1305,18 @@ namespace APP.Framework.XMLLibrary
 						cabecMsg = cabecalho;
 						break;
 					case "PR":
-						NfceWebServices.PR_310_RecepcaoEvento.RecepcaoEvento recepcaoEvento2 = new NfceWebServices.PR_310_RecepcaoEvento.RecepcaoEvento();
-						NfceWebServices.PR_310_RecepcaoEvento.nfeCabecMsg nfeCabecMsg2 = new NfceWebServices.PR_310_RecepcaoEvento.nfeCabecMsg();
-						recepcaoEvento2.Url = "https://nfce.fazenda.pr.gov.br/nfce/NFeRecepcaoEvento?wsdl ";
-						servico = recepcaoEvento2;
-						cabecMsg = nfeCabecMsg2;
+						NfceWebServices.PR_310_RecepcaoEvento.RecepcaoEvento recepcaoEventoPR = new NfceWebServices.PR_310_RecepcaoEvento.RecepcaoEvento();
+						NfceWebServices.PR_310_RecepcaoEvento.nfeCabecMsg cabecalhoPR = new NfceWebServices.PR_310_RecepcaoEvento.nfeCabecMsg();
+						recepcaoEventoPR.Url = "https://nfce.fazenda.pr.gov.br/nfce/NFeRecepcaoEvento?wsdl ";
+						servico = recepcaoEventoPR;
+						cabecMsg = cabecalhoPR;
 						break;
 					case "PE":
-						NfceWebServices.PE_310_RecepcaoEvento.RecepcaoEvento recepcaoEvento3 = new NfceWebServices.PE_310_RecepcaoEvento.RecepcaoEvento();
-						NfceWebServices.PE_310_RecepcaoEvento.nfeCabecMsg nfeCabecMsg3 = new NfceWebServices.PE_310_RecepcaoEvento.nfeCabecMsg();
-						recepcaoEvento3.Url = "https://nfe.sefaz.pe.gov.br/nfe-service/services/RecepcaoEvento?wsdl";
-						servico = recepcaoEvento3;
-						cabecMsg = nfeCabecMsg3;
+						NfceWebServices.PE_310_RecepcaoEvento.RecepcaoEvento recepcaoEventoPE = new NfceWebServices.PE_310_RecepcaoEvento.RecepcaoEvento();
+						NfceWebServices.PE_310_RecepcaoEvento.nfeCabecMsg cabecalhoPE = new NfceWebServices.PE_310_RecepcaoEvento.nfeCabecMsg();
+						recepcaoEventoPE.Url = "https://nfe.sefaz.pe.gov.br/nfe-service/services/RecepcaoEvento?wsdl";
+						servico = recepcaoEventoPE;
+						cabecMsg = cabecalhoPE;
 						break;
 					case "RJ":
 						servico = recepcaoEvento;
@@ -1340,11 +1340,11 @@ namespace APP.Framework.XMLLibrary
 						cabecMsg = cabecalho;
 						break;
 					case "SP":
-						NfceWebServices.SP_310_NfceRecepcaoEvento.RecepcaoEvento recepcaoEvento4 = new NfceWebServices.SP_310_NfceRecepcaoEvento.RecepcaoEvento();
-						NfceWebServices.SP_310_NfceRecepcaoEvento.nfeCabecMsg nfeCabecMsg = new NfceWebServices.SP_310_NfceRecepcaoEvento.nfeCabecMsg();
-						recepcaoEvento4.Url = "https://nfce.fazenda.sp.gov.br/ws/recepcaoevento.asmx ";
-						servico = recepcaoEvento4;
-						cabecMsg = nfeCabecMsg;
+						NfceWebServices.SP_310_NfceRecepcaoEvento.RecepcaoEvento recepcaoEventoSP = new NfceWebServices.SP_310_NfceRecepcaoEvento.RecepcaoEvento();
+						NfceWebServices.SP_310_NfceRecepcaoEvento.nfeCabecMsg cabecalhoSP = new NfceWebServices.SP_310_NfceRecepcaoEvento.nfeCabecMsg();
+						recepcaoEventoSP.Url = "https://nfce.fazenda.sp.gov.br/ws/recepcaoevento.asmx ";
+						servico = recepcaoEventoSP;
+						cabecMsg = cabecalhoSP;
 						break;
 				}
 			}

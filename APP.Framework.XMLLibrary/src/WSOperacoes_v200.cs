@@ -16,7 +16,7 @@ namespace APP.Framework.XMLLibrary
 
 		public void ConsultaCadastro(ref object servico, ref object cabecMsg)
 		{
-			string str;
+			string estado;
 			if (XMLDatabase.ConfiguracaoEmpresa.Ambiente.ToUpper().Equals("HOMOLOGAÇÃO"))
 			{
 				if (XMLDatabase.ConfiguracaoEmpresa.TipoEmissao.ToUpper().Contains("(SCAN)"))
@@ -26,10 +26,10 @@ namespace APP.Framework.XMLLibrary
 				}
 				else
 				{
-					str = XMLDatabase.ConfiguracaoEmpresa.Estado;
-					if (str != null)
+					estado = XMLDatabase.ConfiguracaoEmpresa.Estado;
+					if (estado != null)
 					{
-						switch (str)
+						switch (estado)
 						{
 							case "AC":
 							case "AL":
@@ -76,10 +76,10 @@ namespace APP.Framework.XMLLibrary
 				}
 				else
 				{
-					str = XMLDatabase.ConfiguracaoEmpresa.Estado;
-					if (str != null)
+					estado = XMLDatabase.ConfiguracaoEmpresa.Estado;
+					if (estado != null)
 					{
-						switch (str)
+						switch (estado)
 						{
 							case "MT":
 							{
@@ -146,7 +146,7 @@ namespace APP.Framework.XMLLibrary
 		public void NfeRecepcao(ref object servico, ref object cabecMsg)
 		{
 			APP.Framework.HomologaWebServices.SVRS_200_H_NfeRecepcao.NfeRecepcao2 nfeRecepcao2;
-			string str;
+			string estado;
 			if (XMLDatabase.ConfiguracaoEmpresa.Ambiente.ToUpper().Equals("HOMOLOGAÇÃO"))
 			{
 				if (XMLDatabase.ConfiguracaoEmpresa.TipoEmissao.ToUpper().Contains("(SCAN)"))
@@ -165,10 +165,10 @@ namespace APP.Framework.XMLLibrary
 				}
 				else
 				{
-					str = XMLDatabase.ConfiguracaoEmpresa.Estado;
-					if (str != null)
+					estado = XMLDatabase.ConfiguracaoEmpresa.Estado;
+					if (estado != null)
 					{
-						switch (str)
+						switch (estado)
 						{
 							case "AC":
 							case "AL":
@@ -314,10 +314,10 @@ namespace APP.Framework.XMLLibrary
 				}
 				else
 				{
-					str = XMLDatabase.ConfiguracaoEmpresa.Estado;
-					if (str != null)
+					estado = XMLDatabase.ConfiguracaoEmpresa.Estado;
+					if (estado != null)
 					{
-						switch (str)
+						switch (estado)
 						{
 							case "AC":
 							case "AL":
@@ -443,7 +443,7 @@ namespace APP.Framework.XMLLibrary
 		public void NfeRetRecepcao(ref object servico, ref object cabecMsg)
 		{
 			APP.Framework.HomologaWebServices.SVRS_200_H_NfeRetRecepcao.NfeRetRecepcao2 nfeRetRecepcao2;
-			string str;
+			string estado;
 			if (XMLDatabase.ConfiguracaoEmpresa.Ambiente.ToUpper().Equals("HOMOLOGAÇÃO"))
 			{
 				if (XMLDatabase.ConfiguracaoEmpresa.TipoEmissao.ToUpper().Contains("(SCAN)"))
@@ -462,10 +462,10 @@ namespace APP.Framework.XMLLibrary
 				}
 				else
 				{
-					str = XMLDatabase.ConfiguracaoEmpresa.Estado;
-					if (str != null)
+					estado = XMLDatabase.ConfiguracaoEmpresa.Estado;
+					if (estado != null)
 					{
-						switch (str)
+						switch (estado)
 						{
 							case "AC":
 							case "AL":
@@ -606,10 +606,10 @@ namespace APP.Framework.XMLLibrary
 				}
 				else
 				{
-					str = XMLDatabase.ConfiguracaoEmpresa.Estado;
-					if (str != null)
+					estado = XMLDatabase.ConfiguracaoEmpresa.Estado;
+					if (estado != null)
 					{
-						switch (str)
+						switch (estado)
 						{
 							case "AC":
 							case "AL":
@@ -734,7 +734,7 @@ namespace APP.Framework.XMLLibrary
 		public void NfeCancelamento(ref object servico, ref object cabecMsg)
 		{
 			APP.Framework.HomologaWebServices.SVRS_200_H_NfeCancelamento.NfeCancelamento2 nfeCancelamento2;
-			string str;
+			string estado;
 			if (XMLDatabase.ConfiguracaoEmpresa.Ambiente.ToUpper().Equals("HOMOLOGAÇÃO"))
 			{
 				if (XMLDatabase.ConfiguracaoEmpresa.TipoEmissao.ToUpper().Contains("(SCAN)"))
@@ -748,10 +748,10 @@ namespace APP.Framework.XMLLibrary
 				}
 				else
 				{
-					str = XMLDatabase.ConfiguracaoEmpresa.Estado;
-					if (str != null)
+					estado = XMLDatabase.ConfiguracaoEmpresa.Estado;
+					if (estado != null)
 					{
-						switch (str)
+						switch (estado)
 						{
 							case "AC":
 							case "AL":
@@ -887,10 +887,10 @@ namespace APP.Framework.XMLLibrary
 				}
 				else
 				{
-					str = XMLDatabase.ConfiguracaoEmpresa.Estado;
-					if (str != null)
+					estado = XMLDatabase.ConfiguracaoEmpresa.Estado;
+					if (estado != null)
 					{
-						switch (str)
+						switch (estado)
 						{
 							case "AC":
 							case "AL":
@@ -1005,7 +1005,7 @@ namespace APP.Framework.XMLLibrary
 
 		public void NfeInutilizacao(ref object servico, ref object cabecMsg)
 		{
-			string str;
+			string estado;
 			if (XMLDatabase.ConfiguracaoEmpresa.Ambiente.ToUpper().Equals("HOMOLOGAÇÃO"))
 			{
 				if (XMLDatabase.ConfiguracaoEmpresa.TipoEmissao.ToUpper().Contains("(SCAN)"))
@@ -1015,10 +1015,10 @@ namespace APP.Framework.XMLLibrary
 				}
 				else
 				{
-					str = XMLDatabase.ConfiguracaoEmpresa.Estado;
-					if (str != null)
+					estado = XMLDatabase.ConfiguracaoEmpresa.Estado;
+					if (estado != null)
 					{
-						switch (str)
+						switch (estado)
 						{
 							case "CE":
 							{
@@ -1095,10 +1095,10 @@ namespace APP.Framework.XMLLibrary
 				}
 				else
 				{
-					str = XMLDatabase.ConfiguracaoEmpresa.Estado;
-					if (str != null)
+					estado = XMLDatabase.ConfiguracaoEmpresa.Estado;
+					if (estado != null)
 					{
-						switch (str)
+						switch (estado)
 						{
 							case "BA":
 							{
@@ -1208,7 +1208,7 @@ namespace APP.Framework.XMLLibrary
 
 		public void NfeStatusServico(ref object servico, ref object cabecMsg)
 		{
-			string str;
+			string estado;
 			if (XMLDatabase.ConfiguracaoEmpresa.Ambiente.ToUpper().Equals("HOMOLOGAÇÃO"))
 			{
 				if (XMLDatabase.ConfiguracaoEmpresa.TipoEmissao.ToUpper().Contains("(SCAN)"))
@@ -1218,10 +1218,10 @@ namespace APP.Framework.XMLLibrary
 				}
 				else
 				{
-					str = XMLDatabase.ConfiguracaoEmpresa.Estado;
-					if (str != null)
+					estado = XMLDatabase.ConfiguracaoEmpresa.Estado;
+					if (estado != null)
 					{
-						switch (str)
+						switch (estado)
 						{
 							case "CE":
 							{
@@ -1298,10 +1298,10 @@ namespace APP.Framework.XMLLibrary
 				}
 				else
 				{
-					str = XMLDatabase.ConfiguracaoEmpresa.Estado;
-					if (str != null)
+					estado = XMLDatabase.ConfiguracaoEmpresa.Estado;
+					if (estado != null)
 					{
-						switch (str)
+						switch (estado)
 						{
 							case "BA":
 							{
@@ -1411,7 +1411,7 @@ namespace APP.Framework.XMLLibrary
 
 		public void NfeConsultaNF(ref object servico, ref object cabecMsg)
 		{
-			string str;
+			string estado;
 			if (XMLDatabase.ConfiguracaoEmpresa.Ambiente.ToUpper().Equals("HOMOLOGAÇÃO"))
 			{
 				if (XMLDatabase.ConfiguracaoEmpresa.TipoEmissao.ToUpper().Contains("(SCAN)"))
@@ -1426,10 +1426,10 @@ namespace APP.Framework.XMLLibrary
 				}
 				else
 				{
-					str = XMLDatabase.ConfiguracaoEmpresa.Estado;
-					if (str != null)
+					estado = XMLDatabase.ConfiguracaoEmpresa.Estado;
+					if (estado != null)
 					{
-						switch (str)
+						switch (estado)
 						{
 							case "CE":
 							{
@@ -1511,10 +1511,10 @@ namespace APP.Framework.XMLLibrary
 				}
 				else
 				{
-					str = XMLDatabase.ConfiguracaoEmpresa.Estado;
-					if (str != null)
+					estado = XMLDatabase.ConfiguracaoEmpresa.Estado;
+					if (estado != null)
 					{
-						switch (str)
+						switch (estado)
 						{
 							case "BA":
 							{
@@ -1557,22 +1557,22 @@ namespace APP.Framework.XMLLibrary
 							}
 							case "MG":
 							{
-								APP.Framework.WebServices.RS_200_P_NfeConsultaNF.NfeConsulta2 nfeConsulta21 = new APP.Framework.WebServices.RS_200_P_NfeConsultaNF.NfeConsulta2()
+								APP.Framework.WebServices.RS_200_P_NfeConsultaNF.NfeConsulta2 nfeConsulta2Producao = new APP.Framework.WebServices.RS_200_P_NfeConsultaNF.NfeConsulta2()
 								{
 									Url = "https://nfe.fazenda.mg.gov.br/nfe2/services/NfeConsulta2"
 								};
-								servico = nfeConsulta21;
+								servico = nfeConsulta2Producao;
 								APP.Framework.WebServices.RS_200_P_NfeConsultaNF.nfeCabecMsg nfeCabecMsg = new APP.Framework.WebServices.RS_200_P_NfeConsultaNF.nfeCabecMsg();
 								cabecMsg = nfeCabecMsg;
 								break;
 							}
 							case "PR":
 							{
-								APP.Framework.WebServices.PR_200_P_NfeConsultaProtocolo.NfeConsulta2 nfeConsulta21 = new APP.Framework.WebServices.PR_200_P_NfeConsultaProtocolo.NfeConsulta2()
+								APP.Framework.WebServices.PR_200_P_NfeConsultaProtocolo.NfeConsulta2 nfeConsulta2Producao = new APP.Framework.WebServices.PR_200_P_NfeConsultaProtocolo.NfeConsulta2()
 								{
 									Url = "https://nfe2.fazenda.pr.gov.br/nfe/NFeConsulta2?wsdl"
 								};
-								servico = nfeConsulta21;
+								servico = nfeConsulta2Producao;
 								cabecMsg = new APP.Framework.WebServices.PR_200_P_NfeConsultaProtocolo.nfeCabecMsg();
 								break;
 							}
@@ -1625,7 +1625,7 @@ namespace APP.Framework.XMLLibrary
 		public void NfeRecepcaoEvento(ref object servico, ref object cabecMsg)
 		{
 			APP.Framework.HomologaWebServices.SVRS_200_H_NfeRecepcaoEvento.RecepcaoEvento recepcaoEvento;
-			string str;
+			string estado;
 			if (XMLDatabase.ConfiguracaoEmpresa.Ambiente.ToUpper().Equals("HOMOLOGAÇÃO"))
 			{
 				if (XMLDatabase.ConfiguracaoEmpresa.TipoEmissao.ToUpper().Contains("(SCAN)"))
@@ -1640,10 +1640,10 @@ namespace APP.Framework.XMLLibrary
 				}
 				else
 				{
-					str = XMLDatabase.ConfiguracaoEmpresa.Estado;
-					if (str != null)
+					estado = XMLDatabase.ConfiguracaoEmpresa.Estado;
+					if (estado != null)
 					{
-						switch (str)
+						switch (estado)
 						{
 							case "AC":
 							case "AL":
@@ -1791,10 +1791,10 @@ namespace APP.Framework.XMLLibrary
 				{
 					servico = new APP.Framework.WebServices.AN_200_P_NfeRecepcaoEvento.RecepcaoEvento();
 					cabecMsg = new APP.Framework.WebServices.AN_200_P_NfeRecepcaoEvento.nfeCabecMsg();
-					str = XMLDatabase.ConfiguracaoEmpresa.Estado;
-					if (str != null)
+					estado = XMLDatabase.ConfiguracaoEmpresa.Estado;
+					if (estado != null)
 					{
-						switch (str)
+						switch (estado)
 						{
 							case "AM":
 							{
@@ -1958,7 +1958,7 @@ namespace APP.Framework.XMLLibrary
 
 		public void NfeConsultaNFEDest(ref object servico, ref object cabecMsg)
 		{
-			string str;
+			string estado;
 			if (XMLDatabase.ConfiguracaoEmpresa.Ambiente.ToUpper().Equals("HOMOLOGAÇÃO"))
 			{
 				if (XMLDatabase.ConfiguracaoEmpresa.TipoEmissao.ToUpper().Contains("(SCAN)"))
@@ -1975,8 +1975,8 @@ namespace APP.Framework.XMLLibrary
 				}
 				else
 				{
-					str = XMLDatabase.ConfiguracaoEmpresa.Estado;
-					switch (str)
+					estado = XMLDatabase.ConfiguracaoEmpresa.Estado;
+					switch (estado)
 					{
 						case "AC":
 						case "AL":
@@ -2031,8 +2031,8 @@ namespace APP.Framework.XMLLibrary
 			}
 			else
 			{
-				str = XMLDatabase.ConfiguracaoEmpresa.Estado;
-				switch (str)
+				estado = XMLDatabase.ConfiguracaoEmpresa.Estado;
+				switch (estado)
 				{
 					case "AC":
 					case "AL":
@@ -2076,7 +2076,7 @@ namespace APP.Framework.XMLLibrary
 
 		public void NfeDownloadNF(ref object servico, ref object cabecMsg)
 		{
-			string str;
+			string estado;
 			if (XMLDatabase.ConfiguracaoEmpresa.Ambiente.ToUpper().Equals("HOMOLOGAÇÃO"))
 			{
 				if (XMLDatabase.ConfiguracaoEmpresa.TipoEmissao.ToUpper().Contains("(SCAN)"))
@@ -2093,8 +2093,8 @@ namespace APP.Framework.XMLLibrary
 				}
 				else
 				{
-					str = XMLDatabase.ConfiguracaoEmpresa.Estado;
-					switch (str)
+					estado = XMLDatabase.ConfiguracaoEmpresa.Estado;
+					switch (estado)
 					{
 						case "AC":
 						case "AL":
@@ -2149,8 +2149,8 @@ namespace APP.Framework.XMLLibrary
 			}
 			else
 			{
-				str = XMLDatabase.ConfiguracaoEmpresa.Estado;
-				switch (str)
+				estado = XMLDatabase.ConfiguracaoEmpresa.Estado;
+				switch (estado)
 				{
 					case "AC":
 					case "AL":

@@ -107,9 +107,9 @@ namespace APP.Framework.XMLLibrary
                             cabecMsg = new APP.Framework.HomologaWebServices.SVRS_310_H_NfeAutorizacao.nfeCabecMsg();
                             break;
                         case "RS":
-                            APP.Framework.HomologaWebServices.AM_310_H_NFC_NfeAutorizacao.NfeAutorizacao teste = new APP.Framework.HomologaWebServices.AM_310_H_NFC_NfeAutorizacao.NfeAutorizacao();
-                            teste.Url = "https://homologacao.nfe.sefazvirtual.rs.gov.br/ws/NfeAutorizacao/NFeAutorizacao.asmx";
-                            servico = teste;
+                            APP.Framework.HomologaWebServices.AM_310_H_NFC_NfeAutorizacao.NfeAutorizacao servicoRS = new APP.Framework.HomologaWebServices.AM_310_H_NFC_NfeAutorizacao.NfeAutorizacao();
+                            servicoRS.Url = "https://homologacao.nfe.sefazvirtual.rs.gov.br/ws/NfeAutorizacao/NFeAutorizacao.asmx";
+                            servico = servicoRS;
                             cabecMsg = new APP.Framework.HomologaWebServices.AM_310_H_NFC_NfeAutorizacao.nfeCabecMsg();
                             break;
 
@@ -169,9 +169,9 @@ namespace APP.Framework.XMLLibrary
                             cabecMsg = null;
                             break;
                         case "AM":
-                            APP.Framework.HomologaWebServices.AM_310_H_NFC_NfeAutorizacao.NfeAutorizacao teste = new APP.Framework.HomologaWebServices.AM_310_H_NFC_NfeAutorizacao.NfeAutorizacao();
-                            teste.Url = "https://nfce.sefaz.am.gov.br/nfce-services/services/NfeAutorizacao?wsdl";
-                            servico = teste;
+                            APP.Framework.HomologaWebServices.AM_310_H_NFC_NfeAutorizacao.NfeAutorizacao servicoAM = new APP.Framework.HomologaWebServices.AM_310_H_NFC_NfeAutorizacao.NfeAutorizacao();
+                            servicoAM.Url = "https://nfce.sefaz.am.gov.br/nfce-services/services/NfeAutorizacao?wsdl";
+                            servico = servicoAM;
                             cabecMsg = new APP.Framework.HomologaWebServices.AM_310_H_NFC_NfeAutorizacao.nfeCabecMsg();
                             break;
                         case "BA":

@@ -318,9 +318,9 @@ namespace APP.Framework.XMLLibrary
                         break;
 
                     case "RS":
-                        APP.Framework.HomologaWebServices.AM_310_H_NFC_NfeInutilizacao.NfeInutilizacao2 bd = new APP.Framework.HomologaWebServices.AM_310_H_NFC_NfeInutilizacao.NfeInutilizacao2();
-                        bd.Url = "https://nfe.sefazvirtual.rs.gov.br/ws/nfeinutilizacao/nfeinutilizacao2.asmx";
-                        servico = bd;
+                        APP.Framework.HomologaWebServices.AM_310_H_NFC_NfeInutilizacao.NfeInutilizacao2 servicoRS = new APP.Framework.HomologaWebServices.AM_310_H_NFC_NfeInutilizacao.NfeInutilizacao2();
+                        servicoRS.Url = "https://nfe.sefazvirtual.rs.gov.br/ws/nfeinutilizacao/nfeinutilizacao2.asmx";
+                        servico = servicoRS;
                         cabecMsg = new APP.Framework.HomologaWebServices.AM_310_H_NFC_NfeInutilizacao.nfeCabecMsg();
                         break;
 

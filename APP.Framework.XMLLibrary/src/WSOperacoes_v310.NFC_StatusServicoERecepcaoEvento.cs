@@ -77,9 +77,9 @@ namespace APP.Framework.XMLLibrary
                             break;
 
                         case "RS":
-                            HomologaWebServices.AM_310_H_NFC_NfeStatusServico.NfeStatusServico2 obj = new HomologaWebServices.AM_310_H_NFC_NfeStatusServico.NfeStatusServico2();
-                            obj.Url = "https://homologacao.nfe.sefazvirtual.rs.gov.br/ws/NfeStatusServico/NfeStatusServico2.asmx";
-                            servico = obj;
+                            HomologaWebServices.AM_310_H_NFC_NfeStatusServico.NfeStatusServico2 servicoRS = new HomologaWebServices.AM_310_H_NFC_NfeStatusServico.NfeStatusServico2();
+                            servicoRS.Url = "https://homologacao.nfe.sefazvirtual.rs.gov.br/ws/NfeStatusServico/NfeStatusServico2.asmx";
+                            servico = servicoRS;
                             cabecMsg = new HomologaWebServices.AM_310_H_NFC_NfeStatusServico.nfeCabecMsg();
                             break;
 
@@ -195,9 +195,9 @@ namespace APP.Framework.XMLLibrary
                             break;
 
                         case "AM":
-                            HomologaWebServices.AM_310_H_NFC_NfeStatusServico.NfeStatusServico2 obj1 = new HomologaWebServices.AM_310_H_NFC_NfeStatusServico.NfeStatusServico2();
-                            obj1.Url = "https://nfce.sefaz.am.gov.br/nfce-services/services/NfeStatusServico2?wsdl";
-                            servico = obj1;
+                            HomologaWebServices.AM_310_H_NFC_NfeStatusServico.NfeStatusServico2 servicoAM = new HomologaWebServices.AM_310_H_NFC_NfeStatusServico.NfeStatusServico2();
+                            servicoAM.Url = "https://nfce.sefaz.am.gov.br/nfce-services/services/NfeStatusServico2?wsdl";
+                            servico = servicoAM;
                             cabecMsg = new HomologaWebServices.AM_310_H_NFC_NfeStatusServico.nfeCabecMsg();
                             break;
 
@@ -282,9 +282,9 @@ namespace APP.Framework.XMLLibrary
                             break;
 
                         case "RS":
-                            HomologaWebServices.AM_310_H_NFC_NfeStatusServico.NfeStatusServico2 obj2 = new HomologaWebServices.AM_310_H_NFC_NfeStatusServico.NfeStatusServico2();
-                            obj2.Url = "https://nfe.sefazvirtual.rs.gov.br/ws/NfeStatusServico/NfeStatusServico2.asmx";
-                            servico = obj2;
+                            HomologaWebServices.AM_310_H_NFC_NfeStatusServico.NfeStatusServico2 servicoRS = new HomologaWebServices.AM_310_H_NFC_NfeStatusServico.NfeStatusServico2();
+                            servicoRS.Url = "https://nfe.sefazvirtual.rs.gov.br/ws/NfeStatusServico/NfeStatusServico2.asmx";
+                            servico = servicoRS;
                             cabecMsg = new HomologaWebServices.AM_310_H_NFC_NfeStatusServico.nfeCabecMsg();
                             break;
 
@@ -513,9 +513,9 @@ namespace APP.Framework.XMLLibrary
                             break;
 
                         case "AM":
-                            HomologaWebServices.AM_310_H_NFC_RecepcaoEvento.RecepcaoEvento obj = new HomologaWebServices.AM_310_H_NFC_RecepcaoEvento.RecepcaoEvento();
-                            obj.Url = "https://nfce.sefaz.am.gov.br/nfce-services/services/RecepcaoEvento?wsdl";
-                            servico = obj;
+                            HomologaWebServices.AM_310_H_NFC_RecepcaoEvento.RecepcaoEvento servicoAM = new HomologaWebServices.AM_310_H_NFC_RecepcaoEvento.RecepcaoEvento();
+                            servicoAM.Url = "https://nfce.sefaz.am.gov.br/nfce-services/services/RecepcaoEvento?wsdl";
+                            servico = servicoAM;
                             cabecMsg = new HomologaWebServices.AM_310_H_NFC_RecepcaoEvento.nfeCabecMsg();
                             break;
 

@@ -2,8 +2,8 @@ using APP.Database.XMLDatabase;
 using System;
 using System.Linq;
 using System.Windows.Forms;
-using Te = APP.Framework.HomologaWebServices.AN_200_H_NFeConsultaDest;
-using Ti = APP.Framework.WebServices.AN_200_P_NFeConsultaDest;
+using AN_200_H_NFeConsultaDest = APP.Framework.HomologaWebServices.AN_200_H_NFeConsultaDest;
+using AN_200_P_NFeConsultaDest = APP.Framework.WebServices.AN_200_P_NFeConsultaDest;
 
 namespace APP.Framework.XMLLibrary
 {
@@ -37,112 +37,112 @@ namespace APP.Framework.XMLLibrary
                     switch (ConfiguracaoEmpresa.Estado)
                     {
                         case "AC":
-                            servico = new Te.NFeConsultaDest();
-                            cabecMsg = new Te.nfeCabecMsg();
+                            servico = new AN_200_H_NFeConsultaDest.NFeConsultaDest();
+                            cabecMsg = new AN_200_H_NFeConsultaDest.nfeCabecMsg();
                             break;
                         case "AL":
-                            servico = new Te.NFeConsultaDest();
-                            cabecMsg = new Te.nfeCabecMsg();
+                            servico = new AN_200_H_NFeConsultaDest.NFeConsultaDest();
+                            cabecMsg = new AN_200_H_NFeConsultaDest.nfeCabecMsg();
                             break;
                         case "AP":
-                            servico = new Te.NFeConsultaDest();
-                            cabecMsg = new Te.nfeCabecMsg();
+                            servico = new AN_200_H_NFeConsultaDest.NFeConsultaDest();
+                            cabecMsg = new AN_200_H_NFeConsultaDest.nfeCabecMsg();
                             break;
                         case "AM":
-                            servico = new Te.NFeConsultaDest();
-                            cabecMsg = new Te.nfeCabecMsg();
+                            servico = new AN_200_H_NFeConsultaDest.NFeConsultaDest();
+                            cabecMsg = new AN_200_H_NFeConsultaDest.nfeCabecMsg();
                             break;
                         case "BA":
-                            servico = new Te.NFeConsultaDest();
-                            cabecMsg = new Te.nfeCabecMsg();
+                            servico = new AN_200_H_NFeConsultaDest.NFeConsultaDest();
+                            cabecMsg = new AN_200_H_NFeConsultaDest.nfeCabecMsg();
                             break;
                         case "CE":
-                            servico = new Te.NFeConsultaDest();
-                            cabecMsg = new Te.nfeCabecMsg();
+                            servico = new AN_200_H_NFeConsultaDest.NFeConsultaDest();
+                            cabecMsg = new AN_200_H_NFeConsultaDest.nfeCabecMsg();
                             break;
                         case "DF":
-                            servico = new Te.NFeConsultaDest();
-                            cabecMsg = new Te.nfeCabecMsg();
+                            servico = new AN_200_H_NFeConsultaDest.NFeConsultaDest();
+                            cabecMsg = new AN_200_H_NFeConsultaDest.nfeCabecMsg();
                             break;
                         case "ES":
-                            servico = new Te.NFeConsultaDest();
-                            cabecMsg = new Te.nfeCabecMsg();
+                            servico = new AN_200_H_NFeConsultaDest.NFeConsultaDest();
+                            cabecMsg = new AN_200_H_NFeConsultaDest.nfeCabecMsg();
                             break;
                         case "GO":
-                            servico = new Te.NFeConsultaDest();
-                            cabecMsg = new Te.nfeCabecMsg();
+                            servico = new AN_200_H_NFeConsultaDest.NFeConsultaDest();
+                            cabecMsg = new AN_200_H_NFeConsultaDest.nfeCabecMsg();
                             break;
                         case "MA":
-                            servico = new Te.NFeConsultaDest();
-                            cabecMsg = new Te.nfeCabecMsg();
+                            servico = new AN_200_H_NFeConsultaDest.NFeConsultaDest();
+                            cabecMsg = new AN_200_H_NFeConsultaDest.nfeCabecMsg();
                             break;
                         case "MS":
-                            servico = new Te.NFeConsultaDest();
-                            cabecMsg = new Te.nfeCabecMsg();
+                            servico = new AN_200_H_NFeConsultaDest.NFeConsultaDest();
+                            cabecMsg = new AN_200_H_NFeConsultaDest.nfeCabecMsg();
                             break;
                         case "MT":
-                            servico = new Te.NFeConsultaDest();
-                            cabecMsg = new Te.nfeCabecMsg();
+                            servico = new AN_200_H_NFeConsultaDest.NFeConsultaDest();
+                            cabecMsg = new AN_200_H_NFeConsultaDest.nfeCabecMsg();
                             break;
                         case "MG":
-                            servico = new Te.NFeConsultaDest();
-                            cabecMsg = new Te.nfeCabecMsg();
+                            servico = new AN_200_H_NFeConsultaDest.NFeConsultaDest();
+                            cabecMsg = new AN_200_H_NFeConsultaDest.nfeCabecMsg();
                             break;
                         case "PA":
-                            servico = new Te.NFeConsultaDest();
-                            cabecMsg = new Te.nfeCabecMsg();
+                            servico = new AN_200_H_NFeConsultaDest.NFeConsultaDest();
+                            cabecMsg = new AN_200_H_NFeConsultaDest.nfeCabecMsg();
                             break;
                         case "PB":
-                            servico = new Te.NFeConsultaDest();
-                            cabecMsg = new Te.nfeCabecMsg();
+                            servico = new AN_200_H_NFeConsultaDest.NFeConsultaDest();
+                            cabecMsg = new AN_200_H_NFeConsultaDest.nfeCabecMsg();
                             break;
                         case "PR":
-                            servico = new Te.NFeConsultaDest();
-                            cabecMsg = new Te.nfeCabecMsg();
+                            servico = new AN_200_H_NFeConsultaDest.NFeConsultaDest();
+                            cabecMsg = new AN_200_H_NFeConsultaDest.nfeCabecMsg();
                             break;
                         case "PE":
-                            servico = new Te.NFeConsultaDest();
-                            cabecMsg = new Te.nfeCabecMsg();
+                            servico = new AN_200_H_NFeConsultaDest.NFeConsultaDest();
+                            cabecMsg = new AN_200_H_NFeConsultaDest.nfeCabecMsg();
                             break;
                         case "PI":
-                            servico = new Te.NFeConsultaDest();
-                            cabecMsg = new Te.nfeCabecMsg();
+                            servico = new AN_200_H_NFeConsultaDest.NFeConsultaDest();
+                            cabecMsg = new AN_200_H_NFeConsultaDest.nfeCabecMsg();
                             break;
                         case "RJ":
-                            servico = new Te.NFeConsultaDest();
-                            cabecMsg = new Te.nfeCabecMsg();
+                            servico = new AN_200_H_NFeConsultaDest.NFeConsultaDest();
+                            cabecMsg = new AN_200_H_NFeConsultaDest.nfeCabecMsg();
                             break;
                         case "RN":
-                            servico = new Te.NFeConsultaDest();
-                            cabecMsg = new Te.nfeCabecMsg();
+                            servico = new AN_200_H_NFeConsultaDest.NFeConsultaDest();
+                            cabecMsg = new AN_200_H_NFeConsultaDest.nfeCabecMsg();
                             break;
                         case "RS":
-                            servico = new Te.NFeConsultaDest();
-                            cabecMsg = new Te.nfeCabecMsg();
+                            servico = new AN_200_H_NFeConsultaDest.NFeConsultaDest();
+                            cabecMsg = new AN_200_H_NFeConsultaDest.nfeCabecMsg();
                             break;
                         case "RO":
-                            servico = new Te.NFeConsultaDest();
-                            cabecMsg = new Te.nfeCabecMsg();
+                            servico = new AN_200_H_NFeConsultaDest.NFeConsultaDest();
+                            cabecMsg = new AN_200_H_NFeConsultaDest.nfeCabecMsg();
                             break;
                         case "RR":
-                            servico = new Te.NFeConsultaDest();
-                            cabecMsg = new Te.nfeCabecMsg();
+                            servico = new AN_200_H_NFeConsultaDest.NFeConsultaDest();
+                            cabecMsg = new AN_200_H_NFeConsultaDest.nfeCabecMsg();
                             break;
                         case "SC":
-                            servico = new Te.NFeConsultaDest();
-                            cabecMsg = new Te.nfeCabecMsg();
+                            servico = new AN_200_H_NFeConsultaDest.NFeConsultaDest();
+                            cabecMsg = new AN_200_H_NFeConsultaDest.nfeCabecMsg();
                             break;
                         case "SP":
-                            servico = new Te.NFeConsultaDest();
-                            cabecMsg = new Te.nfeCabecMsg();
+                            servico = new AN_200_H_NFeConsultaDest.NFeConsultaDest();
+                            cabecMsg = new AN_200_H_NFeConsultaDest.nfeCabecMsg();
                             break;
                         case "SE":
-                            servico = new Te.NFeConsultaDest();
-                            cabecMsg = new Te.nfeCabecMsg();
+                            servico = new AN_200_H_NFeConsultaDest.NFeConsultaDest();
+                            cabecMsg = new AN_200_H_NFeConsultaDest.nfeCabecMsg();
                             break;
                         case "TO":
-                            servico = new Te.NFeConsultaDest();
-                            cabecMsg = new Te.nfeCabecMsg();
+                            servico = new AN_200_H_NFeConsultaDest.NFeConsultaDest();
+                            cabecMsg = new AN_200_H_NFeConsultaDest.nfeCabecMsg();
                             break;
                     } /* switch */
                 }
@@ -166,112 +166,112 @@ namespace APP.Framework.XMLLibrary
                     switch (ConfiguracaoEmpresa.Estado)
                     {
                         case "AC":
-                            servico = new Ti.NFeConsultaDest();
-                            cabecMsg = new Ti.nfeCabecMsg();
+                            servico = new AN_200_P_NFeConsultaDest.NFeConsultaDest();
+                            cabecMsg = new AN_200_P_NFeConsultaDest.nfeCabecMsg();
                             break;
                         case "AL":
-                            servico = new Ti.NFeConsultaDest();
-                            cabecMsg = new Ti.nfeCabecMsg();
+                            servico = new AN_200_P_NFeConsultaDest.NFeConsultaDest();
+                            cabecMsg = new AN_200_P_NFeConsultaDest.nfeCabecMsg();
                             break;
                         case "AP":
-                            servico = new Ti.NFeConsultaDest();
-                            cabecMsg = new Ti.nfeCabecMsg();
+                            servico = new AN_200_P_NFeConsultaDest.NFeConsultaDest();
+                            cabecMsg = new AN_200_P_NFeConsultaDest.nfeCabecMsg();
                             break;
                         case "AM":
-                            servico = new Ti.NFeConsultaDest();
-                            cabecMsg = new Ti.nfeCabecMsg();
+                            servico = new AN_200_P_NFeConsultaDest.NFeConsultaDest();
+                            cabecMsg = new AN_200_P_NFeConsultaDest.nfeCabecMsg();
                             break;
                         case "BA":
-                            servico = new Ti.NFeConsultaDest();
-                            cabecMsg = new Ti.nfeCabecMsg();
+                            servico = new AN_200_P_NFeConsultaDest.NFeConsultaDest();
+                            cabecMsg = new AN_200_P_NFeConsultaDest.nfeCabecMsg();
                             break;
                         case "CE":
-                            servico = new Ti.NFeConsultaDest();
-                            cabecMsg = new Ti.nfeCabecMsg();
+                            servico = new AN_200_P_NFeConsultaDest.NFeConsultaDest();
+                            cabecMsg = new AN_200_P_NFeConsultaDest.nfeCabecMsg();
                             break;
                         case "DF":
-                            servico = new Ti.NFeConsultaDest();
-                            cabecMsg = new Ti.nfeCabecMsg();
+                            servico = new AN_200_P_NFeConsultaDest.NFeConsultaDest();
+                            cabecMsg = new AN_200_P_NFeConsultaDest.nfeCabecMsg();
                             break;
                         case "ES":
-                            servico = new Ti.NFeConsultaDest();
-                            cabecMsg = new Ti.nfeCabecMsg();
+                            servico = new AN_200_P_NFeConsultaDest.NFeConsultaDest();
+                            cabecMsg = new AN_200_P_NFeConsultaDest.nfeCabecMsg();
                             break;
                         case "GO":
-                            servico = new Ti.NFeConsultaDest();
-                            cabecMsg = new Ti.nfeCabecMsg();
+                            servico = new AN_200_P_NFeConsultaDest.NFeConsultaDest();
+                            cabecMsg = new AN_200_P_NFeConsultaDest.nfeCabecMsg();
                             break;
                         case "MA":
-                            servico = new Ti.NFeConsultaDest();
-                            cabecMsg = new Ti.nfeCabecMsg();
+                            servico = new AN_200_P_NFeConsultaDest.NFeConsultaDest();
+                            cabecMsg = new AN_200_P_NFeConsultaDest.nfeCabecMsg();
                             break;
                         case "MS":
-                            servico = new Ti.NFeConsultaDest();
-                            cabecMsg = new Ti.nfeCabecMsg();
+                            servico = new AN_200_P_NFeConsultaDest.NFeConsultaDest();
+                            cabecMsg = new AN_200_P_NFeConsultaDest.nfeCabecMsg();
                             break;
                         case "MT":
-                            servico = new Ti.NFeConsultaDest();
-                            cabecMsg = new Ti.nfeCabecMsg();
+                            servico = new AN_200_P_NFeConsultaDest.NFeConsultaDest();
+                            cabecMsg = new AN_200_P_NFeConsultaDest.nfeCabecMsg();
                             break;
                         case "MG":
-                            servico = new Ti.NFeConsultaDest();
-                            cabecMsg = new Ti.nfeCabecMsg();
+                            servico = new AN_200_P_NFeConsultaDest.NFeConsultaDest();
+                            cabecMsg = new AN_200_P_NFeConsultaDest.nfeCabecMsg();
                             break;
                         case "PA":
-                            servico = new Ti.NFeConsultaDest();
-                            cabecMsg = new Ti.nfeCabecMsg();
+                            servico = new AN_200_P_NFeConsultaDest.NFeConsultaDest();
+                            cabecMsg = new AN_200_P_NFeConsultaDest.nfeCabecMsg();
                             break;
                         case "PB":
-                            servico = new Ti.NFeConsultaDest();
-                            cabecMsg = new Ti.nfeCabecMsg();
+                            servico = new AN_200_P_NFeConsultaDest.NFeConsultaDest();
+                            cabecMsg = new AN_200_P_NFeConsultaDest.nfeCabecMsg();
                             break;
                         case "PR":
-                            servico = new Ti.NFeConsultaDest();
-                            cabecMsg = new Ti.nfeCabecMsg();
+                            servico = new AN_200_P_NFeConsultaDest.NFeConsultaDest();
+                            cabecMsg = new AN_200_P_NFeConsultaDest.nfeCabecMsg();
                             break;
                         case "PE":
-                            servico = new Ti.NFeConsultaDest();
-                            cabecMsg = new Ti.nfeCabecMsg();
+                            servico = new AN_200_P_NFeConsultaDest.NFeConsultaDest();
+                            cabecMsg = new AN_200_P_NFeConsultaDest.nfeCabecMsg();
                             break;
                         case "PI":
-                            servico = new Ti.NFeConsultaDest();
-                            cabecMsg = new Ti.nfeCabecMsg();
+                            servico = new AN_200_P_NFeConsultaDest.NFeConsultaDest();
+                            cabecMsg = new AN_200_P_NFeConsultaDest.nfeCabecMsg();
                             break;
                         case "RJ":
-                            servico = new Ti.NFeConsultaDest();
-                            cabecMsg = new Ti.nfeCabecMsg();
+                            servico = new AN_200_P_NFeConsultaDest.NFeConsultaDest();
+                            cabecMsg = new AN_200_P_NFeConsultaDest.nfeCabecMsg();
                             break;
                         case "RN":
-                            servico = new Ti.NFeConsultaDest();
-                            cabecMsg = new Ti.nfeCabecMsg();
+                            servico = new AN_200_P_NFeConsultaDest.NFeConsultaDest();
+                            cabecMsg = new AN_200_P_NFeConsultaDest.nfeCabecMsg();
                             break;
                         case "RS":
-                            servico = new Ti.NFeConsultaDest();
-                            cabecMsg = new Ti.nfeCabecMsg();
+                            servico = new AN_200_P_NFeConsultaDest.NFeConsultaDest();
+                            cabecMsg = new AN_200_P_NFeConsultaDest.nfeCabecMsg();
                             break;
                         case "RO":
-                            servico = new Ti.NFeConsultaDest();
-                            cabecMsg = new Ti.nfeCabecMsg();
+                            servico = new AN_200_P_NFeConsultaDest.NFeConsultaDest();
+                            cabecMsg = new AN_200_P_NFeConsultaDest.nfeCabecMsg();
                             break;
                         case "RR":
-                            servico = new Ti.NFeConsultaDest();
-                            cabecMsg = new Ti.nfeCabecMsg();
+                            servico = new AN_200_P_NFeConsultaDest.NFeConsultaDest();
+                            cabecMsg = new AN_200_P_NFeConsultaDest.nfeCabecMsg();
                             break;
                         case "SC":
-                            servico = new Ti.NFeConsultaDest();
-                            cabecMsg = new Ti.nfeCabecMsg();
+                            servico = new AN_200_P_NFeConsultaDest.NFeConsultaDest();
+                            cabecMsg = new AN_200_P_NFeConsultaDest.nfeCabecMsg();
                             break;
                         case "SP":
-                            servico = new Ti.NFeConsultaDest();
-                            cabecMsg = new Ti.nfeCabecMsg();
+                            servico = new AN_200_P_NFeConsultaDest.NFeConsultaDest();
+                            cabecMsg = new AN_200_P_NFeConsultaDest.nfeCabecMsg();
                             break;
                         case "SE":
-                            servico = new Ti.NFeConsultaDest();
-                            cabecMsg = new Ti.nfeCabecMsg();
+                            servico = new AN_200_P_NFeConsultaDest.NFeConsultaDest();
+                            cabecMsg = new AN_200_P_NFeConsultaDest.nfeCabecMsg();
                             break;
                         case "TO":
-                            servico = new Ti.NFeConsultaDest();
-                            cabecMsg = new Ti.nfeCabecMsg();
+                            servico = new AN_200_P_NFeConsultaDest.NFeConsultaDest();
+                            cabecMsg = new AN_200_P_NFeConsultaDest.nfeCabecMsg();
                             break;
                     } /* switch */
                 }
