@@ -55,7 +55,7 @@ namespace APP.Framework.XMLLibrary.Sat
                     }
 
                     //Tabela emit
-                    XmlNodeList listaInf = infNFe.GetElementsByTagName("emit");
+                    XmlNodeList listaEmit = infNFe.GetElementsByTagName("emit");
                     if (Database.XMLDatabase.ConfiguracaoEmpresa.AmbienteDeTestesSAT == "SIM")
                     {
 
@@ -76,7 +76,7 @@ namespace APP.Framework.XMLLibrary.Sat
                     }
                     else
                     {
-                        foreach (XmlElement emit in listaInf)
+                        foreach (XmlElement emit in listaEmit)
                         {
 
                             XmlNodeList enderEmit = emit.GetElementsByTagName("enderEmit");
@@ -146,9 +146,9 @@ namespace APP.Framework.XMLLibrary.Sat
                     int i = 1;
                     foreach (XmlNode infDet in listInfDet)
                     {
-                        MSatDetalhamentoDeProdutosEServicos xItens = new MSatDetalhamentoDeProdutosEServicos();
+                        MSatDetalhamentoDeProdutosEServicos item = new MSatDetalhamentoDeProdutosEServicos();
 
-                        xItens.nItem = i.ToString();
+                        item.nItem = i.ToString();
 
 
 
@@ -159,46 +159,46 @@ namespace APP.Framework.XMLLibrary.Sat
                         {
                             if (prod.GetElementsByTagName("cProd")[0] != null)
                             {
-                                xItens.ProdutoServico.cProd = prod.GetElementsByTagName("cProd")[0].InnerText;
+                                item.ProdutoServico.cProd = prod.GetElementsByTagName("cProd")[0].InnerText;
                             }
 
                             if (prod.GetElementsByTagName("xProd")[0] != null)
                             {
-                                xItens.ProdutoServico.xProd = prod.GetElementsByTagName("xProd")[0].InnerText;
+                                item.ProdutoServico.xProd = prod.GetElementsByTagName("xProd")[0].InnerText;
                             }
 
                             if (prod.GetElementsByTagName("NCM")[0] != null)
                             {
-                                xItens.ProdutoServico.NCM = prod.GetElementsByTagName("NCM")[0].InnerText;
+                                item.ProdutoServico.NCM = prod.GetElementsByTagName("NCM")[0].InnerText;
                             }
 
                             if (prod.GetElementsByTagName("CEST")[0] != null)
                             {
-                                xItens.ProdutoServico.ObsProdServSat.xCampoDet = "Cod. CEST";
-                                xItens.ProdutoServico.ObsProdServSat.xTextoDet = prod.GetElementsByTagName("CEST")[0].InnerText;
+                                item.ProdutoServico.ObsProdServSat.xCampoDet = "Cod. CEST";
+                                item.ProdutoServico.ObsProdServSat.xTextoDet = prod.GetElementsByTagName("CEST")[0].InnerText;
                             }
 
                             if (prod.GetElementsByTagName("CFOP")[0] != null)
                             {
-                                xItens.ProdutoServico.CFOP = prod.GetElementsByTagName("CFOP")[0].InnerText;
+                                item.ProdutoServico.CFOP = prod.GetElementsByTagName("CFOP")[0].InnerText;
                             }
 
                             if (prod.GetElementsByTagName("uCom")[0] != null)
                             {
-                                xItens.ProdutoServico.uCom = prod.GetElementsByTagName("uCom")[0].InnerText;
+                                item.ProdutoServico.uCom = prod.GetElementsByTagName("uCom")[0].InnerText;
                             }
 
                             if (prod.GetElementsByTagName("qCom")[0] != null)
                             {
-                                xItens.ProdutoServico.qCom = Formata4CasasDecimais(prod.GetElementsByTagName("qCom")[0].InnerText);
+                                item.ProdutoServico.qCom = Formata4CasasDecimais(prod.GetElementsByTagName("qCom")[0].InnerText);
                             }
 
                             if (prod.GetElementsByTagName("vUnCom")[0] != null)
                             {
-                                xItens.ProdutoServico.vUnCom = Formata2CasasDecimais(prod.GetElementsByTagName("vUnCom")[0].InnerText);
+                                item.ProdutoServico.vUnCom = Formata2CasasDecimais(prod.GetElementsByTagName("vUnCom")[0].InnerText);
                             }
 
-                            xItens.ProdutoServico.indRegra = "A";
+                            item.ProdutoServico.indRegra = "A";
 
                             //Calcula e preenche o campo vDesc caso o mesmo nao contenha no xml.
                             decimal qCom = Convert.ToDecimal(prod.GetElementsByTagName("qCom")[0].InnerText, new CultureInfo("en-US"));
@@ -206,18 +206,18 @@ namespace APP.Framework.XMLLibrary.Sat
                             decimal qCom4casasdecimais = Convert.ToDecimal(String.Format("{0:0.00}", qCom).Replace(",", "."), new CultureInfo("en-US"));
                             decimal vUnCom2casasdecimais = Convert.ToDecimal(String.Format("{0:0.00}", vUnCom).Replace(",", "."), new CultureInfo("en-US"));
 
-                            decimal TestevDesc = 0;
+                            decimal vDescArredondamento = 0;
 
                             if ((vUnCom2casasdecimais * qCom4casasdecimais) > (vUnCom * qCom))
                             {
-                                TestevDesc = (vUnCom2casasdecimais * qCom4casasdecimais) - (vUnCom * qCom);
+                                vDescArredondamento = (vUnCom2casasdecimais * qCom4casasdecimais) - (vUnCom * qCom);
                             }
 
-                            if (prod.GetElementsByTagName("vDesc")[0] != null && TestevDesc == 0)
+                            if (prod.GetElementsByTagName("vDesc")[0] != null && vDescArredondamento == 0)
                             {
-                                xItens.ProdutoServico.vDesc = Formata2CasasDecimais(prod.GetElementsByTagName("vDesc")[0].InnerText);
+                                item.ProdutoServico.vDesc = Formata2CasasDecimais(prod.GetElementsByTagName("vDesc")[0].InnerText);
                             }
-                            else if (prod.GetElementsByTagName("vDesc")[0] != null || TestevDesc > 0)
+                            else if (prod.GetElementsByTagName("vDesc")[0] != null || vDescArredondamento > 0)
                             {
                                 decimal vDesc = 0;
 
@@ -227,15 +227,15 @@ namespace APP.Framework.XMLLibrary.Sat
 
                                 }
 
-                                vDesc = vDesc + TestevDesc;
+                                vDesc = vDesc + vDescArredondamento;
 
-                                xItens.ProdutoServico.vDesc = String.Format("{0:0.00}", vDesc).Replace(",", ".");
+                                item.ProdutoServico.vDesc = String.Format("{0:0.00}", vDesc).Replace(",", ".");
 
                             }
 
                             if (prod.GetElementsByTagName("vOutro")[0] != null)
                             {
-                                xItens.ProdutoServico.vOutro = Formata2CasasDecimais(prod.GetElementsByTagName("vOutro")[0].InnerText);
+                                item.ProdutoServico.vOutro = Formata2CasasDecimais(prod.GetElementsByTagName("vOutro")[0].InnerText);
                             }
                         }
 
@@ -616,8 +616,8 @@ namespace APP.Framework.XMLLibrary.Sat
 
                         }
                         i++;
-                        xItens.Impostos.Add(impostosSat);
-                        modeloSat.Inf.DetalhamentoDeProdutosEServicos.Add(xItens);
+                        item.Impostos.Add(impostosSat);
+                        modeloSat.Inf.DetalhamentoDeProdutosEServicos.Add(item);
                     }
                     //Tabela Total
                     foreach (XmlElement total in infNFe.GetElementsByTagName("total"))
@@ -701,11 +701,11 @@ namespace APP.Framework.XMLLibrary.Sat
 
             foreach (XmlElement no in _docXML.GetElementsByTagName("envEvento"))
             {
-                foreach (XmlElement infNFe in no.GetElementsByTagName("evento"))
+                foreach (XmlElement evento in no.GetElementsByTagName("evento"))
                 {
-                    if (infNFe.GetElementsByTagName("chCFe")[0] != null)
+                    if (evento.GetElementsByTagName("chCFe")[0] != null)
                     {
-                        modeloCancSat.Inf.chCanc = infNFe.GetElementsByTagName("chCFe")[0].InnerText;
+                        modeloCancSat.Inf.chCanc = evento.GetElementsByTagName("chCFe")[0].InnerText;
                     }
                     //Homologacao
                     if (Database.XMLDatabase.ConfiguracaoEmpresa.AmbienteDeTestesSAT == "SIM")
@@ -723,13 +723,13 @@ namespace APP.Framework.XMLLibrary.Sat
                         modeloCancSat.Inf.Ide.signAC = Database.XMLDatabase.ConfiguracaoEmpresa.AssinaturaDoAplicadoComercialSat;
                         modeloCancSat.Inf.Ide.numeroCaixa = "000";
 
-                        if (infNFe.GetElementsByTagName("CNPJDEST")[0] != null)
+                        if (evento.GetElementsByTagName("CNPJDEST")[0] != null)
                         {
-                            modeloCancSat.Inf.Dest.CNPJ = infNFe.GetElementsByTagName("CNPJDEST")[0].InnerText.ToString().PadLeft(14, '0');
+                            modeloCancSat.Inf.Dest.CNPJ = evento.GetElementsByTagName("CNPJDEST")[0].InnerText.ToString().PadLeft(14, '0');
                         }
-                        else if (infNFe.GetElementsByTagName("CPFDEST")[0] != null)
+                        else if (evento.GetElementsByTagName("CPFDEST")[0] != null)
                         {
-                            modeloCancSat.Inf.Dest.CPF = infNFe.GetElementsByTagName("CPFDEST")[0].InnerText.ToString().PadLeft(11, '0');
+                            modeloCancSat.Inf.Dest.CPF = evento.GetElementsByTagName("CPFDEST")[0].InnerText.ToString().PadLeft(11, '0');
                         }
 
 
