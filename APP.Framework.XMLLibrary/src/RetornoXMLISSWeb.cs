@@ -59,8 +59,7 @@ namespace APP.Framework.XMLLibrary
                             var infNfse = nfseElement.GetElementsByTagName("InfNfse");
                             foreach (XmlElement infNfseElement in infNfse)
                             {
-                                var element = (XmlElement)infNfseElement;
-                                notaAutorizada += string.Format("<nfse>{0}</nfse><autorizacao>{1}</autorizacao>", element.GetElementsByTagName("Numero")[0].InnerText, element.GetElementsByTagName("CodigoVerificacao")[0].InnerText); //numnota
+                                notaAutorizada += string.Format("<nfse>{0}</nfse><autorizacao>{1}</autorizacao>", infNfseElement.GetElementsByTagName("Numero")[0].InnerText, infNfseElement.GetElementsByTagName("CodigoVerificacao")[0].InnerText); //numnota
                             }
                         }
                     }

@@ -88,9 +88,8 @@ namespace APP.Framework.XMLLibrary
                     {
                         foreach (XmlElement confirmacao in nfseCancelamento.GetElementsByTagName("Confirmacao"))
                         {
-                            var DataCancTmp = (confirmacao.GetElementsByTagName("DataHora")[0]).InnerText.Substring(0, 19);
-                            var DataCanc = DataCancTmp;
-                            cancelamento = string.Format("<DataCanc>{0}</DataCanc><autorizacao>{1}</autorizacao>", DataCanc, "");
+                            var dataCancelamento = (confirmacao.GetElementsByTagName("DataHora")[0]).InnerText.Substring(0, 19);
+                            cancelamento = string.Format("<DataCanc>{0}</DataCanc><autorizacao>{1}</autorizacao>", dataCancelamento, "");
                             retorno = "100";
                         }
                     }

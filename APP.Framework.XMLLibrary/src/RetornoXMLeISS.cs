@@ -38,7 +38,7 @@ namespace APP.Framework.XMLLibrary
                 if (!string.IsNullOrEmpty(x))
                 {
                     string[] str = x.Split(new char[] { '|' });
-                    sb.AppendFormat("<Erro>{0}</Erro><DescErro>{1}</DescErro>", str[0].ToString(), str[1].ToString());
+                    sb.AppendFormat("<Erro>{0}</Erro><DescErro>{1}</DescErro>", str[0], str[1]);
                 }
             }
 

@@ -39,8 +39,8 @@ namespace APP.Framework.XMLLibrary
                                 throw new Exception("Versão incorreta do XML de serviço que se encontra na pasta de 'Envio'.");
                             }
 
-                            string dt = iDe.GetElementsByTagName(tagData)[0].InnerText.ToString().Substring(0, iDe.GetElementsByTagName(tagData)[0].InnerText.ToString().Length - 6) + " " +
-                                iDe.GetElementsByTagName(tagData)[0].InnerText.ToString().Substring(iDe.GetElementsByTagName(tagData)[0].InnerText.ToString().Length - 6);
+                            string dt = iDe.GetElementsByTagName(tagData)[0].InnerText.Substring(0, iDe.GetElementsByTagName(tagData)[0].InnerText.Length - 6) + " " +
+                                iDe.GetElementsByTagName(tagData)[0].InnerText.Substring(iDe.GetElementsByTagName(tagData)[0].InnerText.Length - 6);
 
                             dt = dt.Substring(0, 19);
 
@@ -48,7 +48,7 @@ namespace APP.Framework.XMLLibrary
                         }
                         else
                         {
-                            Modelo.DataEmissao = Convert.ToDateTime(iDe.GetElementsByTagName("dSaiEnt")[0].InnerText.ToString() + " " + iDe.GetElementsByTagName("hSaiEnt")[0].InnerText.ToString());
+                            Modelo.DataEmissao = Convert.ToDateTime(iDe.GetElementsByTagName("dSaiEnt")[0].InnerText + " " + iDe.GetElementsByTagName("hSaiEnt")[0].InnerText);
                         }
 
                         Modelo.Prestador.CodMun = Convert.ToInt32(iDe.GetElementsByTagName("cMunFG")[0].InnerText);
@@ -333,7 +333,7 @@ namespace APP.Framework.XMLLibrary
                             }
                             if (dup.GetElementsByTagName("dVenc")[0] != null)
                             {
-                                Modelo.VencimentoDuplicata = Convert.ToDateTime(dup.GetElementsByTagName("dVenc")[0].InnerText + "");
+                                Modelo.VencimentoDuplicata = Convert.ToDateTime(dup.GetElementsByTagName("dVenc")[0].InnerText);
                             }
                             if (dup.GetElementsByTagName("vDup")[0] != null)
                             {
@@ -393,7 +393,7 @@ namespace APP.Framework.XMLLibrary
                     Modelo.Prestador.InscricaoMunicipal = infCan.GetElementsByTagName("xIM")[0].InnerText;
                     if (infCan.GetElementsByTagName("DataEnvioEmissao")[0] != null)
                     {
-                        Modelo.DataEmissao = Convert.ToDateTime(infCan.GetElementsByTagName("DataEnvioEmissao")[0].InnerText + "");
+                        Modelo.DataEmissao = Convert.ToDateTime(infCan.GetElementsByTagName("DataEnvioEmissao")[0].InnerText);
                     }
                 }
             }

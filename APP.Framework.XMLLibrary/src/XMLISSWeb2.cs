@@ -198,8 +198,7 @@ namespace APP.Framework.XMLLibrary
 
             if (discri.Length > 200)
             {
-                string discriAux = discri.Substring(0, 199);
-                return discriAux;
+                return discri.Substring(0, 199);
             }
             else
             {

@@ -42,7 +42,7 @@ namespace APP.Framework.XMLLibrary
                     xmlEnvioNfse = xmlEnvioNfse.Replace("<?xml version=\"1.0\" encoding=\"UTF-8\"?>", "");
 
                     xmlProc = "<nfeProc xmlns=\"http://www.portalfiscal.inf.br/nfe\" versao=\"" +
-                                     ConfiguracaoEmpresa.Versao + "\">" + xmlEnvioNfse.ToString() +
+                                     ConfiguracaoEmpresa.Versao + "\">" + xmlEnvioNfse +
                                      retProtNfe +
                                      "</nfeProc>";
 
@@ -91,7 +91,7 @@ namespace APP.Framework.XMLLibrary
 
                                 if (emitX.GetElementsByTagName("CNPJ")[0] != null)
                                     if (!string.IsNullOrEmpty(emitX.GetElementsByTagName("CNPJ")[0].InnerText))
-                                        distmodelo2.CnpjEmitente = emitX.GetElementsByTagName("CNPJ")[0].InnerText.ToString().PadLeft(14, '0');
+                                        distmodelo2.CnpjEmitente = emitX.GetElementsByTagName("CNPJ")[0].InnerText.PadLeft(14, '0');
                             }
 
                             foreach (XmlNode dest in ((XmlElement)infnota).GetElementsByTagName("dest"))
@@ -103,13 +103,13 @@ namespace APP.Framework.XMLLibrary
                                 {
                                     if (!string.IsNullOrEmpty(destX.GetElementsByTagName("CNPJ")[0].InnerText))
                                         distmodelo2.CpfCnpjDestinatario =
-                                            destX.GetElementsByTagName("CNPJ")[0].InnerText.ToString().PadLeft(14, '0');
+                                            destX.GetElementsByTagName("CNPJ")[0].InnerText.PadLeft(14, '0');
                                 }
                                 else if (destX.GetElementsByTagName("CPF")[0] != null)
                                 {
                                     if (!string.IsNullOrEmpty(destX.GetElementsByTagName("CPF")[0].InnerText))
                                         distmodelo2.CpfCnpjDestinatario =
-                                            destX.GetElementsByTagName("CPF")[0].InnerText.ToString().PadLeft(11, '0');
+                                            destX.GetElementsByTagName("CPF")[0].InnerText.PadLeft(11, '0');
                                 }
 
                                 if (destX.GetElementsByTagName("xNome")[0] != null)
@@ -202,7 +202,7 @@ namespace APP.Framework.XMLLibrary
             finally
             {
                 //APRESENTAÇÃO DO XML -
-                if (xmlProc.ToString().IndexOf("Carta de Correcao") != -1)
+                if (xmlProc.IndexOf("Carta de Correcao") != -1)
                 {
                     EnviaEmailEvento(chaveNFe + "_CORRECAO", xmlProc, arqEvent);
                 }

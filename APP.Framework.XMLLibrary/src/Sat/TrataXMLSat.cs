@@ -40,7 +40,7 @@ namespace APP.Framework.XMLLibrary.Sat
                     {
                         if (ide.GetElementsByTagName("dhEmi")[0] != null)
                         {
-                            DateTime dataEmissao = Convert.ToDateTime(ide.GetElementsByTagName("dhEmi")[0].InnerText.ToString().Substring(0, 10));
+                            DateTime dataEmissao = Convert.ToDateTime(ide.GetElementsByTagName("dhEmi")[0].InnerText.Substring(0, 10));
                             DateTime data = Convert.ToDateTime("2017-02-01");
 
                             if (DateTime.Compare(dataEmissao, data) >= 0)
@@ -83,7 +83,7 @@ namespace APP.Framework.XMLLibrary.Sat
 
                             if (emit.GetElementsByTagName("CNPJ")[0] != null)
                             {
-                                modeloSat.Inf.Emit.CNPJ = emit.GetElementsByTagName("CNPJ")[0].InnerText.ToString().PadLeft(14, '0');
+                                modeloSat.Inf.Emit.CNPJ = emit.GetElementsByTagName("CNPJ")[0].InnerText.PadLeft(14, '0');
                             }
 
                             if (emit.GetElementsByTagName("IE")[0] != null)
@@ -123,14 +123,14 @@ namespace APP.Framework.XMLLibrary.Sat
                             {
                                 if (!String.IsNullOrEmpty(destinatario.GetElementsByTagName("CNPJ")[0].InnerText))
                                 {
-                                    modeloSat.Inf.Dest.CNPJ = destinatario.GetElementsByTagName("CNPJ")[0].InnerText.ToString().PadLeft(14, '0');
+                                    modeloSat.Inf.Dest.CNPJ = destinatario.GetElementsByTagName("CNPJ")[0].InnerText.PadLeft(14, '0');
                                 }
                             }
                             else if (destinatario.GetElementsByTagName("CPF")[0] != null)
                             {
                                 if (!String.IsNullOrEmpty(destinatario.GetElementsByTagName("CPF")[0].InnerText))
                                 {
-                                       modeloSat.Inf.Dest.CPF = destinatario.GetElementsByTagName("CPF")[0].InnerText.ToString().PadLeft(11, '0');
+                                       modeloSat.Inf.Dest.CPF = destinatario.GetElementsByTagName("CPF")[0].InnerText.PadLeft(11, '0');
                                 }
                             }
 
@@ -659,7 +659,7 @@ namespace APP.Framework.XMLLibrary.Sat
                                 tpag = String.Format("{0:00}", Convert.ToInt32(tpag));
                             }
 
-                            objModeloPagamento.cMP = tpag.ToString();
+                            objModeloPagamento.cMP = tpag;
                         }
                         if (pag.GetElementsByTagName("vpag")[0] != null)
                         {
@@ -725,11 +725,11 @@ namespace APP.Framework.XMLLibrary.Sat
 
                         if (evento.GetElementsByTagName("CNPJDEST")[0] != null)
                         {
-                            modeloCancSat.Inf.Dest.CNPJ = evento.GetElementsByTagName("CNPJDEST")[0].InnerText.ToString().PadLeft(14, '0');
+                            modeloCancSat.Inf.Dest.CNPJ = evento.GetElementsByTagName("CNPJDEST")[0].InnerText.PadLeft(14, '0');
                         }
                         else if (evento.GetElementsByTagName("CPFDEST")[0] != null)
                         {
-                            modeloCancSat.Inf.Dest.CPF = evento.GetElementsByTagName("CPFDEST")[0].InnerText.ToString().PadLeft(11, '0');
+                            modeloCancSat.Inf.Dest.CPF = evento.GetElementsByTagName("CPFDEST")[0].InnerText.PadLeft(11, '0');
                         }
 
 
