@@ -260,8 +260,7 @@ namespace APP.Framework.XMLLibrary
 									Url = "http://teste.example"
 								};
 								servico = nfeRecepcao2;
-								APP.Framework.HomologaWebServices.SVRS_200_H_NfeRecepcao.nfeCabecMsg nfeCabecMsg = new APP.Framework.HomologaWebServices.SVRS_200_H_NfeRecepcao.nfeCabecMsg();
-								cabecMsg = nfeCabecMsg;
+								cabecMsg = new APP.Framework.HomologaWebServices.SVRS_200_H_NfeRecepcao.nfeCabecMsg();
 								break;
 							}
 							case "PR":
@@ -397,8 +396,7 @@ namespace APP.Framework.XMLLibrary
 									Url = "https://nfe.fazenda.mg.gov.br/nfe2/services/NfeRecepcao2"
 								};
 								servico = nfeRecepcao2Producao;
-								APP.Framework.WebServices.RS_200_P_NfeRecepcao.nfeCabecMsg nfeCabecMsg1 = new APP.Framework.WebServices.RS_200_P_NfeRecepcao.nfeCabecMsg();
-								cabecMsg = nfeCabecMsg1;
+								cabecMsg = new APP.Framework.WebServices.RS_200_P_NfeRecepcao.nfeCabecMsg();
 								break;
 							}
 							case "PR":
@@ -408,8 +406,7 @@ namespace APP.Framework.XMLLibrary
 									Url = "https://nfe2.fazenda.pr.gov.br/nfe/NFeRecepcao2?wsdl"
 								};
 								servico = nfeRecepcao2Producao;
-								APP.Framework.HomologaWebServices.PR_200_H_NfeRecepcao.nfeCabecMsg nfeCabecMsg2 = new APP.Framework.HomologaWebServices.PR_200_H_NfeRecepcao.nfeCabecMsg();
-								cabecMsg = nfeCabecMsg2;
+								cabecMsg = new APP.Framework.HomologaWebServices.PR_200_H_NfeRecepcao.nfeCabecMsg();
 								break;
 							}
 							case "PE":
@@ -689,8 +686,7 @@ namespace APP.Framework.XMLLibrary
 									Url = "https://nfe.fazenda.mg.gov.br/nfe2/services/NfeRetRecepcao2"
 								};
 								servico = nfeRetRecepcao2Producao;
-								APP.Framework.WebServices.RS_200_P_NfeRetRecepcao.nfeCabecMsg nfeCabecMsg = new APP.Framework.WebServices.RS_200_P_NfeRetRecepcao.nfeCabecMsg();
-								cabecMsg = nfeCabecMsg;
+								cabecMsg = new APP.Framework.WebServices.RS_200_P_NfeRetRecepcao.nfeCabecMsg();
 								break;
 							}
 							case "PR":
@@ -961,8 +957,7 @@ namespace APP.Framework.XMLLibrary
 									Url = "https://nfe.fazenda.mg.gov.br/nfe2/services/NfeCancelamento2"
 								};
 								servico = nfeCancelamento2Producao;
-								APP.Framework.WebServices.RS_200_P_NfeCancelamento.nfeCabecMsg nfeCabecMsg = new APP.Framework.WebServices.RS_200_P_NfeCancelamento.nfeCabecMsg();
-								cabecMsg = nfeCabecMsg;
+								cabecMsg = new APP.Framework.WebServices.RS_200_P_NfeCancelamento.nfeCabecMsg();
 								break;
 							}
 							case "PR":
@@ -1146,8 +1141,7 @@ namespace APP.Framework.XMLLibrary
 									Url = "https://nfe.fazenda.mg.gov.br/nfe2/services/NfeInutilizacao2"
 								};
 								servico = nfeInutilizacao2;
-								APP.Framework.WebServices.RS_200_P_NfeInutilizacao.nfeCabecMsg nfeCabecMsg = new APP.Framework.WebServices.RS_200_P_NfeInutilizacao.nfeCabecMsg();
-								cabecMsg = nfeCabecMsg;
+								cabecMsg = new APP.Framework.WebServices.RS_200_P_NfeInutilizacao.nfeCabecMsg();
 								break;
 							}
 							case "PR":
@@ -1349,8 +1343,7 @@ namespace APP.Framework.XMLLibrary
 									Url = "https://nfe.fazenda.mg.gov.br/nfe2/services/NfeStatus2"
 								};
 								servico = nfeStatusServico2;
-								APP.Framework.WebServices.RS_200_P_NfeStatusServico.nfeCabecMsg nfeCabecMsg = new APP.Framework.WebServices.RS_200_P_NfeStatusServico.nfeCabecMsg();
-								cabecMsg = nfeCabecMsg;
+								cabecMsg = new APP.Framework.WebServices.RS_200_P_NfeStatusServico.nfeCabecMsg();
 								break;
 							}
 							case "PR":
@@ -1562,8 +1555,7 @@ namespace APP.Framework.XMLLibrary
 									Url = "https://nfe.fazenda.mg.gov.br/nfe2/services/NfeConsulta2"
 								};
 								servico = nfeConsulta2Producao;
-								APP.Framework.WebServices.RS_200_P_NfeConsultaNF.nfeCabecMsg nfeCabecMsg = new APP.Framework.WebServices.RS_200_P_NfeConsultaNF.nfeCabecMsg();
-								cabecMsg = nfeCabecMsg;
+								cabecMsg = new APP.Framework.WebServices.RS_200_P_NfeConsultaNF.nfeCabecMsg();
 								break;
 							}
 							case "PR":
@@ -1741,8 +1733,7 @@ namespace APP.Framework.XMLLibrary
 									Url = "https://homologacao.nfe2.fazenda.pr.gov.br/nfe-evento/NFeRecepcaoEvento?wsdl"
 								};
 								servico = recepcaoEventoPR;
-								APP.Framework.HomologaWebServices.PR_200_H_NFeRecepcaoEvento.nfeCabecMsg nfeCabecMsg = new APP.Framework.HomologaWebServices.PR_200_H_NFeRecepcaoEvento.nfeCabecMsg();
-								cabecMsg = nfeCabecMsg;
+								cabecMsg = new APP.Framework.HomologaWebServices.PR_200_H_NFeRecepcaoEvento.nfeCabecMsg();
 								break;
 							}
 							case "PE":
@@ -1852,8 +1843,7 @@ namespace APP.Framework.XMLLibrary
 									Url = "https://nfe.fazenda.mg.gov.br/nfe2/services/RecepcaoEvento"
 								};
 								servico = recepcaoEventoProducao;
-								APP.Framework.WebServices.RS_200_P_NfeRecepcaoEvento.nfeCabecMsg nfeCabecMsg = new APP.Framework.WebServices.RS_200_P_NfeRecepcaoEvento.nfeCabecMsg();
-								cabecMsg = nfeCabecMsg;
+								cabecMsg = new APP.Framework.WebServices.RS_200_P_NfeRecepcaoEvento.nfeCabecMsg();
 								break;
 							}
 							case "PR":
@@ -1863,8 +1853,7 @@ namespace APP.Framework.XMLLibrary
 									Url = "https://nfe2.fazenda.pr.gov.br/nfe-evento/NFeRecepcaoEvento?wsdl"
 								};
 								servico = recepcaoEventoProducao;
-								APP.Framework.WebServices.PR_200_P_NFeRecepcaoEvento.nfeCabecMsg nfeCabecMsg1 = new APP.Framework.WebServices.PR_200_P_NFeRecepcaoEvento.nfeCabecMsg();
-								cabecMsg = nfeCabecMsg1;
+								cabecMsg = new APP.Framework.WebServices.PR_200_P_NFeRecepcaoEvento.nfeCabecMsg();
 								break;
 							}
 							case "PE":

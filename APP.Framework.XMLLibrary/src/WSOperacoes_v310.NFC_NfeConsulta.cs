@@ -111,9 +111,7 @@ namespace APP.Framework.XMLLibrary
 						cabecMsg = new global::APP.Framework.HomologaWebServices.SVRS_310_H_NfeConsultaNF.nfeCabecMsg();
 						break;
 					case "RS":
-						APP.Framework.HomologaWebServices.SVRS_310_H_NfeConsultaNF.NfeConsulta2 nfeConsultaNFRSHomologacao = new APP.Framework.HomologaWebServices.SVRS_310_H_NfeConsultaNF.NfeConsulta2();
-
-						servico = nfeConsultaNFRSHomologacao;
+						servico = new APP.Framework.HomologaWebServices.SVRS_310_H_NfeConsultaNF.NfeConsulta2();
 						cabecMsg = new global::APP.Framework.HomologaWebServices.SVRS_310_H_NfeConsultaNF.nfeCabecMsg();
 						break;
 					case "RO":

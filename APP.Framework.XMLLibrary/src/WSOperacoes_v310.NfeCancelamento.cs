@@ -46,8 +46,7 @@ namespace APP.Framework.XMLLibrary
                         cabecMsg = new HomologaWebServices.SVRS_200_H_NfeCancelamento.nfeCabecMsg();
                         break;
                     case "DF":
-                        var _servicoDF = new HomologaWebServices.SVRS_200_H_NfeCancelamento.NfeCancelamento2();
-                        servico = _servicoDF;
+                        servico = new HomologaWebServices.SVRS_200_H_NfeCancelamento.NfeCancelamento2();
                         cabecMsg = new HomologaWebServices.SVRS_200_H_NfeCancelamento.nfeCabecMsg();
                         break;
                     case "ES":
@@ -140,8 +139,7 @@ namespace APP.Framework.XMLLibrary
                             var _servicoMG = new WebServices.RS_200_P_NfeCancelamento.NfeCancelamento2();
                             _servicoMG.Url = "https://nfe.fazenda.mg.gov.br/nfe2/services/NfeCancelamento2";
                             servico = _servicoMG;
-                            WebServices.RS_200_P_NfeCancelamento.nfeCabecMsg _cabMdgMg = new WebServices.RS_200_P_NfeCancelamento.nfeCabecMsg();
-                            cabecMsg = _cabMdgMg;
+                            cabecMsg = new WebServices.RS_200_P_NfeCancelamento.nfeCabecMsg();
                             break;
 
                         case "PA": servico = new WebServices.SVAN_200_P_NfeCancelamento.NfeCancelamento2(); cabecMsg = new WebServices.SVAN_200_P_NfeCancelamento.nfeCabecMsg(); break;

@@ -75,8 +75,7 @@ namespace APP.Framework.XMLLibrary
 
                         //DF
                         case "DF":
-                            HomologaWebServices.SVRS_310_H_NfeConsultaNF.NfeConsulta2 servicoPL_008i2_DF_HOM = new Framework.HomologaWebServices.SVRS_310_H_NfeConsultaNF.NfeConsulta2();
-                            servico = servicoPL_008i2_DF_HOM;
+                            servico = new Framework.HomologaWebServices.SVRS_310_H_NfeConsultaNF.NfeConsulta2();
                             cabecMsg = new Framework.HomologaWebServices.SVRS_310_H_NfeConsultaNF.nfeCabecMsg();
                             break;
 
@@ -202,8 +201,7 @@ namespace APP.Framework.XMLLibrary
 
                         //SP_AGOSTO_2011
                         case "SP":
-                            HomologaWebServices.SP_310_H_NfeConsulta.NfeConsulta2 grupoSP = new Framework.HomologaWebServices.SP_310_H_NfeConsulta.NfeConsulta2();
-                            servico = grupoSP;
+                            servico = new Framework.HomologaWebServices.SP_310_H_NfeConsulta.NfeConsulta2();
                             cabecMsg = new Framework.HomologaWebServices.SP_310_H_NfeConsulta.nfeCabecMsg();
                             break;
 
@@ -329,8 +327,7 @@ namespace APP.Framework.XMLLibrary
                             Framework.WebServices.RS_200_P_NfeConsultaNF.NfeConsulta2 servicoMG = new Framework.WebServices.RS_200_P_NfeConsultaNF.NfeConsulta2();
                             servicoMG.Url = "https://nfe.fazenda.mg.gov.br/nfe2/services/NfeConsulta2";
                             servico = servicoMG;
-                            Framework.WebServices.RS_200_P_NfeConsultaNF.nfeCabecMsg cabecMsgMG = new Framework.WebServices.RS_200_P_NfeConsultaNF.nfeCabecMsg();
-                            cabecMsg = cabecMsgMG;
+                            cabecMsg = new Framework.WebServices.RS_200_P_NfeConsultaNF.nfeCabecMsg();
                             break;
 
                         //PA
@@ -401,8 +398,7 @@ namespace APP.Framework.XMLLibrary
 
                         //SP_AGOSTO_2011 
                         case "SP":
-                            WebServices.SP_310_P_NfeConsultaNF.NfeConsulta2 grupoSP = new Framework.WebServices.SP_310_P_NfeConsultaNF.NfeConsulta2();
-                            servico = grupoSP;
+                            servico = new Framework.WebServices.SP_310_P_NfeConsultaNF.NfeConsulta2();
                             cabecMsg = new Framework.WebServices.SP_310_P_NfeConsultaNF.nfeCabecMsg();
                             break;
 

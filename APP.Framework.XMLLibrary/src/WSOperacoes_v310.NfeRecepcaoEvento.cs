@@ -60,8 +60,7 @@ namespace APP.Framework.XMLLibrary
                             cabecMsg = new HomologaWebServices.CE_200_H_NfeRecepcaoEvento.nfeCabecMsg();
                             break;
                         case "DF":
-                            HomologaWebServices.SVRS_200_H_NfeRecepcaoEvento.RecepcaoEvento DFHom_2_0_NfeRecepcaoEvento = new HomologaWebServices.SVRS_200_H_NfeRecepcaoEvento.RecepcaoEvento();
-                            servico = DFHom_2_0_NfeRecepcaoEvento;
+                            servico = new HomologaWebServices.SVRS_200_H_NfeRecepcaoEvento.RecepcaoEvento();
                             cabecMsg = new HomologaWebServices.SVRS_200_H_NfeRecepcaoEvento.nfeCabecMsg();
                             break;
                         case "ES":
@@ -235,8 +234,7 @@ namespace APP.Framework.XMLLibrary
                             WebServices.RS_200_P_NfeRecepcaoEvento.RecepcaoEvento mgP = new WebServices.RS_200_P_NfeRecepcaoEvento.RecepcaoEvento();
                             mgP.Url = "https://nfe.fazenda.mg.gov.br/nfe2/services/RecepcaoEvento";
                             servico = mgP;
-                            WebServices.RS_200_P_NfeRecepcaoEvento.nfeCabecMsg cabecMgP = new WebServices.RS_200_P_NfeRecepcaoEvento.nfeCabecMsg();
-                            cabecMsg = cabecMgP;
+                            cabecMsg = new WebServices.RS_200_P_NfeRecepcaoEvento.nfeCabecMsg();
                             break;
                         case "PA":
                             servico = new WebServices.SVAN_200_P_NfeRecepcaoEvento.RecepcaoEvento();

@@ -76,9 +76,7 @@ namespace APP.Framework.XMLLibrary
                             break;
                         case "DF":
                             //#SVRS
-                            HomologaWebServices.SVRS_310_H_NfeStatusServico.NfeStatusServico2 webServiceRetornoDF = new HomologaWebServices.SVRS_310_H_NfeStatusServico.NfeStatusServico2();
-
-                            servico = webServiceRetornoDF;
+                            servico = new HomologaWebServices.SVRS_310_H_NfeStatusServico.NfeStatusServico2();
                             cabecMsg = new HomologaWebServices.SVRS_310_H_NfeStatusServico.nfeCabecMsg();
                             break;
                         case "ES":
@@ -287,8 +285,7 @@ namespace APP.Framework.XMLLibrary
                             WebServices.RS_200_P_NfeStatusServico.NfeStatusServico2 nfeStatusServico2MG = new WebServices.RS_200_P_NfeStatusServico.NfeStatusServico2();
                             nfeStatusServico2MG.Url = "https://nfe.fazenda.mg.gov.br/nfe2/services/NfeStatus2";
                             servico = nfeStatusServico2MG;
-                            WebServices.RS_200_P_NfeStatusServico.nfeCabecMsg cabecTes = new WebServices.RS_200_P_NfeStatusServico.nfeCabecMsg();
-                            cabecMsg = cabecTes;
+                            cabecMsg = new WebServices.RS_200_P_NfeStatusServico.nfeCabecMsg();
                             break;
                         case "PA":
                             //#SVAN

@@ -470,8 +470,7 @@ namespace APP.Framework.XMLLibrary
                             break;
                         case "CE": //CE - Implementado
 
-                            var aCE = new WebServices.CE_310_PNFeAutorizacao.NfeAutorizacao();
-                            servico = aCE;
+                            servico = new WebServices.CE_310_PNFeAutorizacao.NfeAutorizacao();
                             cabecMsg = new WebServices.CE_310_PNFeAutorizacao.nfeCabecMsg();
                             break;
                         case "DF": //DF - Não existe
