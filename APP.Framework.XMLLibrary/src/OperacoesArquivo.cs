@@ -294,7 +294,7 @@ namespace APP.Framework.XMLLibrary
             {
                 string pastaBackup = ConfiguracaoEmpresa.PastaBackupEnvio + "\\";
 
-                string pastaBackup2 = pastaBackup + ExtraiNomeArq(arquivo, "");
+                string arqCopiaBackup = pastaBackup + ExtraiNomeArq(arquivo, "");
                 Copia(arquivo, pastaBackup);
 
                 pastaBackup += DateTime.Now.ToString("yyyy-MM-dd") + "\\";
@@ -306,7 +306,7 @@ namespace APP.Framework.XMLLibrary
 
                 string arquivoRenomea = ExtraiNomeArq(arquivo, ".XML") + DateTime.Now.ToString("__(yyyy-MM-dd_HH-mm-ss)") + ".xml";
 
-                Renomeia(pastaBackup2, arquivoRenomea);
+                Renomeia(arqCopiaBackup, arquivoRenomea);
                 
                 pastaBackup += "\\" + Thread.CurrentThread.Name + nomePasta + "\\";
 

@@ -521,14 +521,14 @@ namespace APP.Framework.XMLLibrary
                             ConfiguracaoEmpresa.EXT_PEDCAN,
                             ConfiguracaoEmpresa.EXT_RETCAN))
                     {
-                        string xmlAutorizacao = ConfiguracaoEmpresa.PastaBackupEnvio + "\\" +
+                        string arqRetornoBackup = ConfiguracaoEmpresa.PastaBackupEnvio + "\\" +
                             OperacoesArquivo.ExtraiNomeArq(this.XMLNFeDados, ConfiguracaoEmpresa.EXT_PEDCAN + ".XML")
                             + ConfiguracaoEmpresa.EXT_RETCAN + ".XML";
 
-                        OperacoesArquivo.CriaArquivo(xmlAutorizacao, this.XMLNFeRetorno);
+                        OperacoesArquivo.CriaArquivo(arqRetornoBackup, this.XMLNFeRetorno);
 
-                        OperacoesArquivo.GravaBackup(xmlAutorizacao, "");
-                        OperacoesArquivo.Deleta(xmlAutorizacao);
+                        OperacoesArquivo.GravaBackup(arqRetornoBackup, "");
+                        OperacoesArquivo.Deleta(arqRetornoBackup);
 
                         this.aux.LerRetornoCanc(this.XMLNFeRetorno, this.XMLNFeDados);
                     }
@@ -560,14 +560,14 @@ namespace APP.Framework.XMLLibrary
                             ConfiguracaoEmpresa.EXT_ENVEVENT,
                             ConfiguracaoEmpresa.EXT_RETEVENT))
                     {
-                        string xmlAutorizacao = ConfiguracaoEmpresa.PastaBackupEnvio + "\\" +
+                        string arqRetornoBackup = ConfiguracaoEmpresa.PastaBackupEnvio + "\\" +
                             OperacoesArquivo.ExtraiNomeArq(this.XMLNFeDados, ConfiguracaoEmpresa.EXT_ENVEVENT + ".XML")
                             + ConfiguracaoEmpresa.EXT_RETEVENT + ".XML";
 
-                        OperacoesArquivo.CriaArquivo(xmlAutorizacao, this.XMLNFeRetorno);
+                        OperacoesArquivo.CriaArquivo(arqRetornoBackup, this.XMLNFeRetorno);
 
-                        OperacoesArquivo.GravaBackup(xmlAutorizacao, "");
-                        OperacoesArquivo.Deleta(xmlAutorizacao);
+                        OperacoesArquivo.GravaBackup(arqRetornoBackup, "");
+                        OperacoesArquivo.Deleta(arqRetornoBackup);
 
                         this.aux.LerRetornoEvent(this.XMLNFeRetorno, this.XMLNFeDados);
                     }
@@ -601,14 +601,14 @@ namespace APP.Framework.XMLLibrary
                             ConfiguracaoEmpresa.EXT_ENVEPEC,
                             ConfiguracaoEmpresa.EXT_RETEPEC))
                     {
-                        string xmlAutorizacao = ConfiguracaoEmpresa.PastaBackupEnvio + "\\" +
+                        string arqRetornoBackup = ConfiguracaoEmpresa.PastaBackupEnvio + "\\" +
                             OperacoesArquivo.ExtraiNomeArq(this.XMLNFeDados, ConfiguracaoEmpresa.EXT_ENVEPEC + ".XML")
                             + ConfiguracaoEmpresa.EXT_RETEPEC + ".XML";
 
-                        OperacoesArquivo.CriaArquivo(xmlAutorizacao, this.XMLNFeRetorno);
+                        OperacoesArquivo.CriaArquivo(arqRetornoBackup, this.XMLNFeRetorno);
 
-                        OperacoesArquivo.GravaBackup(xmlAutorizacao, "");
-                        OperacoesArquivo.Deleta(xmlAutorizacao);
+                        OperacoesArquivo.GravaBackup(arqRetornoBackup, "");
+                        OperacoesArquivo.Deleta(arqRetornoBackup);
 
                         this.aux.LerRetornoEvent(this.XMLNFeRetorno, this.XMLNFeDados);
                     }
@@ -645,14 +645,14 @@ namespace APP.Framework.XMLLibrary
                             ConfiguracaoEmpresa.EXT_ENVEVENTMAN,
                             ConfiguracaoEmpresa.EXT_RETEVENTMAN))
                     {
-                        string xmlAutorizacao = ConfiguracaoEmpresa.PastaBackupEnvio + "\\" +
+                        string arqRetornoBackup = ConfiguracaoEmpresa.PastaBackupEnvio + "\\" +
                             OperacoesArquivo.ExtraiNomeArq(this.XMLNFeDados, ConfiguracaoEmpresa.EXT_ENVEVENTMAN + ".XML")
                             + ConfiguracaoEmpresa.EXT_RETEVENTMAN + ".XML";
 
-                        OperacoesArquivo.CriaArquivo(xmlAutorizacao, this.XMLNFeRetorno);
+                        OperacoesArquivo.CriaArquivo(arqRetornoBackup, this.XMLNFeRetorno);
 
-                        OperacoesArquivo.GravaBackup(xmlAutorizacao, "");
-                        OperacoesArquivo.Deleta(xmlAutorizacao);
+                        OperacoesArquivo.GravaBackup(arqRetornoBackup, "");
+                        OperacoesArquivo.Deleta(arqRetornoBackup);
 
                         this.aux.LerRetornoEvent(this.XMLNFeRetorno, this.XMLNFeDados);
                     }
@@ -767,14 +767,14 @@ namespace APP.Framework.XMLLibrary
                                 ConfiguracaoEmpresa.EXT_CONSDEST,
                                 ConfiguracaoEmpresa.EXT_RETCONDEST))
                         {
-                            string xmlAutorizacao = ConfiguracaoEmpresa.PastaBackupEnvio + "\\" +
+                            string arqRetornoBackup = ConfiguracaoEmpresa.PastaBackupEnvio + "\\" +
                                 OperacoesArquivo.ExtraiNomeArq(this.XMLNFeDados, ConfiguracaoEmpresa.EXT_CONSDEST + ".XML")
                                 + ConfiguracaoEmpresa.EXT_RETCONDEST + ".XML";
 
-                            OperacoesArquivo.CriaArquivo(xmlAutorizacao, this.XMLNFeRetorno);
+                            OperacoesArquivo.CriaArquivo(arqRetornoBackup, this.XMLNFeRetorno);
 
-                            OperacoesArquivo.GravaBackup(xmlAutorizacao, "");
-                            OperacoesArquivo.Deleta(xmlAutorizacao);
+                            OperacoesArquivo.GravaBackup(arqRetornoBackup, "");
+                            OperacoesArquivo.Deleta(arqRetornoBackup);
 
                             this.aux.LerRetornoConsManifesto(this.XMLNFeRetorno, this.XMLNFeDados);
                         }
@@ -805,14 +805,14 @@ namespace APP.Framework.XMLLibrary
                             ConfiguracaoEmpresa.EXT_EVENTPEDDOW,
                             ConfiguracaoEmpresa.EXT_EVENTRETDOW))
                     {
-                        string xmlAutorizacao = ConfiguracaoEmpresa.PastaBackupEnvio + "\\" +
+                        string arqRetornoBackup = ConfiguracaoEmpresa.PastaBackupEnvio + "\\" +
                             OperacoesArquivo.ExtraiNomeArq(this.XMLNFeDados, ConfiguracaoEmpresa.EXT_EVENTPEDDOW + ".XML")
                             + ConfiguracaoEmpresa.EXT_EVENTRETDOW + ".XML";
 
-                        OperacoesArquivo.CriaArquivo(xmlAutorizacao, this.XMLNFeRetorno);
+                        OperacoesArquivo.CriaArquivo(arqRetornoBackup, this.XMLNFeRetorno);
 
-                        OperacoesArquivo.GravaBackup(xmlAutorizacao, "");
-                        OperacoesArquivo.Deleta(xmlAutorizacao);
+                        OperacoesArquivo.GravaBackup(arqRetornoBackup, "");
+                        OperacoesArquivo.Deleta(arqRetornoBackup);
 
                         this.aux.LerRetornoDowXML(this.XMLNFeRetorno, this.XMLNFeDados);
                     }
@@ -1072,14 +1072,14 @@ namespace APP.Framework.XMLLibrary
                             ConfiguracaoEmpresa.EXT_NFCE_EVENT,
                             ConfiguracaoEmpresa.EXT_NFCE_RETEVENT))
                     {
-                        string xmlAutorizacao = ConfiguracaoEmpresa.PastaBackupEnvio + "\\" +
+                        string arqRetornoBackup = ConfiguracaoEmpresa.PastaBackupEnvio + "\\" +
                             OperacoesArquivo.ExtraiNomeArq(this.XMLNFeDados, ConfiguracaoEmpresa.EXT_NFCE_EVENT + ".XML")
                             + ConfiguracaoEmpresa.EXT_NFCE_RETEVENT + ".XML";
 
-                        OperacoesArquivo.CriaArquivo(xmlAutorizacao, this.XMLNFeRetorno);
+                        OperacoesArquivo.CriaArquivo(arqRetornoBackup, this.XMLNFeRetorno);
 
-                        OperacoesArquivo.GravaBackup(xmlAutorizacao, "");
-                        OperacoesArquivo.Deleta(xmlAutorizacao);
+                        OperacoesArquivo.GravaBackup(arqRetornoBackup, "");
+                        OperacoesArquivo.Deleta(arqRetornoBackup);
 
                         this.aux.LerRetornoEvent(this.XMLNFeRetorno, this.XMLNFeDados);
                     }

@@ -36,7 +36,7 @@ namespace APP.Framework.XMLLibrary
                 string stringXmlRet = "";
                 string stringXmlRetSaida = "";
                 string pathXmlRetSaida = "";
-                string EXT_SAT_MSG = "";
+                string arqMsgSefaz = "";
                 bool _novaSessao = false;
                 bool _vendaInconclusiva = false;
 
@@ -228,16 +228,16 @@ namespace APP.Framework.XMLLibrary
                         if (result[4] != string.Empty && result[5] != string.Empty)
                         {
                             stringXmlRetSaida = FormataRetornoMsgSefaz(DateTime.Now.ToString(), result[4], result[5]);
-                            EXT_SAT_MSG = Database.XMLDatabase.ConfiguracaoEmpresa.PastaEnviadoProcessamento + "\\" + OperacoesArquivo.ExtraiNomeArq(XMLNFeDados, Database.XMLDatabase.ConfiguracaoEmpresa.EXT_SAT_ENV + ".XML") + Database.XMLDatabase.ConfiguracaoEmpresa.EXT_SAT_RETMSG + "-Msg-Sefaz.XML";
+                            arqMsgSefaz = Database.XMLDatabase.ConfiguracaoEmpresa.PastaEnviadoProcessamento + "\\" + OperacoesArquivo.ExtraiNomeArq(XMLNFeDados, Database.XMLDatabase.ConfiguracaoEmpresa.EXT_SAT_ENV + ".XML") + Database.XMLDatabase.ConfiguracaoEmpresa.EXT_SAT_RETMSG + "-Msg-Sefaz.XML";
 
-                            OperacoesArquivo.CriaArquivo(EXT_SAT_MSG, stringXmlRetSaida);
+                            OperacoesArquivo.CriaArquivo(arqMsgSefaz, stringXmlRetSaida);
 
-                            OperacoesArquivo.GravaBackup(EXT_SAT_MSG, "-Msg Sefaz");
+                            OperacoesArquivo.GravaBackup(arqMsgSefaz, "-Msg Sefaz");
                         }
                         #endregion
 
                         OperacoesArquivo.Deleta(pathXmlRetSaida);
-                        OperacoesArquivo.Deleta(EXT_SAT_MSG);
+                        OperacoesArquivo.Deleta(arqMsgSefaz);
                         controle.removerControle();
                         #endregion
                     }
@@ -286,17 +286,17 @@ namespace APP.Framework.XMLLibrary
                     string _codigoSAT = Database.XMLDatabase.ConfiguracaoEmpresa.CodigoAtivacaoSat;
 
                     //Serializa o modelo de cancelamento do SAT
-                    APP.Framework.ModeloSat.MSatCanc _retorno = APP.Framework.XMLLibrary.Sat.TrataXMLSat.CriaModeloCancSat(doc);
+                    APP.Framework.ModeloSat.MSatCanc modeloSatCanc = APP.Framework.XMLLibrary.Sat.TrataXMLSat.CriaModeloCancSat(doc);
 
-                    XmlSerializer _serializer = new XmlSerializer(_retorno.GetType());
+                    XmlSerializer _serializer = new XmlSerializer(modeloSatCanc.GetType());
 
-                    var _resultado = new Utf8StringWriter();
-                    XmlWriter Writer = XmlWriter.Create(_resultado);
+                    var _stringWriter = new Utf8StringWriter();
+                    XmlWriter Writer = XmlWriter.Create(_stringWriter);
                     XmlSerializerNamespaces ns = new XmlSerializerNamespaces();
                     ns.Add(string.Empty, string.Empty);
 
-                    _serializer.Serialize(Writer, _retorno, ns);
-                    string docToString = _resultado.ToString();
+                    _serializer.Serialize(Writer, modeloSatCanc, ns);
+                    string docToString = _stringWriter.ToString();
 
                     string xml_path_canc = Database.XMLDatabase.ConfiguracaoEmpresa.PastaEnviadoProcessamento + "\\" + OperacoesArquivo.ExtraiNomeArq(XMLNFeDados, Database.XMLDatabase.ConfiguracaoEmpresa.EXT_SAT_EVENT + ".XML") + Database.XMLDatabase.ConfiguracaoEmpresa.EXT_SAT_EVENT + ".XML";
 
@@ -308,9 +308,9 @@ namespace APP.Framework.XMLLibrary
 
                     OperacoesArquivo.Deleta(xml_path_canc);
 
-                    string resposta2 = conexaoSAT.CFeConsultarSat(_numeroSessaoCanc);
+                    string respostaConsultaSat = conexaoSAT.CFeConsultarSat(_numeroSessaoCanc);
 
-                    if (resposta2 != "Erro ao tentar abrir a porta de comunicacao" && resposta2.Contains("08000"))
+                    if (respostaConsultaSat != "Erro ao tentar abrir a porta de comunicacao" && respostaConsultaSat.Contains("08000"))
                     {
                         _numeroSessaoCanc = conexaoSAT.CFeNumeroSessao();
                         resposta = conexaoSAT.CFeCancelarUltimaVenda(_numeroSessaoCanc, _codigoSAT, chCFe, docToString);
@@ -324,7 +324,7 @@ namespace APP.Framework.XMLLibrary
                     }
 
 
-                    bool _cancInconclusivo = false;
+                    bool _cancelado = false;
 
                     if (resposta.Contains('|'))
                     {
@@ -334,7 +334,7 @@ namespace APP.Framework.XMLLibrary
                         {
                             case "07000":
                                 LogApp.WriteMsg("Cupom cancelado com sucesso + conteúdo CF-e-SAT cancelado.");
-                                _cancInconclusivo = true;
+                                _cancelado = true;
                                 break;
                             case "07001":
                                 LogApp.WriteMsg("Código de ativação inválido.");
@@ -364,7 +364,7 @@ namespace APP.Framework.XMLLibrary
                                 LogApp.WriteMsg("Erro desconhecido no cancelamento.");
                                 break;
                         }
-                        if (_cancInconclusivo == true)
+                        if (_cancelado == true)
                         {
                             byte[] outArray = Convert.FromBase64String(_retornoCancelar[6]);
                             string xmlAutorizado = Encoding.UTF8.GetString(outArray);
@@ -385,16 +385,16 @@ namespace APP.Framework.XMLLibrary
                         if (_retornoCancelar[4] != string.Empty && _retornoCancelar[5] != string.Empty)
                         {
                             stringXmlRetSaida = FormataRetornoMsgSefaz(DateTime.Now.ToString(), _retornoCancelar[4], _retornoCancelar[5]);
-                            EXT_SAT_MSG = Database.XMLDatabase.ConfiguracaoEmpresa.PastaEnviadoProcessamento + "\\" + OperacoesArquivo.ExtraiNomeArq(XMLNFeDados, Database.XMLDatabase.ConfiguracaoEmpresa.EXT_SAT_EVENT + ".XML") + Database.XMLDatabase.ConfiguracaoEmpresa.EXT_SAT_RETMSG + "-Msg-Sefaz.XML";
+                            arqMsgSefaz = Database.XMLDatabase.ConfiguracaoEmpresa.PastaEnviadoProcessamento + "\\" + OperacoesArquivo.ExtraiNomeArq(XMLNFeDados, Database.XMLDatabase.ConfiguracaoEmpresa.EXT_SAT_EVENT + ".XML") + Database.XMLDatabase.ConfiguracaoEmpresa.EXT_SAT_RETMSG + "-Msg-Sefaz.XML";
 
-                            OperacoesArquivo.CriaArquivo(EXT_SAT_MSG, stringXmlRetSaida);
+                            OperacoesArquivo.CriaArquivo(arqMsgSefaz, stringXmlRetSaida);
 
-                            OperacoesArquivo.GravaBackup(EXT_SAT_MSG, "-Msg Sefaz");
+                            OperacoesArquivo.GravaBackup(arqMsgSefaz, "-Msg Sefaz");
                         }
                         #endregion
 
                         OperacoesArquivo.Deleta(pathXmlRetSaida);
-                        OperacoesArquivo.Deleta(EXT_SAT_MSG);
+                        OperacoesArquivo.Deleta(arqMsgSefaz);
                     }
 
                     OperacoesArquivo.Deleta(XMLNFeDados);
@@ -510,8 +510,8 @@ namespace APP.Framework.XMLLibrary
 
         public static string FormataDataXML(string pData)
         {
-            string data = "yyyyMMddHHmmss";
-            return DateTime.ParseExact(pData, data, null).ToString("yyyy-MM-ddTHH:mm:ss");
+            string formato = "yyyyMMddHHmmss";
+            return DateTime.ParseExact(pData, formato, null).ToString("yyyy-MM-ddTHH:mm:ss");
         }
 
         public static string FormataDataXML(DateTime pData)
@@ -899,17 +899,17 @@ namespace APP.Framework.XMLLibrary
                 Sucesso = false
             };
 
-            string[] resultAux1 = resposta.Mensagem.Split('|');
-            for (int i = 0; i < resultAux1.Length; i++)
+            string[] campos = resposta.Mensagem.Split('|');
+            for (int i = 0; i < campos.Length; i++)
             {
                 if (i == 5)
                 {
-                    byte[] outArray = Convert.FromBase64String(resultAux1[i].ToString());
+                    byte[] outArray = Convert.FromBase64String(campos[i].ToString());
                     resposta.Mensagem = resposta.Mensagem + Encoding.UTF8.GetString(outArray);
                 }
                 else
                 {
-                    resposta.Mensagem = resposta.Mensagem + Environment.NewLine + resultAux1[i].ToString();
+                    resposta.Mensagem = resposta.Mensagem + Environment.NewLine + campos[i].ToString();
                 }
             }
             return resposta;
@@ -947,18 +947,18 @@ namespace APP.Framework.XMLLibrary
         {
             // O nome do retorno é o do arquivo enviado (venda -SAT-ENV ou cancelamento -SAT-EVENT) sem a sua extensão.
             string ExtEnvio = (Ext_Sat == Database.XMLDatabase.ConfiguracaoEmpresa.EXT_SAT_RETEVENT ? Database.XMLDatabase.ConfiguracaoEmpresa.EXT_SAT_EVENT : Database.XMLDatabase.ConfiguracaoEmpresa.EXT_SAT_ENV) + ".XML";
-            string ExtRetSat = Database.XMLDatabase.ConfiguracaoEmpresa.PastaEnviadoProcessamento + "\\" + OperacoesArquivo.ExtraiNomeArq(XMLNFeDados, ExtEnvio) + Ext_Sat + ".XML";
-            string RetProcesotoXml = Database.XMLDatabase.ConfiguracaoEmpresa.PastaRetorno + "\\" + OperacoesArquivo.ExtraiNomeArq(XMLNFeDados, ExtEnvio) + Ext_Sat + ".XML";
+            string arqRetornoSat = Database.XMLDatabase.ConfiguracaoEmpresa.PastaEnviadoProcessamento + "\\" + OperacoesArquivo.ExtraiNomeArq(XMLNFeDados, ExtEnvio) + Ext_Sat + ".XML";
+            string arqRetornoProcessado = Database.XMLDatabase.ConfiguracaoEmpresa.PastaRetorno + "\\" + OperacoesArquivo.ExtraiNomeArq(XMLNFeDados, ExtEnvio) + Ext_Sat + ".XML";
 
-            OperacoesArquivo.CriaArquivo(ExtRetSat, stringXmlRet);
+            OperacoesArquivo.CriaArquivo(arqRetornoSat, stringXmlRet);
 
-            OperacoesArquivo.GravaBackup(ExtRetSat, "CFe Retorno");
+            OperacoesArquivo.GravaBackup(arqRetornoSat, "CFe Retorno");
 
-            OperacoesArquivo.Deleta(ExtRetSat);
+            OperacoesArquivo.Deleta(arqRetornoSat);
 
-            OperacoesArquivo.CriaArquivo(RetProcesotoXml, stringXmlRet);
+            OperacoesArquivo.CriaArquivo(arqRetornoProcessado, stringXmlRet);
 
-            OperacoesArquivo.MoveParaRetorno(RetProcesotoXml);
+            OperacoesArquivo.MoveParaRetorno(arqRetornoProcessado);
         }
 
         public class Utf8StringWriter : StringWriter
