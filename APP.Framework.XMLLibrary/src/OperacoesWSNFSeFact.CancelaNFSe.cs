@@ -274,8 +274,8 @@ namespace APP.Framework.XMLLibrary
                             cabecMsg = null;
                             break;
                         case "SPPRESIDENTE PRUDENTE":
-                            WSProducaoNFSe.SP_P_PresidentePrudente.NfseService Patrocinio = new WSProducaoNFSe.SP_P_PresidentePrudente.NfseService();
-                            servico = Patrocinio;
+                            WSProducaoNFSe.SP_P_PresidentePrudente.NfseService NFSEWS_PRESIDENTEPRUDENTE = new WSProducaoNFSe.SP_P_PresidentePrudente.NfseService();
+                            servico = NFSEWS_PRESIDENTEPRUDENTE;
                             cabecMsg = null;
 
                             break;
@@ -443,9 +443,9 @@ namespace APP.Framework.XMLLibrary
                             cabecMsg = null;
                             break;
                         case "MGPARACATU":
-                            WSProducaoNFSe.MG_P_Paracatu.NfseServiceImplPctuService npcts = new WSProducaoNFSe.MG_P_Paracatu.NfseServiceImplPctuService();
-                            npcts.Url = @"https://ws.govdigital.com.br/ws/pctu?wsdl";
-                            servico = npcts;
+                            WSProducaoNFSe.MG_P_Paracatu.NfseServiceImplPctuService NFSEWS_PARACATU = new WSProducaoNFSe.MG_P_Paracatu.NfseServiceImplPctuService();
+                            NFSEWS_PARACATU.Url = @"https://ws.govdigital.com.br/ws/pctu?wsdl";
+                            servico = NFSEWS_PARACATU;
                             cabecMsg = null;
                             break;
                         case "MGPASSOS":

@@ -77,9 +77,9 @@ namespace APP.Framework.XMLLibrary
                             cabecMsg = null;
                             break;
                         case "MGARAGUARI":
-                            WSProducaoNFSe.SP_P_PresidentePrudente.NfseService webserviceAraraquara_c = new Framework.WSProducaoNFSe.SP_P_PresidentePrudente.NfseService();
-                            webserviceAraraquara_c.Url = "http://187.45.245.217/ws_nfse/nfseservice.svc ";
-                            servico = webserviceAraraquara_c;
+                            WSProducaoNFSe.SP_P_PresidentePrudente.NfseService webserviceAraguari_c = new Framework.WSProducaoNFSe.SP_P_PresidentePrudente.NfseService();
+                            webserviceAraguari_c.Url = "http://187.45.245.217/ws_nfse/nfseservice.svc ";
+                            servico = webserviceAraguari_c;
                             cabecMsg = null;
                             break;
                         case "MGBELO HORIZONTE"://Customizada
@@ -357,9 +357,9 @@ namespace APP.Framework.XMLLibrary
                             cabecMsg = null;
                             break;
                         case "MGARAGUARI":
-                            WSProducaoNFSe.SP_P_PresidentePrudente.NfseService webserviceAraraquara_p = new Framework.WSProducaoNFSe.SP_P_PresidentePrudente.NfseService();
-                            webserviceAraraquara_p.Url = "http://187.45.245.217/ws_araguari/nfseservice.svc";
-                            servico = webserviceAraraquara_p;
+                            WSProducaoNFSe.SP_P_PresidentePrudente.NfseService webserviceAraguari_p = new Framework.WSProducaoNFSe.SP_P_PresidentePrudente.NfseService();
+                            webserviceAraguari_p.Url = "http://187.45.245.217/ws_araguari/nfseservice.svc";
+                            servico = webserviceAraguari_p;
                             cabecMsg = null;
                             break;
                         case "MGBELO HORIZONTE"://Customizada

@@ -485,9 +485,9 @@ namespace APP.Framework.XMLLibrary
                             servico = objMG_P_Ituiutaba;
                             cabecMsg = null; break;
                         case "MGPATROCINIO":
-                            APP.Framework.WSProducaoNFSe.SP_P_PresidentePrudente.NfseService objPatrocinide = new APP.Framework.WSProducaoNFSe.SP_P_PresidentePrudente.NfseService();
-                            objPatrocinide.Url = "http://wspatrocinio.simplissweb.com.br/nfseservice.svc";
-                            servico = objPatrocinide;
+                            APP.Framework.WSProducaoNFSe.SP_P_PresidentePrudente.NfseService objPatrocinio = new APP.Framework.WSProducaoNFSe.SP_P_PresidentePrudente.NfseService();
+                            objPatrocinio.Url = "http://wspatrocinio.simplissweb.com.br/nfseservice.svc";
+                            servico = objPatrocinio;
                             cabecMsg = null; break;
                         case "MGPOUSO ALEGRE":
                             servico = new APP.Framework.WSProducaoNFSe.SP_P_SaoJoseRioPreto.ServiceGinfesImplService();
@@ -561,9 +561,9 @@ namespace APP.Framework.XMLLibrary
                             servico = new APP.Framework.WSProducaoNFSe.SP_P_Aracatuba.Nfse();
                             cabecMsg = null; break;
                         case "SPARARAS":
-                            APP.Framework.WSProducaoNFSe.SP_P_PresidentePrudente.NfseService objPresidenteppResidente = new APP.Framework.WSProducaoNFSe.SP_P_PresidentePrudente.NfseService();
-                            objPresidenteppResidente.Url = "http://200.144.16.82:8080/ws_araras/nfseservice.svc";
-                            servico = objPresidenteppResidente;
+                            APP.Framework.WSProducaoNFSe.SP_P_PresidentePrudente.NfseService objAraras = new APP.Framework.WSProducaoNFSe.SP_P_PresidentePrudente.NfseService();
+                            objAraras.Url = "http://200.144.16.82:8080/ws_araras/nfseservice.svc";
+                            servico = objAraras;
                             cabecMsg = null; break;
                         case "SPARARAQUARA":
                             servico = new APP.Framework.WSProducaoNFSe.SP_P_SaoJoseRioPreto.ServiceGinfesImplService();

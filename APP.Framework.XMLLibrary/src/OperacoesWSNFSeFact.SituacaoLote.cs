@@ -254,8 +254,8 @@ namespace APP.Framework.XMLLibrary
                             cabecMsg = null;
                             break;
                         case "SPPRESIDENTE PRUDENTE":
-                            APP.Framework.WSProducaoNFSe.SP_P_PresidentePrudente.NfseService desadSvcProdPP = new APP.Framework.WSProducaoNFSe.SP_P_PresidentePrudente.NfseService();
-                            servico = desadSvcProdPP;
+                            APP.Framework.WSProducaoNFSe.SP_P_PresidentePrudente.NfseService servNfsePresPrudenteH = new APP.Framework.WSProducaoNFSe.SP_P_PresidentePrudente.NfseService();
+                            servico = servNfsePresPrudenteH;
                             cabecMsg = null;
                             break;
                         case "SPRIBEIRAO PRETO":
@@ -395,9 +395,9 @@ namespace APP.Framework.XMLLibrary
                             cabecMsg = null;
                             break;
                         case "MGITUIUTABA":
-                            APP.Framework.WSProducaoNFSe.MG_P_Ituiutaba.eSiat serveISSVarginha = new APP.Framework.WSProducaoNFSe.MG_P_Ituiutaba.eSiat();
-                            serveISSVarginha.Url = "http://201.48.3.165:8080/wsgoverna/esiat.asmx";
-                            servico = serveISSVarginha;
+                            APP.Framework.WSProducaoNFSe.MG_P_Ituiutaba.eSiat servEsiatMGItuiutaba = new APP.Framework.WSProducaoNFSe.MG_P_Ituiutaba.eSiat();
+                            servEsiatMGItuiutaba.Url = "http://201.48.3.165:8080/wsgoverna/esiat.asmx";
+                            servico = servEsiatMGItuiutaba;
                             cabecMsg = null;
                             break;
                         case "MGMONTES CLAROS":
@@ -422,9 +422,9 @@ namespace APP.Framework.XMLLibrary
                             cabecMsg = null;
                             break;
                         case "MGPATROCINIO":
-                            APP.Framework.WSProducaoNFSe.SP_P_PresidentePrudente.NfseService desadSvcProdMgPatroc = new APP.Framework.WSProducaoNFSe.SP_P_PresidentePrudente.NfseService();
-                            desadSvcProdMgPatroc.Url = "http://wspatrocinio.simplissweb.com.br/nfseservice.svc";
-                            servico = desadSvcProdMgPatroc;
+                            APP.Framework.WSProducaoNFSe.SP_P_PresidentePrudente.NfseService servNfseMGPatrocinioP = new APP.Framework.WSProducaoNFSe.SP_P_PresidentePrudente.NfseService();
+                            servNfseMGPatrocinioP.Url = "http://wspatrocinio.simplissweb.com.br/nfseservice.svc";
+                            servico = servNfseMGPatrocinioP;
                             cabecMsg = null;
                             break;
                         case "MGPOUSO ALEGRE":
