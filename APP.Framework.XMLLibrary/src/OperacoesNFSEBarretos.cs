@@ -69,16 +69,16 @@ namespace APP.Framework.XMLLibrary
     
                     LogApp.WriteMsg("Ln 13 - RecepcaoLote");
     
-                    Object[] argsConstrutor = new Object[] { this.XmlEnvio, this.MsgErros };
+                    Object[] args = new Object[] { this.XmlEnvio, this.MsgErros };
     
                     LogApp.WriteMsg("Ln 14 - RecepcaoLote");
-                    Object retorno = svcTye.InvokeMember("GerarNota", BindingFlags.InvokeMethod, null, svc, argsConstrutor);
+                    Object retorno = svcTye.InvokeMember("GerarNota", BindingFlags.InvokeMethod, null, svc, args);
 
                     LogApp.WriteMsg("Ln 15 - RecepcaoLote");
                     String strRetorno = String.Empty;
                     LogApp.WriteMsg("Ln 16 - RecepcaoLote");
                     String msgErro = "";
-                    TrataRetorno(argsConstrutor, retorno, ref strRetorno, ref msgErro);
+                    TrataRetorno(args, retorno, ref strRetorno, ref msgErro);
                     LogApp.WriteMsg("Ln 17 - RecepcaoLote");
                     svcTypeNFe.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new Object[] { strRetorno });
                     LogApp.WriteMsg("Ln 18 - RecepcaoLote");
@@ -199,9 +199,9 @@ namespace APP.Framework.XMLLibrary
                     String xmlEnv = AuxiliarNFSe.SerializeXml<tcDadosConsultaNota>(new List<tcDadosConsultaNota> { (tcDadosConsultaNota) this.XmlEnvio }).OuterXml;
                     LogApp.WriteMsg("Enviando XML: " + XmlParaLog(xmlEnv));
                     String xmlEnvio = AuxiliarNFSe.SerializeXml<tcDadosConsultaNota>(new List<tcDadosConsultaNota> { (tcDadosConsultaNota) this.XmlEnvio }).OuterXml.ToString();
-                    Object[] argsConstrutor = new Object[] { this.XmlEnvio, this.MsgErros };
+                    Object[] args = new Object[] { this.XmlEnvio, this.MsgErros };
 
-                    tcRetornoNota retorno = (tcRetornoNota) svcTye.InvokeMember("ConsultarNotaValida", BindingFlags.InvokeMethod, null, svc, argsConstrutor);
+                    tcRetornoNota retorno = (tcRetornoNota) svcTye.InvokeMember("ConsultarNotaValida", BindingFlags.InvokeMethod, null, svc, args);
 
                     String strRetorno = String.Empty;
                     String msgErro = "";
@@ -270,9 +270,9 @@ namespace APP.Framework.XMLLibrary
                 xmlRetorno = sr.ReadToEnd();
                 tpServicoNFe.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new Object[] { xmlRetorno.Trim() });
             }
-            catch (Exception sprg)
+            catch (Exception ex)
             {
-                throw sprg;
+                throw ex;
             }
             finally
             {
@@ -312,13 +312,13 @@ namespace APP.Framework.XMLLibrary
                     }
                     
                     LogApp.WriteMsg("Enviando XML: " + XmlParaLog(AuxiliarNFSe.SerializeXml<tcDadosCancelaNota>(new List<tcDadosCancelaNota> { (tcDadosCancelaNota) this.XmlEnvio }).OuterXml));
-                    Object[] argsConstrutor = new Object[] { this.XmlEnvio, this.MsgErros };
-                    var retorno = svcTye.InvokeMember("CancelarNota", BindingFlags.InvokeMethod, null, svc, argsConstrutor);
+                    Object[] args = new Object[] { this.XmlEnvio, this.MsgErros };
+                    var retorno = svcTye.InvokeMember("CancelarNota", BindingFlags.InvokeMethod, null, svc, args);
 
                     String strRetorno = String.Empty;
                     String msgErro = "";
 
-                    TrataRetorno(argsConstrutor, retorno, ref strRetorno, ref msgErro);
+                    TrataRetorno(args, retorno, ref strRetorno, ref msgErro);
 
                     svcTypeNFe.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new Object[] { strRetorno });
                     this.Return = true;
@@ -368,14 +368,14 @@ namespace APP.Framework.XMLLibrary
         {
             String strRetorno = String.Empty;
             RetornoXMLSigIssBarretos xmlRetorno = new RetornoXMLSigIssBarretos();
-            String retornoErro = String.Empty;
+            String notaAutorizada = String.Empty;
 
-            strRetorno = xmlRetorno.TrataRetorno.ConsultaReciboResposta(retorno, ref retornoErro);
+            strRetorno = xmlRetorno.TrataRetorno.ConsultaReciboResposta(retorno, ref notaAutorizada);
 
-            if (!String.IsNullOrEmpty(retornoErro))
+            if (!String.IsNullOrEmpty(notaAutorizada))
             {
                 Type tpServicoNFe = servicoNFe.GetType();
-                tpServicoNFe.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new Object[] { retornoErro });
+                tpServicoNFe.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new Object[] { notaAutorizada });
                 return "100";
             }
 

@@ -39,15 +39,15 @@ namespace APP.Framework.XMLLibrary
 
             xmlSerializer.Serialize(writer, xmlp);
 
-            string xmlteste = textWriter.ToString();
+            string xmlSerializado = textWriter.ToString();
 
-            xmlteste = xmlteste.Replace("<GerarNfseEnvio xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\" xmlns:xsd=\"http://www.w3.org/2001/XMLSchema\" xmlns=\"http://www.abrasf.org.br/nfse.xsd\">", "<GerarNfseEnvio xmlns=\"http://www.abrasf.org.br/nfse.xsd\">");
+            xmlSerializado = xmlSerializado.Replace("<GerarNfseEnvio xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\" xmlns:xsd=\"http://www.w3.org/2001/XMLSchema\" xmlns=\"http://www.abrasf.org.br/nfse.xsd\">", "<GerarNfseEnvio xmlns=\"http://www.abrasf.org.br/nfse.xsd\">");
 
             //executar a assinatura        
             Random Random = new Random(System.DateTime.Now.Millisecond);
             String nomeArquivoXML = ConfiguracaoEmpresa.PastaEnviadoProcessamento + "\\" + "AssinandoNFSe.tmp" + Random.Next();
 
-            OperacoesArquivo.CriaArquivo(nomeArquivoXML, xmlteste);
+            OperacoesArquivo.CriaArquivo(nomeArquivoXML, xmlSerializado);
             Assinatura.AssinaXml(nomeArquivoXML, false);
 
             StreamReader objReader = new StreamReader(nomeArquivoXML);
@@ -85,10 +85,10 @@ namespace APP.Framework.XMLLibrary
             Int32 iTimeOut = Convert.ToInt32(ConfiguracaoEmpresa.AguardaConexao) * 1000;   // O tempo de execucao do WebService de consulta, estava muito lento em algumas empresas              
             tMensagemRecepcao.InvokeMember("Timeout", BindingFlags.SetProperty, null, oMensagemRecepcao, new Object[] { iTimeOut });
 
-            String pegarArquivoParametrizarsucessolote = tServicoNFe.InvokeMember("XMLNFeDados", BindingFlags.GetProperty, null, servicoNFe, new object[] { }).ToString();
+            String nomeArquivoEnvio = tServicoNFe.InvokeMember("XMLNFeDados", BindingFlags.GetProperty, null, servicoNFe, new object[] { }).ToString();
 
             //criar documento e passar para prefeitura 
-            GeraXmlPrefeitura(xmlp, pegarArquivoParametrizarsucessolote);
+            GeraXmlPrefeitura(xmlp, nomeArquivoEnvio);
 
             //realiza v\ezes tentativas para efetuar o envio
             for (int i = 1; i <= Convert.ToInt32(ConfiguracaoEmpresa.Tentativas); i++)
@@ -257,15 +257,15 @@ namespace APP.Framework.XMLLibrary
 
             xmlSerializer.Serialize(writer, xmlcancelar);
 
-            string xmlteste = textWriter.ToString();
+            string xmlSerializado = textWriter.ToString();
 
-            xmlteste = xmlteste.Replace("<CancelarNfseEnvio xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\" xmlns:xsd=\"http://www.w3.org/2001/XMLSchema\" xmlns=\"http://www.abrasf.org.br/nfse.xsd\">", "<CancelarNfseEnvio xmlns=\"http://www.abrasf.org.br/nfse.xsd\">");
+            xmlSerializado = xmlSerializado.Replace("<CancelarNfseEnvio xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\" xmlns:xsd=\"http://www.w3.org/2001/XMLSchema\" xmlns=\"http://www.abrasf.org.br/nfse.xsd\">", "<CancelarNfseEnvio xmlns=\"http://www.abrasf.org.br/nfse.xsd\">");
 
             //executar a assinatura        
             Random Random = new Random(System.DateTime.Now.Millisecond);
             String nomeArquivoXML = ConfiguracaoEmpresa.PastaEnviadoProcessamento + "\\" + "AssinandoNFSe.tmp" + Random.Next();
 
-            OperacoesArquivo.CriaArquivo(nomeArquivoXML, xmlteste);
+            OperacoesArquivo.CriaArquivo(nomeArquivoXML, xmlSerializado);
             Assinatura.AssinaXml(nomeArquivoXML, false);
 
             StreamReader objReader = new StreamReader(nomeArquivoXML);

@@ -26,12 +26,12 @@ namespace APP.Framework.XMLLibrary
         public bool RecepcaoLote(object servicoNFe, MDoctoNFSe docto, string finalArqEnvio, string finalArqRetorno)
         {
             // Aqui podemos montar o XML de Envio para o Web Service
-            MontaXMLAbrasf001 xmlEnvio = new MontaXMLAbrasf001(docto);
-            XmlEnvio = xmlEnvio.EnviarLoteRpsEnvio();
+            MontaXMLAbrasf001 montaXML = new MontaXMLAbrasf001(docto);
+            XmlEnvio = montaXML.EnviarLoteRpsEnvio();
 
             /* Assinando o arquivo de lote de RPS */
-            Random arq = new Random(DateTime.Now.Millisecond);
-            string arqEntrada = ConfiguracaoEmpresa.PastaEnviadoProcessamento + "\\" + "AssinandoNFSe.tmp" + arq.Next();
+            Random rnd = new Random(DateTime.Now.Millisecond);
+            string arqEntrada = ConfiguracaoEmpresa.PastaEnviadoProcessamento + "\\" + "AssinandoNFSe.tmp" + rnd.Next();
             OperacoesArquivo.CriaArquivo(arqEntrada, XmlEnvio);
             Assinatura.AssinaXml(arqEntrada, false);
             StreamReader strReader = new StreamReader(arqEntrada);
@@ -114,8 +114,8 @@ namespace APP.Framework.XMLLibrary
             re.EnviarLoteRpsResposta(xmlRetorno.OuterXml, ref desError, ref protocolo);
 
             // Aqui podemos montar o XML de Envio para o Web Service
-            MontaXMLAbrasf001 xmlEnvio = new MontaXMLAbrasf001(docto);
-            XmlEnvio = xmlEnvio.ConsultarSituacaoLoteRpsEnvio(protocolo);
+            MontaXMLAbrasf001 montaXML = new MontaXMLAbrasf001(docto);
+            XmlEnvio = montaXML.ConsultarSituacaoLoteRpsEnvio(protocolo);
 
             // Aqui iniciaremos a comunicação com o WebService para recepcionar o XML montado acima
             object webService = null;
@@ -195,8 +195,8 @@ namespace APP.Framework.XMLLibrary
             bool status = false;
 
             // Aqui podemos montar o XML de Envio para o Web Service
-            MontaXMLAbrasf001 xmlEnvio = new MontaXMLAbrasf001(docto);
-            XmlEnvio = xmlEnvio.ConsultarNfseRpsEnvio();
+            MontaXMLAbrasf001 montaXML = new MontaXMLAbrasf001(docto);
+            XmlEnvio = montaXML.ConsultarNfseRpsEnvio();
 
             // Aqui iniciaremos a comunicação com o WebService para recepcionar o XML montado acima
             object webService = null;
@@ -267,8 +267,8 @@ namespace APP.Framework.XMLLibrary
             re.EnviarLoteRpsResposta(xmlRetorno.OuterXml, ref desError, ref protocolo);
             
             // Aqui podemos montar o XML de Envio para o Web Service
-            MontaXMLAbrasf001 xmlEnvio = new MontaXMLAbrasf001(docto);
-            XmlEnvio = xmlEnvio.ConsultarLoteRps(protocolo);
+            MontaXMLAbrasf001 montaXML = new MontaXMLAbrasf001(docto);
+            XmlEnvio = montaXML.ConsultarLoteRps(protocolo);
 
             object webService = null;
             Object objProperties = null;
@@ -319,12 +319,12 @@ namespace APP.Framework.XMLLibrary
         public bool CancelaNFSe(object servicoNFe, MDoctoNFSe docto, string finalArqEnvio, string finalArqRetorno)
         {
             // Aqui podemos montar o XML de Envio para o Web Service
-            MontaXMLAbrasf001 xmlEnvio = new MontaXMLAbrasf001(docto);
-            XmlEnvio = xmlEnvio.CancelarNfseEnvio();
+            MontaXMLAbrasf001 montaXML = new MontaXMLAbrasf001(docto);
+            XmlEnvio = montaXML.CancelarNfseEnvio();
 
             /* Assinando o arquivo de cancelamento de NFS-e */
-            Random arq = new Random(DateTime.Now.Millisecond);
-            string arqEntrada = ConfiguracaoEmpresa.PastaEnviadoProcessamento + "\\" + "AssinandoNFSe.tmp" + arq.Next();
+            Random rnd = new Random(DateTime.Now.Millisecond);
+            string arqEntrada = ConfiguracaoEmpresa.PastaEnviadoProcessamento + "\\" + "AssinandoNFSe.tmp" + rnd.Next();
             OperacoesArquivo.CriaArquivo(arqEntrada, XmlEnvio);
             Assinatura.AssinaXml(arqEntrada, false);
             StreamReader strReader = new StreamReader(arqEntrada);

@@ -41,9 +41,9 @@ namespace APP.Framework.XMLLibrary
             tipoObjCliente.InvokeMember("Timeout", BindingFlags.SetProperty, null, oWebService, new object[] { aguardaConexao });
 
             String arqRetorno = String.Empty;
-            String xmlEnvio = tipoEnvio.InvokeMember("XMLNFeDados", BindingFlags.GetProperty, null, servicoNFe, null).ToString();
+            String nomeArquivoEnvio = tipoEnvio.InvokeMember("XMLNFeDados", BindingFlags.GetProperty, null, servicoNFe, null).ToString();
 
-            this.GeraXmlPrefeitura(XmlEnvio, xmlEnvio);
+            this.GeraXmlPrefeitura(XmlEnvio, nomeArquivoEnvio);
 
             for (int i = 1; i <= Convert.ToInt32(APP.Database.XMLDatabase.ConfiguracaoEmpresa.Tentativas); i++)
             {

@@ -81,18 +81,18 @@ namespace APP.Framework.XMLLibrary
 
                     retornoXml = post.PostUpload(url, arqNFeAssinado, "f1", postData);
 
-                    string[] partOne = retornoXml.Split(new string[] { "<li style='padding:5px;color:#000000'>" }, StringSplitOptions.None);
+                    string[] itensResposta = retornoXml.Split(new string[] { "<li style='padding:5px;color:#000000'>" }, StringSplitOptions.None);
                     string resultado = string.Empty;
 
                     if (retornoXml.IndexOf("<title>") != -1 && retornoXml.IndexOf("Nº") != -1)
                         resultado += retornoXml.Substring(retornoXml.IndexOf("Nº") + 3, retornoXml.IndexOf("</title>") - (retornoXml.IndexOf("Nº") + 3));
                     else
-                        if (partOne != null)
+                        if (itensResposta != null)
                         {
-                            foreach (string item in partOne.Skip(1))
+                            foreach (string item in itensResposta.Skip(1))
                             {
-                                string[] xx = item.Split(new string[] { "-" }, StringSplitOptions.None);
-                                resultado += xx[0] + "|" + (xx.Length > 1 ? xx[1] : string.Empty) + "^";
+                                string[] msgs = item.Split(new string[] { "-" }, StringSplitOptions.None);
+                                resultado += msgs[0] + "|" + (msgs.Length > 1 ? msgs[1] : string.Empty) + "^";
                             }
                         }
 
@@ -186,15 +186,15 @@ namespace APP.Framework.XMLLibrary
 
                     retornoXml = post.PostUpload(url, arqNFeAssinado, "f1", postData);
 
-                    string[] partOne = retornoXml.Split(new string[] { "<li style='padding:5px;color:#000000'>" }, StringSplitOptions.None);
+                    string[] itensResposta = retornoXml.Split(new string[] { "<li style='padding:5px;color:#000000'>" }, StringSplitOptions.None);
                     string resultado = string.Empty;
 
                     if (retornoXml.IndexOf("<title>") != -1 && retornoXml.IndexOf("Nº") != -1)
                         resultado += retornoXml.Substring(retornoXml.IndexOf("Nº") + 3, retornoXml.IndexOf("</title>") - (retornoXml.IndexOf("Nº") + 3));
                     else
-                        if (partOne != null)
+                        if (itensResposta != null)
                         {
-                            foreach (string item in partOne.Skip(1))
+                            foreach (string item in itensResposta.Skip(1))
                                 resultado += "|" + item + "^";
                         }
 

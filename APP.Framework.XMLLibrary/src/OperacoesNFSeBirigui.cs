@@ -30,14 +30,14 @@ namespace APP.Framework.XMLLibrary
         #region envio
         public Boolean RecepcaoLote(Object servicoNFe, MDoctoNFSe docto, String finalArqEnvio, String finalArqRetorno)
         {
-            bool tempCallback = ServicePointManager.Expect100Continue;
+            bool expect100ContinueOriginal = ServicePointManager.Expect100Continue;
             ServicePointManager.Expect100Continue = false;
 
             #region recupera xml
 
-            MontaXMLSil oieImp = new MontaXMLSil(docto);
+            MontaXMLSil montaXML = new MontaXMLSil(docto);
 
-            XmlEnvio = oieImp.tbnfd();
+            XmlEnvio = montaXML.tbnfd();
 
             Random random = new Random(DateTime.Now.Millisecond);
 
@@ -132,7 +132,7 @@ namespace APP.Framework.XMLLibrary
             }
             #endregion
 
-            ServicePointManager.Expect100Continue = tempCallback;
+            ServicePointManager.Expect100Continue = expect100ContinueOriginal;
             return retorno;
         }
         #endregion
@@ -141,7 +141,7 @@ namespace APP.Framework.XMLLibrary
 
         public void ConsultaLote(Object servicoNFe, string arqRetorno, MDoctoNFSe docto, String finalArqEnvio, String finalArqRetorno)
         {
-            bool tempCallback = ServicePointManager.Expect100Continue;
+            bool expect100ContinueOriginal = ServicePointManager.Expect100Continue;
             ServicePointManager.Expect100Continue = false;
 
             StreamReader sr = new StreamReader(arqRetorno);
@@ -224,7 +224,7 @@ namespace APP.Framework.XMLLibrary
 
             #endregion
 
-            ServicePointManager.Expect100Continue = tempCallback;
+            ServicePointManager.Expect100Continue = expect100ContinueOriginal;
         }
         #endregion
 
@@ -232,14 +232,14 @@ namespace APP.Framework.XMLLibrary
         #region Cancelamento
         public Boolean CancelaNFSe(Object servicoNFe, MDoctoNFSe docto, string finalArqEnvio, string finalArqRetorno)
         {
-            bool tempCallback = ServicePointManager.Expect100Continue;
+            bool expect100ContinueOriginal = ServicePointManager.Expect100Continue;
             ServicePointManager.Expect100Continue = false;
 
             #region recupera xml
 
-            MontaXMLSil oieImp = new MontaXMLSil(docto);
+            MontaXMLSil montaXML = new MontaXMLSil(docto);
 
-            XmlEnvio = oieImp.nfdCancelamento();
+            XmlEnvio = montaXML.nfdCancelamento();
 
             Random random = new Random(DateTime.Now.Millisecond);
 
@@ -334,7 +334,7 @@ namespace APP.Framework.XMLLibrary
             }
             #endregion
 
-            ServicePointManager.Expect100Continue = tempCallback;
+            ServicePointManager.Expect100Continue = expect100ContinueOriginal;
 
             return retorno;
         }

@@ -209,10 +209,10 @@ namespace APP.Framework.XMLLibrary
 
             string xmlConsulta = string.Empty;
             string numProtocolo = string.Empty;
-            MontaXMLDSFNet xmlReplyDSFNet = new MontaXMLDSFNet(docto);
+            MontaXMLDSFNet montaXML = new MontaXMLDSFNet(docto);
             RetornoXMLDSFNet xml = new RetornoXMLDSFNet();
             xml.RetornoEnvioLoteRPS(docRetornoProtocolo.OuterXml, ref numProtocolo);
-            xmlConsulta = xmlReplyDSFNet.ConsultarSituacaoLoteRpsEnvio(numProtocolo);
+            xmlConsulta = montaXML.ConsultarSituacaoLoteRpsEnvio(numProtocolo);
             object nfeCabec = null;
             object objServico = null;
 

@@ -110,12 +110,12 @@ namespace APP.Framework.XMLLibrary
 
         public void SituacaoLote(object servicoNFe, string arqRetorno, MDoctoNFSe docto, string finalArqEnvio, string finalArqRetorno)
         {
-            XmlDocument xmlEnvio = new XmlDocument();
-            xmlEnvio.Load(arqRetorno);
+            XmlDocument xmlRetornoEnvio = new XmlDocument();
+            xmlRetornoEnvio.Load(arqRetorno);
             string protocolo = string.Empty;
             string xmlRedatora = string.Empty;
             RetornoXMLISSOnline20 obj = new RetornoXMLISSOnline20();
-            XmlRetorno = obj.EnviarLoteRpsResposta(xmlEnvio.OuterXml, ref xmlRedatora, ref protocolo);
+            XmlRetorno = obj.EnviarLoteRpsResposta(xmlRetornoEnvio.OuterXml, ref xmlRedatora, ref protocolo);
 
             MontaXMLAbrasf002 nfse = new MontaXMLAbrasf002(docto);
             XmlEnvio = nfse.ConsultarSituacaoLoteRpsEnvio(protocolo);
@@ -276,12 +276,12 @@ namespace APP.Framework.XMLLibrary
                     return;
             }
 
-            XmlDocument xmlEnvio = new XmlDocument();
-            xmlEnvio.Load(arqRetorno);
+            XmlDocument xmlRetornoEnvio = new XmlDocument();
+            xmlRetornoEnvio.Load(arqRetorno);
             string protocolo = string.Empty;
             string xmlRedatora = string.Empty;
             RetornoXMLISSOnline20 obj = new RetornoXMLISSOnline20();
-            XmlRetorno = obj.EnviarLoteRpsResposta(xmlEnvio.OuterXml , ref xmlRedatora, ref protocolo);
+            XmlRetorno = obj.EnviarLoteRpsResposta(xmlRetornoEnvio.OuterXml , ref xmlRedatora, ref protocolo);
 
             MontaXMLAbrasf002 nfse = new MontaXMLAbrasf002(docto);
             XmlEnvio = nfse.ConsultarLoteRps(protocolo);
@@ -427,8 +427,8 @@ namespace APP.Framework.XMLLibrary
         {
             string xmlNfe = string.Empty;
             string protocolo = string.Empty;
-            RetornoXMLAbrasf001 jj = new RetornoXMLAbrasf001();
-            XmlRetorno = jj.EnviarLoteRpsResposta(retorno, ref protocolo, ref xmlNfe);
+            RetornoXMLAbrasf001 retornoXML = new RetornoXMLAbrasf001();
+            XmlRetorno = retornoXML.EnviarLoteRpsResposta(retorno, ref protocolo, ref xmlNfe);
             return XmlRetorno;
         }
 
@@ -440,8 +440,8 @@ namespace APP.Framework.XMLLibrary
             {
                 string notaFiscal = string.Empty;
 
-                RetornoXMLISSOnline20 jj = new RetornoXMLISSOnline20();
-                XmlRetorno = jj.ConsultaLoteRpsResposta(retorno, ref notaFiscal);
+                RetornoXMLISSOnline20 retornoXML = new RetornoXMLISSOnline20();
+                XmlRetorno = retornoXML.ConsultaLoteRpsResposta(retorno, ref notaFiscal);
 
                 if (!string.IsNullOrEmpty(notaFiscal))
                 {
@@ -471,8 +471,8 @@ namespace APP.Framework.XMLLibrary
             try
             {
                 string notaFiscal = string.Empty;
-                RetornoXMLAbrasf001 jj = new RetornoXMLAbrasf001();
-                XmlRetorno = jj.CancelarNfseResposta(retorno, ref notaFiscal);
+                RetornoXMLAbrasf001 retornoXML = new RetornoXMLAbrasf001();
+                XmlRetorno = retornoXML.CancelarNfseResposta(retorno, ref notaFiscal);
 
                 Type classeServicoNFe = servicoNFe.GetType();
 

@@ -49,8 +49,8 @@ namespace APP.Framework.XMLLibrary
             serv.InvokeMember("Timeout", BindingFlags.SetProperty, null, servico, new object[] { tmp });
 
             string arqRetorno = string.Empty;
-            string xmfNotaFiscal = tipNFe.InvokeMember("XMLNFeDados", BindingFlags.GetProperty, null, servicoNFe, null).ToString();
-            GeraXmlPrefeitura(this.XmlEnvio, xmfNotaFiscal);            
+            string nomeArquivoEnvio = tipNFe.InvokeMember("XMLNFeDados", BindingFlags.GetProperty, null, servicoNFe, null).ToString();
+            GeraXmlPrefeitura(this.XmlEnvio, nomeArquivoEnvio);            
             for (int i = 1; i <= Convert.ToInt32(ConfiguracaoEmpresa.Tentativas); i++)
             {
                 try

@@ -42,7 +42,7 @@ namespace APP.Framework.XMLLibrary
             MontaXMLEL xmlNfse = new MontaXMLEL(docto);
 
             XmlEnvio = xmlNfse.LoteRps();
-            bool tentativa = false;
+            bool enviado = false;
 
             LogApp.WriteMsg("XML ENVIO 1: " + XmlEnvio);
 
@@ -60,8 +60,8 @@ namespace APP.Framework.XMLLibrary
             int aguardaConexao = Convert.ToInt32(ConfiguracaoEmpresa.AguardaConexao) * 1000;
             tipoConexaoWebservice.InvokeMember("Timeout", System.Reflection.BindingFlags.SetProperty, null, conexaoWebservice, new object[] { aguardaConexao });
 
-            string diretorioheader = nfeServico.InvokeMember("XMLNFeDados", System.Reflection.BindingFlags.GetProperty, null, servicoNFe, new Object[] { }).ToString();
-            GeraXmlPrefeitura(XmlEnvio, diretorioheader);
+            string nomeArquivoEnvio = nfeServico.InvokeMember("XMLNFeDados", System.Reflection.BindingFlags.GetProperty, null, servicoNFe, new Object[] { }).ToString();
+            GeraXmlPrefeitura(XmlEnvio, nomeArquivoEnvio);
 
             for (int numeroTentaiva = 1; numeroTentaiva <= Convert.ToInt32(ConfiguracaoEmpresa.Tentativas); numeroTentaiva++)
             {
@@ -83,12 +83,12 @@ namespace APP.Framework.XMLLibrary
                     enviarLote = r.TrataRetornoEnvioLote(xmlEnvioLote, enviarLote);
                     nfeServico.InvokeMember("XMLNFeRetorno", System.Reflection.BindingFlags.SetProperty, null, servicoNFe, new Object[] { enviarLote });
 
-                    tentativa = true;
+                    enviado = true;
 
                 }
                 catch (Exception ex)
                 {
-                    tentativa = false;
+                    enviado = false;
                     if (numeroTentaiva == Convert.ToInt32(ConfiguracaoEmpresa.Tentativas))
                     {
                         LogApp.WriteMsg("Erro ao enviar solicitação para Web-Service: " + ex.Message);
@@ -109,10 +109,10 @@ namespace APP.Framework.XMLLibrary
                     System.Threading.Thread.Sleep(Convert.ToInt32(ConfiguracaoEmpresa.Intervalo) * 1000);
                 }
 
-                if (tentativa) break;
+                if (enviado) break;
             }
 
-            return tentativa;
+            return enviado;
         }
 
         public bool ConsultaNFSe_RPS(object servicoNFe, MDoctoNFSe docto, string finalArqEnvio, string finalArqRetorno)
@@ -120,7 +120,7 @@ namespace APP.Framework.XMLLibrary
             RetornoXMLEL r = new RetornoXMLEL();
             MontaXMLEL xmlNfse = new MontaXMLEL(docto);
 
-            bool tentativa = false;
+            bool enviado = false;
 
             object conexaoWebservice = null;
             object servicoNfse = null;
@@ -158,12 +158,12 @@ namespace APP.Framework.XMLLibrary
 
                     nfeServico.InvokeMember("XMLNFeRetorno", System.Reflection.BindingFlags.SetProperty, null, servicoNFe, new Object[] { consultarNFSe });
 
-                    tentativa = true;
+                    enviado = true;
 
                 }
                 catch (Exception ex)
                 {
-                    tentativa = false;
+                    enviado = false;
                     if (numeroTentaiva == Convert.ToInt32(ConfiguracaoEmpresa.Tentativas))
                     {
                         LogApp.WriteMsg("Erro ao enviar solicitação para Web-Service: " + ex.Message);
@@ -177,10 +177,10 @@ namespace APP.Framework.XMLLibrary
                     System.Threading.Thread.Sleep(Convert.ToInt32(ConfiguracaoEmpresa.Intervalo) * 1000);
                 }
 
-                if (tentativa) break;
+                if (enviado) break;
             }
 
-            return tentativa;
+            return enviado;
         }
 
         public void ConsultaLote(object servicoNFe, string arqRetorno, MDoctoNFSe docto, string finalArqEnvio, string finalArqRetorno)
@@ -250,7 +250,7 @@ namespace APP.Framework.XMLLibrary
         {
             RetornoXMLEL r = new RetornoXMLEL();
             string numeroNFSe = docto.Numero.ToString();
-            bool tentativa = false;
+            bool cancelado = false;
 
             object conexaoWebservice = null;
             object servicoNfse = null;
@@ -293,11 +293,11 @@ namespace APP.Framework.XMLLibrary
                         continue;
                     }
 
-                    tentativa = true;
+                    cancelado = true;
                 }
                 catch (Exception ex)
                 {
-                    tentativa = false;
+                    cancelado = false;
                     if (numeroTentaiva == Convert.ToInt32(ConfiguracaoEmpresa.Tentativas))
                     {
                         LogApp.WriteMsg("Erro ao enviar solicitação para Web-Service: " + ex.Message);
@@ -318,10 +318,10 @@ namespace APP.Framework.XMLLibrary
                     System.Threading.Thread.Sleep(Convert.ToInt32(ConfiguracaoEmpresa.Intervalo) * 1000);
                 }
 
-                if (tentativa) break;
+                if (cancelado) break;
             }
 
-            return tentativa;
+            return cancelado;
         }
 
         public string LeReciboEnvio(string retorno)

@@ -598,10 +598,10 @@ namespace APP.Framework.XMLLibrary
         public void GeraXmlPrefeitura(object xml, string nomeArquivoEnvio)
         {
             string xmlEnvio = xml.ToString();
-            string pastaTMP = ConfiguracaoEmpresa.PastaEnviadoProcessamento + @"\" + OperacoesArquivo.ExtraiNomeArq(nomeArquivoEnvio, ConfiguracaoEmpresa.EXT_NFCE_ENV + ".XML") + "-NFCE-ENV-TRANSF.XML";
-            OperacoesArquivo.CriaArquivo(pastaTMP, xmlEnvio);
-            OperacoesArquivo.GravaBackup(pastaTMP, "");
-            OperacoesArquivo.Deleta(pastaTMP);
+            string arqEnvioTransf = ConfiguracaoEmpresa.PastaEnviadoProcessamento + @"\" + OperacoesArquivo.ExtraiNomeArq(nomeArquivoEnvio, ConfiguracaoEmpresa.EXT_NFCE_ENV + ".XML") + "-NFCE-ENV-TRANSF.XML";
+            OperacoesArquivo.CriaArquivo(arqEnvioTransf, xmlEnvio);
+            OperacoesArquivo.GravaBackup(arqEnvioTransf, "");
+            OperacoesArquivo.Deleta(arqEnvioTransf);
 
             LogApp.WriteMsg("Enviando XML: " + xml);
         }

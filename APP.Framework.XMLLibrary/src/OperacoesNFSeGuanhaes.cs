@@ -76,14 +76,14 @@ namespace APP.Framework.XMLLibrary
                                 new object[] { tempoResposta }
                                );
 
-            string XMLENVIO = typeServ.InvokeMember("XMLNFeDados",
+            string nomeArquivoEnvio = typeServ.InvokeMember("XMLNFeDados",
                                                     BindingFlags.GetProperty,
                                                     null,
                                                     servicoNFe,
                                                     new object[] { }
                                                    ).ToString();
 
-            GeraXmlPrefeitura(XmlEnvio, XMLENVIO);
+            GeraXmlPrefeitura(XmlEnvio, nomeArquivoEnvio);
 
             for (int i = 1; i <= Convert.ToInt32(ConfiguracaoEmpresa.Tentativas); i++)
             {
@@ -352,7 +352,7 @@ namespace APP.Framework.XMLLibrary
         {
             string id_Nota = docto.Numero.ToString();
 
-            bool emitido = false;
+            bool cancelado = false;
 
             Object o = null, o2 = null;
 
@@ -453,7 +453,7 @@ namespace APP.Framework.XMLLibrary
 
                     if (cancelaLote != null)
                     {
-                        emitido = true;
+                        cancelado = true;
                     }
                     else
                     {
@@ -463,7 +463,7 @@ namespace APP.Framework.XMLLibrary
                 }
                 catch (Exception e)
                 {
-                    emitido = false;
+                    cancelado = false;
 
                     if (i == Convert.ToInt32(ConfiguracaoEmpresa.Tentativas))
                     {
@@ -498,12 +498,12 @@ namespace APP.Framework.XMLLibrary
                     }
                 }
 
-                if (emitido)
+                if (cancelado)
                     break;
 
             }
 
-            return emitido;
+            return cancelado;
         }
 
         public string LeReciboEnvio(string retorno)

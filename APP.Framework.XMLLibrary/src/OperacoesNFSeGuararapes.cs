@@ -30,15 +30,15 @@ namespace APP.Framework.XMLLibrary
             //Serializa Objeto para XML
             serializer.Serialize(xmlWriter, xmlEnvioGerar);
             //Cria a String XML
-            string retorno = stringWriter.ToString();
+            string xmlGerado = stringWriter.ToString();
 
             Random numrandom = new Random(DateTime.Now.Millisecond);
 
             string caminhoXml = ConfiguracaoEmpresa.PastaEnviadoProcessamento + @"\" + "AssinandoNFSe.tmp" + numrandom.Next();
 
-            retorno = retorno.Replace(@"<GerarNfseEnvio xmlns:xsi=""http://www.w3.org/2001/XMLSchema-instance"" xmlns:xsd=""http://www.w3.org/2001/XMLSchema"">", @"<GerarNfseEnvio>");
+            xmlGerado = xmlGerado.Replace(@"<GerarNfseEnvio xmlns:xsi=""http://www.w3.org/2001/XMLSchema-instance"" xmlns:xsd=""http://www.w3.org/2001/XMLSchema"">", @"<GerarNfseEnvio>");
 
-            OperacoesArquivo.CriaArquivo(caminhoXml, retorno);
+            OperacoesArquivo.CriaArquivo(caminhoXml, xmlGerado);
             
             Assinatura.AssinaXml(caminhoXml, false);
 
@@ -100,28 +100,28 @@ namespace APP.Framework.XMLLibrary
 
                     funcionou = true;
                 }
-                catch (Exception mn)
+                catch (Exception ex)
                 {
                     funcionou = false;
                     if (nTentativas == Convert.ToInt32(ConfiguracaoEmpresa.Tentativas))
                     {
-                        LogApp.WriteMsg("Erro ao enviar solicitação para Web-Service: " + mn.Message);
+                        LogApp.WriteMsg("Erro ao enviar solicitação para Web-Service: " + ex.Message);
 
-                        if (mn.InnerException != null)
+                        if (ex.InnerException != null)
                         {
-                            LogApp.WriteMsg("Erro ao enviar solicitação para Web-Service INNER: " + mn.InnerException.Message);
+                            LogApp.WriteMsg("Erro ao enviar solicitação para Web-Service INNER: " + ex.InnerException.Message);
                         }
-                        if (mn.InnerException != null && mn.InnerException.InnerException != null)
+                        if (ex.InnerException != null && ex.InnerException.InnerException != null)
                         {
-                            LogApp.WriteMsg("Erro ao enviar solicitação para Web-Service INNER: " + mn.InnerException.InnerException.Message);
+                            LogApp.WriteMsg("Erro ao enviar solicitação para Web-Service INNER: " + ex.InnerException.InnerException.Message);
                         }
-                        if (mn.Message.ToUpper().Contains("FALHA DA CONEXÃO COM A INTERNET"))
+                        if (ex.Message.ToUpper().Contains("FALHA DA CONEXÃO COM A INTERNET"))
                         th.InvokeMember("XmlPendenciaInternetNFSe", BindingFlags.InvokeMethod, null, servicoNFe, new object[] { finalArqEnvio + ".XML", finalArqRetorno + ".XML" });
                         else
                             th.InvokeMember("XmlPendenciaEnvioNFSe", BindingFlags.InvokeMethod, null, servicoNFe, new object[] { finalArqEnvio + ".XML", finalArqRetorno + ".XML" });
-                        if (mn.InnerException == null)
-                            throw new Exception(mn.Message);
-                        throw new Exception(mn.InnerException.Message);
+                        if (ex.InnerException == null)
+                            throw new Exception(ex.Message);
+                        throw new Exception(ex.InnerException.Message);
                     }
                     else
                     {
@@ -172,18 +172,18 @@ namespace APP.Framework.XMLLibrary
                     th.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new object[] { new List<ConsultarNfseRpsResposta> { respConsNFSeRps }.SerializeXml().OuterXml });
                     break;
                 }
-                catch (Exception mn)
+                catch (Exception ex)
                 {
                     if (nTentativas == Convert.ToInt32(ConfiguracaoEmpresa.Tentativas))
                     {
-                        LogApp.WriteMsg("Erro ao enviar solicitação para Web-Service: " + mn.Message);
-                        if (mn.Message.ToUpper().Contains("FALHA DA CONEXÃO COM A INTERNET"))
+                        LogApp.WriteMsg("Erro ao enviar solicitação para Web-Service: " + ex.Message);
+                        if (ex.Message.ToUpper().Contains("FALHA DA CONEXÃO COM A INTERNET"))
                             th.InvokeMember("XmlPendenciaInternetNFSe", BindingFlags.InvokeMethod, null, servicoNFe, new object[] { finalArqEnvio + ".XML", finalArqRetorno + ".XML" });
                         else
                             th.InvokeMember("XmlPendenciaRetornoNFSe", BindingFlags.InvokeMethod, null, servicoNFe, new object[] { finalArqEnvio + ".XML", finalArqRetorno + ".XML" });
-                        if (mn.InnerException == null)
-                            throw new Exception(mn.Message);
-                        throw new Exception(mn.InnerException.Message);
+                        if (ex.InnerException == null)
+                            throw new Exception(ex.Message);
+                        throw new Exception(ex.InnerException.Message);
                     }
                     else
                     {
@@ -218,14 +218,14 @@ namespace APP.Framework.XMLLibrary
             //Serializa Objeto para XML
             serializer.Serialize(xmlWriter, xmlEnvioGerar);            
             //Cria a String XML
-            string retorno = stringWriter.ToString();
+            string xmlGerado = stringWriter.ToString();
 
-            retorno = retorno.Replace(@"<CancelarNfseEnvio xmlns:xsi=""http://www.w3.org/2001/XMLSchema-instance"" xmlns:xsd=""http://www.w3.org/2001/XMLSchema"">", @"<CancelarNfseEnvio>");
+            xmlGerado = xmlGerado.Replace(@"<CancelarNfseEnvio xmlns:xsi=""http://www.w3.org/2001/XMLSchema-instance"" xmlns:xsd=""http://www.w3.org/2001/XMLSchema"">", @"<CancelarNfseEnvio>");
 
             Random numrandom = new Random(DateTime.Now.Millisecond);
             string caminhoXml = ConfiguracaoEmpresa.PastaEnviadoProcessamento + @"\" + "AssinandoNFSe.tmp" + numrandom.Next();
 
-            OperacoesArquivo.CriaArquivo(caminhoXml, retorno);
+            OperacoesArquivo.CriaArquivo(caminhoXml, xmlGerado);
 
             Assinatura.AssinaXml(caminhoXml, false);
             
@@ -278,20 +278,20 @@ namespace APP.Framework.XMLLibrary
 
                     funcionou = true;
                 }
-                catch (Exception mn)
+                catch (Exception ex)
                 {
                     funcionou = false;
                     if (nTentativas == Convert.ToInt32(ConfiguracaoEmpresa.Tentativas))
                     {
-                        LogApp.WriteMsg("Erro ao enviar solicitação para Web-Service: " + mn.Message);
+                        LogApp.WriteMsg("Erro ao enviar solicitação para Web-Service: " + ex.Message);
 
-                        if (mn.Message.ToUpper().Contains("FALHA DA CONEXÃO COM A INTERNET"))
+                        if (ex.Message.ToUpper().Contains("FALHA DA CONEXÃO COM A INTERNET"))
                             th.InvokeMember("XmlPendenciaInternetNFSe", BindingFlags.InvokeMethod, null, servicoNFe, new object[] { finalArqEnvio + ".XML", finalArqRetorno + ".XML" });
                         else
                             th.InvokeMember("XmlPendenciaEnvioNFSe", BindingFlags.InvokeMethod, null, servicoNFe, new object[] { finalArqEnvio + ".XML", finalArqRetorno + ".XML" });
-                        if (mn.InnerException == null)
-                            throw new Exception(mn.Message);
-                        throw new Exception(mn.InnerException.Message);
+                        if (ex.InnerException == null)
+                            throw new Exception(ex.Message);
+                        throw new Exception(ex.InnerException.Message);
                     }
                     else
                     {
@@ -349,9 +349,9 @@ namespace APP.Framework.XMLLibrary
 
                 servicoNFe.GetType().InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new object[] { retornoXML });
             }
-            catch (Exception mn)
+            catch (Exception ex)
             {
-                XmlRetorno = "<Erro>200</Erro><DescErro>" + mn.Message + "</DescErro>";
+                XmlRetorno = "<Erro>200</Erro><DescErro>" + ex.Message + "</DescErro>";
             }
 
             return XmlRetorno;

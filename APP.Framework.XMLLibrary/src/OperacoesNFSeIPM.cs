@@ -74,21 +74,21 @@ namespace APP.Framework.XMLLibrary
 
                     Resposta = post.PostUpload(url, arquivoEnvio, "f1", postData);
                     String[] retorno = Resposta.Split(new String[] { "<li style='padding:5px;color:#000000'>" }, StringSplitOptions.None);
-                    String Retornoo = String.Empty;
+                    String mensagensRetorno = String.Empty;
                     if (Resposta.IndexOf("<title>") != -1 && Resposta.IndexOf("Nº") != -1)
                     {
-                        Retornoo += Resposta.Substring(Resposta.IndexOf("Nº") + 3, Resposta.IndexOf("</title>") - (Resposta.IndexOf("Nº") + 3));
+                        mensagensRetorno += Resposta.Substring(Resposta.IndexOf("Nº") + 3, Resposta.IndexOf("</title>") - (Resposta.IndexOf("Nº") + 3));
                     }
                     else if (retorno != null)
                     {
                         for (int k = 1; k < retorno.Length; k++)
                         {
                             String[] msgs = retorno[k].Split(new String[] { "-" }, StringSplitOptions.None);
-                            Retornoo = Retornoo + msgs[0] + "|" + (msgs.Length > 1 ? msgs[1] : String.Empty) + "^";
+                            mensagensRetorno = mensagensRetorno + msgs[0] + "|" + (msgs.Length > 1 ? msgs[1] : String.Empty) + "^";
                         }
                     }
 
-                    servico.InvokeMember("XMLNFeRetorno", System.Reflection.BindingFlags.SetProperty, null, servicoNFe, new Object[] { Retornoo });
+                    servico.InvokeMember("XMLNFeRetorno", System.Reflection.BindingFlags.SetProperty, null, servicoNFe, new Object[] { mensagensRetorno });
                     Retorno = true;
                 }
                 catch (Exception e)
@@ -187,20 +187,20 @@ namespace APP.Framework.XMLLibrary
                     LogApp.WriteMsg("Enviando XML: " + XmlEnvio);
                     Resposta = post.PostUpload(url, arquivoEnvio, "f1", postData);
                     String[] retorno = Resposta.Split(new String[] { "<li style='padding:5px;color:#000000'>" }, StringSplitOptions.None);
-                    String Retornoo2 = String.Empty;
+                    String mensagensRetorno = String.Empty;
                     if (Resposta.IndexOf("<title>") != -1 && Resposta.IndexOf("Nº") != -1)
                     {
-                        Retornoo2 += Resposta.Substring(Resposta.IndexOf("Nº") + 3, Resposta.IndexOf("</title>") - (Resposta.IndexOf("Nº") + 3));
+                        mensagensRetorno += Resposta.Substring(Resposta.IndexOf("Nº") + 3, Resposta.IndexOf("</title>") - (Resposta.IndexOf("Nº") + 3));
                     }
                     else if (retorno != null)
                     {
                         for (int k = 1; k < retorno.Length; k++)
                         {
-                            Retornoo2 = Retornoo2 + "|" + retorno[k] + "^";
+                            mensagensRetorno = mensagensRetorno + "|" + retorno[k] + "^";
                         }
                     }
 
-                    servico.InvokeMember("XMLNFeRetorno", System.Reflection.BindingFlags.SetProperty, null, servicoNFe, new Object[] { Retornoo2 });
+                    servico.InvokeMember("XMLNFeRetorno", System.Reflection.BindingFlags.SetProperty, null, servicoNFe, new Object[] { mensagensRetorno });
                     Retorno = true;
                 }
                 catch (Exception e)
@@ -311,11 +311,11 @@ namespace APP.Framework.XMLLibrary
 
         public void GeraXmlPrefeitura(Object xml, String nomeArquivoEnvio)
         {
-            String retorno = xml.ToString();
+            String conteudo = xml.ToString();
 
             String NomeArq = ConfiguracaoEmpresa.PastaEnviadoProcessamento + @"\" + OperacoesArquivo.ExtraiNomeArq(nomeArquivoEnvio, ConfiguracaoEmpresa.EXT_NFCE_ENV + ".XML") + "-NFCE-ENV-TRANSF.XML";
 
-            OperacoesArquivo.CriaArquivo(NomeArq, retorno);
+            OperacoesArquivo.CriaArquivo(NomeArq, conteudo);
             OperacoesArquivo.GravaBackup(NomeArq, "");
             OperacoesArquivo.Deleta(NomeArq);
 

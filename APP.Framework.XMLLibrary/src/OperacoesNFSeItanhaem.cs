@@ -23,7 +23,7 @@ namespace APP.Framework.XMLLibrary
             XMLISSOnline20B oXML = new XMLISSOnline20B(docto, "");
             XmlEnvio = oXML.EnviarLoteRpsEnvio();
 
-            bool x = false;
+            bool enviado = false;
             object rps = null;
             object certificado = null;
             OperacoesWSNFSeFact Servico = new OperacoesWSNFSeFact();
@@ -41,12 +41,12 @@ namespace APP.Framework.XMLLibrary
                              , new object[] { Proxy.DefinirProxy() });
             }
 
-            int segundos = Convert.ToInt32(ConfiguracaoEmpresa.AguardaConexao) * 1000;
+            int milissegundos = Convert.ToInt32(ConfiguracaoEmpresa.AguardaConexao) * 1000;
             tipoRPS.InvokeMember("Timeout"
                          , BindingFlags.SetProperty
                          , null
                          , rps
-                         , new object[] { segundos });
+                         , new object[] { milissegundos });
 
             String retorno = String.Empty;
 
@@ -80,13 +80,13 @@ namespace APP.Framework.XMLLibrary
                                        , null
                                        , servicoNFe
                                        , new Object[] { retorno });
-                        x = true;
+                        enviado = true;
                         
                   
                 }
                 catch (Exception erro)
                 {
-                    x = false;
+                    enviado = false;
                     if (vez == Convert.ToInt32(ConfiguracaoEmpresa.Tentativas))
                     {
                         LogApp.WriteMsg("Erro ao enviar solicitação para Web-Service: " + erro.Message);
@@ -115,12 +115,12 @@ namespace APP.Framework.XMLLibrary
                     System.Threading.Thread.Sleep(Convert.ToInt32(ConfiguracaoEmpresa.Intervalo) * 1000);
                     }
 
-                if (x)
+                if (enviado)
                 {
                     break;
                 }
             }
-            return x;
+            return enviado;
         }
 
        
@@ -156,12 +156,12 @@ namespace APP.Framework.XMLLibrary
                              , new object[] { Proxy.DefinirProxy() });
             }
 
-            int segundos = Convert.ToInt32(ConfiguracaoEmpresa.AguardaConexao) * 1000;
+            int milissegundos = Convert.ToInt32(ConfiguracaoEmpresa.AguardaConexao) * 1000;
             tipoRPS.InvokeMember("Timeout"
                          , BindingFlags.SetProperty
                          , null
                          , rps
-                         , new object[] { segundos });
+                         , new object[] { milissegundos });
 
             String retorno = String.Empty;
 
@@ -237,7 +237,7 @@ namespace APP.Framework.XMLLibrary
                                          string finalArqEnvio,
                                          string finalArqRetorno )
         {
-            bool x = false;
+            bool enviado = false;
 
 	        XMLISSOnline20B oXML = new XMLISSOnline20B(docto, "");
 	        XmlEnvio = oXML.ConsultarNfseRpsEnvio();
@@ -259,12 +259,12 @@ namespace APP.Framework.XMLLibrary
                              , new object[] { Proxy.DefinirProxy() });
             }
 
-            int segundos = Convert.ToInt32(ConfiguracaoEmpresa.AguardaConexao) * 1000;
+            int milissegundos = Convert.ToInt32(ConfiguracaoEmpresa.AguardaConexao) * 1000;
             tipoRPS.InvokeMember("Timeout"
                          , BindingFlags.SetProperty
                          , null
                          , rps
-                         , new object[] { segundos });
+                         , new object[] { milissegundos });
 
 	        String retorno = String.Empty;
 
@@ -291,12 +291,12 @@ namespace APP.Framework.XMLLibrary
 							       , new Object[] { retorno } );
 
 
-                    x = true;
+                    enviado = true;
                     
 		        }
 		        catch ( Exception erro )
 		        {
-					x = false;
+					enviado = false;
 					if (vez == Convert.ToInt32(ConfiguracaoEmpresa.Tentativas))
                     {
                         LogApp.WriteMsg("Erro ao enviar solicitação para Web-Service: " + erro.Message);
@@ -308,12 +308,12 @@ namespace APP.Framework.XMLLibrary
                     System.Threading.Thread.Sleep(Convert.ToInt32(ConfiguracaoEmpresa.Intervalo) * 1000);
                 }
 
-		        if ( x )
+		        if ( enviado )
 		        {
 			        break;
 		        }
 	        }
-	        return x;
+	        return enviado;
         }
         public void ConsultaLote ( object servicoNFe, string arqRetorno,
                                    MDoctoNFSe docto,
@@ -327,7 +327,7 @@ namespace APP.Framework.XMLLibrary
                                   string finalArqEnvio,
                                   string finalArqRetorno )
         {
-            bool x = false;
+            bool cancelado = false;
 
             XMLISSOnline20B oXML = new XMLISSOnline20B(docto, "");
             XmlEnvio = oXML.CancelarNfseEnvio();
@@ -349,12 +349,12 @@ namespace APP.Framework.XMLLibrary
                              , new object[] { Proxy.DefinirProxy() });
             }
 
-            int segundos = Convert.ToInt32(ConfiguracaoEmpresa.AguardaConexao) * 1000;
+            int milissegundos = Convert.ToInt32(ConfiguracaoEmpresa.AguardaConexao) * 1000;
             tipoRPS.InvokeMember("Timeout"
                          , BindingFlags.SetProperty
                          , null
                          , rps
-                         , new object[] { segundos });
+                         , new object[] { milissegundos });
 
             String retorno = String.Empty;
 
@@ -378,13 +378,13 @@ namespace APP.Framework.XMLLibrary
                                    , null
                                    , servicoNFe
                                    , new Object[] { retorno });
-                    x = true;
+                    cancelado = true;
 
 
                 }
                 catch (Exception erro)
                 {
-                    x = false;
+                    cancelado = false;
                     if (vez == Convert.ToInt32(ConfiguracaoEmpresa.Tentativas))
                     {
                         LogApp.WriteMsg("Erro ao enviar solicitação para Web-Service: " + erro.Message);
@@ -414,12 +414,12 @@ namespace APP.Framework.XMLLibrary
                 }
 
 
-                if (x)
+                if (cancelado)
                 {
                     break;
                 }
             }
-            return x;
+            return cancelado;
         }
 
         public string LeReciboEnvio( string retorno )

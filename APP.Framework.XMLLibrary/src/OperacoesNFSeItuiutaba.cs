@@ -53,14 +53,14 @@ namespace APP.Framework.XMLLibrary
 
             string _RetornoWebservice = string.Empty;
 
-            string XMLENVIO = typeServ.InvokeMember("XMLNFeDados",
+            string nomeArquivoEnvio = typeServ.InvokeMember("XMLNFeDados",
                                                     BindingFlags.GetProperty,
                                                     null,
                                                     servicoNFe,
                                                     new object[] { }
                                                    ).ToString();
 
-            GeraXmlPrefeitura(XmlEnvio, XMLENVIO);
+            GeraXmlPrefeitura(XmlEnvio, nomeArquivoEnvio);
 
             for (int i = 1; i <= Convert.ToInt32(ConfiguracaoEmpresa.Tentativas); i++)
             {
@@ -172,7 +172,7 @@ namespace APP.Framework.XMLLibrary
 
             XmlEnvio = montaXML.tcLoteCancelamento();
 
-            bool emitido = false;
+            bool cancelado = false;
 
             Object o = null, o2 = null;
 
@@ -227,11 +227,11 @@ namespace APP.Framework.XMLLibrary
                                           new object[] { _RetornoWebservice }
                                          );
 
-                    emitido = true;
+                    cancelado = true;
                 }
                 catch (Exception e)
                 {
-                    emitido = false;
+                    cancelado = false;
 
                     if (i == Convert.ToInt32(ConfiguracaoEmpresa.Tentativas))
                     {
@@ -266,12 +266,12 @@ namespace APP.Framework.XMLLibrary
                     }
                 }
 
-                if (emitido)
+                if (cancelado)
                     break;
 
             }
 
-            return emitido;
+            return cancelado;
         }
 
         public string LeReciboEnvio(string retorno)

@@ -57,8 +57,8 @@ namespace APP.Framework.XMLLibrary
 
             String strRetorno = String.Empty;
 
-            String DadosNFCE = typeNFe.InvokeMember("XMLNFeDados", BindingFlags.GetProperty, null, servicoNFe, null).ToString();
-            GeraXmlPrefeitura(XmlEnvio, DadosNFCE);
+            String nomeArquivoEnvio = typeNFe.InvokeMember("XMLNFeDados", BindingFlags.GetProperty, null, servicoNFe, null).ToString();
+            GeraXmlPrefeitura(XmlEnvio, nomeArquivoEnvio);
 
             for (Int32 i = 1; i <= Convert.ToInt32(Database.XMLDatabase.ConfiguracaoEmpresa.Tentativas); i++)
             {

@@ -347,24 +347,24 @@ namespace APP.Framework.XMLLibrary
         {
             string _retorno = string.Empty;
             RetornoXMLSigIss retornoModel = new RetornoXMLSigIss();
-            string _prestadorIdSoftHouse = string.Empty;
+            string notaAutorizada = string.Empty;
 
-            _retorno = retornoModel.TrataRetorno.ConsultaReciboResposta(retorno, ref _prestadorIdSoftHouse);
+            _retorno = retornoModel.TrataRetorno.ConsultaReciboResposta(retorno, ref notaAutorizada);
 
-            if (string.IsNullOrEmpty(_prestadorIdSoftHouse))
+            if (string.IsNullOrEmpty(notaAutorizada))
                 return _retorno;
 
-            servicoNFe.GetType().InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new object[] { _prestadorIdSoftHouse });
+            servicoNFe.GetType().InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new object[] { notaAutorizada });
             return "100";
         }
 
         public string LeRetornoCancelamento(dynamic servicoNFe, string retorno)
         {
-            var retorno2 = new RetornoXMLSigIss();
+            var retornoSigIss = new RetornoXMLSigIss();
 
             try
             {
-                retorno = retorno2.TrataRetorno.EnviarLoteRpsResposta(retorno, true);
+                retorno = retornoSigIss.TrataRetorno.EnviarLoteRpsResposta(retorno, true);
                 servicoNFe.GetType().InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new object[] { retorno });
             }
             catch

@@ -24,7 +24,7 @@ namespace APP.Framework.XMLLibrary
         //envia RPS
         public bool RecepcaoLote(object servicoNFe, MDoctoNFSe docto, string finalArqEnvio, string finalArqRetorno)
         {
-            bool old = System.Net.ServicePointManager.Expect100Continue;
+            bool expect100ContinueOriginal = System.Net.ServicePointManager.Expect100Continue;
             
             System.Net.ServicePointManager.Expect100Continue = false;
 
@@ -114,14 +114,14 @@ namespace APP.Framework.XMLLibrary
                 }
             }
 
-            System.Net.ServicePointManager.Expect100Continue = old;
+            System.Net.ServicePointManager.Expect100Continue = expect100ContinueOriginal;
             return saida;
         }
 
         //Consulta NFSE
         public void ConsultaLote(object servicoNFe, string arqRetorno, MDoctoNFSe docto, string finalArqEnvio, string finalArqRetorno)
         {
-            bool old = System.Net.ServicePointManager.Expect100Continue;
+            bool expect100ContinueOriginal = System.Net.ServicePointManager.Expect100Continue;
             System.Net.ServicePointManager.Expect100Continue = false;
 
             StreamReader objWSReader = new StreamReader(arqRetorno);
@@ -130,7 +130,7 @@ namespace APP.Framework.XMLLibrary
             objWSReader.Dispose();
             objWSReader = null;
 
-            string inscricaoestadual = docto.Prestador.InscricaoMunicipal;
+            string inscricaoMunicipal = docto.Prestador.InscricaoMunicipal;
 
             object oWebService = null;
             object param = null;
@@ -159,7 +159,7 @@ namespace APP.Framework.XMLLibrary
                         throw new System.Exception("FALHA DA CONEXÃO COM A INTERNET" + Environment.NewLine + "Nota: " + docto.Numero);
                     }
 
-                    retorno = (string)Tipo_WebService.InvokeMember("nfdSaida", System.Reflection.BindingFlags.InvokeMethod, null, oWebService, new Object[] { CpfUsuario, Senha, inscricaoestadual, XmlEnvio });
+                    retorno = (string)Tipo_WebService.InvokeMember("nfdSaida", System.Reflection.BindingFlags.InvokeMethod, null, oWebService, new Object[] { CpfUsuario, Senha, inscricaoMunicipal, XmlEnvio });
 
 
 
@@ -189,7 +189,7 @@ namespace APP.Framework.XMLLibrary
                 break;
             }
 
-            System.Net.ServicePointManager.Expect100Continue = old;
+            System.Net.ServicePointManager.Expect100Continue = expect100ContinueOriginal;
         }
 
         //Ler Retorno Envio Lote
@@ -259,7 +259,7 @@ namespace APP.Framework.XMLLibrary
         //Cancela NFSE: o nfdEntradaCancelar é do WSEntrada, o serviço do envio (como em Birigui)
         public bool CancelaNFSe(object servicoNFe, MDoctoNFSe docto, string finalArqEnvio, string finalArqRetorno)
         {
-            bool old = System.Net.ServicePointManager.Expect100Continue;
+            bool expect100ContinueOriginal = System.Net.ServicePointManager.Expect100Continue;
 
             System.Net.ServicePointManager.Expect100Continue = false;
 
@@ -349,7 +349,7 @@ namespace APP.Framework.XMLLibrary
                 }
             }
 
-            System.Net.ServicePointManager.Expect100Continue = old;
+            System.Net.ServicePointManager.Expect100Continue = expect100ContinueOriginal;
             return saida;
         }
 

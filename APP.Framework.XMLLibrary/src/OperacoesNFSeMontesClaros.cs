@@ -47,8 +47,8 @@ namespace APP.Framework.XMLLibrary
             int tempo = (Convert.ToInt32(ConfiguracaoEmpresa.AguardaConexao) * 1000);
             type.InvokeMember("Timeout", BindingFlags.SetProperty, null, obj, new object[] { tempo });
 
-            string teste = typeGetXML.InvokeMember("XMLNFeDados", BindingFlags.GetProperty, null, servicoNFe, new object[] { }).ToString();
-            GeraXmlPrefeitura(dadosEnvioXML, teste);
+            string nomeArquivoEnvio = typeGetXML.InvokeMember("XMLNFeDados", BindingFlags.GetProperty, null, servicoNFe, new object[] { }).ToString();
+            GeraXmlPrefeitura(dadosEnvioXML, nomeArquivoEnvio);
             for (int i = 1; i <= Convert.ToInt32(ConfiguracaoEmpresa.Tentativas); i++)
             {
                 try
@@ -177,13 +177,13 @@ namespace APP.Framework.XMLLibrary
         {
 
             string log_txt = string.Empty;
-            XmlDocument xmlEnvio = new XmlDocument();
-            xmlEnvio.Load(arqRetorno);
+            XmlDocument xmlRetornoEnvio = new XmlDocument();
+            xmlRetornoEnvio.Load(arqRetorno);
 
             string protocolo = string.Empty;
 
             RetornoXMLAbrasf001 retorno = new RetornoXMLAbrasf001();
-            String xmlEnvioStr = retorno.EnviarLoteRpsResposta(xmlEnvio.OuterXml, ref log_txt, ref protocolo);
+            String xmlEnvioStr = retorno.EnviarLoteRpsResposta(xmlRetornoEnvio.OuterXml, ref log_txt, ref protocolo);
             RetornoXMLEReceita reciboOp = new RetornoXMLEReceita();
 
             MontaXMLEReceita listaDados = new MontaXMLEReceita(docto);
@@ -350,14 +350,14 @@ namespace APP.Framework.XMLLibrary
 
                 try
                 {
-                    string situacao = string.Empty;
+                    string notaAutorizada = string.Empty;
                     RetornoXMLAbrasf001 consulta = new RetornoXMLAbrasf001();
-                    XmlRetorno = consulta.ConsultaLoteRpsResposta(retorno, ref situacao);
+                    XmlRetorno = consulta.ConsultaLoteRpsResposta(retorno, ref notaAutorizada);
 
-                    if(!string.IsNullOrEmpty( situacao))
+                    if(!string.IsNullOrEmpty( notaAutorizada))
                     {
                         typeGetXML.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty,
-                null, servicoNFe, new object[] { situacao });
+                null, servicoNFe, new object[] { notaAutorizada });
                     }
                     else
                     {

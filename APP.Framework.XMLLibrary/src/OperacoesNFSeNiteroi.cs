@@ -364,8 +364,8 @@ namespace APP.Framework.XMLLibrary
 
         public string LeReciboEnvio(string retorno)
         {
-            RetornoXMLISSWeb2 retornoFeriado = new RetornoXMLISSWeb2();
-            return retornoFeriado.GerarNfseResposta(retorno);
+            RetornoXMLISSWeb2 retornoXML = new RetornoXMLISSWeb2();
+            return retornoXML.GerarNfseResposta(retorno);
         }
 
         public string LeReciboConsultaLote(object servicoNFe, string retorno)
@@ -375,8 +375,8 @@ namespace APP.Framework.XMLLibrary
             try
             {
                 string vRetornoXmlNFe = string.Empty;
-                RetornoXMLISSWeb2 retornoFeriado = new RetornoXMLISSWeb2();
-                XmlRetorno = retornoFeriado.ConsultaLoteResposta(retorno, ref vRetornoXmlNFe);
+                RetornoXMLISSWeb2 retornoXML = new RetornoXMLISSWeb2();
+                XmlRetorno = retornoXML.ConsultaLoteResposta(retorno, ref vRetornoXmlNFe);
 
                 if (!string.IsNullOrEmpty(vRetornoXmlNFe))
                 {
@@ -400,8 +400,8 @@ namespace APP.Framework.XMLLibrary
             try
             {
                 string vRetornoXmlCanc = string.Empty;
-                RetornoXMLISSWeb2 retornoFeriado = new RetornoXMLISSWeb2();
-                XmlRetorno = retornoFeriado.CancelarNfseResposta(retorno, ref vRetornoXmlCanc);
+                RetornoXMLISSWeb2 retornoXML = new RetornoXMLISSWeb2();
+                XmlRetorno = retornoXML.CancelarNfseResposta(retorno, ref vRetornoXmlCanc);
 
                 servicoNFe.GetType().InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new object[] { vRetornoXmlCanc });
             }
@@ -443,10 +443,10 @@ namespace APP.Framework.XMLLibrary
         {
             string t = AuxiliarNFSe.SerializeXml((GerarNfseEnvio)xml).OuterXml;
 
-            string finalArqEnvio = ConfiguracaoEmpresa.PastaEnviadoProcessamento + @"\" + OperacoesArquivo.ExtraiNomeArq(nomeArquivoEnvio, ConfiguracaoEmpresa.EXT_NFCE_ENV + ".XML") + "-NFCE-ENV-TRANSF.XML";
-            OperacoesArquivo.CriaArquivo(finalArqEnvio, t);
-            OperacoesArquivo.GravaBackup(finalArqEnvio, "");
-            OperacoesArquivo.Deleta(finalArqEnvio);
+            string arqEnvioTransf = ConfiguracaoEmpresa.PastaEnviadoProcessamento + @"\" + OperacoesArquivo.ExtraiNomeArq(nomeArquivoEnvio, ConfiguracaoEmpresa.EXT_NFCE_ENV + ".XML") + "-NFCE-ENV-TRANSF.XML";
+            OperacoesArquivo.CriaArquivo(arqEnvioTransf, t);
+            OperacoesArquivo.GravaBackup(arqEnvioTransf, "");
+            OperacoesArquivo.Deleta(arqEnvioTransf);
 
             LogApp.WriteMsg("Enviando XML: " + t);
         }

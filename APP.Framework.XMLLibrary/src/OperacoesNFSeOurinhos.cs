@@ -134,7 +134,7 @@ namespace APP.Framework.XMLLibrary
             sr.Dispose();
             sr = null;
 
-            string urlWS = docto.Prestador.InscricaoMunicipal;
+            string inscricaoMunicipal = docto.Prestador.InscricaoMunicipal;
 
             object P_proxy_ConsultaLote = null;
             object p_url_ConsultaLote = null;
@@ -169,7 +169,7 @@ namespace APP.Framework.XMLLibrary
                     }
 
                     resposta = (string)typeProxy.InvokeMember("nfdSaida", System.Reflection.BindingFlags.InvokeMethod, null,
-                          P_proxy_ConsultaLote, new object[] { CpfUsuario, Senha, urlWS, XmlEnvio });
+                          P_proxy_ConsultaLote, new object[] { CpfUsuario, Senha, inscricaoMunicipal, XmlEnvio });
 
                     typeservicoNFe.InvokeMember("XMLNFeRetorno", System.Reflection.BindingFlags.SetProperty, null, servicoNFe,
                       new object[] { resposta });

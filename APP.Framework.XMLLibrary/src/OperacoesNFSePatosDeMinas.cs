@@ -36,11 +36,11 @@ namespace APP.Framework.XMLLibrary
             var timeout = Convert.ToInt32(Database.XMLDatabase.ConfiguracaoEmpresa.AguardaConexao) * 1000;
             servico.InvokeMember("Timeout", BindingFlags.SetProperty, null, objMetodo, new Object[] { timeout });
 
-            var nAux = servico2.InvokeMember("XMLNFeDados", BindingFlags.GetProperty, null, servicoNFe, new Object[] { }).ToString();
+            var nomeArquivoEnvio = servico2.InvokeMember("XMLNFeDados", BindingFlags.GetProperty, null, servicoNFe, new Object[] { }).ToString();
 
             ////** Gera o arquivo com a cópia do XML enviado a prefeitura 
             XmlEnvio = AuxiliarNFSe.SerializeXml(new List<eISSWService_RPSInfo> { rpsInfo[0] }).OuterXml;
-            GeraXmlPrefeitura(XmlEnvio, nAux);
+            GeraXmlPrefeitura(XmlEnvio, nomeArquivoEnvio);
 
 
             for (int i = 1; i <= Convert.ToInt32(Database.XMLDatabase.ConfiguracaoEmpresa.Tentativas); i++)
@@ -60,10 +60,10 @@ namespace APP.Framework.XMLLibrary
                             new Object[] { Convert.ToInt32(Database.XMLDatabase.ConfiguracaoEmpresa.CodPrefeitura), Database.XMLDatabase.ConfiguracaoEmpresa.SenhaPrefeitura, rpsInfo[0].dtEmissaoRPS, rpsInfo[0].dtEmissaoRPS, 1, rpsInfo });
 
                     var resultRps = objRetornoVRps.GetType().InvokeMember("retorno", BindingFlags.GetProperty, null, objRetornoVRps, new Object[] { });
-                    var retorno2 = string.Empty;
+                    var retorno = string.Empty;
                     if (Convert.ToInt32(resultRps) != 0)
                     {
-                        retorno2 = xml.TrataProcessoRpsValidaRps(objRetornoVRps, retorno2);  
+                        retorno = xml.TrataProcessoRpsValidaRps(objRetornoVRps, retorno);  
                     }
                     else
                     {
@@ -74,10 +74,10 @@ namespace APP.Framework.XMLLibrary
                                     Convert.ToInt32(Database.XMLDatabase.ConfiguracaoEmpresa.CodPrefeitura),
                                     Database.XMLDatabase.ConfiguracaoEmpresa.SenhaPrefeitura, rpsInfo[0].dtEmissaoRPS, rpsInfo[0].dtEmissaoRPS, 1, rpsInfo
                                 });
-                        retorno2 = xml.TrataProcessoRps(objRetornoRPS, retorno2);
+                        retorno = xml.TrataProcessoRps(objRetornoRPS, retorno);
                     }
 
-                    servico2.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new Object[] { retorno2 });
+                    servico2.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new Object[] { retorno });
                     ret = true;
 
                 }
@@ -123,7 +123,7 @@ namespace APP.Framework.XMLLibrary
         {
             var ret = false;
 
-            XMLeISS xML = new XMLeISS(docto);
+            XMLeISS montaXML = new XMLeISS(docto);
 
             System.Object objMetodo = null;
             System.Object objRetorno = null;
@@ -146,10 +146,10 @@ namespace APP.Framework.XMLLibrary
 
             var retorno = string.Empty;
 
-            var nAux = servico2.InvokeMember("XMLNFeDados", BindingFlags.GetProperty, null, servicoNFe, new Object[] { }).ToString();
+            var nomeArquivoEnvio = servico2.InvokeMember("XMLNFeDados", BindingFlags.GetProperty, null, servicoNFe, new Object[] { }).ToString();
 
             //** Gera o arquivo com a cópia do XML enviado a prefeitura 
-            GeraXmlPrefeitura(XmlEnvio, nAux);
+            GeraXmlPrefeitura(XmlEnvio, nomeArquivoEnvio);
 
 
             for (int i = 1; i <= Convert.ToInt32(Database.XMLDatabase.ConfiguracaoEmpresa.Tentativas); i++)
@@ -168,7 +168,7 @@ namespace APP.Framework.XMLLibrary
                            null, objMetodo,
                            new Object[] { Convert.ToInt32(Database.XMLDatabase.ConfiguracaoEmpresa.CodPrefeitura), Database.XMLDatabase.ConfiguracaoEmpresa.SenhaPrefeitura, Convert.ToInt32(docto.Numero), 0 });
 
-                    retorno = xML.TrataRetornoConsulta(objRetornoVRps);
+                    retorno = montaXML.TrataRetornoConsulta(objRetornoVRps);
 
                     servico2.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe,
                              new Object[] { retorno });
@@ -231,7 +231,7 @@ namespace APP.Framework.XMLLibrary
         {
             var ret = false;
 
-            var xiMLnFE = new XMLeISS(docto);
+            var montaXML = new XMLeISS(docto);
 
             var retorno = string.Empty;
 
@@ -266,14 +266,14 @@ namespace APP.Framework.XMLLibrary
                     //**** ENVIO PARA A PREFEITURA *********
                     LogApp.WriteMsg("Enviando XML Cancelamento do RPS: " + docto.Numero);
 
-                    eISSWService_RetornoCancelaNFe retorno1 = (eISSWService_RetornoCancelaNFe)servico.InvokeMember("CancelaNFe", BindingFlags.InvokeMethod, null, objMetodo, new Object[] { Convert.ToInt32(Database.XMLDatabase.ConfiguracaoEmpresa.CodPrefeitura), Database.XMLDatabase.ConfiguracaoEmpresa.SenhaPrefeitura, Convert.ToInt32(docto.Numero), docto.MotivoCancelamento });
-                    if (retorno1.retorno == 0 || retorno1.mensagem.ToUpper().Contains("NOTA JÁ CANCELADA"))
+                    eISSWService_RetornoCancelaNFe retornoCancelamento = (eISSWService_RetornoCancelaNFe)servico.InvokeMember("CancelaNFe", BindingFlags.InvokeMethod, null, objMetodo, new Object[] { Convert.ToInt32(Database.XMLDatabase.ConfiguracaoEmpresa.CodPrefeitura), Database.XMLDatabase.ConfiguracaoEmpresa.SenhaPrefeitura, Convert.ToInt32(docto.Numero), docto.MotivoCancelamento });
+                    if (retornoCancelamento.retorno == 0 || retornoCancelamento.mensagem.ToUpper().Contains("NOTA JÁ CANCELADA"))
                     {
                         LogApp.WriteMsg("RPS cancelado com sucesso!");
                         ret = true;
                     }
 
-                    retorno = xiMLnFE.TrataCancelamentoRps(retorno1, retorno);
+                    retorno = montaXML.TrataCancelamentoRps(retornoCancelamento, retorno);
 
                     servico2.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe,
                              new Object[] { retorno });
@@ -374,12 +374,12 @@ namespace APP.Framework.XMLLibrary
 
         public void GeraXmlPrefeitura(object xml, string nomeArquivoEnvio)
         {
-            var nProcNFCe = xml as string ?? AuxiliarNFSe.SerializeXml((eISSWService_NFeInfo)xml).OuterXml;
+            var conteudo = xml as string ?? AuxiliarNFSe.SerializeXml((eISSWService_NFeInfo)xml).OuterXml;
             var finalEnvio = Database.XMLDatabase.ConfiguracaoEmpresa.PastaEnviadoProcessamento + "\\" + OperacoesArquivo.ExtraiNomeArq(nomeArquivoEnvio, Database.XMLDatabase.ConfiguracaoEmpresa.EXT_NFCE_ENV + ".XML") + "-NFCE-ENV-TRANSF.XML";
-            OperacoesArquivo.CriaArquivo(finalEnvio, nProcNFCe);
+            OperacoesArquivo.CriaArquivo(finalEnvio, conteudo);
             OperacoesArquivo.GravaBackup(finalEnvio, "");
             OperacoesArquivo.Deleta(finalEnvio);
-            LogApp.WriteMsg("Enviando XML: " + nProcNFCe);
+            LogApp.WriteMsg("Enviando XML: " + conteudo);
         }
     }
 }

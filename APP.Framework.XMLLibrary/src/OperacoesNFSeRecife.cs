@@ -168,9 +168,9 @@ namespace APP.Framework.XMLLibrary
                         null, server, new object[] { XmlEnvio });
 
                     #region VALIDA FLAG DE RETORNO
-                    string xFlag = string.Empty;
-                    retorno2 = retornoNfse.ConsultarSituacaoLoteRpsResposta(retorno2, ref xFlag);
-                    switch (xFlag)
+                    string situacao = string.Empty;
+                    retorno2 = retornoNfse.ConsultarSituacaoLoteRpsResposta(retorno2, ref situacao);
+                    switch (situacao)
                     {
                         case "2":
                             System.Threading.Thread.Sleep(Convert.ToInt32(ConfiguracaoEmpresa.Intervalo) * 1000);

@@ -45,18 +45,18 @@ namespace APP.Framework.XMLLibrary
 
             OperacoesWSNFSeFact opWs = new OperacoesWSNFSeFact();
             opWs.RecepcaoLote(ref _Servico, ref _Cabec);
-            Type objType3 = _Servico.GetType();
-            Type objType4 = servicoNFe.GetType();
+            Type tipoServico = _Servico.GetType();
+            Type tipoServicoNFe = servicoNFe.GetType();
 
             Certificado.RelacionarCertObj(_Servico);
             if (APP.Database.XMLDatabase.ConfiguracaoEmpresa.UtilizaProxy.Equals("SIM"))
-                objType3.InvokeMember("Proxy", System.Reflection.BindingFlags.SetProperty, null, _Servico, new object[] { APP.Framework.XMLLibrary.Proxy.DefinirProxy() });
+                tipoServico.InvokeMember("Proxy", System.Reflection.BindingFlags.SetProperty, null, _Servico, new object[] { APP.Framework.XMLLibrary.Proxy.DefinirProxy() });
 
             int timeOut = (Convert.ToInt32(APP.Database.XMLDatabase.ConfiguracaoEmpresa.AguardaConexao) * 1000);
-            objType3.InvokeMember("Timeout", System.Reflection.BindingFlags.SetProperty, null, _Servico, new object[] { timeOut });
+            tipoServico.InvokeMember("Timeout", System.Reflection.BindingFlags.SetProperty, null, _Servico, new object[] { timeOut });
 
             string retorno = string.Empty;
-            string arqEnvioXML = objType4.InvokeMember("XMLNFeDados", System.Reflection.BindingFlags.GetProperty, null, servicoNFe, null).ToString();
+            string arqEnvioXML = tipoServicoNFe.InvokeMember("XMLNFeDados", System.Reflection.BindingFlags.GetProperty, null, servicoNFe, null).ToString();
 
             GeraXmlPrefeitura(this.XmlEnvio, arqEnvioXML);
 
@@ -70,10 +70,10 @@ namespace APP.Framework.XMLLibrary
                     }
 
                     LogApp.WriteMsg("<RecepcaoLote> Enviando XML: " + this.XmlEnvio);
-                    retorno = (string)objType3.InvokeMember("RecepcionarLoteRpsV3", System.Reflection.BindingFlags.InvokeMethod, null, _Servico, new object[] { string.Empty, this.XmlEnvio });
+                    retorno = (string)tipoServico.InvokeMember("RecepcionarLoteRpsV3", System.Reflection.BindingFlags.InvokeMethod, null, _Servico, new object[] { string.Empty, this.XmlEnvio });
 
                     LogApp.WriteMsg("<RecepcaoLote> Retorno do envio XML: " + retorno);
-                    objType4.InvokeMember("XMLNFeRetorno", System.Reflection.BindingFlags.SetProperty, null, servicoNFe, new object[] { retorno });
+                    tipoServicoNFe.InvokeMember("XMLNFeRetorno", System.Reflection.BindingFlags.SetProperty, null, servicoNFe, new object[] { retorno });
 
                     success = true;
                 }
@@ -87,10 +87,10 @@ namespace APP.Framework.XMLLibrary
                         if (exception.Message.ToUpper().Contains("FALHA DA CONEXÃO COM A INTERNET"))
                         {
                             LogApp.WriteMsg("FALHA DA CONEXÃO COM A INTERNET");
-                            objType4.InvokeMember("XmlPendenciaInternetNFSe", System.Reflection.BindingFlags.InvokeMethod, null, servicoNFe, new object[] { finalArqEnvio + ".XML", finalArqRetorno + ".XML" });
+                            tipoServicoNFe.InvokeMember("XmlPendenciaInternetNFSe", System.Reflection.BindingFlags.InvokeMethod, null, servicoNFe, new object[] { finalArqEnvio + ".XML", finalArqRetorno + ".XML" });
                         }
                         else
-                            objType4.InvokeMember("XmlPendenciaEnvioNFSe", System.Reflection.BindingFlags.InvokeMethod, null, servicoNFe, new object[] { finalArqEnvio + ".XML", finalArqRetorno + ".XML" });
+                            tipoServicoNFe.InvokeMember("XmlPendenciaEnvioNFSe", System.Reflection.BindingFlags.InvokeMethod, null, servicoNFe, new object[] { finalArqEnvio + ".XML", finalArqRetorno + ".XML" });
 
                         if (exception.InnerException == null)
                             throw new Exception(exception.Message);
@@ -127,15 +127,15 @@ namespace APP.Framework.XMLLibrary
 
             OperacoesWSNFSeFact opWs = new OperacoesWSNFSeFact();
             opWs.SituacaoLote(ref _Servico, ref _Cabec);
-            Type objType3 = _Servico.GetType();
-            Type objType4 = servicoNFe.GetType();
+            Type tipoServico = _Servico.GetType();
+            Type tipoServicoNFe = servicoNFe.GetType();
 
             Certificado.RelacionarCertObj(_Servico);
             if (APP.Database.XMLDatabase.ConfiguracaoEmpresa.UtilizaProxy.Equals("SIM"))
-                objType3.InvokeMember("Proxy", System.Reflection.BindingFlags.SetProperty, null, _Servico, new object[] { APP.Framework.XMLLibrary.Proxy.DefinirProxy() });
+                tipoServico.InvokeMember("Proxy", System.Reflection.BindingFlags.SetProperty, null, _Servico, new object[] { APP.Framework.XMLLibrary.Proxy.DefinirProxy() });
 
             int timeOut = (Convert.ToInt32(APP.Database.XMLDatabase.ConfiguracaoEmpresa.AguardaConexao) * 1000);
-            objType3.InvokeMember("Timeout", System.Reflection.BindingFlags.SetProperty, null, _Servico, new object[] { timeOut });
+            tipoServico.InvokeMember("Timeout", System.Reflection.BindingFlags.SetProperty, null, _Servico, new object[] { timeOut });
 
             string retorno = string.Empty;
 
@@ -149,15 +149,15 @@ namespace APP.Framework.XMLLibrary
                     }
 
                     LogApp.WriteMsg("<SituacaoLote> Enviando XML: " + this.XmlEnvio);
-                    retorno = (string)objType3.InvokeMember("ConsultarSituacaoLoteRpsV3", System.Reflection.BindingFlags.InvokeMethod, null, _Servico, new object[] { string.Empty, this.XmlEnvio });
+                    retorno = (string)tipoServico.InvokeMember("ConsultarSituacaoLoteRpsV3", System.Reflection.BindingFlags.InvokeMethod, null, _Servico, new object[] { string.Empty, this.XmlEnvio });
 
                     LogApp.WriteMsg("<SituacaoLote> Retorno do envio XML: " + retorno);
-                    string aux = string.Empty;
-                    retorno = readXml.ConsultarSituacaoLoteRpsResposta(retorno, ref aux);
+                    string situacao = string.Empty;
+                    retorno = readXml.ConsultarSituacaoLoteRpsResposta(retorno, ref situacao);
 
-                    LogApp.WriteMsg("<SituacaoLote> Retorno ConsultarSituacaoLoteRpsResposta: " + retorno + " - Situação: " + aux);
+                    LogApp.WriteMsg("<SituacaoLote> Retorno ConsultarSituacaoLoteRpsResposta: " + retorno + " - Situação: " + situacao);
 
-                    switch (aux)
+                    switch (situacao)
                     {
                         case "2": //este lote ainda não foi processado.
                             Thread.Sleep(Convert.ToInt32(APP.Database.XMLDatabase.ConfiguracaoEmpresa.Intervalo) * 1000);
@@ -169,7 +169,7 @@ namespace APP.Framework.XMLLibrary
                             consultaLote = true;
                             return;
                         default:
-                            objType4.InvokeMember("XMLNFeRetorno", System.Reflection.BindingFlags.SetProperty, null, servicoNFe, new object[] { retorno });
+                            tipoServicoNFe.InvokeMember("XMLNFeRetorno", System.Reflection.BindingFlags.SetProperty, null, servicoNFe, new object[] { retorno });
                             return;
                     }
                 }
@@ -179,7 +179,7 @@ namespace APP.Framework.XMLLibrary
 
                     if (i == Convert.ToInt32(APP.Database.XMLDatabase.ConfiguracaoEmpresa.Tentativas))
                     {
-                        objType4.InvokeMember("XmlPendenciaRetornoNFSe", System.Reflection.BindingFlags.InvokeMethod, null, servicoNFe, new object[] { finalArqEnvio + ".XML", finalArqRetorno + ".XML" });
+                        tipoServicoNFe.InvokeMember("XmlPendenciaRetornoNFSe", System.Reflection.BindingFlags.InvokeMethod, null, servicoNFe, new object[] { finalArqEnvio + ".XML", finalArqRetorno + ".XML" });
 
                         if (exception.InnerException == null)
                             throw new Exception(exception.Message);
@@ -204,15 +204,15 @@ namespace APP.Framework.XMLLibrary
 
             OperacoesWSNFSeFact opWs = new OperacoesWSNFSeFact();
             opWs.RecepcaoLote(ref _Servico, ref _Cabec);
-            Type objType3 = _Servico.GetType();
-            Type objType4 = servicoNFe.GetType();
+            Type tipoServico = _Servico.GetType();
+            Type tipoServicoNFe = servicoNFe.GetType();
 
             Certificado.RelacionarCertObj(_Servico);
             if (APP.Database.XMLDatabase.ConfiguracaoEmpresa.UtilizaProxy.Equals("SIM"))
-                objType3.InvokeMember("Proxy", System.Reflection.BindingFlags.SetProperty, null, _Servico, new object[] { APP.Framework.XMLLibrary.Proxy.DefinirProxy() });
+                tipoServico.InvokeMember("Proxy", System.Reflection.BindingFlags.SetProperty, null, _Servico, new object[] { APP.Framework.XMLLibrary.Proxy.DefinirProxy() });
 
             int timeOut = (Convert.ToInt32(APP.Database.XMLDatabase.ConfiguracaoEmpresa.AguardaConexao) * 1000);
-            objType3.InvokeMember("Timeout", System.Reflection.BindingFlags.SetProperty, null, _Servico, new object[] { timeOut });
+            tipoServico.InvokeMember("Timeout", System.Reflection.BindingFlags.SetProperty, null, _Servico, new object[] { timeOut });
 
             string retorno = string.Empty;
 
@@ -226,10 +226,10 @@ namespace APP.Framework.XMLLibrary
                     }
 
                     LogApp.WriteMsg("<ConsultaNFSe_RPS> Enviando XML: " + this.XmlEnvio);
-                    retorno = (string)objType3.InvokeMember("ConsultarNFSePorRPS", System.Reflection.BindingFlags.InvokeMethod, null, _Servico, new object[] { XmlEnvio });
+                    retorno = (string)tipoServico.InvokeMember("ConsultarNFSePorRPS", System.Reflection.BindingFlags.InvokeMethod, null, _Servico, new object[] { XmlEnvio });
 
                     LogApp.WriteMsg("<ConsultaNFSe_RPS> Retorno Envio XML: " + retorno);
-                    objType4.InvokeMember("XMLNFeRetorno", System.Reflection.BindingFlags.SetProperty, null, servicoNFe, new object[] { retorno });
+                    tipoServicoNFe.InvokeMember("XMLNFeRetorno", System.Reflection.BindingFlags.SetProperty, null, servicoNFe, new object[] { retorno });
 
                     success = true;
                 }
@@ -282,15 +282,15 @@ namespace APP.Framework.XMLLibrary
 
             OperacoesWSNFSeFact opWs = new OperacoesWSNFSeFact();
             opWs.SituacaoLote(ref _Servico, ref _Cabec);
-            Type objType3 = _Servico.GetType();
-            Type objType4 = servicoNFe.GetType();
+            Type tipoServico = _Servico.GetType();
+            Type tipoServicoNFe = servicoNFe.GetType();
 
             Certificado.RelacionarCertObj(_Servico);
             if (APP.Database.XMLDatabase.ConfiguracaoEmpresa.UtilizaProxy.Equals("SIM"))
-                objType3.InvokeMember("Proxy", System.Reflection.BindingFlags.SetProperty, null, _Servico, new object[] { APP.Framework.XMLLibrary.Proxy.DefinirProxy() });
+                tipoServico.InvokeMember("Proxy", System.Reflection.BindingFlags.SetProperty, null, _Servico, new object[] { APP.Framework.XMLLibrary.Proxy.DefinirProxy() });
 
             int timeOut = (Convert.ToInt32(APP.Database.XMLDatabase.ConfiguracaoEmpresa.AguardaConexao) * 1000);
-            objType3.InvokeMember("Timeout", System.Reflection.BindingFlags.SetProperty, null, _Servico, new object[] { timeOut });
+            tipoServico.InvokeMember("Timeout", System.Reflection.BindingFlags.SetProperty, null, _Servico, new object[] { timeOut });
 
             string retorno = string.Empty;
 
@@ -304,10 +304,10 @@ namespace APP.Framework.XMLLibrary
                     }
 
                     LogApp.WriteMsg("<ConsultaLote> Enviando XML: " + this.XmlEnvio);
-                    retorno = (string)objType3.InvokeMember("ConsultarLoteRpsV3", System.Reflection.BindingFlags.InvokeMethod, null, _Servico, new object[] { string.Empty, this.XmlEnvio });
+                    retorno = (string)tipoServico.InvokeMember("ConsultarLoteRpsV3", System.Reflection.BindingFlags.InvokeMethod, null, _Servico, new object[] { string.Empty, this.XmlEnvio });
 
                     LogApp.WriteMsg("<ConsultaLote> Retorno Envio XML: " + retorno);
-                    objType4.InvokeMember("XMLNFeRetorno", System.Reflection.BindingFlags.SetProperty, null, servicoNFe, new object[] { retorno });
+                    tipoServicoNFe.InvokeMember("XMLNFeRetorno", System.Reflection.BindingFlags.SetProperty, null, servicoNFe, new object[] { retorno });
 
                     break;
                 }
@@ -317,7 +317,7 @@ namespace APP.Framework.XMLLibrary
 
                     if (i == Convert.ToInt32(APP.Database.XMLDatabase.ConfiguracaoEmpresa.Tentativas))
                     {
-                        objType4.InvokeMember("XmlPendenciaRetornoNFSe", System.Reflection.BindingFlags.InvokeMethod, null, servicoNFe, new object[] { finalArqEnvio + ".XML", finalArqRetorno + ".XML" });
+                        tipoServicoNFe.InvokeMember("XmlPendenciaRetornoNFSe", System.Reflection.BindingFlags.InvokeMethod, null, servicoNFe, new object[] { finalArqEnvio + ".XML", finalArqRetorno + ".XML" });
 
                         if (exception.InnerException == null)
                             throw new Exception(exception.Message);
@@ -354,15 +354,15 @@ namespace APP.Framework.XMLLibrary
 
             OperacoesWSNFSeFact opWs = new OperacoesWSNFSeFact();
             opWs.RecepcaoLote(ref _Servico, ref _Cabec);
-            Type objType3 = _Servico.GetType();
-            Type objType4 = servicoNFe.GetType();
+            Type tipoServico = _Servico.GetType();
+            Type tipoServicoNFe = servicoNFe.GetType();
 
             Certificado.RelacionarCertObj(_Servico);
             if (APP.Database.XMLDatabase.ConfiguracaoEmpresa.UtilizaProxy.Equals("SIM"))
-                objType3.InvokeMember("Proxy", System.Reflection.BindingFlags.SetProperty, null, _Servico, new object[] { APP.Framework.XMLLibrary.Proxy.DefinirProxy() });
+                tipoServico.InvokeMember("Proxy", System.Reflection.BindingFlags.SetProperty, null, _Servico, new object[] { APP.Framework.XMLLibrary.Proxy.DefinirProxy() });
 
             int timeOut = (Convert.ToInt32(APP.Database.XMLDatabase.ConfiguracaoEmpresa.AguardaConexao) * 1000);
-            objType3.InvokeMember("Timeout", System.Reflection.BindingFlags.SetProperty, null, _Servico, new object[] { timeOut });
+            tipoServico.InvokeMember("Timeout", System.Reflection.BindingFlags.SetProperty, null, _Servico, new object[] { timeOut });
 
             string retorno = string.Empty;
 
@@ -376,10 +376,10 @@ namespace APP.Framework.XMLLibrary
                     }
 
                     LogApp.WriteMsg("<CancelaNFSe> Enviando XML: " + this.XmlEnvio);
-                    retorno = (string)objType3.InvokeMember("CancelarNfse", System.Reflection.BindingFlags.InvokeMethod, null, _Servico, new object[] { XmlEnvio });
+                    retorno = (string)tipoServico.InvokeMember("CancelarNfse", System.Reflection.BindingFlags.InvokeMethod, null, _Servico, new object[] { XmlEnvio });
 
                     LogApp.WriteMsg("<CancelaNFSe> Retorno Envio XML: " + retorno);
-                    objType4.InvokeMember("XMLNFeRetorno", System.Reflection.BindingFlags.SetProperty, null, servicoNFe, new object[] { retorno });
+                    tipoServicoNFe.InvokeMember("XMLNFeRetorno", System.Reflection.BindingFlags.SetProperty, null, servicoNFe, new object[] { retorno });
 
                     success = true;
                 }
@@ -391,9 +391,9 @@ namespace APP.Framework.XMLLibrary
                     if (i == Convert.ToInt32(APP.Database.XMLDatabase.ConfiguracaoEmpresa.Tentativas))
                     {
                         if (exception.Message.ToUpper().Contains("FALHA DA CONEXÃO COM A INTERNET"))
-                            objType4.InvokeMember("XmlPendenciaInternetNFSe", System.Reflection.BindingFlags.InvokeMethod, null, servicoNFe, new object[] { finalArqEnvio + ".XML", finalArqRetorno + ".XML" });
+                            tipoServicoNFe.InvokeMember("XmlPendenciaInternetNFSe", System.Reflection.BindingFlags.InvokeMethod, null, servicoNFe, new object[] { finalArqEnvio + ".XML", finalArqRetorno + ".XML" });
                         else
-                            objType4.InvokeMember("XmlPendenciaEnvioNFSe", System.Reflection.BindingFlags.InvokeMethod, null, servicoNFe, new object[] { finalArqEnvio + ".XML", finalArqRetorno + ".XML" });
+                            tipoServicoNFe.InvokeMember("XmlPendenciaEnvioNFSe", System.Reflection.BindingFlags.InvokeMethod, null, servicoNFe, new object[] { finalArqEnvio + ".XML", finalArqRetorno + ".XML" });
 
                         if (exception.InnerException == null)
                             throw new Exception(exception.Message);
@@ -428,7 +428,7 @@ namespace APP.Framework.XMLLibrary
 
         public string LeReciboConsultaLote(object servicoNFe, string retorno)
         {
-            Type objType4 = servicoNFe.GetType();
+            Type tipoServicoNFe = servicoNFe.GetType();
 
             try
             {
@@ -442,9 +442,9 @@ namespace APP.Framework.XMLLibrary
                 LogApp.WriteMsg("<LeReciboConsultaLote> Retorno do processamento em ConsultaLoteRpsResposta: " + this.XmlRetorno + " - Autorizacao: " + numAutorizado);
 
                 if (!String.IsNullOrEmpty(numAutorizado))
-                    objType4.InvokeMember("XMLNFeRetorno", System.Reflection.BindingFlags.SetProperty, null, servicoNFe, new object[] { numAutorizado });
+                    tipoServicoNFe.InvokeMember("XMLNFeRetorno", System.Reflection.BindingFlags.SetProperty, null, servicoNFe, new object[] { numAutorizado });
                 else
-                    objType4.InvokeMember("XMLNFeRetorno", System.Reflection.BindingFlags.SetProperty, null, servicoNFe, new object[] { this.XmlRetorno });
+                    tipoServicoNFe.InvokeMember("XMLNFeRetorno", System.Reflection.BindingFlags.SetProperty, null, servicoNFe, new object[] { this.XmlRetorno });
 
                 LogApp.WriteMsg("LeReciboConsultaLote(object servicoNFe, string retorno) " + this.XmlRetorno);
             }
@@ -453,7 +453,7 @@ namespace APP.Framework.XMLLibrary
                 LogApp.WriteMsg("LeReciboConsultaLote(object servicoNFe, string retorno). Erro: " + exception.Message + "-" + exception.InnerException);
 
                 this.XmlRetorno = "<Erro>200</Erro><DescErro>ERRO AO CONSULTAR LOTE, NFS-E PODE NÃO ESTAR EFETIVADA.</DescErro>";
-                objType4.InvokeMember("XMLNFeRetorno", System.Reflection.BindingFlags.SetProperty, null, servicoNFe, new object[] { this.XmlRetorno });
+                tipoServicoNFe.InvokeMember("XMLNFeRetorno", System.Reflection.BindingFlags.SetProperty, null, servicoNFe, new object[] { this.XmlRetorno });
             }
 
             return this.XmlRetorno;
@@ -471,11 +471,11 @@ namespace APP.Framework.XMLLibrary
 
                 LogApp.WriteMsg("<LeRetornoCancelamento> Retorno do processamento em CancelarNfseResposta: " + this.XmlRetorno + " - Cancelamento: " + numCancelado);
 
-                Type objType4 = servicoNFe.GetType();
+                Type tipoServicoNFe = servicoNFe.GetType();
                 if (!String.IsNullOrEmpty(numCancelado))
-                    objType4.InvokeMember("XMLNFeRetorno", System.Reflection.BindingFlags.SetProperty, null, servicoNFe, new object[] { numCancelado });
+                    tipoServicoNFe.InvokeMember("XMLNFeRetorno", System.Reflection.BindingFlags.SetProperty, null, servicoNFe, new object[] { numCancelado });
                 else
-                    objType4.InvokeMember("XMLNFeRetorno", System.Reflection.BindingFlags.SetProperty, null, servicoNFe, new object[] { this.XmlRetorno });
+                    tipoServicoNFe.InvokeMember("XMLNFeRetorno", System.Reflection.BindingFlags.SetProperty, null, servicoNFe, new object[] { this.XmlRetorno });
             }
             catch (Exception ex)
             {
@@ -494,10 +494,10 @@ namespace APP.Framework.XMLLibrary
             public void GeraXmlPrefeitura(object xml, string nomeArquivoEnvio)
         {
             string arquivo = xml.ToString();
-            string finalArqEnvio = APP.Database.XMLDatabase.ConfiguracaoEmpresa.PastaEnviadoProcessamento + "\\" + OperacoesArquivo.ExtraiNomeArq(nomeArquivoEnvio, APP.Database.XMLDatabase.ConfiguracaoEmpresa.EXT_NFCE_ENV + ".XML") + "-NFCE-ENV-TRANSF.XML";
-            OperacoesArquivo.CriaArquivo(finalArqEnvio, arquivo);
-            OperacoesArquivo.GravaBackup(finalArqEnvio, "");
-            OperacoesArquivo.Deleta(finalArqEnvio);
+            string arqEnvioTransf = APP.Database.XMLDatabase.ConfiguracaoEmpresa.PastaEnviadoProcessamento + "\\" + OperacoesArquivo.ExtraiNomeArq(nomeArquivoEnvio, APP.Database.XMLDatabase.ConfiguracaoEmpresa.EXT_NFCE_ENV + ".XML") + "-NFCE-ENV-TRANSF.XML";
+            OperacoesArquivo.CriaArquivo(arqEnvioTransf, arquivo);
+            OperacoesArquivo.GravaBackup(arqEnvioTransf, "");
+            OperacoesArquivo.Deleta(arqEnvioTransf);
 
             LogApp.WriteMsg("<GeraXmlPrefeitura> Enviando XML: " + xml);
         }

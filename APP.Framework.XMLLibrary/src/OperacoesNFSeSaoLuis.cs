@@ -28,7 +28,7 @@ namespace APP.Framework.XMLLibrary
             ws.RecepcaoLote(ref objExecutar, ref objMetodo);
 
             Type executar = objExecutar.GetType();
-            Type servicoNfe = servicoNFe.GetType();
+            Type tipoServicoNFe = servicoNFe.GetType();
 
             //Associa o certificado ao objeto Integra.
             Certificado.RelacionarCertObj(objExecutar);
@@ -39,7 +39,7 @@ namespace APP.Framework.XMLLibrary
             int t = (Convert.ToInt32(ConfiguracaoEmpresa.AguardaConexao) * 1000);
             executar.InvokeMember("Timeout", BindingFlags.SetProperty, null, objExecutar, new object[1] { t });
 
-            string XmlEnviado = servicoNfe.InvokeMember("XMLNFeDados", BindingFlags.GetProperty, null, servicoNFe, new object[0]).ToString();
+            string XmlEnviado = tipoServicoNFe.InvokeMember("XMLNFeDados", BindingFlags.GetProperty, null, servicoNFe, new object[0]).ToString();
 
             for (int i = 1; i <= Convert.ToInt32(ConfiguracaoEmpresa.Tentativas); i++)
             {
@@ -52,7 +52,7 @@ namespace APP.Framework.XMLLibrary
                     LogApp.WriteMsg("Enviando XML: " + strXml);
                     string strRetorno = (string)executar.InvokeMember("enviar", BindingFlags.InvokeMethod, null, objExecutar, new object[1] { strXml });
                     LogApp.WriteMsg("Retorno do envio XML: " + strRetorno);
-                    servicoNfe.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new object[1] { strRetorno });
+                    tipoServicoNFe.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new object[1] { strRetorno });
 
                     result = true;
 
@@ -64,10 +64,10 @@ namespace APP.Framework.XMLLibrary
                     {
                         LogApp.WriteMsg("Erro ao enviar solicitação para Web-Service: " + e.Message);
                         if (e.Message.ToUpper().Contains("FALHA DA CONEXÃO COM A INTERNET"))
-                            servicoNfe.InvokeMember("XmlPendenciaInternetNFSe", BindingFlags.InvokeMethod, null, servicoNFe, new object[2]{finalArqEnvio + ".XML",
+                            tipoServicoNFe.InvokeMember("XmlPendenciaInternetNFSe", BindingFlags.InvokeMethod, null, servicoNFe, new object[2]{finalArqEnvio + ".XML",
                                                                                         finalArqRetorno + ".XML"});
                         else
-                            servicoNfe.InvokeMember("XmlPendenciaEnvioNFSe", BindingFlags.InvokeMethod, null, servicoNFe, new object[2]{finalArqEnvio + ".XML",
+                            tipoServicoNFe.InvokeMember("XmlPendenciaEnvioNFSe", BindingFlags.InvokeMethod, null, servicoNFe, new object[2]{finalArqEnvio + ".XML",
                                                                                         finalArqRetorno + ".XML"});
                         if (e.InnerException == null)
                         {
@@ -105,7 +105,7 @@ namespace APP.Framework.XMLLibrary
             ws.ConsultaNFSe_RPS(ref objExecutar, ref objMetodo);
 
             Type executar = objExecutar.GetType();
-            Type servicoNfe = servicoNFe.GetType();
+            Type tipoServicoNFe = servicoNFe.GetType();
 
             //Associa o certificado ao objeto Integra.
             Certificado.RelacionarCertObj(objExecutar);
@@ -128,7 +128,7 @@ namespace APP.Framework.XMLLibrary
 
                     LogApp.WriteMsg("Enviando XML: " + strXml);
                     string strRetorno = (string)executar.InvokeMember("consultarNFSeRps", BindingFlags.InvokeMethod, null, objExecutar, new object[1] { strXml });
-                    servicoNfe.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new object[1] { strRetorno });
+                    tipoServicoNFe.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new object[1] { strRetorno });
 
                     result = true;
 
@@ -178,7 +178,7 @@ namespace APP.Framework.XMLLibrary
             ws.SituacaoLote(ref objExecutar, ref objMetodo);
 
             Type executar = objExecutar.GetType();
-            Type servicoNfe = servicoNFe.GetType();
+            Type tipoServicoNFe = servicoNFe.GetType();
 
             //Associa o certificado ao objeto Integra.
             Certificado.RelacionarCertObj(objExecutar);
@@ -200,7 +200,7 @@ namespace APP.Framework.XMLLibrary
                                             "Nota: " + docto.Numero);
 
                     string strRetorno = (string)executar.InvokeMember("consultarNFSeRps", BindingFlags.InvokeMethod, null, objExecutar, new object[1] { strXml });
-                    servicoNfe.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new object[1] { strRetorno });
+                    tipoServicoNFe.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new object[1] { strRetorno });
                     break;
 
 
@@ -210,7 +210,7 @@ namespace APP.Framework.XMLLibrary
                     if (i == Convert.ToInt32(ConfiguracaoEmpresa.Tentativas))
                     {
                         LogApp.WriteMsg("Erro ao enviar solicitação para Web-Service: " + e.Message);                        
-                        servicoNfe.InvokeMember("XmlPendenciaRetornoNFSe", BindingFlags.InvokeMethod, null, servicoNFe, new object[2]{finalArqEnvio + ".XML",
+                        tipoServicoNFe.InvokeMember("XmlPendenciaRetornoNFSe", BindingFlags.InvokeMethod, null, servicoNFe, new object[2]{finalArqEnvio + ".XML",
                                                                                                 finalArqRetorno + ".XML"});
                         if (e.InnerException == null)
                         {
@@ -245,7 +245,7 @@ namespace APP.Framework.XMLLibrary
             ws.RecepcaoLote(ref objExecutar, ref objMetodo);
 
             Type executar = objExecutar.GetType();
-            Type servicoNfe = servicoNFe.GetType();
+            Type tipoServicoNFe = servicoNFe.GetType();
 
             //Associa o certificado ao objeto Integra.
             Certificado.RelacionarCertObj(objExecutar);
@@ -266,7 +266,7 @@ namespace APP.Framework.XMLLibrary
                                             "Nota: " + docto.Numero);
                    
                     object strRetorno = executar.InvokeMember("cancelar", BindingFlags.InvokeMethod, null, objExecutar, new object[1] { strXml });
-                    servicoNfe.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new object[1] { strRetorno.ToString() });
+                    tipoServicoNFe.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new object[1] { strRetorno.ToString() });
                     result = true;
 
                 }
@@ -277,10 +277,10 @@ namespace APP.Framework.XMLLibrary
                     {
                         LogApp.WriteMsg("Erro ao enviar solicitação para Web-Service: " + e.Message);
                         if (e.Message.ToUpper().Contains("FALHA DA CONEXÃO COM A INTERNET"))
-                            servicoNfe.InvokeMember("XmlPendenciaInternetNFSe", BindingFlags.InvokeMethod, null, servicoNFe, new object[2]{finalArqEnvio + ".XML",
+                            tipoServicoNFe.InvokeMember("XmlPendenciaInternetNFSe", BindingFlags.InvokeMethod, null, servicoNFe, new object[2]{finalArqEnvio + ".XML",
                                                                                                 finalArqRetorno + ".XML"});
                         else
-                            servicoNfe.InvokeMember("XmlPendenciaEnvioNFSe", BindingFlags.InvokeMethod, null, servicoNFe, new object[2]{finalArqEnvio + ".XML",
+                            tipoServicoNFe.InvokeMember("XmlPendenciaEnvioNFSe", BindingFlags.InvokeMethod, null, servicoNFe, new object[2]{finalArqEnvio + ".XML",
                                                                                                 finalArqRetorno + ".XML"});
                         if (e.InnerException == null)
                         {
@@ -316,22 +316,22 @@ namespace APP.Framework.XMLLibrary
         }
         public string LeReciboConsultaLote(object servicoNFe, string retorno)
         {
-            Type servicoNfe = servicoNFe.GetType();
+            Type tipoServicoNFe = servicoNFe.GetType();
 
             try
             {
-                string errorDecode = string.Empty;
+                string notaAutorizada = string.Empty;
 
                 RetornoXMLSTM xmlRSTM = new RetornoXMLSTM();
-                XmlRetorno = xmlRSTM.RetornoConsultaLote(retorno, ref errorDecode);
+                XmlRetorno = xmlRSTM.RetornoConsultaLote(retorno, ref notaAutorizada);
 
-                if (!string.IsNullOrEmpty(errorDecode))
+                if (!string.IsNullOrEmpty(notaAutorizada))
                 {
-                    servicoNfe.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new object[1] { errorDecode });
+                    tipoServicoNFe.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new object[1] { notaAutorizada });
                 }
                 else
                 {
-                    servicoNfe.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new object[1] { XmlRetorno });
+                    tipoServicoNFe.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new object[1] { XmlRetorno });
                 }
                 LogApp.WriteMsg("LeReciboConsultaLote(object servicoNFe, string retorno) " + XmlRetorno);
             }
@@ -340,7 +340,7 @@ namespace APP.Framework.XMLLibrary
                 LogApp.WriteMsg("LeReciboConsultaLote(object servicoNFe, string retorno). Erro: " + ex.Message);
                 XmlRetorno = "<Erro>200</Erro>" +
                              "<DescErro>ERRO AO CONSULTAR LOTE, NFS-E PODE NÃO ESTAR EFETIVADA.</DescErro>";
-                servicoNfe.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new object[1] { XmlRetorno });
+                tipoServicoNFe.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new object[1] { XmlRetorno });
             }
             return XmlRetorno;
 
@@ -351,19 +351,19 @@ namespace APP.Framework.XMLLibrary
             try
             {
 
-                string errorDecode = string.Empty;
+                string xmlCancelamento = string.Empty;
 
                 RetornoXMLSTM xmlRSTM = new RetornoXMLSTM();
-                XmlRetorno = xmlRSTM.ReqCancelamentoNFSe(retorno, ref errorDecode);
+                XmlRetorno = xmlRSTM.ReqCancelamentoNFSe(retorno, ref xmlCancelamento);
                 
-                Type servicoNfe = servicoNFe.GetType();
-                if (!string.IsNullOrEmpty(errorDecode))
+                Type tipoServicoNFe = servicoNFe.GetType();
+                if (!string.IsNullOrEmpty(xmlCancelamento))
                 {
-                    servicoNfe.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new object[1] { errorDecode });
+                    tipoServicoNFe.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new object[1] { xmlCancelamento });
                 }
                 else
                 {
-                    servicoNfe.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new object[1] { XmlRetorno });
+                    tipoServicoNFe.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new object[1] { XmlRetorno });
                 }
             }
             catch (Exception ex)

@@ -155,7 +155,7 @@ namespace APP.Framework.XMLLibrary
             OperacoesWSNFSeFact WSFact = new OperacoesWSNFSeFact();
             WSFact.RecepcaoLote(ref objProxy, ref objReturn);
             Type t = objProxy.GetType();
-            Type dataServicense = servicoNFe.GetType();
+            Type tipoServicoNFe = servicoNFe.GetType();
 
             bool bRetUsaProxy = ConfiguracaoEmpresa.UtilizaProxy.Equals("SIM");
             if (bRetUsaProxy)
@@ -223,7 +223,7 @@ namespace APP.Framework.XMLLibrary
                         }
                     }
 
-                    dataServicense.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new Object[] { xmlData });
+                    tipoServicoNFe.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new Object[] { xmlData });
                     return true;
                 }
                 catch (Exception erroWebS)
@@ -235,11 +235,11 @@ namespace APP.Framework.XMLLibrary
 
                         if (erroWebS.Message.ToUpper().Contains("FALHA DA CONEXÃO COM A INTERNET"))
                         {
-                            dataServicense.InvokeMember("XmlPendenciaInternetNFSe", BindingFlags.InvokeMethod, null, servicoNFe, new Object[] { finalArqEnvio + ".XML", finalArqRetorno + ".XML" });
+                            tipoServicoNFe.InvokeMember("XmlPendenciaInternetNFSe", BindingFlags.InvokeMethod, null, servicoNFe, new Object[] { finalArqEnvio + ".XML", finalArqRetorno + ".XML" });
                         }
                         else
                         {
-                            dataServicense.InvokeMember("XmlPendenciaEnvioNFSe", BindingFlags.InvokeMethod, null, servicoNFe, new Object[] { finalArqEnvio + ".XML", finalArqRetorno + ".XML" });
+                            tipoServicoNFe.InvokeMember("XmlPendenciaEnvioNFSe", BindingFlags.InvokeMethod, null, servicoNFe, new Object[] { finalArqEnvio + ".XML", finalArqRetorno + ".XML" });
                         }
 
                         if (erroWebS.InnerException == null)
@@ -277,7 +277,7 @@ namespace APP.Framework.XMLLibrary
             OperacoesWSNFSeFact WSFact = new OperacoesWSNFSeFact();
             WSFact.ConsultaNFSe(ref objProxy, ref objReturn);
             Type t = objProxy.GetType();
-            Type dataServicense = servicoNFe.GetType();
+            Type tipoServicoNFe = servicoNFe.GetType();
 
             bool bRetUsaProxy = ConfiguracaoEmpresa.UtilizaProxy.Equals("SIM");
             if (bRetUsaProxy)
@@ -337,7 +337,7 @@ namespace APP.Framework.XMLLibrary
                             XmlData = "|ERRO NÃO CATALOGADO^";
                     }                    
 
-                    dataServicense.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new Object[] { XmlData });
+                    tipoServicoNFe.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new Object[] { XmlData });
                     return;
                 }
                 catch (Exception erroWebS)
@@ -349,11 +349,11 @@ namespace APP.Framework.XMLLibrary
 
                         if (erroWebS.Message.ToUpper().Contains("FALHA DA CONEXÃO COM A INTERNET"))
                         {
-                            dataServicense.InvokeMember("XmlPendenciaInternetNFSe", BindingFlags.InvokeMethod, null, servicoNFe, new Object[] { finalArqEnvio + ".XML", finalArqRetorno + ".XML" });
+                            tipoServicoNFe.InvokeMember("XmlPendenciaInternetNFSe", BindingFlags.InvokeMethod, null, servicoNFe, new Object[] { finalArqEnvio + ".XML", finalArqRetorno + ".XML" });
                         }
                         else
                         {
-                            dataServicense.InvokeMember("XmlPendenciaEnvioNFSe", BindingFlags.InvokeMethod, null, servicoNFe, new Object[] { finalArqEnvio + ".XML", finalArqRetorno + ".XML" });
+                            tipoServicoNFe.InvokeMember("XmlPendenciaEnvioNFSe", BindingFlags.InvokeMethod, null, servicoNFe, new Object[] { finalArqEnvio + ".XML", finalArqRetorno + ".XML" });
                         }
 
                         if (erroWebS.InnerException == null)
@@ -384,7 +384,7 @@ namespace APP.Framework.XMLLibrary
             OperacoesWSNFSeFact WSFact = new OperacoesWSNFSeFact();
             WSFact.CancelaNFSe(ref objProxy, ref objReturn);
             Type t = objProxy.GetType();
-            Type dataServicense = servicoNFe.GetType();
+            Type tipoServicoNFe = servicoNFe.GetType();
 
             bool bRetUsaProxy = ConfiguracaoEmpresa.UtilizaProxy.Equals("SIM");
             if (bRetUsaProxy)
@@ -427,7 +427,7 @@ namespace APP.Framework.XMLLibrary
                         }
                     }                    
 
-                    dataServicense.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new Object[] { XmlData });
+                    tipoServicoNFe.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new Object[] { XmlData });
                     return true;
                 }
                 catch (Exception erroWebS)
@@ -439,11 +439,11 @@ namespace APP.Framework.XMLLibrary
 
                         if (erroWebS.Message.ToUpper().Contains("FALHA DA CONEXÃO COM A INTERNET"))
                         {
-                            dataServicense.InvokeMember("XmlPendenciaInternetNFSe", BindingFlags.InvokeMethod, null, servicoNFe, new Object[] { finalArqEnvio + ".XML", finalArqRetorno + ".XML" });
+                            tipoServicoNFe.InvokeMember("XmlPendenciaInternetNFSe", BindingFlags.InvokeMethod, null, servicoNFe, new Object[] { finalArqEnvio + ".XML", finalArqRetorno + ".XML" });
                         }
                         else
                         {
-                            dataServicense.InvokeMember("XmlPendenciaEnvioNFSe", BindingFlags.InvokeMethod, null, servicoNFe, new Object[] { finalArqEnvio + ".XML", finalArqRetorno + ".XML" });
+                            tipoServicoNFe.InvokeMember("XmlPendenciaEnvioNFSe", BindingFlags.InvokeMethod, null, servicoNFe, new Object[] { finalArqEnvio + ".XML", finalArqRetorno + ".XML" });
                         }
 
                         if (erroWebS.InnerException == null)
@@ -469,7 +469,7 @@ namespace APP.Framework.XMLLibrary
 
         public string LeReciboConsultaLote(object servicoNFe, string retorno)
         {
-            Type dataServicense = servicoNFe.GetType();
+            Type tipoServicoNFe = servicoNFe.GetType();
 
             try
             {
@@ -479,11 +479,11 @@ namespace APP.Framework.XMLLibrary
 
                 if (!string.IsNullOrEmpty(strXmlSuccess))
                 {
-                    dataServicense.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new Object[] { strXmlSuccess });
+                    tipoServicoNFe.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new Object[] { strXmlSuccess });
                 }
                 else
                 {
-                    dataServicense.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new Object[] { XmlRetorno });
+                    tipoServicoNFe.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new Object[] { XmlRetorno });
                 }
                                 
                 LogApp.WriteMsg("LeReciboConsultaLote(object servicoNFe, string retorno) " + XmlRetorno);
@@ -492,7 +492,7 @@ namespace APP.Framework.XMLLibrary
             {
                 LogApp.WriteMsg("LeReciboConsultaLote(object servicoNFe, string retorno). Erro: " + ex.Message);
                 XmlRetorno = "<Erro>200</Erro><DescErro>ERRO AO CONSULTAR LOTE, NFS-E PODE NÃO ESTAR EFETIVADA.</DescErro>";
-                dataServicense.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new Object[] { XmlRetorno });
+                tipoServicoNFe.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new Object[] { XmlRetorno });
             }
 
             return XmlRetorno;
@@ -500,7 +500,7 @@ namespace APP.Framework.XMLLibrary
 
         public string LeRetornoCancelamento(object servicoNFe, string retorno)
         {
-            Type dataServicense = servicoNFe.GetType();
+            Type tipoServicoNFe = servicoNFe.GetType();
 
             try
             {
@@ -510,18 +510,18 @@ namespace APP.Framework.XMLLibrary
 
                 if (!string.IsNullOrEmpty(strXmlSuccess))
                 {
-                    dataServicense.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new Object[] { strXmlSuccess });
+                    tipoServicoNFe.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new Object[] { strXmlSuccess });
                 }
                 else
                 {
-                    dataServicense.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new Object[] { XmlRetorno });
+                    tipoServicoNFe.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new Object[] { XmlRetorno });
                 }
             }
             catch (Exception ex)
             {
                 LogApp.WriteMsg("LeReciboConsultaLote(object servicoNFe, string retorno). Erro: " + ex.Message);
                 XmlRetorno = "<Erro>200</Erro><DescErro>ERRO AO CONSULTAR LOTE, NFS-E PODE NÃO ESTAR EFETIVADA.</DescErro>";
-                dataServicense.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new Object[] { XmlRetorno });
+                tipoServicoNFe.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new Object[] { XmlRetorno });
             }
 
             return XmlRetorno;

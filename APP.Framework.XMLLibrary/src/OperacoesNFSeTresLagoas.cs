@@ -523,14 +523,14 @@ namespace APP.Framework.XMLLibrary
 
         public void GeraXmlPrefeitura(object xml, string nomeArquivoEnvio)
         {
-            string xmlRetorno = (AuxiliarNFSe.SerializeXml<RecepcionarLoteRps>((RecepcionarLoteRps)xml)).OuterXml;
+            string xmlEnvio = (AuxiliarNFSe.SerializeXml<RecepcionarLoteRps>((RecepcionarLoteRps)xml)).OuterXml;
 
             string arqTemp = ConfiguracaoEmpresa.PastaEnviadoProcessamento + @"\" + OperacoesArquivo.ExtraiNomeArq(nomeArquivoEnvio, ConfiguracaoEmpresa.EXT_NFCE_ENV + ".XML") + "-NFCE-ENV-TRANSF.XML";
-            OperacoesArquivo.CriaArquivo(arqTemp, xmlRetorno);
+            OperacoesArquivo.CriaArquivo(arqTemp, xmlEnvio);
             OperacoesArquivo.GravaBackup(arqTemp, "");
             OperacoesArquivo.Deleta(arqTemp);
 
-            LogApp.WriteMsg("Enviando XML: " + xmlRetorno);
+            LogApp.WriteMsg("Enviando XML: " + xmlEnvio);
         }
     }
 }

@@ -590,9 +590,9 @@ namespace APP.Framework.XMLLibrary
 
         public void GeraXmlPrefeitura(object xml, string nomeArquivoEnvio)
         {
-            string _xmlRetorno = xml.ToString();
+            string xmlEnvio = xml.ToString();
             string arqGerar = ConfiguracaoEmpresa.PastaEnviadoProcessamento + "\\" + OperacoesArquivo.ExtraiNomeArq(nomeArquivoEnvio, ConfiguracaoEmpresa.EXT_NFCE_ENV + ".XML") + "-NFCE-ENV-TRANSF.XML";
-            OperacoesArquivo.CriaArquivo(arqGerar, _xmlRetorno);
+            OperacoesArquivo.CriaArquivo(arqGerar, xmlEnvio);
             OperacoesArquivo.GravaBackup(arqGerar, "");
             OperacoesArquivo.Deleta(arqGerar);
             LogApp.WriteMsg("Enviando XML: " + xml);

@@ -24,9 +24,9 @@ namespace APP.Framework.XMLLibrary
         {
             bool _aux = false;
 
-            MontaXMLETransparencia RecepcaoLote = new MontaXMLETransparencia(docto);
+            MontaXMLETransparencia montaXML = new MontaXMLETransparencia(docto);
 
-            var processaRps = RecepcaoLote.ProcessaRPS();
+            var processaRps = montaXML.ProcessaRPS();
 
             object objectNFSe = null;
             object objNfseCabecalho = null;
@@ -65,11 +65,11 @@ namespace APP.Framework.XMLLibrary
 
                     object objAuxiliar = objectType.InvokeMember("PROCESSARPS", System.Reflection.BindingFlags.InvokeMethod, null, objectNFSe, new object[] { processaRps });
 
-                    var respotaDosUmDois = "";
+                    var retornoWS = "";
 
-                    respotaDosUmDois = RecepcaoLote.TrataProcessoRps(objAuxiliar, respotaDosUmDois);
+                    retornoWS = montaXML.TrataProcessoRps(objAuxiliar, retornoWS);
 
-                    servicoNFSeType.InvokeMember("XMLNFeRetorno", System.Reflection.BindingFlags.SetProperty, null, servicoNFe, new object[] { respotaDosUmDois });
+                    servicoNFSeType.InvokeMember("XMLNFeRetorno", System.Reflection.BindingFlags.SetProperty, null, servicoNFe, new object[] { retornoWS });
 
                     _aux = true;
                 }
@@ -129,10 +129,10 @@ namespace APP.Framework.XMLLibrary
 
             var xmlReceber = XmlEnvio.Trim().Replace("103|", "");
 
-            MontaXMLETransparencia consultaLote = new MontaXMLETransparencia(docto);
+            MontaXMLETransparencia montaXML = new MontaXMLETransparencia(docto);
             RetornoXMLETransparencia retorno = new RetornoXMLETransparencia();
 
-            SDT_ConsultaProtocoloIn consultaPtotoloIn = consultaLote.ConsultaProtocoloIn(xmlReceber);
+            SDT_ConsultaProtocoloIn consultaPtotoloIn = montaXML.ConsultaProtocoloIn(xmlReceber);
             
             object objetctNFSe = null;
             object objNfseCabecalho = null;
@@ -168,18 +168,18 @@ namespace APP.Framework.XMLLibrary
 
                     object objAuxiliar = objectType.InvokeMember("CONSULTAPROTOCOLO", System.Reflection.BindingFlags.InvokeMethod, null, objetctNFSe, new object[] { consultaPtotoloIn });
 
-                    var respostaDosUmDois = "";
+                    var retornoWS = "";
 
-                    var dosUmDois = (SDT_ConsultaProtocoloOut)objAuxiliar;
-                    respostaDosUmDois = AuxiliarNFSe.SerializeXml(new List<SDT_ConsultaProtocoloOut> { dosUmDois }).OuterXml;
+                    var consultaProtocoloOut = (SDT_ConsultaProtocoloOut)objAuxiliar;
+                    retornoWS = AuxiliarNFSe.SerializeXml(new List<SDT_ConsultaProtocoloOut> { consultaProtocoloOut }).OuterXml;
 
-                    LogApp.WriteMsg("Retorno da ConsultaLote " + respostaDosUmDois);
+                    LogApp.WriteMsg("Retorno da ConsultaLote " + retornoWS);
 
-                    respostaDosUmDois = consultaLote.TrataConsultaProtocoloVarginha(consultaPtotoloIn.Protocolo, (SDT_ConsultaProtocoloOut)objAuxiliar);
+                    retornoWS = montaXML.TrataConsultaProtocoloVarginha(consultaPtotoloIn.Protocolo, (SDT_ConsultaProtocoloOut)objAuxiliar);
 
-                    LogApp.WriteMsg("Retorno do TrataConsultaProtocolo " + respostaDosUmDois);
+                    LogApp.WriteMsg("Retorno do TrataConsultaProtocolo " + retornoWS);
 
-                    if (respostaDosUmDois == null || string.IsNullOrEmpty(respostaDosUmDois) || respostaDosUmDois.ToUpper().Contains("PROCESSAMENTO"))
+                    if (retornoWS == null || string.IsNullOrEmpty(retornoWS) || retornoWS.ToUpper().Contains("PROCESSAMENTO"))
                     {
                         LogApp.WriteMsg(">>>>>NOTA EM PROCESSAMENTO EM CONSULTALOTE<<<<<");
                         Thread.Sleep(Convert.ToInt32(ConfiguracaoEmpresa.Intervalo) * 1000);
@@ -189,7 +189,7 @@ namespace APP.Framework.XMLLibrary
                     else
                     {
                         LogApp.WriteMsg("INVOCANDO O XMLNFERETONO EM CONSULTALOTE");
-                        servicoNFSeType.InvokeMember("XMLNFeRetorno", System.Reflection.BindingFlags.SetProperty, null, servicoNFe, new object[] { respostaDosUmDois });
+                        servicoNFSeType.InvokeMember("XMLNFeRetorno", System.Reflection.BindingFlags.SetProperty, null, servicoNFe, new object[] { retornoWS });
                     }
 
                 }
@@ -258,11 +258,11 @@ namespace APP.Framework.XMLLibrary
 
                     LogApp.WriteMsg("Retorno do cancelamento XML: " + AuxiliarNFSe.SerializeXml(new List<Sdt_RetornoCancelaNFE> { (Sdt_RetornoCancelaNFE)objAuxiliar }).OuterXml);
 
-                    var respostaDosUmDois = "";
+                    var retornoWS = "";
 
-                    respostaDosUmDois = cancelaNFS.TrataCancelamentoRps(objAuxiliar, respostaDosUmDois);
+                    retornoWS = cancelaNFS.TrataCancelamentoRps(objAuxiliar, retornoWS);
 
-                    if (respostaDosUmDois.Contains("100"))
+                    if (retornoWS.Contains("100"))
                     {
                         LogApp.WriteMsg("Cancelando o RPS");
 
@@ -271,7 +271,7 @@ namespace APP.Framework.XMLLibrary
 
                         object objRetornoRps = objectType.InvokeMember("PROCESSARPS", System.Reflection.BindingFlags.InvokeMethod, null, objectNFSe, new object[] { dadosParaCancelarRps });
 
-                        if (cancelaNFS.TrataProcessoRpsCancelamento(objRetornoRps, respostaDosUmDois))
+                        if (cancelaNFS.TrataProcessoRpsCancelamento(objRetornoRps, retornoWS))
                         {
                             LogApp.WriteMsg("RPS cancelado com sucesso!");
                         }
@@ -282,7 +282,7 @@ namespace APP.Framework.XMLLibrary
 
                     }
 
-                    servicoNFSeType.InvokeMember("XMLNFeRetorno", System.Reflection.BindingFlags.SetProperty, null, servicoNFe, new object[] { respostaDosUmDois });
+                    servicoNFSeType.InvokeMember("XMLNFeRetorno", System.Reflection.BindingFlags.SetProperty, null, servicoNFe, new object[] { retornoWS });
 
                     _aux = true;
                 }
@@ -471,11 +471,11 @@ namespace APP.Framework.XMLLibrary
 
                     object objAuxiliar = objectType.InvokeMember("CONSULTAPROTOCOLO", System.Reflection.BindingFlags.InvokeMethod, null, objectNFSe, new object[] { protocolo });
 
-                    var respostaDosUmDois = "";
+                    var retornoWS = "";
 
-                    respostaDosUmDois = protocoloVarginha.TrataProcessoRps(objAuxiliar, respostaDosUmDois);
+                    retornoWS = protocoloVarginha.TrataProcessoRps(objAuxiliar, retornoWS);
 
-                    servicoNFSeType.InvokeMember("XMLNFeRetorno", System.Reflection.BindingFlags.SetProperty, null, servicoNFe, new object[] { respostaDosUmDois });
+                    servicoNFSeType.InvokeMember("XMLNFeRetorno", System.Reflection.BindingFlags.SetProperty, null, servicoNFe, new object[] { retornoWS });
 
                     _aux = true;
                 }

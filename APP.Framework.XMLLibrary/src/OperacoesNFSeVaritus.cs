@@ -383,8 +383,8 @@ namespace APP.Framework.XMLLibrary
 
         public void GeraXmlPrefeitura(object xml, string nomeArquivoEnvio)
         {
-            string urlEnvioProcessamento = APP.Database.XMLDatabase.ConfiguracaoEmpresa.PastaEnviadoProcessamento;
-            string nomeArqProcessando = urlEnvioProcessamento + "\\" + OperacoesArquivo.ExtraiNomeArq(nomeArquivoEnvio, APP.Database.XMLDatabase.ConfiguracaoEmpresa.EXT_NFCE_ENV + ".XML") + "-NFCE-ENV-TRANSF.XML";
+            string pastaEnviadoProcessamento = APP.Database.XMLDatabase.ConfiguracaoEmpresa.PastaEnviadoProcessamento;
+            string nomeArqProcessando = pastaEnviadoProcessamento + "\\" + OperacoesArquivo.ExtraiNomeArq(nomeArquivoEnvio, APP.Database.XMLDatabase.ConfiguracaoEmpresa.EXT_NFCE_ENV + ".XML") + "-NFCE-ENV-TRANSF.XML";
             OperacoesArquivo.CriaArquivo(nomeArqProcessando, xml.ToString());
             OperacoesArquivo.GravaBackup(nomeArqProcessando);
             OperacoesArquivo.Deleta(nomeArqProcessando);
