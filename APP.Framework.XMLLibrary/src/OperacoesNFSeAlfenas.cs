@@ -176,10 +176,10 @@ namespace APP.Framework.XMLLibrary
             doc.Load(arqRetorno);
 
             string protocolo = string.Empty;
-            string situacaoLote = string.Empty;
+            string numeroLote = string.Empty;
 
             RetornoXMLAbrasf001 ret = new RetornoXMLAbrasf001();
-            ret.EnviarLoteRpsResposta(doc.OuterXml, ref situacaoLote, ref protocolo);
+            ret.EnviarLoteRpsResposta(doc.OuterXml, ref numeroLote, ref protocolo);
 
             RetornoXMLFlyNotas retorno = new RetornoXMLFlyNotas(docto);
             MontaXMLFlyNotas objNfse = new MontaXMLFlyNotas(docto);
@@ -336,10 +336,10 @@ namespace APP.Framework.XMLLibrary
 
         public string LeReciboEnvio(string retorno)
         {
-            string situacaoLote = string.Empty;
             string protocolo = string.Empty;
+            string numeroLote = string.Empty;
             RetornoXMLAbrasf001 ret = new RetornoXMLAbrasf001();
-            XmlRetorno = ret.EnviarLoteRpsResposta(retorno, ref protocolo, ref situacaoLote);
+            XmlRetorno = ret.EnviarLoteRpsResposta(retorno, ref numeroLote, ref protocolo);
 
             return XmlRetorno;
         }

@@ -114,11 +114,11 @@ namespace APP.Framework.XMLLibrary
             XmlDocument xmlDocument = new XmlDocument();
             xmlDocument.XmlResolver = null;
             xmlDocument.Load(arqRetorno);
-            string to_ReciboEnvio = string.Empty;
-            string str1 = string.Empty;
+            string protocolo = string.Empty;
+            string numeroLote = string.Empty;
             RetornoXMLAbrasf003 retornoAbrasf = new RetornoXMLAbrasf003();
-            retornoAbrasf.EnviarLoteRpsResposta(xmlDocument.OuterXml, ref str1, ref to_ReciboEnvio);
-            this.XmlEnvio = new MontaXMLAbrasf003(docto).ConsultarSituacaoLoteRpsEnvio(to_ReciboEnvio);
+            retornoAbrasf.EnviarLoteRpsResposta(xmlDocument.OuterXml, ref numeroLote, ref protocolo);
+            this.XmlEnvio = new MontaXMLAbrasf003(docto).ConsultarSituacaoLoteRpsEnvio(protocolo);
             object digitalizado = (object)null;
             object objeto = (object)null;
             new OperacoesWSNFSeFact().SituacaoLote(ref digitalizado, ref objeto);
@@ -254,10 +254,10 @@ namespace APP.Framework.XMLLibrary
             XmlDocument xmlDocument = new XmlDocument();
             xmlDocument.XmlResolver = null;
             xmlDocument.Load(arqRetorno);
-            string to_ReciboEnvio = string.Empty;
-            string s_Situacao = string.Empty;
-            new RetornoXMLAbrasf003().EnviarLoteRpsResposta(xmlDocument.OuterXml, ref s_Situacao, ref to_ReciboEnvio);
-            this.XmlEnvio = new MontaXMLAbrasf003(docto).ConsultarLoteRps(to_ReciboEnvio);
+            string protocolo = string.Empty;
+            string numeroLote = string.Empty;
+            new RetornoXMLAbrasf003().EnviarLoteRpsResposta(xmlDocument.OuterXml, ref numeroLote, ref protocolo);
+            this.XmlEnvio = new MontaXMLAbrasf003(docto).ConsultarLoteRps(protocolo);
             object digitalizado = (object)null;
             object objeto = (object)null;
             new OperacoesWSNFSeFact().SituacaoLote(ref digitalizado, ref objeto);
@@ -398,9 +398,9 @@ namespace APP.Framework.XMLLibrary
 
         public string LeReciboEnvio(string retorno)
         {
-            string s_Situacao = string.Empty;
-            string to_ReciboEnvio = string.Empty;
-            this.XmlRetorno = new RetornoXMLAbrasf003().EnviarLoteRpsResposta(retorno, ref to_ReciboEnvio, ref s_Situacao);
+            string protocolo = string.Empty;
+            string numeroLote = string.Empty;
+            this.XmlRetorno = new RetornoXMLAbrasf003().EnviarLoteRpsResposta(retorno, ref numeroLote, ref protocolo);
             return this.XmlRetorno;
         }
 

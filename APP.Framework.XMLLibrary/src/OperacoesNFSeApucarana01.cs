@@ -109,9 +109,9 @@ namespace APP.Framework.XMLLibrary
             xmlRetorno.Load(arqRetorno);
 
             string protocolo = string.Empty;
-            string desError = string.Empty;
+            string numeroLote = string.Empty;
             RetornoXMLAbrasf001 re = new RetornoXMLAbrasf001();
-            re.EnviarLoteRpsResposta(xmlRetorno.OuterXml, ref desError, ref protocolo);
+            re.EnviarLoteRpsResposta(xmlRetorno.OuterXml, ref numeroLote, ref protocolo);
 
             // Aqui podemos montar o XML de Envio para o Web Service
             MontaXMLAbrasf001 montaXML = new MontaXMLAbrasf001(docto);
@@ -262,9 +262,9 @@ namespace APP.Framework.XMLLibrary
             xmlRetorno.Load(arqRetorno);
 
             string protocolo = string.Empty;
-            string desError = string.Empty;
+            string numeroLote = string.Empty;
             RetornoXMLAbrasf001 re = new RetornoXMLAbrasf001();
-            re.EnviarLoteRpsResposta(xmlRetorno.OuterXml, ref desError, ref protocolo);
+            re.EnviarLoteRpsResposta(xmlRetorno.OuterXml, ref numeroLote, ref protocolo);
             
             // Aqui podemos montar o XML de Envio para o Web Service
             MontaXMLAbrasf001 montaXML = new MontaXMLAbrasf001(docto);
@@ -396,9 +396,9 @@ namespace APP.Framework.XMLLibrary
         public string LeReciboEnvio(string retorno)
         {
             string protocolo = string.Empty;
-            string desError = string.Empty;
+            string numeroLote = string.Empty;
             RetornoXMLAbrasf001 re = new RetornoXMLAbrasf001();
-            XmlRetorno = re.EnviarLoteRpsResposta(retorno, ref desError, ref protocolo);
+            XmlRetorno = re.EnviarLoteRpsResposta(retorno, ref numeroLote, ref protocolo);
 
             return XmlRetorno;
         }

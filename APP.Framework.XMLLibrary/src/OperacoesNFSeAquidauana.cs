@@ -113,14 +113,14 @@ namespace APP.Framework.XMLLibrary
             xmlDocRetorno.Load(arqRetorno);
 
             //Carrega dados necessários para montar XML de consulta situacao do lote
-            String numeroProtocolo = String.Empty;
+            String protocolo = String.Empty;
             //Verifica dados de tags de erro e NroProtocolo para compor XML envio (ConsultarSituacaoLoteRPS)
-            String descErrExecucao = String.Empty;
+            String numeroLote = String.Empty;
             RetornoXMLISSOnlineAeg retornoLeitura = new RetornoXMLISSOnlineAeg();
-            retornoLeitura.EnviarLoteRpsResposta(xmlDocRetorno.OuterXml, ref descErrExecucao, ref numeroProtocolo);
+            retornoLeitura.EnviarLoteRpsResposta(xmlDocRetorno.OuterXml, ref numeroLote, ref protocolo);
 
             //Montar XML de envio (ConsultarSituacaoLoteRPS)
-            this.XmlEnvio = new XMLISSOnlineAeg(docto, "").ConsultarSituacaoLoteRpsEnvio(numeroProtocolo);
+            this.XmlEnvio = new XMLISSOnlineAeg(docto, "").ConsultarSituacaoLoteRpsEnvio(protocolo);
 
             #endregion
 
@@ -403,11 +403,11 @@ namespace APP.Framework.XMLLibrary
 
         public string LeReciboEnvio(String retorno)
         {
-            String descErrExecucao = String.Empty;
-            String dadosRetorno = String.Empty;
+            String protocolo = String.Empty;
+            String numeroLote = String.Empty;
 
             RetornoXMLISSOnlineAeg retornoLeitura = new RetornoXMLISSOnlineAeg();
-            XmlRetorno = retornoLeitura.EnviarLoteRpsResposta(retorno, ref dadosRetorno, ref descErrExecucao);
+            XmlRetorno = retornoLeitura.EnviarLoteRpsResposta(retorno, ref numeroLote, ref protocolo);
 
             return XmlRetorno;
         }
@@ -418,14 +418,14 @@ namespace APP.Framework.XMLLibrary
 
             try
             {
-                String descErrExecucao = String.Empty;
+                String notaAutorizada = String.Empty;
 
                 RetornoXMLISSOnlineAeg retornoLeitura = new RetornoXMLISSOnlineAeg();
-                XmlRetorno = retornoLeitura.ConsultaLoteRpsResposta(retorno, ref descErrExecucao);
+                XmlRetorno = retornoLeitura.ConsultaLoteRpsResposta(retorno, ref notaAutorizada);
 
-                if (!string.IsNullOrEmpty(descErrExecucao))
+                if (!string.IsNullOrEmpty(notaAutorizada))
                 {
-                    tipoRetEnvio.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new object[] { descErrExecucao });
+                    tipoRetEnvio.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new object[] { notaAutorizada });
                 }
                 else
                 {

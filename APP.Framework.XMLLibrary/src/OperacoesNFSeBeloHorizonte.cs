@@ -114,13 +114,13 @@ namespace APP.Framework.XMLLibrary
             System.Xml.XmlDocument RetEnvio = new System.Xml.XmlDocument();
             RetEnvio.Load(arqRetorno);
 
-            string numeroProtocolo = string.Empty;
-            string mensagemRetorno = string.Empty;
+            string protocolo = string.Empty;
+            string numeroLote = string.Empty;
             RetornoXMLAbrasf001 XMLRetAbrasf001 = new RetornoXMLAbrasf001();
-            XMLRetAbrasf001.EnviarLoteRpsResposta(RetEnvio.OuterXml, ref mensagemRetorno, ref numeroProtocolo);
+            XMLRetAbrasf001.EnviarLoteRpsResposta(RetEnvio.OuterXml, ref numeroLote, ref protocolo);
 
             MontaXMLAbrasf001 montaXML = new MontaXMLAbrasf001(docto);
-            XmlEnvio = montaXML.ConsultarSituacaoLoteRpsEnvio(numeroProtocolo);
+            XmlEnvio = montaXML.ConsultarSituacaoLoteRpsEnvio(protocolo);
 
             object servicoNFSe = null;
             object servicoNFSe1 = null;
@@ -267,13 +267,13 @@ namespace APP.Framework.XMLLibrary
             System.Xml.XmlDocument RetEnvio = new System.Xml.XmlDocument();
             RetEnvio.Load(arqRetorno);
 
-            string numeroProtocolo = string.Empty;
-            string mensagemRetorno = string.Empty;
+            string protocolo = string.Empty;
+            string numeroLote = string.Empty;
             RetornoXMLAbrasf001 XMLRetAbrasf001 = new RetornoXMLAbrasf001();
-            XMLRetAbrasf001.EnviarLoteRpsResposta(RetEnvio.OuterXml, ref mensagemRetorno, ref numeroProtocolo);
+            XMLRetAbrasf001.EnviarLoteRpsResposta(RetEnvio.OuterXml, ref numeroLote, ref protocolo);
 
             MontaXMLAbrasf001 montaXML = new MontaXMLAbrasf001(docto);
-            XmlEnvio = montaXML.ConsultarLoteRps(numeroProtocolo);
+            XmlEnvio = montaXML.ConsultarLoteRps(protocolo);
 
             object servicoNFSe = null;
             object servicoNFSe1 = null;
@@ -421,10 +421,10 @@ namespace APP.Framework.XMLLibrary
 
         public string LeReciboEnvio(string retorno)
         {
-            string mensagemRetorno = string.Empty;
-            string numeroProtocolo = string.Empty;
+            string numeroLote = string.Empty;
+            string protocolo = string.Empty;
             RetornoXMLAbrasf001 XMLRetAbrasf001 = new RetornoXMLAbrasf001();
-            XmlRetorno = XMLRetAbrasf001.EnviarLoteRpsResposta(retorno, ref mensagemRetorno, ref numeroProtocolo);
+            XmlRetorno = XMLRetAbrasf001.EnviarLoteRpsResposta(retorno, ref numeroLote, ref protocolo);
             return XmlRetorno;
         }
 

@@ -113,9 +113,9 @@ namespace APP.Framework.XMLLibrary
             XmlDocument xmlRetornoEnvio = new XmlDocument();
             xmlRetornoEnvio.Load(arqRetorno);
             string protocolo = string.Empty;
-            string xmlRedatora = string.Empty;
+            string numeroLote = string.Empty;
             RetornoXMLISSOnline20 obj = new RetornoXMLISSOnline20();
-            XmlRetorno = obj.EnviarLoteRpsResposta(xmlRetornoEnvio.OuterXml, ref xmlRedatora, ref protocolo);
+            XmlRetorno = obj.EnviarLoteRpsResposta(xmlRetornoEnvio.OuterXml, ref numeroLote, ref protocolo);
 
             MontaXMLAbrasf002 nfse = new MontaXMLAbrasf002(docto);
             XmlEnvio = nfse.ConsultarSituacaoLoteRpsEnvio(protocolo);
@@ -279,9 +279,9 @@ namespace APP.Framework.XMLLibrary
             XmlDocument xmlRetornoEnvio = new XmlDocument();
             xmlRetornoEnvio.Load(arqRetorno);
             string protocolo = string.Empty;
-            string xmlRedatora = string.Empty;
+            string numeroLote = string.Empty;
             RetornoXMLISSOnline20 obj = new RetornoXMLISSOnline20();
-            XmlRetorno = obj.EnviarLoteRpsResposta(xmlRetornoEnvio.OuterXml , ref xmlRedatora, ref protocolo);
+            XmlRetorno = obj.EnviarLoteRpsResposta(xmlRetornoEnvio.OuterXml , ref numeroLote, ref protocolo);
 
             MontaXMLAbrasf002 nfse = new MontaXMLAbrasf002(docto);
             XmlEnvio = nfse.ConsultarLoteRps(protocolo);
@@ -425,10 +425,10 @@ namespace APP.Framework.XMLLibrary
 
         public string LeReciboEnvio(string retorno)
         {
-            string xmlNfe = string.Empty;
             string protocolo = string.Empty;
+            string numeroLote = string.Empty;
             RetornoXMLAbrasf001 retornoXML = new RetornoXMLAbrasf001();
-            XmlRetorno = retornoXML.EnviarLoteRpsResposta(retorno, ref protocolo, ref xmlNfe);
+            XmlRetorno = retornoXML.EnviarLoteRpsResposta(retorno, ref numeroLote, ref protocolo);
             return XmlRetorno;
         }
 

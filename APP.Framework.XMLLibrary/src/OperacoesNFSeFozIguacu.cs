@@ -152,15 +152,15 @@ namespace APP.Framework.XMLLibrary
             XmlDocument xmlRetorno = new XmlDocument();
             xmlRetorno.Load(arqRetorno);
 
-            string numeroloteRetorno = String.Empty;
-            string defaultRetorno = String.Empty; 
+            string protocolo = String.Empty;
+            string numeroLote = String.Empty; 
 
             RetornoXMLAbrasf004 xmlBuilderRetorno = new RetornoXMLAbrasf004();
-            xmlBuilderRetorno.EnviarLoteRpsResposta(xmlRetorno.OuterXml, ref  defaultRetorno, ref  numeroloteRetorno);
+            xmlBuilderRetorno.EnviarLoteRpsResposta(xmlRetorno.OuterXml, ref  numeroLote, ref  protocolo);
             
             //Montar o XML de envio
             MontaXMLAbrasf004 montaXML = new MontaXMLAbrasf004(docto);
-            XmlEnvio = montaXML.ConsultarSituacaoLoteRpsEnvio(numeroloteRetorno);
+            XmlEnvio = montaXML.ConsultarSituacaoLoteRpsEnvio(protocolo);
 
             Auxiliar objAux = new Auxiliar();
             XmlNode No = objAux.StringToXmlNode(XmlEnvio, false);
@@ -332,15 +332,15 @@ namespace APP.Framework.XMLLibrary
             XmlDocument xmlRetorno = new XmlDocument();
             xmlRetorno.Load(arqRetorno);
 
-            string numeroloteRetorno = String.Empty;
-            string defaultRetorno = String.Empty;
+            string protocolo = String.Empty;
+            string numeroLote = String.Empty;
 
             RetornoXMLAbrasf004 xmlBuilderRetorno = new RetornoXMLAbrasf004();
-            xmlBuilderRetorno.EnviarLoteRpsResposta(xmlRetorno.OuterXml, ref  defaultRetorno, ref  numeroloteRetorno);
+            xmlBuilderRetorno.EnviarLoteRpsResposta(xmlRetorno.OuterXml, ref  numeroLote, ref  protocolo);
 
             //Montar o XML de envio
             MontaXMLAbrasf004 montaXML = new MontaXMLAbrasf004(docto);
-            XmlEnvio = montaXML.ConsultarLoteRps(numeroloteRetorno);
+            XmlEnvio = montaXML.ConsultarLoteRps(protocolo);
 
             Auxiliar objAux = new Auxiliar();
             XmlNode No = objAux.StringToXmlNode(XmlEnvio, false);
@@ -506,12 +506,12 @@ namespace APP.Framework.XMLLibrary
         /// </summary>
         public string LeReciboEnvio(string retorno)
         {
-            string packageRetorno = String.Empty;
-            string protocoloRetorno = String.Empty; 
+            string protocolo = String.Empty;
+            string numeroLote = String.Empty; 
 
 
             RetornoXMLAbrasf004 xmlBuilderRetorno = new RetornoXMLAbrasf004();
-            this.XmlRetorno = xmlBuilderRetorno.EnviarLoteRpsResposta(retorno, ref protocoloRetorno, ref packageRetorno); 
+            this.XmlRetorno = xmlBuilderRetorno.EnviarLoteRpsResposta(retorno, ref numeroLote, ref protocolo); 
             return this.XmlRetorno;
         }
 

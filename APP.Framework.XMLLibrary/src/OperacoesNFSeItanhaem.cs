@@ -131,14 +131,14 @@ namespace APP.Framework.XMLLibrary
         {
             XmlDocument documento = new XmlDocument();
             documento.Load(arqRetorno);
-            string numeroProtocolo   = string.Empty;
-            string informesRetorno   = string.Empty;
+            string protocolo   = string.Empty;
+            string numeroLote   = string.Empty;
 
             RetornoXMLISSOnline20B Retornos = new RetornoXMLISSOnline20B();
-            Retornos.EnviarLoteRpsResposta(documento.OuterXml, ref informesRetorno, ref numeroProtocolo);
+            Retornos.EnviarLoteRpsResposta(documento.OuterXml, ref numeroLote, ref protocolo);
 
             XMLISSOnline20B oXML = new XMLISSOnline20B(docto, "");
-            XmlEnvio = oXML.ConsultarSituacaoLoteRpsEnvio(numeroProtocolo);
+            XmlEnvio = oXML.ConsultarSituacaoLoteRpsEnvio(protocolo);
 
             object rps = null;
             object certificado = null;
@@ -424,13 +424,13 @@ namespace APP.Framework.XMLLibrary
 
         public string LeReciboEnvio( string retorno )
         {
-	        string informesRetorno = string.Empty;
-	        string numeroProtocolo = string.Empty;
+	        string numeroLote = string.Empty;
+	        string protocolo = string.Empty;
 
 	        RetornoXMLISSOnline20B Retornos = new RetornoXMLISSOnline20B();
 	        XmlRetorno = Retornos.EnviarLoteRpsResposta(retorno
-						                                   , ref informesRetorno
-						                                   , ref numeroProtocolo );
+						                                   , ref numeroLote
+						                                   , ref protocolo );
 	        return XmlRetorno;
         }
 

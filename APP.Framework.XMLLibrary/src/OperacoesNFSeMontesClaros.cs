@@ -176,14 +176,14 @@ namespace APP.Framework.XMLLibrary
             string finalArqEnvio, string finalArqRetorno)
         {
 
-            string log_txt = string.Empty;
+            string numeroLote = string.Empty;
             XmlDocument xmlRetornoEnvio = new XmlDocument();
             xmlRetornoEnvio.Load(arqRetorno);
 
             string protocolo = string.Empty;
 
             RetornoXMLAbrasf001 retorno = new RetornoXMLAbrasf001();
-            String xmlEnvioStr = retorno.EnviarLoteRpsResposta(xmlRetornoEnvio.OuterXml, ref log_txt, ref protocolo);
+            String retornoEnvio = retorno.EnviarLoteRpsResposta(xmlRetornoEnvio.OuterXml, ref numeroLote, ref protocolo);
             RetornoXMLEReceita reciboOp = new RetornoXMLEReceita();
 
             MontaXMLEReceita listaDados = new MontaXMLEReceita(docto);

@@ -177,14 +177,14 @@ namespace APP.Framework.XMLLibrary
 
             docXml.Load(arqRetorno);
 
+            string protocolo = string.Empty;
             string numeroLote = string.Empty;
-            string xmlErro = string.Empty;
             RetornoXMLAbrasf001 ObjXML = new RetornoXMLAbrasf001();
 
-            ObjXML.EnviarLoteRpsResposta(docXml.OuterXml, ref xmlErro, ref numeroLote);
+            ObjXML.EnviarLoteRpsResposta(docXml.OuterXml, ref numeroLote, ref protocolo);
 
             MontaXMLAbrasf001 ObjMonta = new MontaXMLAbrasf001(docto);
-            XmlEnvio = ObjMonta.ConsultarSituacaoLoteRpsEnvio(numeroLote);
+            XmlEnvio = ObjMonta.ConsultarSituacaoLoteRpsEnvio(protocolo);
 
             Object NFeCabecMsg = null;
             Object obj = null;
@@ -376,14 +376,14 @@ namespace APP.Framework.XMLLibrary
 
             docXml.Load(arqRetorno);
 
+            string protocolo = string.Empty;
             string numeroLote = string.Empty;
-            string xmlErro = string.Empty;
             RetornoXMLAbrasf001 ObjXML = new RetornoXMLAbrasf001();
 
-            ObjXML.EnviarLoteRpsResposta(docXml.OuterXml, ref xmlErro, ref numeroLote);
+            ObjXML.EnviarLoteRpsResposta(docXml.OuterXml, ref numeroLote, ref protocolo);
 
             MontaXMLAbrasf001 ObjMonta = new MontaXMLAbrasf001(docto);
-            XmlEnvio = ObjMonta.ConsultarLoteRps(numeroLote);
+            XmlEnvio = ObjMonta.ConsultarLoteRps(protocolo);
 
             Object NFeCabecMsg = null;
             Object obj = null;
@@ -597,12 +597,12 @@ namespace APP.Framework.XMLLibrary
         /// <returns>XML convertido</returns>
         public string LeReciboEnvio(string retorno)
         {
-            string numeroRecibo = string.Empty;
-            string xmlErro = string.Empty;
+            string protocolo = string.Empty;
+            string numeroLote = string.Empty;
 
             RetornoXMLAbrasf001 objRetornoXML = new RetornoXMLAbrasf001();
 
-            XmlRetorno = objRetornoXML.EnviarLoteRpsResposta(retorno, ref xmlErro, ref numeroRecibo);
+            XmlRetorno = objRetornoXML.EnviarLoteRpsResposta(retorno, ref numeroLote, ref protocolo);
 
             return XmlRetorno;
         }

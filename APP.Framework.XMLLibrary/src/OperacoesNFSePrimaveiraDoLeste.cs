@@ -140,16 +140,16 @@ namespace APP.Framework.XMLLibrary
 
             string cabecalho = "<cabecalho versao=\"201001\"><versaoDados>V2010</versaoDados></cabecalho>";
 
-            string xml = string.Empty;
             string protocolo = string.Empty;
+            string numeroLote = string.Empty;
 
             // NROLOTE, CODVERIFICACAO (Primavera do Leste)
             RetornoXMLAbaco retEnvio = new RetornoXMLAbaco();
             
-            retEnvio.EnviarLoteRpsResposta(xmlDoc.OuterXml, ref protocolo, ref xml);
+            retEnvio.EnviarLoteRpsResposta(xmlDoc.OuterXml, ref numeroLote, ref protocolo);
 
             MontaXMLAbaco montaAbaco = new MontaXMLAbaco(docto);
-            XmlEnvio = montaAbaco.ConsultarSituacaoLoteRpsEnvio(xml);
+            XmlEnvio = montaAbaco.ConsultarSituacaoLoteRpsEnvio(protocolo);
 
             object objWSNFeAut = null, objWSNFeStatusServico = null;
 
@@ -326,16 +326,16 @@ namespace APP.Framework.XMLLibrary
 
             XmlDocument xmlDoc = new XmlDocument();
             xmlDoc.Load(arqRetorno);
-            string xml = string.Empty;
             string protocolo = string.Empty;
+            string numeroLote = string.Empty;
 
             // NROLOTE, CODVERIFICACAO (Primavera do Leste)
             RetornoXMLAbaco retEnvio = new RetornoXMLAbaco();
 
-            retEnvio.EnviarLoteRpsResposta(xmlDoc.OuterXml, ref protocolo, ref xml);
+            retEnvio.EnviarLoteRpsResposta(xmlDoc.OuterXml, ref numeroLote, ref protocolo);
 
             MontaXMLAbaco montaAbaco = new MontaXMLAbaco(docto);
-            XmlEnvio = montaAbaco.ConsultarLoteRps(xml);
+            XmlEnvio = montaAbaco.ConsultarLoteRps(protocolo);
 
             object objWSNFeAut = null, objWSNFeStatusServico = null;
 
@@ -520,8 +520,8 @@ namespace APP.Framework.XMLLibrary
 
             // NROLOTE, CODVERIFICACAO (Primavera do Leste)
             RetornoXMLAbaco retEnvio = new RetornoXMLAbaco();
-            string nroLote = string.Empty;
-            XmlRetorno = retEnvio.EnviarLoteRpsResposta(retorno, ref nroLote, ref protocolo);
+            string numeroLote = string.Empty;
+            XmlRetorno = retEnvio.EnviarLoteRpsResposta(retorno, ref numeroLote, ref protocolo);
 
             return XmlRetorno;        
         }

@@ -132,9 +132,9 @@ namespace APP.Framework.XMLLibrary
             xml.Load(arqRetorno);
 
             string protocolo = string.Empty;
-            string retorno = string.Empty;
+            string numeroLote = string.Empty;
             RetornoXMLAbrasf001 retornoNfse = new RetornoXMLAbrasf001();
-            retornoNfse.EnviarLoteRpsResposta(xml.OuterXml, ref retorno, ref protocolo);
+            retornoNfse.EnviarLoteRpsResposta(xml.OuterXml, ref numeroLote, ref protocolo);
 
             MontaXMLAbrasf002 enviaNota = new MontaXMLAbrasf002(docto);
             XmlEnvio = enviaNota.ConsultarSituacaoLoteRpsEnvio(protocolo);
@@ -293,9 +293,9 @@ namespace APP.Framework.XMLLibrary
             xml.Load(arqRetorno);
             
             string protocolo = string.Empty;
-            string retorno = string.Empty;
+            string numeroLote = string.Empty;
             RetornoXMLAbrasf001 retornoNfse = new RetornoXMLAbrasf001();
-            retornoNfse.EnviarLoteRpsResposta(xml.OuterXml, ref retorno, ref protocolo);
+            retornoNfse.EnviarLoteRpsResposta(xml.OuterXml, ref numeroLote, ref protocolo);
 
             MontaXMLAbrasf002 enviaNota = new MontaXMLAbrasf002(docto);
             XmlEnvio = enviaNota.ConsultarLoteRps(protocolo);
@@ -458,9 +458,9 @@ namespace APP.Framework.XMLLibrary
         public string LeReciboEnvio(string retorno)
         {
             string protocolo = string.Empty;
-            string retorno2 = string.Empty;
+            string numeroLote = string.Empty;
             RetornoXMLAbrasf001 retornoNfse = new RetornoXMLAbrasf001();
-            XmlRetorno = retornoNfse.EnviarLoteRpsResposta(retorno, ref retorno2, ref protocolo);
+            XmlRetorno = retornoNfse.EnviarLoteRpsResposta(retorno, ref numeroLote, ref protocolo);
 
             return XmlRetorno;
         }

@@ -114,10 +114,10 @@ namespace APP.Framework.XMLLibrary
             xmlRet.Load(arqRetorno);
 
             string protocolo = string.Empty;
-            string reciboPedLote = string.Empty;
+            string numeroLote = string.Empty;
 
             RetornoXMLAbrasf001 readXml = new RetornoXMLAbrasf001();
-            readXml.EnviarLoteRpsResposta(xmlRet.OuterXml, ref reciboPedLote, ref protocolo);
+            readXml.EnviarLoteRpsResposta(xmlRet.OuterXml, ref numeroLote, ref protocolo);
 
             XMLISSOnline20 envio_NFe = new XMLISSOnline20(docto, "tipos:");
             this.XmlEnvio = envio_NFe.ConsultarSituacaoLoteRpsEnvio(protocolo);
@@ -269,10 +269,10 @@ namespace APP.Framework.XMLLibrary
             xmlRet.Load(arqRetorno);
 
             string protocolo = string.Empty;
-            string reciboPedLote = string.Empty;
+            string numeroLote = string.Empty;
 
             RetornoXMLAbrasf001 readXml = new RetornoXMLAbrasf001();
-            readXml.EnviarLoteRpsResposta(xmlRet.OuterXml, ref reciboPedLote, ref protocolo);
+            readXml.EnviarLoteRpsResposta(xmlRet.OuterXml, ref numeroLote, ref protocolo);
 
             XMLISSOnline20 envio_NFe = new XMLISSOnline20(docto, "tipos:");
             this.XmlEnvio = envio_NFe.ConsultarLoteRps(protocolo);
@@ -414,12 +414,12 @@ namespace APP.Framework.XMLLibrary
         public string LeReciboEnvio(string retorno)
         {
             string protocolo = string.Empty;
-            string reciboPedLote = string.Empty;
+            string numeroLote = string.Empty;
 
             RetornoXMLAbrasf001 readXml = new RetornoXMLAbrasf001();
 
             LogApp.WriteMsg("<LeReciboEnvio> Processando retorno em EnviarLoteRpsResposta: " + retorno);
-            this.XmlRetorno = readXml.EnviarLoteRpsResposta(retorno, ref reciboPedLote, ref protocolo);
+            this.XmlRetorno = readXml.EnviarLoteRpsResposta(retorno, ref numeroLote, ref protocolo);
 
             LogApp.WriteMsg("<LeReciboEnvio> Retorno do processamento em EnviarLoteRpsResposta: " + this.XmlRetorno);
 

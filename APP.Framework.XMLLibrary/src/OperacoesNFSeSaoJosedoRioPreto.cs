@@ -124,11 +124,11 @@ namespace APP.Framework.XMLLibrary
             XmlDoc.XmlResolver = null;
             XmlDoc.Load(arqRetorno);
             string protocolo = string.Empty;
-            string mensagem = string.Empty;
+            string numeroLote = string.Empty;
 
             RetornoXMLGisOnline rX = new RetornoXMLGisOnline();
 
-            rX.EnviarLoteRpsResposta(XmlDoc.OuterXml, ref mensagem, ref protocolo);
+            rX.EnviarLoteRpsResposta(XmlDoc.OuterXml, ref numeroLote, ref protocolo);
 
             MontaXmlGissOnline m = new MontaXmlGissOnline(docto, "tipos:");
             XmlEnvio = m.ConsultarSituacaoLoteRpsEnvio(protocolo);
@@ -310,11 +310,11 @@ namespace APP.Framework.XMLLibrary
             XmlDoc.XmlResolver = null;
             XmlDoc.Load(arqRetorno);
             string protocolo = string.Empty;
-            string mensagem = string.Empty;
+            string numeroLote = string.Empty;
 
             RetornoXMLGisOnline rX = new RetornoXMLGisOnline();
 
-            rX.EnviarLoteRpsResposta(XmlDoc.OuterXml, ref mensagem, ref protocolo);
+            rX.EnviarLoteRpsResposta(XmlDoc.OuterXml, ref numeroLote, ref protocolo);
 
             MontaXmlGissOnline m = new MontaXmlGissOnline(docto, "tipos:");
             XmlEnvio = m.ConsultarLoteRps(protocolo);
@@ -477,12 +477,12 @@ namespace APP.Framework.XMLLibrary
         
         public string LeReciboEnvio(string retorno)
         {
-            string AprovRetornoOperacaoNFe = string.Empty;
-            string NfNaoConv = string.Empty;
+            string protocolo = string.Empty;
+            string numeroLote = string.Empty;
 
             RetornoXMLGisOnline rX = new RetornoXMLGisOnline();
 
-            XmlRetorno = rX.EnviarLoteRpsResposta(retorno, ref NfNaoConv, ref AprovRetornoOperacaoNFe);
+            XmlRetorno = rX.EnviarLoteRpsResposta(retorno, ref numeroLote, ref protocolo);
 
             return XmlRetorno;
         }

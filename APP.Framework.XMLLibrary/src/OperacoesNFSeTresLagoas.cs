@@ -217,10 +217,10 @@ namespace APP.Framework.XMLLibrary
             arqXml.Load(arqRetorno);
 
             string protocolo = string.Empty;
-            string retornoXML = string.Empty;
+            string numeroLote = string.Empty;
 
             RetornoXMLAbrasf001 ra = new RetornoXMLAbrasf001();
-            ra.EnviarLoteRpsResposta(arqXml.OuterXml, ref retornoXML, ref protocolo);
+            ra.EnviarLoteRpsResposta(arqXml.OuterXml, ref numeroLote, ref protocolo);
 
             RetornoXMLNeaInformatica retornoXML_ABRASF = new RetornoXMLNeaInformatica(docto);
             MontaXMLNeaInformatica montaXML = new MontaXMLNeaInformatica(docto);
@@ -427,10 +427,10 @@ namespace APP.Framework.XMLLibrary
         public string LeReciboEnvio(string retorno)
         {
             string protocolo = string.Empty;
-            string _retornoXML = string.Empty;
+            string numeroLote = string.Empty;
 
             RetornoXMLAbrasf001 ra = new RetornoXMLAbrasf001();
-            XmlRetorno = ra.EnviarLoteRpsResposta(retorno, ref _retornoXML, ref protocolo);
+            XmlRetorno = ra.EnviarLoteRpsResposta(retorno, ref numeroLote, ref protocolo);
 
             return XmlRetorno;
         }

@@ -143,14 +143,14 @@ namespace APP.Framework.XMLLibrary
             XmlDocument xmlDoc = new XmlDocument();
             xmlDoc.Load(arqRetorno);
 
-            string _NumeroLote = string.Empty;
-            string NumeroProtocolo = string.Empty;
+            string protocolo = string.Empty;
+            string numeroLote = string.Empty;
 
             RetornoXMLWebISS retornoWeb = new RetornoXMLWebISS();
-            retornoWeb.EnviarLoteRpsResposta(xmlDoc.OuterXml, ref NumeroProtocolo, ref _NumeroLote);
+            retornoWeb.EnviarLoteRpsResposta(xmlDoc.OuterXml, ref numeroLote, ref protocolo);
 
             MontaXMLWebISS montaXMLWeb = new MontaXMLWebISS(docto);
-            XmlEnvio = montaXMLWeb.ConsultarSituacaoLoteRpsEnvio(_NumeroLote);
+            XmlEnvio = montaXMLWeb.ConsultarSituacaoLoteRpsEnvio(protocolo);
 
             object servico = null;
             object urlDisponibilidadeServicoFinal = null;
@@ -341,14 +341,14 @@ namespace APP.Framework.XMLLibrary
             XmlDocument xmlDoc = new XmlDocument();
             xmlDoc.Load(arqRetorno);
 
-            string _NumeroLote = string.Empty;
-            string NumeroProtocolo = string.Empty;
+            string protocolo = string.Empty;
+            string numeroLote = string.Empty;
 
             RetornoXMLWebISS retornoWeb = new RetornoXMLWebISS();
-            retornoWeb.EnviarLoteRpsResposta(xmlDoc.OuterXml, ref NumeroProtocolo, ref _NumeroLote);
+            retornoWeb.EnviarLoteRpsResposta(xmlDoc.OuterXml, ref numeroLote, ref protocolo);
 
             MontaXMLWebISS montaXMLWeb = new MontaXMLWebISS(docto);
-            XmlEnvio = montaXMLWeb.ConsultarLoteRps(_NumeroLote);
+            XmlEnvio = montaXMLWeb.ConsultarLoteRps(protocolo);
 
             object servico = null;
             object urlDisponibilidadeServicoFinal = null;
@@ -503,11 +503,11 @@ namespace APP.Framework.XMLLibrary
 
         public string LeReciboEnvio(string retorno)
         {
-            string NumeroProtocolo = string.Empty;
-            string NumeroLote = string.Empty;
+            string numeroLote = string.Empty;
+            string protocolo = string.Empty;
 
             RetornoXMLWebISS retornoWeb = new RetornoXMLWebISS();
-            XmlRetorno = retornoWeb.EnviarLoteRpsResposta(retorno, ref NumeroProtocolo, ref NumeroLote);
+            XmlRetorno = retornoWeb.EnviarLoteRpsResposta(retorno, ref numeroLote, ref protocolo);
 
             return XmlRetorno;
         }

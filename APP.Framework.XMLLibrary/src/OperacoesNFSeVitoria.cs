@@ -180,13 +180,13 @@ namespace APP.Framework.XMLLibrary
         {
             XmlDocument doRetEnvLote = new XmlDocument();
             doRetEnvLote.Load(arqRetorno);
-            string numeroRetornado = string.Empty;
-            string retornoPronto = string.Empty;
+            string protocolo = string.Empty;
+            string numeroLote = string.Empty;
             RetornoXMLAbrasf00201 retorno = new RetornoXMLAbrasf00201();
-            retorno.EnviarLoteRpsResposta(doRetEnvLote.OuterXml, ref retornoPronto, ref numeroRetornado);
+            retorno.EnviarLoteRpsResposta(doRetEnvLote.OuterXml, ref numeroLote, ref protocolo);
 
             MontaXmlAbrasf00201 montaXmlAbrasf00201 = new MontaXmlAbrasf00201(docto);
-            XmlEnvio = montaXmlAbrasf00201.ConsultarLoteRps(numeroRetornado);
+            XmlEnvio = montaXmlAbrasf00201.ConsultarLoteRps(protocolo);
 
             object cabec = null;
             object nfeDados = null;
@@ -331,9 +331,9 @@ namespace APP.Framework.XMLLibrary
         public string LeReciboEnvio(String retorno)
         {
             string protocolo = string.Empty;
-            string retornoPronto = string.Empty;
+            string numeroLote = string.Empty;
             RetornoXMLAbrasf00201 retornoXmlAbrasf00201 = new RetornoXMLAbrasf00201();
-            XmlRetorno = retornoXmlAbrasf00201.EnviarLoteRpsResposta(retorno, ref retornoPronto, ref protocolo);
+            XmlRetorno = retornoXmlAbrasf00201.EnviarLoteRpsResposta(retorno, ref numeroLote, ref protocolo);
 
             return XmlRetorno;
         }
