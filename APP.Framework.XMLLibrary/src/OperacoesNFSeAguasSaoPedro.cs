@@ -66,24 +66,24 @@ namespace APP.Framework.XMLLibrary
             OperacoesArquivo.Deleta(nomeArquivoXML);
 
             Boolean bRetorno = false;
-            Object oMensagemRecepcao = null;
-            Object oteste = null;
+            Object servico = null;
+            Object cabecMsg = null;
 
             OperacoesWSNFSeFact wsfact = new OperacoesWSNFSeFact();
-            wsfact.RecepcaoLote(ref oMensagemRecepcao, ref oteste);
+            wsfact.RecepcaoLote(ref servico, ref cabecMsg);
 
-            Type tMensagemRecepcao = oMensagemRecepcao.GetType();
+            Type tipoServico = servico.GetType();
             Type tServicoNFe = servicoNFe.GetType();
 
-            Certificado.RelacionarCertObj(oMensagemRecepcao);
+            Certificado.RelacionarCertObj(servico);
 
             if (ConfiguracaoEmpresa.UtilizaProxy.Equals("SIM"))
             {
-                tMensagemRecepcao.InvokeMember("Proxy", BindingFlags.SetProperty, null, oMensagemRecepcao, new Object[] { Proxy.DefinirProxy() });
+                tipoServico.InvokeMember("Proxy", BindingFlags.SetProperty, null, servico, new Object[] { Proxy.DefinirProxy() });
             }
 
             Int32 iTimeOut = Convert.ToInt32(ConfiguracaoEmpresa.AguardaConexao) * 1000;   // O tempo de execucao do WebService de consulta, estava muito lento em algumas empresas              
-            tMensagemRecepcao.InvokeMember("Timeout", BindingFlags.SetProperty, null, oMensagemRecepcao, new Object[] { iTimeOut });
+            tipoServico.InvokeMember("Timeout", BindingFlags.SetProperty, null, servico, new Object[] { iTimeOut });
 
             String nomeArquivoEnvio = tServicoNFe.InvokeMember("XMLNFeDados", BindingFlags.GetProperty, null, servicoNFe, new object[] { }).ToString();
 
@@ -101,7 +101,7 @@ namespace APP.Framework.XMLLibrary
                     }
 
                     //chama o sistema da prefeitura
-                    var oRetorno = tMensagemRecepcao.InvokeMember("gerarNfse", BindingFlags.InvokeMethod, null, oMensagemRecepcao, new Object[] {xmlEnvio, ConfiguracaoEmpresa.CodPrefeitura, ConfiguracaoEmpresa.SenhaPrefeitura });
+                    var oRetorno = tipoServico.InvokeMember("gerarNfse", BindingFlags.InvokeMethod, null, servico, new Object[] {xmlEnvio, ConfiguracaoEmpresa.CodPrefeitura, ConfiguracaoEmpresa.SenhaPrefeitura });
                     SP_H_AguasSaoPedro.GerarNfseResposta gerarResp = (SP_H_AguasSaoPedro.GerarNfseResposta)oRetorno;
 
                     //escrever arquivo retorno da recepção?
@@ -165,24 +165,24 @@ namespace APP.Framework.XMLLibrary
             XMLISSWeb2 xml = new XMLISSWeb2(docto);
             SP_H_AguasSaoPedro.ConsultarNfseRpsEnvio xmlenvio = xml.EnviarLoteRpsResposta();
             
-            Object oMensagemRecepcao = null;
-            Object oteste = null;
+            Object servico = null;
+            Object cabecMsg = null;
 
             OperacoesWSNFSeFact wsfact = new OperacoesWSNFSeFact();
-            wsfact.ConsultaNFSe_RPS(ref oMensagemRecepcao, ref oteste);
+            wsfact.ConsultaNFSe_RPS(ref servico, ref cabecMsg);
 
-            Type tMensagemRecepcao = oMensagemRecepcao.GetType();
+            Type tipoServico = servico.GetType();
             Type tServicoNFe = servicoNFe.GetType();
 
-            Certificado.RelacionarCertObj(oMensagemRecepcao);
+            Certificado.RelacionarCertObj(servico);
 
             if (ConfiguracaoEmpresa.UtilizaProxy.Equals("SIM"))
             {
-                tMensagemRecepcao.InvokeMember("Proxy", BindingFlags.SetProperty, null, oMensagemRecepcao, new Object[] { Proxy.DefinirProxy() });
+                tipoServico.InvokeMember("Proxy", BindingFlags.SetProperty, null, servico, new Object[] { Proxy.DefinirProxy() });
             }
 
             Int32 iTimeOut = Convert.ToInt32(ConfiguracaoEmpresa.AguardaConexao) * 1000;   // O tempo de execucao do WebService de consulta, estava muito lento em algumas empresas              
-            tMensagemRecepcao.InvokeMember("Timeout", BindingFlags.SetProperty, null, oMensagemRecepcao, new Object[] { iTimeOut });
+            tipoServico.InvokeMember("Timeout", BindingFlags.SetProperty, null, servico, new Object[] { iTimeOut });
 
             for (int i = 1; i <= Convert.ToInt32(ConfiguracaoEmpresa.Tentativas); i++)
             {
@@ -195,7 +195,7 @@ namespace APP.Framework.XMLLibrary
 
                     LogApp.WriteMsg("Enviando ConsultarNfsePorRps: " + AuxiliarNFSe.SerializeXml<SP_H_AguasSaoPedro.ConsultarNfseRpsEnvio>(new List<SP_H_AguasSaoPedro.ConsultarNfseRpsEnvio>() { xmlenvio }).OuterXml );
 
-                    SP_H_AguasSaoPedro.ConsultarNfseRpsResposta response = (SP_H_AguasSaoPedro.ConsultarNfseRpsResposta)tMensagemRecepcao.InvokeMember("consultarNfsePorRps", BindingFlags.InvokeMethod, null, oMensagemRecepcao, new Object[] { xmlenvio, ConfiguracaoEmpresa.CodPrefeitura, ConfiguracaoEmpresa.SenhaPrefeitura });
+                    SP_H_AguasSaoPedro.ConsultarNfseRpsResposta response = (SP_H_AguasSaoPedro.ConsultarNfseRpsResposta)tipoServico.InvokeMember("consultarNfsePorRps", BindingFlags.InvokeMethod, null, servico, new Object[] { xmlenvio, ConfiguracaoEmpresa.CodPrefeitura, ConfiguracaoEmpresa.SenhaPrefeitura });
 
                     tServicoNFe.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new Object[] { AuxiliarNFSe.SerializeXml<SP_H_AguasSaoPedro.ConsultarNfseRpsResposta>(new List<SP_H_AguasSaoPedro.ConsultarNfseRpsResposta>() { response }).OuterXml });
                     break;
@@ -285,25 +285,25 @@ namespace APP.Framework.XMLLibrary
             //fim do processo de configuração
 
             Boolean bRetorno = false;
-            Object oMensagemRecepcao = null;
-            Object oteste = null;
+            Object servico = null;
+            Object cabecMsg = null;
             
 
             OperacoesWSNFSeFact wsfact = new OperacoesWSNFSeFact();
-            wsfact.RecepcaoLote(ref oMensagemRecepcao, ref oteste);
+            wsfact.RecepcaoLote(ref servico, ref cabecMsg);
 
-            Type tMensagemRecepcao = oMensagemRecepcao.GetType();
+            Type tipoServico = servico.GetType();
             Type tServicoNFe = servicoNFe.GetType();
 
-            Certificado.RelacionarCertObj(oMensagemRecepcao);
+            Certificado.RelacionarCertObj(servico);
 
             if (ConfiguracaoEmpresa.UtilizaProxy.Equals("SIM"))
             {
-                tMensagemRecepcao.InvokeMember("Proxy", BindingFlags.SetProperty, null, oMensagemRecepcao, new Object[] { Proxy.DefinirProxy() });
+                tipoServico.InvokeMember("Proxy", BindingFlags.SetProperty, null, servico, new Object[] { Proxy.DefinirProxy() });
             }
 
             Int32 iTimeOut = Convert.ToInt32(ConfiguracaoEmpresa.AguardaConexao) * 1000;   // O tempo de execucao do WebService de consulta, estava muito lento em algumas empresas              
-            tMensagemRecepcao.InvokeMember("Timeout", BindingFlags.SetProperty, null, oMensagemRecepcao, new Object[] { iTimeOut });
+            tipoServico.InvokeMember("Timeout", BindingFlags.SetProperty, null, servico, new Object[] { iTimeOut });
 
             //realiza v\ezes tentativas para efetuar o envio
             for (int i = 1; i <= Convert.ToInt32(ConfiguracaoEmpresa.Tentativas); i++)
@@ -316,7 +316,7 @@ namespace APP.Framework.XMLLibrary
                     }
 
                     //chama o sistema da prefeitura
-                    var oRetorno = tMensagemRecepcao.InvokeMember("cancelarNfse", BindingFlags.InvokeMethod, null, oMensagemRecepcao, new Object[] { xmlCancelar, ConfiguracaoEmpresa.CodPrefeitura, ConfiguracaoEmpresa.SenhaPrefeitura });
+                    var oRetorno = tipoServico.InvokeMember("cancelarNfse", BindingFlags.InvokeMethod, null, servico, new Object[] { xmlCancelar, ConfiguracaoEmpresa.CodPrefeitura, ConfiguracaoEmpresa.SenhaPrefeitura });
                     SP_H_AguasSaoPedro.CancelarNfseResposta _xmlCancelarResposta = (SP_H_AguasSaoPedro.CancelarNfseResposta)oRetorno;
 
                     //escrever arquivo retorno da recepção?

@@ -41,26 +41,26 @@ namespace APP.Framework.XMLLibrary
             OperacoesArquivo.Deleta(fileSigned);
 
             bool Enviado = false;
-            object digitalizado = (object)null;
-            object objeto = (object)null;
+            object servico = (object)null;
+            object cabecMsg = (object)null;
             OperacoesWSNFSeFact wsfact = new OperacoesWSNFSeFact();
-            wsfact.RecepcaoLote(ref digitalizado, ref objeto);
+            wsfact.RecepcaoLote(ref servico, ref cabecMsg);
             ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12 | SecurityProtocolType.Tls11 | SecurityProtocolType.Tls;
-            Type type1 = digitalizado.GetType();
-            Type type2 = servicoNFe.GetType();
-            Certificado.RelacionarCertObj(digitalizado);
+            Type tipoServico = servico.GetType();
+            Type tipoServicoNFe = servicoNFe.GetType();
+            Certificado.RelacionarCertObj(servico);
             if (XMLDatabase.ConfiguracaoEmpresa.UtilizaProxy.Equals("SIM"))
-                type1.InvokeMember("Proxy", BindingFlags.SetProperty, (Binder)null, digitalizado, new object[1]
+                tipoServico.InvokeMember("Proxy", BindingFlags.SetProperty, (Binder)null, servico, new object[1]
                 {
                 (object) Proxy.DefinirProxy()
                 });
             int int32 = Convert.ToInt32(XMLDatabase.ConfiguracaoEmpresa.AguardaConexao) * 1000;
-            type1.InvokeMember("Timeout", BindingFlags.SetProperty, (Binder)null, digitalizado, new object[1]
+            tipoServico.InvokeMember("Timeout", BindingFlags.SetProperty, (Binder)null, servico, new object[1]
             {
         (object) int32
             });
             string Receipt = string.Empty;
-            string str1 = type2.InvokeMember("XMLNFeDados", BindingFlags.GetProperty, (Binder)null, servicoNFe, new object[0]).ToString();
+            string str1 = tipoServicoNFe.InvokeMember("XMLNFeDados", BindingFlags.GetProperty, (Binder)null, servicoNFe, new object[0]).ToString();
             this.GeraXmlPrefeitura(XmlEnvio, str1);
             for (int num = 1; num <= Convert.ToInt32(XMLDatabase.ConfiguracaoEmpresa.Tentativas); ++num)
             {
@@ -68,11 +68,11 @@ namespace APP.Framework.XMLLibrary
                 {
                     if (!InternetCs.IsConnectedToInternet())
                         throw new Exception("FALHA DA CONEXÃO COM A INTERNET" + Environment.NewLine + "Nota: " + docto.Numero);
-                    Receipt = (string)type1.InvokeMember("RecepcionarLoteRps", BindingFlags.InvokeMethod, (Binder)null, digitalizado, new object[1]
+                    Receipt = (string)tipoServico.InvokeMember("RecepcionarLoteRps", BindingFlags.InvokeMethod, (Binder)null, servico, new object[1]
                     {
                   (object) XmlEnvio
                     });
-                    type2.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, (Binder)null, servicoNFe, new object[1]
+                    tipoServicoNFe.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, (Binder)null, servicoNFe, new object[1]
                     {
                    (object) Receipt
                     });
@@ -85,13 +85,13 @@ namespace APP.Framework.XMLLibrary
                     {
                         LogApp.WriteMsg("Erro ao enviar solicitação para Web-Service: " + ex.Message);
                         if (ex.Message.ToUpper().Contains("FALHA DA CONEXÃO COM A INTERNET"))
-                            type2.InvokeMember("XmlPendenciaInternetNFSe", BindingFlags.InvokeMethod, (Binder)null, servicoNFe, new object[2]
+                            tipoServicoNFe.InvokeMember("XmlPendenciaInternetNFSe", BindingFlags.InvokeMethod, (Binder)null, servicoNFe, new object[2]
                             {
                   (object) (finalArqEnvio + ".XML"),
                   (object) (finalArqRetorno + ".XML")
                             });
                         else
-                            type2.InvokeMember("XmlPendenciaEnvioNFSe", BindingFlags.InvokeMethod, (Binder)null, servicoNFe, new object[2]
+                            tipoServicoNFe.InvokeMember("XmlPendenciaEnvioNFSe", BindingFlags.InvokeMethod, (Binder)null, servicoNFe, new object[2]
                             {
                   (object) (finalArqEnvio + ".XML"),
                   (object) (finalArqRetorno + ".XML")
@@ -119,19 +119,19 @@ namespace APP.Framework.XMLLibrary
             RetornoXMLAbrasf003 retornoAbrasf = new RetornoXMLAbrasf003();
             retornoAbrasf.EnviarLoteRpsResposta(xmlDocument.OuterXml, ref numeroLote, ref protocolo);
             this.XmlEnvio = new MontaXMLAbrasf003(docto).ConsultarSituacaoLoteRpsEnvio(protocolo);
-            object digitalizado = (object)null;
-            object objeto = (object)null;
-            new OperacoesWSNFSeFact().SituacaoLote(ref digitalizado, ref objeto);
-            Type type1 = digitalizado.GetType();
-            Type type2 = servicoNFe.GetType();
-            Certificado.RelacionarCertObj(digitalizado);
+            object servico = (object)null;
+            object cabecMsg = (object)null;
+            new OperacoesWSNFSeFact().SituacaoLote(ref servico, ref cabecMsg);
+            Type tipoServico = servico.GetType();
+            Type tipoServicoNFe = servicoNFe.GetType();
+            Certificado.RelacionarCertObj(servico);
             if (XMLDatabase.ConfiguracaoEmpresa.UtilizaProxy.Equals("SIM"))
-                type1.InvokeMember("Proxy", BindingFlags.SetProperty, (Binder)null, digitalizado, new object[1]
+                tipoServico.InvokeMember("Proxy", BindingFlags.SetProperty, (Binder)null, servico, new object[1]
                 {
                 (object) Proxy.DefinirProxy()
                 });
             int int32 = Convert.ToInt32(XMLDatabase.ConfiguracaoEmpresa.AguardaConexao) * 1000;
-            type1.InvokeMember("Timeout", BindingFlags.SetProperty, (Binder)null, digitalizado, new object[1]
+            tipoServico.InvokeMember("Timeout", BindingFlags.SetProperty, (Binder)null, servico, new object[1]
             {
          (object) int32
             });
@@ -142,7 +142,7 @@ namespace APP.Framework.XMLLibrary
                 {
                     if (!InternetCs.IsConnectedToInternet())
                         throw new Exception("FALHA DA CONEXÃO COM A INTERNET" + Environment.NewLine + "Nota: " + docto.Numero);
-                    str2 = (string)type1.InvokeMember("ConsultarSituacaoLoteRps", BindingFlags.InvokeMethod, (Binder)null, digitalizado, new object[1]
+                    str2 = (string)tipoServico.InvokeMember("ConsultarSituacaoLoteRps", BindingFlags.InvokeMethod, (Binder)null, servico, new object[1]
                     {
                   (object) this.XmlEnvio
                     });
@@ -160,7 +160,7 @@ namespace APP.Framework.XMLLibrary
                             this.consultaLote = true;
                             return;
                         default:
-                            type2.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, (Binder)null, servicoNFe, new object[1]
+                            tipoServicoNFe.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, (Binder)null, servicoNFe, new object[1]
                             {
                     (object) str2
                             });
@@ -172,7 +172,7 @@ namespace APP.Framework.XMLLibrary
                     if (index == Convert.ToInt32(XMLDatabase.ConfiguracaoEmpresa.Tentativas))
                     {
                         LogApp.WriteMsg("Erro ao enviar solicitação para Web-Service: " + ex.Message);
-                        type2.InvokeMember("XmlPendenciaRetornoNFSe", BindingFlags.InvokeMethod, (Binder)null, servicoNFe, new object[2]
+                        tipoServicoNFe.InvokeMember("XmlPendenciaRetornoNFSe", BindingFlags.InvokeMethod, (Binder)null, servicoNFe, new object[2]
                         {
                   (object) (finalArqEnvio + ".XML"),
                   (object) (finalArqRetorno + ".XML")
@@ -193,19 +193,19 @@ namespace APP.Framework.XMLLibrary
             MontaXMLAbrasf003 abrasf = new MontaXMLAbrasf003(docto);
             this.XmlEnvio = abrasf.ConsultarNfseRpsEnvio();
 
-            object digitalizado = (object)null;
-            object objeto = (object)null;
-            new OperacoesWSNFSeFact().RecepcaoLote(ref digitalizado, ref objeto);
-            Type type1 = digitalizado.GetType();
-            Type type2 = servicoNFe.GetType();
-            Certificado.RelacionarCertObj(digitalizado);
+            object servico = (object)null;
+            object cabecMsg = (object)null;
+            new OperacoesWSNFSeFact().RecepcaoLote(ref servico, ref cabecMsg);
+            Type tipoServico = servico.GetType();
+            Type tipoServicoNFe = servicoNFe.GetType();
+            Certificado.RelacionarCertObj(servico);
             if (XMLDatabase.ConfiguracaoEmpresa.UtilizaProxy.Equals("SIM"))
-                type1.InvokeMember("Proxy", BindingFlags.SetProperty, (Binder)null, digitalizado, new object[1]
+                tipoServico.InvokeMember("Proxy", BindingFlags.SetProperty, (Binder)null, servico, new object[1]
                 {
                 (object) Proxy.DefinirProxy()
                 });
             int int32 = Convert.ToInt32(XMLDatabase.ConfiguracaoEmpresa.AguardaConexao) * 1000;
-            type1.InvokeMember("Timeout", BindingFlags.SetProperty, (Binder)null, digitalizado, new object[1]
+            tipoServico.InvokeMember("Timeout", BindingFlags.SetProperty, (Binder)null, servico, new object[1]
             {
          (object) int32
             });
@@ -217,11 +217,11 @@ namespace APP.Framework.XMLLibrary
                     if (!InternetCs.IsConnectedToInternet())
                         throw new Exception("FALHA DA CONEXÃO COM A INTERNET" + Environment.NewLine + "Nota: " + docto.Numero);
                     LogApp.WriteMsg("Enviando consulta de NFS-e por RPS: " + XmlEnvio);
-                    str2 = (string)type1.InvokeMember("ConsultarNfsePorRps", BindingFlags.InvokeMethod, (Binder)null, digitalizado, new object[1]
+                    str2 = (string)tipoServico.InvokeMember("ConsultarNfsePorRps", BindingFlags.InvokeMethod, (Binder)null, servico, new object[1]
                     {
                    (object) XmlEnvio
                     });
-                    type2.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, (Binder)null, servicoNFe, new object[1]
+                    tipoServicoNFe.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, (Binder)null, servicoNFe, new object[1]
                     {
                     (object) str2                        
                     });
@@ -258,19 +258,19 @@ namespace APP.Framework.XMLLibrary
             string numeroLote = string.Empty;
             new RetornoXMLAbrasf003().EnviarLoteRpsResposta(xmlDocument.OuterXml, ref numeroLote, ref protocolo);
             this.XmlEnvio = new MontaXMLAbrasf003(docto).ConsultarLoteRps(protocolo);
-            object digitalizado = (object)null;
-            object objeto = (object)null;
-            new OperacoesWSNFSeFact().SituacaoLote(ref digitalizado, ref objeto);
-            Type type1 = digitalizado.GetType();
-            Type type2 = servicoNFe.GetType();
-            Certificado.RelacionarCertObj(digitalizado);
+            object servico = (object)null;
+            object cabecMsg = (object)null;
+            new OperacoesWSNFSeFact().SituacaoLote(ref servico, ref cabecMsg);
+            Type tipoServico = servico.GetType();
+            Type tipoServicoNFe = servicoNFe.GetType();
+            Certificado.RelacionarCertObj(servico);
             if (XMLDatabase.ConfiguracaoEmpresa.UtilizaProxy.Equals("SIM"))
-                type1.InvokeMember("Proxy", BindingFlags.SetProperty, (Binder)null, digitalizado, new object[1]
+                tipoServico.InvokeMember("Proxy", BindingFlags.SetProperty, (Binder)null, servico, new object[1]
                 {
                 (object) Proxy.DefinirProxy()
                 });
             int int32 = Convert.ToInt32(XMLDatabase.ConfiguracaoEmpresa.AguardaConexao) * 1000;
-            type1.InvokeMember("Timeout", BindingFlags.SetProperty, (Binder)null, digitalizado, new object[1]
+            tipoServico.InvokeMember("Timeout", BindingFlags.SetProperty, (Binder)null, servico, new object[1]
             {
          (object) int32
             });
@@ -281,11 +281,11 @@ namespace APP.Framework.XMLLibrary
                 {
                     if (!InternetCs.IsConnectedToInternet())
                         throw new Exception("FALHA DA CONEXÃO COM A INTERNET" + Environment.NewLine + "Nota: " + docto.Numero);
-                    str2 = (string)type1.InvokeMember("ConsultarLoteRps", BindingFlags.InvokeMethod, (Binder)null, digitalizado, new object[1]
+                    str2 = (string)tipoServico.InvokeMember("ConsultarLoteRps", BindingFlags.InvokeMethod, (Binder)null, servico, new object[1]
                     {
                   (object) this.XmlEnvio
                     });
-                    type2.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, (Binder)null, servicoNFe, new object[1]
+                    tipoServicoNFe.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, (Binder)null, servicoNFe, new object[1]
                     {
                    (object) str2
                     });
@@ -295,7 +295,7 @@ namespace APP.Framework.XMLLibrary
                     if (index == Convert.ToInt32(XMLDatabase.ConfiguracaoEmpresa.Tentativas))
                     {
                         LogApp.WriteMsg("Erro ao enviar solicitação para Web-Service: " + ex.Message);
-                        type2.InvokeMember("XmlPendenciaRetornoNFSe", BindingFlags.InvokeMethod, (Binder)null, servicoNFe, new object[2]
+                        tipoServicoNFe.InvokeMember("XmlPendenciaRetornoNFSe", BindingFlags.InvokeMethod, (Binder)null, servicoNFe, new object[2]
                         {
                   (object) (finalArqEnvio + ".XML"),
                   (object) (finalArqRetorno + ".XML")
@@ -329,20 +329,20 @@ namespace APP.Framework.XMLLibrary
             OperacoesArquivo.Deleta(fileSigned);
 
             bool Enviado = false;
-            object digitalizado = (object)null;
-            object objeto = (object)null;
+            object servico = (object)null;
+            object cabecMsg = (object)null;
             OperacoesWSNFSeFact wsfact = new OperacoesWSNFSeFact();
-            wsfact.RecepcaoLote(ref digitalizado, ref objeto);
-            Type type1 = digitalizado.GetType();
-            Type type2 = servicoNFe.GetType();
-            Certificado.RelacionarCertObj(digitalizado);
+            wsfact.RecepcaoLote(ref servico, ref cabecMsg);
+            Type tipoServico = servico.GetType();
+            Type tipoServicoNFe = servicoNFe.GetType();
+            Certificado.RelacionarCertObj(servico);
             if (XMLDatabase.ConfiguracaoEmpresa.UtilizaProxy.Equals("SIM"))
-                type1.InvokeMember("Proxy", BindingFlags.SetProperty, (Binder)null, digitalizado, new object[1]
+                tipoServico.InvokeMember("Proxy", BindingFlags.SetProperty, (Binder)null, servico, new object[1]
                 {
                 (object) Proxy.DefinirProxy()
                 });
             int int32 = Convert.ToInt32(XMLDatabase.ConfiguracaoEmpresa.AguardaConexao) * 1000;
-            type1.InvokeMember("Timeout", BindingFlags.SetProperty, (Binder)null, digitalizado, new object[1]
+            tipoServico.InvokeMember("Timeout", BindingFlags.SetProperty, (Binder)null, servico, new object[1]
             {
          (object) int32
             });
@@ -354,12 +354,12 @@ namespace APP.Framework.XMLLibrary
                     if (!InternetCs.IsConnectedToInternet())
                         throw new Exception("FALHA DA CONEXÃO COM A INTERNET" + Environment.NewLine + "Nota: " + docto.Numero);
                     LogApp.WriteMsg("XmlEnvio Assinado " + XmlEnvio);
-                    Cancel = (string)type1.InvokeMember("CancelarNfse", BindingFlags.InvokeMethod, (Binder)null, digitalizado, new object[1]
+                    Cancel = (string)tipoServico.InvokeMember("CancelarNfse", BindingFlags.InvokeMethod, (Binder)null, servico, new object[1]
                     {
                   (object) XmlEnvio
                     });
                     LogApp.WriteMsg("Xml Retorno" + Cancel);
-                    type2.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, (Binder)null, servicoNFe, new object[1]
+                    tipoServicoNFe.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, (Binder)null, servicoNFe, new object[1]
                     {
                    (object) Cancel
                     });
@@ -372,13 +372,13 @@ namespace APP.Framework.XMLLibrary
                     {
                         LogApp.WriteMsg("Erro ao enviar solicitação para Web-Service: " + ex.Message);
                         if (ex.Message.ToUpper().Contains("FALHA DA CONEXÃO COM A INTERNET"))
-                            type2.InvokeMember("XmlPendenciaInternetNFSe", BindingFlags.InvokeMethod, (Binder)null, servicoNFe, new object[2]
+                            tipoServicoNFe.InvokeMember("XmlPendenciaInternetNFSe", BindingFlags.InvokeMethod, (Binder)null, servicoNFe, new object[2]
                             {
                   (object) (finalArqEnvio + ".XML"),
                   (object) (finalArqRetorno + ".XML")
                             });
                         else
-                            type2.InvokeMember("XmlPendenciaEnvioNFSe", BindingFlags.InvokeMethod, (Binder)null, servicoNFe, new object[2]
+                            tipoServicoNFe.InvokeMember("XmlPendenciaEnvioNFSe", BindingFlags.InvokeMethod, (Binder)null, servicoNFe, new object[2]
                             {
                   (object) (finalArqEnvio + ".XML"),
                   (object) (finalArqRetorno + ".XML")

@@ -60,26 +60,26 @@ namespace APP.Framework.XMLLibrary
 
             var retornoOk = false;
 
-            object posturl = null;
-            object nfeResultMsg = null;
+            object servico = null;
+            object cabecMsg = null;
 
             var operacoesWSNFSeFact = new OperacoesWSNFSeFact();
-            operacoesWSNFSeFact.RecepcaoLote(ref posturl, ref nfeResultMsg);
+            operacoesWSNFSeFact.RecepcaoLote(ref servico, ref cabecMsg);
 
-            var objType = posturl.GetType();
+            var objType = servico.GetType();
 
             var xmlDadosType = servicoNFe.GetType();
-            Certificado.RelacionarCertObj(posturl);
+            Certificado.RelacionarCertObj(servico);
 
             //Proxy WS
             if (ConfiguracaoEmpresa.UtilizaProxy.Equals("SIM"))
             {
-                objType.InvokeMember("Proxy", BindingFlags.SetProperty, null, posturl, new object[] { Proxy.DefinirProxy() });
+                objType.InvokeMember("Proxy", BindingFlags.SetProperty, null, servico, new object[] { Proxy.DefinirProxy() });
             }
 
             //Timeout do WS
             int aguardaConexao = Convert.ToInt32(ConfiguracaoEmpresa.AguardaConexao) * 1000;
-            objType.InvokeMember("Timeout", BindingFlags.SetProperty, null, posturl, new object[] { aguardaConexao });
+            objType.InvokeMember("Timeout", BindingFlags.SetProperty, null, servico, new object[] { aguardaConexao });
             string xmlDados = xmlDadosType.InvokeMember("XMLNFeDados", BindingFlags.GetProperty, null, servicoNFe, null).ToString();
 
             for (int i = 1; i <= Convert.ToInt32(ConfiguracaoEmpresa.Tentativas); i++)
@@ -96,7 +96,7 @@ namespace APP.Framework.XMLLibrary
                         "gerarNfse",
                         BindingFlags.InvokeMethod,
                         null,
-                        posturl,
+                        servico,
                         new object[] {
                         ResultXml,
                         ConfiguracaoEmpresa.CodPrefeitura,
@@ -167,25 +167,25 @@ namespace APP.Framework.XMLLibrary
             var xml = new XMLISSWeb2Assis(docto);
             var xmlENVIO = xml.EnviarLoteRpsResposta();
 
-            object posturl = null;
-            object nfeResultMsg = null;
+            object servico = null;
+            object cabecMsg = null;
 
             var operacoesWSNFSeFact = new OperacoesWSNFSeFact();
-            operacoesWSNFSeFact.ConsultaNFSe_RPS(ref posturl, ref nfeResultMsg);
+            operacoesWSNFSeFact.ConsultaNFSe_RPS(ref servico, ref cabecMsg);
 
-            var objType = posturl.GetType();
+            var objType = servico.GetType();
             var xmlDadosType = servicoNFe.GetType();
-            Certificado.RelacionarCertObj(posturl);
+            Certificado.RelacionarCertObj(servico);
 
             //Proxy WS
             if (ConfiguracaoEmpresa.UtilizaProxy.Equals("SIM"))
             {
-                objType.InvokeMember("Proxy", BindingFlags.SetProperty, null, posturl, new object[] { Proxy.DefinirProxy() });
+                objType.InvokeMember("Proxy", BindingFlags.SetProperty, null, servico, new object[] { Proxy.DefinirProxy() });
             }
 
             //Timeout do WS
             int aguardaConexao = Convert.ToInt32(ConfiguracaoEmpresa.AguardaConexao) * 1000;
-            objType.InvokeMember("Timeout", BindingFlags.SetProperty, null, posturl, new object[] { aguardaConexao });
+            objType.InvokeMember("Timeout", BindingFlags.SetProperty, null, servico, new object[] { aguardaConexao });
 
             for (int i = 1; i <= Convert.ToInt32(ConfiguracaoEmpresa.Tentativas); i++)
             {
@@ -202,7 +202,7 @@ namespace APP.Framework.XMLLibrary
                         "consultarNfsePorRps",
                         BindingFlags.InvokeMethod,
                         null,
-                        posturl,
+                        servico,
                         new object[] { xmlENVIO, ConfiguracaoEmpresa.CodPrefeitura, ConfiguracaoEmpresa.SenhaPrefeitura });
 
                     xmlDadosType.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new object[] { APP.Framework.XMLLibrary.AuxiliarNFSe.SerializeXml(new System.Collections.Generic.List<WSProducaoNFSe.SP_P_Assis.ConsultarNfseRpsResposta> { result }).OuterXml });
@@ -288,25 +288,25 @@ namespace APP.Framework.XMLLibrary
 
             var retornoOk = false;
 
-            object posturl = null;
-            object nfeResultMsg = null;
+            object servico = null;
+            object cabecMsg = null;
 
             var operacoesWSNFSeFact = new OperacoesWSNFSeFact();
-            operacoesWSNFSeFact.RecepcaoLote(ref posturl, ref nfeResultMsg);
+            operacoesWSNFSeFact.RecepcaoLote(ref servico, ref cabecMsg);
 
-            var objType = posturl.GetType();
+            var objType = servico.GetType();
             var xmlDadosType = servicoNFe.GetType();
-            Certificado.RelacionarCertObj(posturl);
+            Certificado.RelacionarCertObj(servico);
 
             //Proxy WS
             if (ConfiguracaoEmpresa.UtilizaProxy.Equals("SIM"))
             {
-                objType.InvokeMember("Proxy", BindingFlags.SetProperty, null, posturl, new object[] { Proxy.DefinirProxy() });
+                objType.InvokeMember("Proxy", BindingFlags.SetProperty, null, servico, new object[] { Proxy.DefinirProxy() });
             }
 
             //Timeout do WS
             int aguardaConexao = Convert.ToInt32(ConfiguracaoEmpresa.AguardaConexao) * 1000;
-            objType.InvokeMember("Timeout", BindingFlags.SetProperty, null, posturl, new object[] { aguardaConexao });
+            objType.InvokeMember("Timeout", BindingFlags.SetProperty, null, servico, new object[] { aguardaConexao });
 
             for (int i = 1; i <= Convert.ToInt32(ConfiguracaoEmpresa.Tentativas); i++)
             {
@@ -321,7 +321,7 @@ namespace APP.Framework.XMLLibrary
                         "cancelarNfse",
                         BindingFlags.InvokeMethod,
                         null,
-                        posturl,
+                        servico,
                         new object[] { ResultXml, ConfiguracaoEmpresa.CodPrefeitura, ConfiguracaoEmpresa.SenhaPrefeitura });
                     var xmlDados = APP.Framework.XMLLibrary.AuxiliarNFSe.SerializeXml(new System.Collections.Generic.List<WSProducaoNFSe.SP_P_Assis.CancelarNfseResposta> { result }).OuterXml;
                     xmlDadosType.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new object[] { xmlDados });

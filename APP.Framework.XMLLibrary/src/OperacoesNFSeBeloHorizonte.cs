@@ -36,11 +36,11 @@ namespace APP.Framework.XMLLibrary
             bool foiEnviado = false;
 
             object servicoNFSe = null;
-            object servicoNFSe1 = null;
+            object cabecMsg = null;
 
             OperacoesWSNFSeFact operacoesProd = new OperacoesWSNFSeFact();
 
-            operacoesProd.RecepcaoLote(ref servicoNFSe, ref servicoNFSe1);
+            operacoesProd.RecepcaoLote(ref servicoNFSe, ref cabecMsg);
             
             System.Type Servico = servicoNFSe.GetType();
             System.Type tServicoNFe = servicoNFe.GetType();
@@ -123,9 +123,9 @@ namespace APP.Framework.XMLLibrary
             XmlEnvio = montaXML.ConsultarSituacaoLoteRpsEnvio(protocolo);
 
             object servicoNFSe = null;
-            object servicoNFSe1 = null;
+            object cabecMsg = null;
             OperacoesWSNFSeFact operacoesProd = new OperacoesWSNFSeFact();
-            operacoesProd.SituacaoLote(ref servicoNFSe, ref servicoNFSe1);
+            operacoesProd.SituacaoLote(ref servicoNFSe, ref cabecMsg);
 
             System.Type Servico = servicoNFSe.GetType();
             System.Type tServicoNFe = servicoNFe.GetType();
@@ -199,9 +199,9 @@ namespace APP.Framework.XMLLibrary
             XmlEnvio = montaXML.ConsultarNfseRpsEnvio();
 
             object servicoNFSe = null;
-            object servicoNFSe1 = null;
+            object cabecMsg = null;
             OperacoesWSNFSeFact operacoesProd = new OperacoesWSNFSeFact();
-            operacoesProd.RecepcaoLote(ref servicoNFSe, ref servicoNFSe1);
+            operacoesProd.RecepcaoLote(ref servicoNFSe, ref cabecMsg);
 
             System.Type Servico = servicoNFSe.GetType();
             System.Type tServicoNFe = servicoNFe.GetType();
@@ -276,9 +276,9 @@ namespace APP.Framework.XMLLibrary
             XmlEnvio = montaXML.ConsultarLoteRps(protocolo);
 
             object servicoNFSe = null;
-            object servicoNFSe1 = null;
+            object cabecMsg = null;
             OperacoesWSNFSeFact operacoesProd = new OperacoesWSNFSeFact();
-            operacoesProd.SituacaoLote(ref servicoNFSe, ref servicoNFSe1);
+            operacoesProd.SituacaoLote(ref servicoNFSe, ref cabecMsg);
 
             System.Type Servico = servicoNFSe.GetType();
             System.Type tServicoNFe = servicoNFe.GetType();
@@ -349,11 +349,11 @@ namespace APP.Framework.XMLLibrary
             bool foiCancelada = false;
 
             object servicoNFSe = null;
-            object servicoNFSe1 = null;
+            object cabecMsg = null;
 
             OperacoesWSNFSeFact operacoesProd = new OperacoesWSNFSeFact();
 
-            operacoesProd.RecepcaoLote(ref servicoNFSe, ref servicoNFSe1);
+            operacoesProd.RecepcaoLote(ref servicoNFSe, ref cabecMsg);
            
             System.Type Servico = servicoNFSe.GetType();
             System.Type tServicoNFe = servicoNFe.GetType();

@@ -41,25 +41,25 @@ namespace APP.Framework.XMLLibrary
             OperacoesArquivo.Deleta(arqVERIFICA);
 
             bool NfeOK = false;
-            object nfeCabec = null;
-            object objServico = null;
+            object servico = null;
+            object cabecMsg = null;
 
             //Escolheu o Serviço a ser executado
             OperacoesWSNFSeFact svc = new OperacoesWSNFSeFact();
-            svc.RecepcaoLote(ref nfeCabec, ref objServico);
+            svc.RecepcaoLote(ref servico, ref cabecMsg);
 
-            Type objNfeCabecType = nfeCabec.GetType();
+            Type tipoServico = servico.GetType();
             Type objNfeType = servicoNFe.GetType();
 
             //Aciona o Web-Service
-            Certificado.RelacionarCertObj(nfeCabec);
+            Certificado.RelacionarCertObj(servico);
 
             if (ConfiguracaoEmpresa.UtilizaProxy.Equals("SIM"))
             {
-                objNfeCabecType.InvokeMember("Proxy", BindingFlags.SetProperty, null, nfeCabec, new object[1] { Proxy.DefinirProxy() });
+                tipoServico.InvokeMember("Proxy", BindingFlags.SetProperty, null, servico, new object[1] { Proxy.DefinirProxy() });
             }
             int tmp_cnx = Convert.ToInt32(ConfiguracaoEmpresa.AguardaConexao) * 1000;
-            objNfeCabecType.InvokeMember("Timeout", BindingFlags.SetProperty, null, nfeCabec, new object[1] { tmp_cnx });
+            tipoServico.InvokeMember("Timeout", BindingFlags.SetProperty, null, servico, new object[1] { tmp_cnx });
             String cRetorno = string.Empty;
 
             //Gera Arquivo de Envio Ambiente de Prefeitura
@@ -79,7 +79,7 @@ namespace APP.Framework.XMLLibrary
                         throw new Exception("FALHA DA CONEXÃO COM A INTERNET" + Environment.NewLine + "Nota: " + docto.Numero);
                     }
 
-                    cRetorno = (String)objNfeCabecType.InvokeMember("enviar", BindingFlags.InvokeMethod, null, nfeCabec, new object[1] { this.XmlEnvio });
+                    cRetorno = (String)tipoServico.InvokeMember("enviar", BindingFlags.InvokeMethod, null, servico, new object[1] { this.XmlEnvio });
                     objNfeType.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new object[] { cRetorno });
 
                     NfeOK = true;
@@ -138,25 +138,25 @@ namespace APP.Framework.XMLLibrary
             OperacoesArquivo.Deleta(arqVERIFICA);
 
             bool NfeOK = false;
-            object nfeCabec = null;
-            object objServico = null;
+            object servico = null;
+            object cabecMsg = null;
 
             //Escolheu o Serviço a ser executado
             OperacoesWSNFSeFact svc = new OperacoesWSNFSeFact();
-            svc.ConsultaNFSe_RPS(ref nfeCabec, ref objServico);
+            svc.ConsultaNFSe_RPS(ref servico, ref cabecMsg);
 
-            Type objNfeCabecType = nfeCabec.GetType();
+            Type tipoServico = servico.GetType();
             Type objNfeType = servicoNFe.GetType();
 
             //Aciona o Web-Service
-            Certificado.RelacionarCertObj(nfeCabec);
+            Certificado.RelacionarCertObj(servico);
 
             if (ConfiguracaoEmpresa.UtilizaProxy.Equals("SIM"))
             {
-                objNfeCabecType.InvokeMember("Proxy", BindingFlags.SetProperty, null, nfeCabec, new object[1] { Proxy.DefinirProxy() });
+                tipoServico.InvokeMember("Proxy", BindingFlags.SetProperty, null, servico, new object[1] { Proxy.DefinirProxy() });
             }
             int tmp_cnx = Convert.ToInt32(ConfiguracaoEmpresa.AguardaConexao) * 1000;
-            objNfeCabecType.InvokeMember("Timeout", BindingFlags.SetProperty, null, nfeCabec, new object[1] { tmp_cnx });
+            tipoServico.InvokeMember("Timeout", BindingFlags.SetProperty, null, servico, new object[1] { tmp_cnx });
             String cRetorno = string.Empty;
 
             for (int i = 1; i <= Convert.ToInt32(ConfiguracaoEmpresa.Tentativas); i++)
@@ -170,7 +170,7 @@ namespace APP.Framework.XMLLibrary
                     }
 
                     LogApp.WriteMsg("Enviando Consulta NFSe por RPS: " + this.XmlEnvio);
-                    cRetorno = (String)objNfeCabecType.InvokeMember("consultarNFSeRps", BindingFlags.InvokeMethod, null, nfeCabec, new object[1] { this.XmlEnvio });
+                    cRetorno = (String)tipoServico.InvokeMember("consultarNFSeRps", BindingFlags.InvokeMethod, null, servico, new object[1] { this.XmlEnvio });
 
                     LogApp.WriteMsg("Retorno do Enviando Consulta NFSe por RPS: " + cRetorno);
                     objNfeType.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new object[] { cRetorno });
@@ -213,25 +213,25 @@ namespace APP.Framework.XMLLibrary
             RetornoXMLDSFNet xml = new RetornoXMLDSFNet();
             xml.RetornoEnvioLoteRPS(docRetornoProtocolo.OuterXml, ref numProtocolo);
             xmlConsulta = montaXML.ConsultarSituacaoLoteRpsEnvio(numProtocolo);
-            object nfeCabec = null;
-            object objServico = null;
+            object servico = null;
+            object cabecMsg = null;
 
             //Escolheu o Serviço a ser executado
             OperacoesWSNFSeFact svc = new OperacoesWSNFSeFact();
-            svc.SituacaoLote(ref nfeCabec, ref objServico);
+            svc.SituacaoLote(ref servico, ref cabecMsg);
 
-            Type objNfeCabecType = nfeCabec.GetType();
+            Type tipoServico = servico.GetType();
             Type objNfeType = servicoNFe.GetType();
 
             //Aciona o Web-Service
-            Certificado.RelacionarCertObj(nfeCabec);
+            Certificado.RelacionarCertObj(servico);
 
             if (ConfiguracaoEmpresa.UtilizaProxy.Equals("SIM"))
             {
-                objNfeCabecType.InvokeMember("Proxy", BindingFlags.SetProperty, null, nfeCabec, new object[1] { Proxy.DefinirProxy() });
+                tipoServico.InvokeMember("Proxy", BindingFlags.SetProperty, null, servico, new object[1] { Proxy.DefinirProxy() });
             }
             int tmp_cnx = Convert.ToInt32(ConfiguracaoEmpresa.AguardaConexao) * 1000;
-            objNfeCabecType.InvokeMember("Timeout", BindingFlags.SetProperty, null, nfeCabec, new object[1] { tmp_cnx });
+            tipoServico.InvokeMember("Timeout", BindingFlags.SetProperty, null, servico, new object[1] { tmp_cnx });
             String cRetorno = string.Empty;
 
             for (int i = 1; i <= Convert.ToInt32(ConfiguracaoEmpresa.Tentativas); i++)
@@ -245,7 +245,7 @@ namespace APP.Framework.XMLLibrary
                     }
 
                     LogApp.WriteMsg("Enviando XML de consulta lote: " + xmlConsulta);
-                    cRetorno = (String)objNfeCabecType.InvokeMember("consultarLote", BindingFlags.InvokeMethod, null, nfeCabec, new object[1] { xmlConsulta });
+                    cRetorno = (String)tipoServico.InvokeMember("consultarLote", BindingFlags.InvokeMethod, null, servico, new object[1] { xmlConsulta });
 
                     LogApp.WriteMsg("Retorno do Enviando XML de consulta lote: " + cRetorno);
                     string sucess = string.Empty;
@@ -307,25 +307,25 @@ namespace APP.Framework.XMLLibrary
             OperacoesArquivo.Deleta(arqVERIFICA);
 
             bool NfeOK = false;
-            object nfeCabec = null;
-            object objServico = null;
+            object servico = null;
+            object cabecMsg = null;
 
             //Escolheu o Serviço a ser executado
             OperacoesWSNFSeFact svc = new OperacoesWSNFSeFact();
-            svc.CancelaNFSe(ref nfeCabec, ref objServico);
+            svc.CancelaNFSe(ref servico, ref cabecMsg);
 
-            Type objNfeCabecType = nfeCabec.GetType();
+            Type tipoServico = servico.GetType();
             Type objNfeType = servicoNFe.GetType();
 
             //Aciona o Web-Service
-            Certificado.RelacionarCertObj(nfeCabec);
+            Certificado.RelacionarCertObj(servico);
 
             if (ConfiguracaoEmpresa.UtilizaProxy.Equals("SIM"))
             {
-                objNfeCabecType.InvokeMember("Proxy", BindingFlags.SetProperty, null, nfeCabec, new object[1] { Proxy.DefinirProxy() });
+                tipoServico.InvokeMember("Proxy", BindingFlags.SetProperty, null, servico, new object[1] { Proxy.DefinirProxy() });
             }
             int tmp_cnx = Convert.ToInt32(ConfiguracaoEmpresa.AguardaConexao) * 1000;
-            objNfeCabecType.InvokeMember("Timeout", BindingFlags.SetProperty, null, nfeCabec, new object[1] { tmp_cnx });
+            tipoServico.InvokeMember("Timeout", BindingFlags.SetProperty, null, servico, new object[1] { tmp_cnx });
             String cRetorno = string.Empty;
 
             for (int i = 1; i <= Convert.ToInt32(ConfiguracaoEmpresa.Tentativas); i++)
@@ -339,7 +339,7 @@ namespace APP.Framework.XMLLibrary
                     }
 
                     LogApp.WriteMsg("Enviando Cancelamento NFSE: " + this.XmlEnvio);
-                    cRetorno = (String)objNfeCabecType.InvokeMember("cancelar", BindingFlags.InvokeMethod, null, nfeCabec, new object[1] { this.XmlEnvio });
+                    cRetorno = (String)tipoServico.InvokeMember("cancelar", BindingFlags.InvokeMethod, null, servico, new object[1] { this.XmlEnvio });
                     LogApp.WriteMsg("Retorno do Enviando Cancelamento NFSE: " + cRetorno);
 
                     objNfeType.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new object[] { cRetorno });

@@ -46,15 +46,15 @@ namespace APP.Framework.XMLLibrary
 
             bool emitido = false;
 
-            Object o = null, o2 = null;
+            Object servico = null, cabecMsg = null;
 
             OperacoesWSNFSeFact operFact = new OperacoesWSNFSeFact();
-            operFact.RecepcaoLote(ref o, ref o2);
+            operFact.RecepcaoLote(ref servico, ref cabecMsg);
 
-            Type typeNfe = o.GetType();
+            Type typeNfe = servico.GetType();
             Type typeServ = servicoNFe.GetType();
 
-            Certificado.RelacionarCertObj(o);
+            Certificado.RelacionarCertObj(servico);
 
             //#Critério Proxy
             if (ConfiguracaoEmpresa.UtilizaProxy.Equals("SIM"))
@@ -62,7 +62,7 @@ namespace APP.Framework.XMLLibrary
                 typeNfe.InvokeMember("Proxy",
                                     BindingFlags.SetProperty,
                                     null,
-                                    o,
+                                    servico,
                                     new object[] { Proxy.DefinirProxy() }
                                    );
             }
@@ -72,7 +72,7 @@ namespace APP.Framework.XMLLibrary
             typeNfe.InvokeMember("Timeout",
                                 BindingFlags.SetProperty,
                                 null,
-                                o,
+                                servico,
                                 new object[] { tempoResposta }
                                );
 
@@ -93,16 +93,16 @@ namespace APP.Framework.XMLLibrary
                     if (!(InternetCs.IsConnectedToInternet()))
                         throw new Exception("FALHA DA CONEXÃO COM A INTERNET" + Environment.NewLine + "Nota: " + docto.Numero);
 
-                    IdentificacaoPrestrador(o);
+                    IdentificacaoPrestrador(servico);
 
                     Object nfseLoteRetorno = typeNfe.InvokeMember("EnviarLoteRpsEnvio",
                                                                   BindingFlags.InvokeMethod,
                                                                   null,
-                                                                  o,
+                                                                  servico,
                                                                   new object[] { ConfiguracaoEmpresa.CodPrefeitura, HashIdentificador, XmlEnvio }
                                                                  );
 
-                    FinalizaPrestrador(o);
+                    FinalizaPrestrador(servico);
 
                     #region Inserido
 
@@ -215,16 +215,16 @@ namespace APP.Framework.XMLLibrary
             RetornoXMLEL retu = new RetornoXMLEL();
             retu.RecuperaNumProtocolo(arqRetorno, ref numeroLote, ref protocolo);
 
-            Object o = null, o2 = null;
+            Object servico = null, cabecMsg = null;
 
             OperacoesWSNFSeFact operFact = new OperacoesWSNFSeFact();
 
-            operFact.ConsultaLote(ref o, ref o2);
+            operFact.ConsultaLote(ref servico, ref cabecMsg);
 
-            Type typeNfe = o.GetType();
+            Type typeNfe = servico.GetType();
             Type typeServ = servicoNFe.GetType();
 
-            Certificado.RelacionarCertObj(o);
+            Certificado.RelacionarCertObj(servico);
 
             //#Critério Proxy
             if (ConfiguracaoEmpresa.UtilizaProxy.Equals("SIM"))
@@ -232,7 +232,7 @@ namespace APP.Framework.XMLLibrary
                 typeNfe.InvokeMember("Proxy",
                                     BindingFlags.SetProperty,
                                     null,
-                                    o,
+                                    servico,
                                     new object[] { Proxy.DefinirProxy() }
                                    );
             }
@@ -242,7 +242,7 @@ namespace APP.Framework.XMLLibrary
             typeNfe.InvokeMember("Timeout",
                                 BindingFlags.SetProperty,
                                 null,
-                                o,
+                                servico,
                                 new object[] { tempoResposta }
                                );
 
@@ -259,7 +259,7 @@ namespace APP.Framework.XMLLibrary
                     Object nfseLoteRetorno = typeNfe.InvokeMember("ConsultarLoteRpsEnvio",
                                                        BindingFlags.InvokeMethod,
                                                        null,
-                                                       o,
+                                                       servico,
                                                        new object[] { ConfiguracaoEmpresa.CodPrefeitura, protocolo });
 
                     #region Inserido
@@ -354,15 +354,15 @@ namespace APP.Framework.XMLLibrary
 
             bool cancelado = false;
 
-            Object o = null, o2 = null;
+            Object servico = null, cabecMsg = null;
 
             OperacoesWSNFSeFact operFact = new OperacoesWSNFSeFact();
-            operFact.RecepcaoLote(ref o, ref o2);
+            operFact.RecepcaoLote(ref servico, ref cabecMsg);
 
-            Type typeNfe = o.GetType();
+            Type typeNfe = servico.GetType();
             Type typeServ = servicoNFe.GetType();
 
-            Certificado.RelacionarCertObj(o);
+            Certificado.RelacionarCertObj(servico);
 
             //#Critério Proxy
             if (ConfiguracaoEmpresa.UtilizaProxy.Equals("SIM"))
@@ -370,7 +370,7 @@ namespace APP.Framework.XMLLibrary
                 typeNfe.InvokeMember("Proxy",
                                     BindingFlags.SetProperty,
                                     null,
-                                    o,
+                                    servico,
                                     new object[] { Proxy.DefinirProxy() }
                                    );
             }
@@ -380,7 +380,7 @@ namespace APP.Framework.XMLLibrary
             typeNfe.InvokeMember("Timeout",
                                 BindingFlags.SetProperty,
                                 null,
-                                o,
+                                servico,
                                 new object[] { tempoResposta }
                                );
 
@@ -394,18 +394,18 @@ namespace APP.Framework.XMLLibrary
 
                     LogApp.WriteMsg("Enviando XML: " + XmlEnvio);
 
-                    IdentificacaoPrestrador(o);
+                    IdentificacaoPrestrador(servico);
 
                     #region Inserido
 
                     Object cancelaLote = typeNfe.InvokeMember("CancelarNfseEnvio",
                                                                    BindingFlags.InvokeMethod,
                                                                    null,
-                                                                   o,
+                                                                   servico,
                                                                    new object[] { ConfiguracaoEmpresa.CodPrefeitura, id_Nota }
                                                           );
 
-                    FinalizaPrestrador(o);
+                    FinalizaPrestrador(servico);
 
                     string retorno = "";
                     if (cancelaLote != null)
@@ -618,15 +618,15 @@ namespace APP.Framework.XMLLibrary
 
             bool consultado = false;
 
-            Object o = null, o2 = null;
+            Object servico = null, cabecMsg = null;
 
             OperacoesWSNFSeFact operFact = new OperacoesWSNFSeFact();
-            operFact.ConsultaNFSe_RPS(ref o, ref o2);
+            operFact.ConsultaNFSe_RPS(ref servico, ref cabecMsg);
 
-            Type typeNfe = o.GetType();
+            Type typeNfe = servico.GetType();
             Type typeServ = servicoNFe.GetType();
 
-            Certificado.RelacionarCertObj(o);
+            Certificado.RelacionarCertObj(servico);
 
             //#Critério Proxy
             if (ConfiguracaoEmpresa.UtilizaProxy.Equals("SIM"))
@@ -634,7 +634,7 @@ namespace APP.Framework.XMLLibrary
                 typeNfe.InvokeMember("Proxy",
                                     BindingFlags.SetProperty,
                                     null,
-                                    o,
+                                    servico,
                                     new object[] { Proxy.DefinirProxy() }
                                    );
             }
@@ -644,7 +644,7 @@ namespace APP.Framework.XMLLibrary
             typeNfe.InvokeMember("Timeout",
                                 BindingFlags.SetProperty,
                                 null,
-                                o,
+                                servico,
                                 new object[] { tempoResposta }
                                );
 
@@ -661,7 +661,7 @@ namespace APP.Framework.XMLLibrary
                     Object nfseRpsRetorno = typeNfe.InvokeMember("ConsultarNfseRpsEnvio",
                                                        BindingFlags.InvokeMethod,
                                                        null,
-                                                       o,
+                                                       servico,
                                                        new object[] { numeroRps, ConfiguracaoEmpresa.CodPrefeitura });
 
                     RetornoXMLEL retu = new RetornoXMLEL();

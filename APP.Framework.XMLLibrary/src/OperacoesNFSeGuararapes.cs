@@ -60,26 +60,26 @@ namespace APP.Framework.XMLLibrary
             OperacoesArquivo.Deleta(caminhoXml);
 
             bool funcionou = false;            
-            object objRecepcaoLote = null;
             object servico = null;
+            object cabecMsg = null;
 
             var fact = new OperacoesWSNFSeFact();
-            fact.RecepcaoLote(ref objRecepcaoLote, ref servico);
+            fact.RecepcaoLote(ref servico, ref cabecMsg);
 
-            Type t = objRecepcaoLote.GetType();
-            Type th = servicoNFe.GetType();
+            Type tipoServico = servico.GetType();
+            Type tipoServicoNFe = servicoNFe.GetType();
 
-            Certificado.RelacionarCertObj(objRecepcaoLote);
+            Certificado.RelacionarCertObj(servico);
 
             if (ConfiguracaoEmpresa.UtilizaProxy.Equals("SIM"))
             {
-                t.InvokeMember("Proxy", BindingFlags.SetProperty, null, objRecepcaoLote, new object[] { Proxy.DefinirProxy() });
+                tipoServico.InvokeMember("Proxy", BindingFlags.SetProperty, null, servico, new object[] { Proxy.DefinirProxy() });
             }
 
             int tempoConexao = Convert.ToInt32(ConfiguracaoEmpresa.AguardaConexao) * 1000;
-            t.InvokeMember("Timeout", BindingFlags.SetProperty, null, objRecepcaoLote, new object[] { tempoConexao });
+            tipoServico.InvokeMember("Timeout", BindingFlags.SetProperty, null, servico, new object[] { tempoConexao });
 
-            string XMLNFeDados = th.InvokeMember("XMLNFeDados", BindingFlags.GetProperty, null, servicoNFe, null).ToString();
+            string XMLNFeDados = tipoServicoNFe.InvokeMember("XMLNFeDados", BindingFlags.GetProperty, null, servicoNFe, null).ToString();
 
 
             for (int nTentativas = 1; nTentativas <= Convert.ToInt32(ConfiguracaoEmpresa.Tentativas); nTentativas++)
@@ -93,10 +93,10 @@ namespace APP.Framework.XMLLibrary
 
                     LogApp.WriteMsg("-------------------Enviando XML: " + xmlEnviar.SerializeXml().OuterXml);
                                                             
-                    var retornoDocto = ((GerarNfseResposta)t.InvokeMember("gerarNfse", BindingFlags.InvokeMethod, null, objRecepcaoLote, new object[] { xmlEnviar, ConfiguracaoEmpresa.CodPrefeitura, ConfiguracaoEmpresa.SenhaPrefeitura })).SerializeXml().OuterXml;
+                    var retornoDocto = ((GerarNfseResposta)tipoServico.InvokeMember("gerarNfse", BindingFlags.InvokeMethod, null, servico, new object[] { xmlEnviar, ConfiguracaoEmpresa.CodPrefeitura, ConfiguracaoEmpresa.SenhaPrefeitura })).SerializeXml().OuterXml;
                     LogApp.WriteMsg("Retorno do Enviando XML: " + retornoDocto);
 
-                    th.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new object[] { retornoDocto });
+                    tipoServicoNFe.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new object[] { retornoDocto });
 
                     funcionou = true;
                 }
@@ -116,9 +116,9 @@ namespace APP.Framework.XMLLibrary
                             LogApp.WriteMsg("Erro ao enviar solicitação para Web-Service INNER: " + ex.InnerException.InnerException.Message);
                         }
                         if (ex.Message.ToUpper().Contains("FALHA DA CONEXÃO COM A INTERNET"))
-                        th.InvokeMember("XmlPendenciaInternetNFSe", BindingFlags.InvokeMethod, null, servicoNFe, new object[] { finalArqEnvio + ".XML", finalArqRetorno + ".XML" });
+                        tipoServicoNFe.InvokeMember("XmlPendenciaInternetNFSe", BindingFlags.InvokeMethod, null, servicoNFe, new object[] { finalArqEnvio + ".XML", finalArqRetorno + ".XML" });
                         else
-                            th.InvokeMember("XmlPendenciaEnvioNFSe", BindingFlags.InvokeMethod, null, servicoNFe, new object[] { finalArqEnvio + ".XML", finalArqRetorno + ".XML" });
+                            tipoServicoNFe.InvokeMember("XmlPendenciaEnvioNFSe", BindingFlags.InvokeMethod, null, servicoNFe, new object[] { finalArqEnvio + ".XML", finalArqRetorno + ".XML" });
                         if (ex.InnerException == null)
                             throw new Exception(ex.Message);
                         throw new Exception(ex.InnerException.Message);
@@ -140,23 +140,23 @@ namespace APP.Framework.XMLLibrary
             var _XMLISSWeb2 = new XMLISSWeb2Guararapes(docto);            
             var consulta = _XMLISSWeb2.EnviarLoteRpsResposta();
 
-            object objRecepcaoLote = null;
             object servico = null;
+            object cabecMsg = null;
             var fact = new OperacoesWSNFSeFact();
-            fact.ConsultaNFSe_RPS(ref objRecepcaoLote, ref servico);
+            fact.ConsultaNFSe_RPS(ref servico, ref cabecMsg);
 
-            Type t = objRecepcaoLote.GetType();
-            Type th = servicoNFe.GetType();
+            Type tipoServico = servico.GetType();
+            Type tipoServicoNFe = servicoNFe.GetType();
 
-            Certificado.RelacionarCertObj(objRecepcaoLote);
+            Certificado.RelacionarCertObj(servico);
 
             if (ConfiguracaoEmpresa.UtilizaProxy.Equals("SIM"))
             {
-                t.InvokeMember("Proxy", BindingFlags.SetProperty, null, objRecepcaoLote, new object[] { Proxy.DefinirProxy() });
+                tipoServico.InvokeMember("Proxy", BindingFlags.SetProperty, null, servico, new object[] { Proxy.DefinirProxy() });
             }
 
             int tempoConexao = Convert.ToInt32(ConfiguracaoEmpresa.AguardaConexao) * 1000;
-            t.InvokeMember("Timeout", BindingFlags.SetProperty, null, objRecepcaoLote, new object[] { tempoConexao });
+            tipoServico.InvokeMember("Timeout", BindingFlags.SetProperty, null, servico, new object[] { tempoConexao });
 
             for (int nTentativas = 1; nTentativas <= Convert.ToInt32(ConfiguracaoEmpresa.Tentativas); nTentativas++)
             {
@@ -168,8 +168,8 @@ namespace APP.Framework.XMLLibrary
                     }
                     
                     LogApp.WriteMsg("Enviando ConsultarNfsePorRps: " + (new List<ConsultarNfseRpsEnvio> { consulta }.SerializeXml().OuterXml));
-                    var respConsNFSeRps = (ConsultarNfseRpsResposta)t.InvokeMember("consultarNfsePorRps", BindingFlags.InvokeMethod, null, objRecepcaoLote, new object[] { consulta, ConfiguracaoEmpresa.CodPrefeitura, ConfiguracaoEmpresa.SenhaPrefeitura });                    
-                    th.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new object[] { new List<ConsultarNfseRpsResposta> { respConsNFSeRps }.SerializeXml().OuterXml });
+                    var respConsNFSeRps = (ConsultarNfseRpsResposta)tipoServico.InvokeMember("consultarNfsePorRps", BindingFlags.InvokeMethod, null, servico, new object[] { consulta, ConfiguracaoEmpresa.CodPrefeitura, ConfiguracaoEmpresa.SenhaPrefeitura });                    
+                    tipoServicoNFe.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new object[] { new List<ConsultarNfseRpsResposta> { respConsNFSeRps }.SerializeXml().OuterXml });
                     break;
                 }
                 catch (Exception ex)
@@ -178,9 +178,9 @@ namespace APP.Framework.XMLLibrary
                     {
                         LogApp.WriteMsg("Erro ao enviar solicitação para Web-Service: " + ex.Message);
                         if (ex.Message.ToUpper().Contains("FALHA DA CONEXÃO COM A INTERNET"))
-                            th.InvokeMember("XmlPendenciaInternetNFSe", BindingFlags.InvokeMethod, null, servicoNFe, new object[] { finalArqEnvio + ".XML", finalArqRetorno + ".XML" });
+                            tipoServicoNFe.InvokeMember("XmlPendenciaInternetNFSe", BindingFlags.InvokeMethod, null, servicoNFe, new object[] { finalArqEnvio + ".XML", finalArqRetorno + ".XML" });
                         else
-                            th.InvokeMember("XmlPendenciaRetornoNFSe", BindingFlags.InvokeMethod, null, servicoNFe, new object[] { finalArqEnvio + ".XML", finalArqRetorno + ".XML" });
+                            tipoServicoNFe.InvokeMember("XmlPendenciaRetornoNFSe", BindingFlags.InvokeMethod, null, servicoNFe, new object[] { finalArqEnvio + ".XML", finalArqRetorno + ".XML" });
                         if (ex.InnerException == null)
                             throw new Exception(ex.Message);
                         throw new Exception(ex.InnerException.Message);
@@ -200,9 +200,9 @@ namespace APP.Framework.XMLLibrary
             XmlDocument retorno = new XmlDocument();
             retorno.Load(arqRetorno);
 
-            Type th = servicoNFe.GetType();
+            Type tipoServicoNFe = servicoNFe.GetType();
 
-            th.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new object[] { retorno.OuterXml });
+            tipoServicoNFe.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new object[] { retorno.OuterXml });
         }
 
         public bool CancelaNFSe(object servicoNFe, MDoctoNFSe docto, string finalArqEnvio, string finalArqRetorno)
@@ -243,24 +243,24 @@ namespace APP.Framework.XMLLibrary
             OperacoesArquivo.Deleta(caminhoXml);
 
             bool funcionou = false;
-            object objRecepcaoLote = null;
             object servico = null;
+            object cabecMsg = null;
 
             var fact = new OperacoesWSNFSeFact();
-            fact.RecepcaoLote(ref objRecepcaoLote, ref servico);
+            fact.RecepcaoLote(ref servico, ref cabecMsg);
 
-            Type t = objRecepcaoLote.GetType();
-            Type th = servicoNFe.GetType();
+            Type tipoServico = servico.GetType();
+            Type tipoServicoNFe = servicoNFe.GetType();
 
-            Certificado.RelacionarCertObj(objRecepcaoLote);
+            Certificado.RelacionarCertObj(servico);
 
             if (ConfiguracaoEmpresa.UtilizaProxy.Equals("SIM"))
             {
-                t.InvokeMember("Proxy", BindingFlags.SetProperty, null, objRecepcaoLote, new object[] { Proxy.DefinirProxy() });
+                tipoServico.InvokeMember("Proxy", BindingFlags.SetProperty, null, servico, new object[] { Proxy.DefinirProxy() });
             }
 
             int tempoConexao = Convert.ToInt32(ConfiguracaoEmpresa.AguardaConexao) * 1000;
-            t.InvokeMember("Timeout", BindingFlags.SetProperty, null, objRecepcaoLote, new object[] { tempoConexao });
+            tipoServico.InvokeMember("Timeout", BindingFlags.SetProperty, null, servico, new object[] { tempoConexao });
 
             for (int nTentativas = 1; nTentativas <= Convert.ToInt32(ConfiguracaoEmpresa.Tentativas); nTentativas++)
             {
@@ -271,10 +271,10 @@ namespace APP.Framework.XMLLibrary
                         throw new Exception("FALHA DA CONEXÃO COM A INTERNET" + Environment.NewLine + "Nota: " + docto.Numero);
                     }
                     
-                    var cancelar = (CancelarNfseResposta)t.InvokeMember("cancelarNfse", BindingFlags.InvokeMethod, null, objRecepcaoLote, new object[] { _Evento, ConfiguracaoEmpresa.CodPrefeitura, ConfiguracaoEmpresa.SenhaPrefeitura });
+                    var cancelar = (CancelarNfseResposta)tipoServico.InvokeMember("cancelarNfse", BindingFlags.InvokeMethod, null, servico, new object[] { _Evento, ConfiguracaoEmpresa.CodPrefeitura, ConfiguracaoEmpresa.SenhaPrefeitura });
                     var Retorno = new List<CancelarNfseResposta> { cancelar }.SerializeXml().OuterXml;
 
-                    th.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new object[] { Retorno });
+                    tipoServicoNFe.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new object[] { Retorno });
 
                     funcionou = true;
                 }
@@ -286,9 +286,9 @@ namespace APP.Framework.XMLLibrary
                         LogApp.WriteMsg("Erro ao enviar solicitação para Web-Service: " + ex.Message);
 
                         if (ex.Message.ToUpper().Contains("FALHA DA CONEXÃO COM A INTERNET"))
-                            th.InvokeMember("XmlPendenciaInternetNFSe", BindingFlags.InvokeMethod, null, servicoNFe, new object[] { finalArqEnvio + ".XML", finalArqRetorno + ".XML" });
+                            tipoServicoNFe.InvokeMember("XmlPendenciaInternetNFSe", BindingFlags.InvokeMethod, null, servicoNFe, new object[] { finalArqEnvio + ".XML", finalArqRetorno + ".XML" });
                         else
-                            th.InvokeMember("XmlPendenciaEnvioNFSe", BindingFlags.InvokeMethod, null, servicoNFe, new object[] { finalArqEnvio + ".XML", finalArqRetorno + ".XML" });
+                            tipoServicoNFe.InvokeMember("XmlPendenciaEnvioNFSe", BindingFlags.InvokeMethod, null, servicoNFe, new object[] { finalArqEnvio + ".XML", finalArqRetorno + ".XML" });
                         if (ex.InnerException == null)
                             throw new Exception(ex.Message);
                         throw new Exception(ex.InnerException.Message);

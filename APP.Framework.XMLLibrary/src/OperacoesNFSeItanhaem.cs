@@ -24,28 +24,28 @@ namespace APP.Framework.XMLLibrary
             XmlEnvio = oXML.EnviarLoteRpsEnvio();
 
             bool enviado = false;
-            object rps = null;
-            object certificado = null;
-            OperacoesWSNFSeFact Servico = new OperacoesWSNFSeFact();
-            Servico.RecepcaoLote(ref rps, ref certificado);
+            object servico = null;
+            object cabecMsg = null;
+            OperacoesWSNFSeFact fabricaWS = new OperacoesWSNFSeFact();
+            fabricaWS.RecepcaoLote(ref servico, ref cabecMsg);
 
-            Type tipoRPS = rps.GetType();
+            Type tipoServico = servico.GetType();
             Type tipo = servicoNFe.GetType();
 
             if (ConfiguracaoEmpresa.UtilizaProxy.Equals("SIM"))
             {
-                tipoRPS.InvokeMember("Proxy"
+                tipoServico.InvokeMember("Proxy"
                              , BindingFlags.SetProperty
                              , null
-                             , rps
+                             , servico
                              , new object[] { Proxy.DefinirProxy() });
             }
 
             int milissegundos = Convert.ToInt32(ConfiguracaoEmpresa.AguardaConexao) * 1000;
-            tipoRPS.InvokeMember("Timeout"
+            tipoServico.InvokeMember("Timeout"
                          , BindingFlags.SetProperty
                          , null
-                         , rps
+                         , servico
                          , new object[] { milissegundos });
 
             String retorno = String.Empty;
@@ -68,10 +68,10 @@ namespace APP.Framework.XMLLibrary
 
                     
                         LogApp.WriteMsg( "Enviando XML(Execute): " + XmlEnvio );
-                        retorno = (String)tipoRPS.InvokeMember("Execute"
+                        retorno = (String)tipoServico.InvokeMember("Execute"
                                        , BindingFlags.InvokeMethod
                                        , null
-                                       , rps
+                                       , servico
                                        , new Object[] { XmlEnvio });
                         LogApp.WriteMsg( 
                               "Retorno do Envio XML(Execute): " + retorno );
@@ -140,27 +140,27 @@ namespace APP.Framework.XMLLibrary
             XMLISSOnline20B oXML = new XMLISSOnline20B(docto, "");
             XmlEnvio = oXML.ConsultarSituacaoLoteRpsEnvio(protocolo);
 
-            object rps = null;
-            object certificado = null;
-            OperacoesWSNFSeFact Servico = new OperacoesWSNFSeFact();
-            Servico.SituacaoLote(ref rps, ref certificado);
+            object servico = null;
+            object cabecMsg = null;
+            OperacoesWSNFSeFact fabricaWS = new OperacoesWSNFSeFact();
+            fabricaWS.SituacaoLote(ref servico, ref cabecMsg);
 
-            Type tipoRPS = rps.GetType();
+            Type tipoServico = servico.GetType();
             Type tipo = servicoNFe.GetType();
 
             if (ConfiguracaoEmpresa.UtilizaProxy.Equals("SIM")) {
-                tipoRPS.InvokeMember("Proxy"
+                tipoServico.InvokeMember("Proxy"
                              , BindingFlags.SetProperty
                              , null
-                             , rps
+                             , servico
                              , new object[] { Proxy.DefinirProxy() });
             }
 
             int milissegundos = Convert.ToInt32(ConfiguracaoEmpresa.AguardaConexao) * 1000;
-            tipoRPS.InvokeMember("Timeout"
+            tipoServico.InvokeMember("Timeout"
                          , BindingFlags.SetProperty
                          , null
-                         , rps
+                         , servico
                          , new object[] { milissegundos });
 
             String retorno = String.Empty;
@@ -174,10 +174,10 @@ namespace APP.Framework.XMLLibrary
                         throw new Exception("FALHA DA CONEXÃO COM A INTERNET" + Environment.NewLine + "Nota: " + docto.Numero);
                     }
                     LogApp.WriteMsg("ENVIO DO ConsultarSituacaoLoteRPS: " + XmlEnvio);
-                    retorno = (String)tipoRPS.InvokeMember("Execute"
+                    retorno = (String)tipoServico.InvokeMember("Execute"
                                    , BindingFlags.InvokeMethod
                                    , null
-                                   , rps
+                                   , servico
                                    , new Object[] { XmlEnvio });
                     LogApp.WriteMsg("RETORNO DO ConsultarSituacaoLoteRPS: " + retorno);
                     String situacao = String.Empty;
@@ -242,28 +242,28 @@ namespace APP.Framework.XMLLibrary
 	        XMLISSOnline20B oXML = new XMLISSOnline20B(docto, "");
 	        XmlEnvio = oXML.ConsultarNfseRpsEnvio();
 
-	        object rps = null;
-	        object certificado = null;
-	        OperacoesWSNFSeFact Servico = new OperacoesWSNFSeFact();
-	        Servico.ConsultaNFSe_RPS(ref rps, ref certificado);
+	        object servico = null;
+	        object cabecMsg = null;
+	        OperacoesWSNFSeFact fabricaWS = new OperacoesWSNFSeFact();
+	        fabricaWS.ConsultaNFSe_RPS(ref servico, ref cabecMsg);
 
-	        Type tipoRPS = rps.GetType();
+	        Type tipoServico = servico.GetType();
 	        Type tipo = servicoNFe.GetType();
 
             if (ConfiguracaoEmpresa.UtilizaProxy.Equals("SIM"))
             {
-                tipoRPS.InvokeMember("Proxy"
+                tipoServico.InvokeMember("Proxy"
                              , BindingFlags.SetProperty
                              , null
-                             , rps
+                             , servico
                              , new object[] { Proxy.DefinirProxy() });
             }
 
             int milissegundos = Convert.ToInt32(ConfiguracaoEmpresa.AguardaConexao) * 1000;
-            tipoRPS.InvokeMember("Timeout"
+            tipoServico.InvokeMember("Timeout"
                          , BindingFlags.SetProperty
                          , null
-                         , rps
+                         , servico
                          , new object[] { milissegundos });
 
 	        String retorno = String.Empty;
@@ -277,10 +277,10 @@ namespace APP.Framework.XMLLibrary
                         throw new Exception("FALHA DA CONEXÃO COM A INTERNET" + Environment.NewLine + "Nota: " + docto.Numero);
                     }
                     LogApp.WriteMsg( "Enviando consulta de NFS-e por RPS(ConsultarNFSePorRPS): " + XmlEnvio );
-                    retorno = (String)tipoRPS.InvokeMember("Execute"
+                    retorno = (String)tipoServico.InvokeMember("Execute"
 							       , BindingFlags.InvokeMethod
 							       , null
-							       , rps
+							       , servico
 							       , new Object[] { XmlEnvio } );
 
                     LogApp.WriteMsg("RETORNO DO ConsultarNFSePorRPS: " + retorno);
@@ -332,28 +332,28 @@ namespace APP.Framework.XMLLibrary
             XMLISSOnline20B oXML = new XMLISSOnline20B(docto, "");
             XmlEnvio = oXML.CancelarNfseEnvio();
 
-            object rps = null;
-            object certificado = null;
-            OperacoesWSNFSeFact Servico = new OperacoesWSNFSeFact();
-            Servico.CancelaNFSe(ref rps, ref certificado);
+            object servico = null;
+            object cabecMsg = null;
+            OperacoesWSNFSeFact fabricaWS = new OperacoesWSNFSeFact();
+            fabricaWS.CancelaNFSe(ref servico, ref cabecMsg);
 
-            Type tipoRPS = rps.GetType();
+            Type tipoServico = servico.GetType();
             Type tipo = servicoNFe.GetType();
 
             if (ConfiguracaoEmpresa.UtilizaProxy.Equals("SIM"))
             {
-                tipoRPS.InvokeMember("Proxy"
+                tipoServico.InvokeMember("Proxy"
                              , BindingFlags.SetProperty
                              , null
-                             , rps
+                             , servico
                              , new object[] { Proxy.DefinirProxy() });
             }
 
             int milissegundos = Convert.ToInt32(ConfiguracaoEmpresa.AguardaConexao) * 1000;
-            tipoRPS.InvokeMember("Timeout"
+            tipoServico.InvokeMember("Timeout"
                          , BindingFlags.SetProperty
                          , null
-                         , rps
+                         , servico
                          , new object[] { milissegundos });
 
             String retorno = String.Empty;
@@ -367,10 +367,10 @@ namespace APP.Framework.XMLLibrary
                         throw new Exception("FALHA DA CONEXÃO COM A INTERNET" + Environment.NewLine + "Nota: " + docto.Numero);
                     }
                     LogApp.WriteMsg("ENVIO DE CANCELAMENTO: " + XmlEnvio);
-                    retorno = (String)tipoRPS.InvokeMember("Execute"
+                    retorno = (String)tipoServico.InvokeMember("Execute"
                                    , BindingFlags.InvokeMethod
                                    , null
-                                   , rps
+                                   , servico
                                    , new Object[] { XmlEnvio });
                     LogApp.WriteMsg("RETORNO DO CANCELAMENTO: " + retorno);
                     tipo.InvokeMember("XMLNFeRetorno"

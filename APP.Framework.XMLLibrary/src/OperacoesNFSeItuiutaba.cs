@@ -21,15 +21,15 @@ namespace APP.Framework.XMLLibrary
 
             bool emitido = false;
 
-            Object o = null, o2 = null;
+            Object servico = null, cabecMsg = null;
 
             OperacoesWSNFSeFact operFact = new OperacoesWSNFSeFact();
-            operFact.RecepcaoLote(ref o, ref o2);
+            operFact.RecepcaoLote(ref servico, ref cabecMsg);
 
-            Type typeNfe = o.GetType();
+            Type typeNfe = servico.GetType();
             Type typeServ = servicoNFe.GetType();
 
-            Certificado.RelacionarCertObj(o);
+            Certificado.RelacionarCertObj(servico);
 
             //#Critério Proxy
             if (ConfiguracaoEmpresa.UtilizaProxy.Equals("SIM"))
@@ -37,7 +37,7 @@ namespace APP.Framework.XMLLibrary
                 typeNfe.InvokeMember("Proxy",
                                     BindingFlags.SetProperty,
                                     null,
-                                    o,
+                                    servico,
                                     new object[] { Proxy.DefinirProxy() }
                                    );
             }
@@ -47,7 +47,7 @@ namespace APP.Framework.XMLLibrary
             typeNfe.InvokeMember("Timeout",
                                 BindingFlags.SetProperty,
                                 null,
-                                o,
+                                servico,
                                 new object[] { tempoResposta }
                                );
 
@@ -73,7 +73,7 @@ namespace APP.Framework.XMLLibrary
                     _RetornoWebservice = (string)typeNfe.InvokeMember("RecepcionarLoteRps",
                                                                       BindingFlags.InvokeMethod,
                                                                       null,
-                                                                      o,
+                                                                      servico,
                                                                       new object[] { XmlEnvio }
                                                                      );
 
@@ -174,15 +174,15 @@ namespace APP.Framework.XMLLibrary
 
             bool cancelado = false;
 
-            Object o = null, o2 = null;
+            Object servico = null, cabecMsg = null;
 
             OperacoesWSNFSeFact operFact = new OperacoesWSNFSeFact();
-            operFact.RecepcaoLote(ref o, ref o2);
+            operFact.RecepcaoLote(ref servico, ref cabecMsg);
 
-            Type typeNfe = o.GetType();
+            Type typeNfe = servico.GetType();
             Type typeServ = servicoNFe.GetType();
 
-            Certificado.RelacionarCertObj(o);
+            Certificado.RelacionarCertObj(servico);
 
             //#Critério Proxy
             if (ConfiguracaoEmpresa.UtilizaProxy.Equals("SIM"))
@@ -190,7 +190,7 @@ namespace APP.Framework.XMLLibrary
                 typeNfe.InvokeMember("Proxy",
                                     BindingFlags.SetProperty,
                                     null,
-                                    o,
+                                    servico,
                                     new object[] { Proxy.DefinirProxy() }
                                    );
             }
@@ -200,7 +200,7 @@ namespace APP.Framework.XMLLibrary
             typeNfe.InvokeMember("Timeout",
                                 BindingFlags.SetProperty,
                                 null,
-                                o,
+                                servico,
                                 new object[] { tempoResposta }
                                );
 
@@ -217,7 +217,7 @@ namespace APP.Framework.XMLLibrary
                     _RetornoWebservice = (string)typeNfe.InvokeMember("RecepcionarLoteNotasCanceladas",
                                                                       BindingFlags.InvokeMethod,
                                                                       null,
-                                                                      o,
+                                                                      servico,
                                                                       new object[] { XmlEnvio });
 
                     typeServ.InvokeMember("XMLNFeRetorno",

@@ -38,10 +38,10 @@ namespace APP.Framework.XMLLibrary
             EmissaoNotaFiscalRequest emissaoNFS = xmlEissnfe.EmissaoNotaFiscalRequest();
 
             bool notaAutorizada = false;
-            object servico = null, ambiente = null;
+            object servico = null, cabecMsg = null;
 
             OperacoesWSNFSeFact factory = new OperacoesWSNFSeFact();
-            factory.RecepcaoLote(ref servico , ref ambiente );
+            factory.RecepcaoLote(ref servico , ref cabecMsg );
             Type TSvc = servico.GetType();
             Type TSvcNfe = servicoNFe.GetType();
 
@@ -51,8 +51,8 @@ namespace APP.Framework.XMLLibrary
                 TSvc.InvokeMember("Proxy", BindingFlags.SetProperty,
                      null, servico, new object[] { Proxy.DefinirProxy() });
             }
-            int aguardaDownload = (Convert.ToInt32(ConfiguracaoEmpresa.AguardaConexao) * 1000);
-            TSvc.InvokeMember("Timeout", BindingFlags.SetProperty, null, servico, new object[] { aguardaDownload });
+            int aguardaConexao = (Convert.ToInt32(ConfiguracaoEmpresa.AguardaConexao) * 1000);
+            TSvc.InvokeMember("Timeout", BindingFlags.SetProperty, null, servico, new object[] { aguardaConexao });
             string xmlarq = TSvcNfe.InvokeMember("XMLNFeDados", BindingFlags.GetProperty, null, servicoNFe, new object[] { }).ToString();
             
             for (var i = 1; i <= Convert.ToInt32(ConfiguracaoEmpresa.Tentativas); i++)
@@ -128,10 +128,10 @@ namespace APP.Framework.XMLLibrary
             MontaXMLEissnfe xmlEissnfe = new MontaXMLEissnfe(docto);    
                 EmissaoNotaFiscalRequest nfsa = xmlEissnfe.EmissaoNotaFiscalRequest();
                             
-                object servico = null, ambiente = null;
+                object servico = null, cabecMsg = null;
 
                 OperacoesWSNFSeFact factory = new OperacoesWSNFSeFact();
-                factory.ConsultaNFSe_RPS(ref servico, ref ambiente);
+                factory.ConsultaNFSe_RPS(ref servico, ref cabecMsg);
                 Type TSvc = servico.GetType();
                 Type TSvcNfe = servicoNFe.GetType();
 
@@ -142,8 +142,8 @@ namespace APP.Framework.XMLLibrary
                     TSvc.InvokeMember("Proxy", BindingFlags.SetProperty,
                          null, servico, new object[] { Proxy.DefinirProxy() });
                 }
-                int aguardaDownload = (Convert.ToInt32(ConfiguracaoEmpresa.AguardaConexao) * 1000);
-                TSvc.InvokeMember("Timeout", BindingFlags.SetProperty, null, servico, new object[] { aguardaDownload });
+                int aguardaConexao = (Convert.ToInt32(ConfiguracaoEmpresa.AguardaConexao) * 1000);
+                TSvc.InvokeMember("Timeout", BindingFlags.SetProperty, null, servico, new object[] { aguardaConexao });
 
                 for (var i = 1; i <= Convert.ToInt32(ConfiguracaoEmpresa.Tentativas); i++)
                 {
@@ -212,10 +212,10 @@ namespace APP.Framework.XMLLibrary
             MontaXMLEissnfe xmlEissnfe = new MontaXMLEissnfe(docto);            
             CancelamentoNotaFiscalRequest cancelamentoNFSe = xmlEissnfe.CancelamentoNotaFiscalRequest();
             bool cancelaAutorizada = false;
-            object servico = null, ambiente = null;
+            object servico = null, cabecMsg = null;
 
             OperacoesWSNFSeFact factory = new OperacoesWSNFSeFact();
-            factory.RecepcaoLote(ref servico, ref ambiente);
+            factory.RecepcaoLote(ref servico, ref cabecMsg);
             Type TSvc = servico.GetType();
             Type TSvcNfe = servicoNFe.GetType();
 
@@ -225,8 +225,8 @@ namespace APP.Framework.XMLLibrary
                 TSvc.InvokeMember("Proxy", BindingFlags.SetProperty,
                      null, servico, new object[] { Proxy.DefinirProxy() });
             }
-            int aguardaDownload = (Convert.ToInt32(ConfiguracaoEmpresa.AguardaConexao) * 1000);
-            TSvc.InvokeMember("Timeout", BindingFlags.SetProperty, null, servico, new object[] { aguardaDownload });
+            int aguardaConexao = (Convert.ToInt32(ConfiguracaoEmpresa.AguardaConexao) * 1000);
+            TSvc.InvokeMember("Timeout", BindingFlags.SetProperty, null, servico, new object[] { aguardaConexao });
             for (var i = 1; i <= Convert.ToInt32(ConfiguracaoEmpresa.Tentativas); i++)
             {
                 try

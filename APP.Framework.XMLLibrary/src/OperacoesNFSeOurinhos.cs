@@ -41,26 +41,26 @@ namespace APP.Framework.XMLLibrary
 
             bool sucesso = false;
 
-            object P_proxy_RecepcaoLote = null;
-            object p_url_RecepcaoLote = null;
+            object servico = null;
+            object cabecMsg = null;
 
             OperacoesWSNFSeFact rec = new OperacoesWSNFSeFact();
-            rec.RecepcaoLote(ref P_proxy_RecepcaoLote, ref p_url_RecepcaoLote);
+            rec.RecepcaoLote(ref servico, ref cabecMsg);
 
-            Type typeProxy = P_proxy_RecepcaoLote.GetType();
+            Type tipoServico = servico.GetType();
             Type typeservicoNFe = servicoNFe.GetType();
 
-            Certificado.RelacionarCertObj(P_proxy_RecepcaoLote);
+            Certificado.RelacionarCertObj(servico);
 
             if (ConfiguracaoEmpresa.UtilizaProxy.Equals("SIM"))
             {
-                typeProxy.InvokeMember("Proxy", System.Reflection.BindingFlags.SetProperty, null, P_proxy_RecepcaoLote,
+                tipoServico.InvokeMember("Proxy", System.Reflection.BindingFlags.SetProperty, null, servico,
                               new object[] { Proxy.DefinirProxy() });
             }
 
             int tempoEspera = Convert.ToInt32(ConfiguracaoEmpresa.AguardaConexao) * 1000;
 
-            typeProxy.InvokeMember("Timeout", System.Reflection.BindingFlags.SetProperty, null, P_proxy_RecepcaoLote,
+            tipoServico.InvokeMember("Timeout", System.Reflection.BindingFlags.SetProperty, null, servico,
                                   new object[] { tempoEspera });
 
             string resposta = string.Empty;
@@ -77,8 +77,8 @@ namespace APP.Framework.XMLLibrary
                         throw new Exception("FALHA DA CONEXÃO COM A INTERNET" + Environment.NewLine + "Nota: " + docto.Numero);
                     }
 
-                    resposta = (string)typeProxy.InvokeMember("nfdEntrada", System.Reflection.BindingFlags.InvokeMethod, null, 
-                        P_proxy_RecepcaoLote, new object[] { CpfUsuario, Senha, CodCidade, XmlEnvio });
+                    resposta = (string)tipoServico.InvokeMember("nfdEntrada", System.Reflection.BindingFlags.InvokeMethod, null, 
+                        servico, new object[] { CpfUsuario, Senha, CodCidade, XmlEnvio });
 
                     typeservicoNFe.InvokeMember("XMLNFeRetorno", System.Reflection.BindingFlags.SetProperty, null, 
                         servicoNFe, new object[] { resposta });
@@ -136,26 +136,26 @@ namespace APP.Framework.XMLLibrary
 
             string inscricaoMunicipal = docto.Prestador.InscricaoMunicipal;
 
-            object P_proxy_ConsultaLote = null;
-            object p_url_ConsultaLote = null;
+            object servico = null;
+            object cabecMsg = null;
 
             OperacoesWSNFSeFact con = new OperacoesWSNFSeFact();
-            con.ConsultaLote(ref P_proxy_ConsultaLote, ref p_url_ConsultaLote);
+            con.ConsultaLote(ref servico, ref cabecMsg);
 
-            Type typeProxy = P_proxy_ConsultaLote.GetType();
+            Type tipoServico = servico.GetType();
             Type typeservicoNFe = servicoNFe.GetType();
 
-            Certificado.RelacionarCertObj(P_proxy_ConsultaLote);
+            Certificado.RelacionarCertObj(servico);
 
             if (ConfiguracaoEmpresa.UtilizaProxy.Equals("SIM"))
             {
-                typeProxy.InvokeMember("Proxy", System.Reflection.BindingFlags.SetProperty, null, P_proxy_ConsultaLote,
+                tipoServico.InvokeMember("Proxy", System.Reflection.BindingFlags.SetProperty, null, servico,
                               new object[] { Proxy.DefinirProxy() });
             }
 
             int tempoEspera = Convert.ToInt32(ConfiguracaoEmpresa.AguardaConexao) * 1000;
 
-            typeProxy.InvokeMember("Timeout", System.Reflection.BindingFlags.SetProperty, null, P_proxy_ConsultaLote,
+            tipoServico.InvokeMember("Timeout", System.Reflection.BindingFlags.SetProperty, null, servico,
                                   new object[] { tempoEspera });
         
             string resposta = string.Empty;
@@ -168,8 +168,8 @@ namespace APP.Framework.XMLLibrary
                         throw new Exception("FALHA DA CONEXÃO COM A INTERNET" + Environment.NewLine + "Nota: " + docto.Numero);
                     }
 
-                    resposta = (string)typeProxy.InvokeMember("nfdSaida", System.Reflection.BindingFlags.InvokeMethod, null,
-                          P_proxy_ConsultaLote, new object[] { CpfUsuario, Senha, inscricaoMunicipal, XmlEnvio });
+                    resposta = (string)tipoServico.InvokeMember("nfdSaida", System.Reflection.BindingFlags.InvokeMethod, null,
+                          servico, new object[] { CpfUsuario, Senha, inscricaoMunicipal, XmlEnvio });
 
                     typeservicoNFe.InvokeMember("XMLNFeRetorno", System.Reflection.BindingFlags.SetProperty, null, servicoNFe,
                       new object[] { resposta });
@@ -298,26 +298,26 @@ namespace APP.Framework.XMLLibrary
 
             bool sucesso = false;
 
-            object P_proxy_Cancelamento = null;
-            object p_url_Cancelamento = null;
+            object servico = null;
+            object cabecMsg = null;
 
             OperacoesWSNFSeFact canc = new OperacoesWSNFSeFact();
-            canc.RecepcaoLote(ref P_proxy_Cancelamento, ref p_url_Cancelamento);
+            canc.RecepcaoLote(ref servico, ref cabecMsg);
 
-            Type typeProxy = P_proxy_Cancelamento.GetType();
+            Type tipoServico = servico.GetType();
             Type typeservicoNFe = servicoNFe.GetType();
 
-            Certificado.RelacionarCertObj(P_proxy_Cancelamento);
+            Certificado.RelacionarCertObj(servico);
 
             if (ConfiguracaoEmpresa.UtilizaProxy.Equals("SIM"))
             {
-                typeProxy.InvokeMember("Proxy", System.Reflection.BindingFlags.SetProperty, null, P_proxy_Cancelamento,
+                tipoServico.InvokeMember("Proxy", System.Reflection.BindingFlags.SetProperty, null, servico,
                               new object[] { Proxy.DefinirProxy() });
             }
 
             int tempoEspera = Convert.ToInt32(ConfiguracaoEmpresa.AguardaConexao) * 1000;
 
-            typeProxy.InvokeMember("Timeout", System.Reflection.BindingFlags.SetProperty, null, P_proxy_Cancelamento,
+            tipoServico.InvokeMember("Timeout", System.Reflection.BindingFlags.SetProperty, null, servico,
                                   new object[] { tempoEspera });
 
             string resposta = string.Empty;
@@ -334,8 +334,8 @@ namespace APP.Framework.XMLLibrary
                         throw new Exception("FALHA DA CONEXÃO COM A INTERNET" + Environment.NewLine + "Nota: " + docto.Numero);
                     }
 
-                    resposta = (string)typeProxy.InvokeMember("nfdEntradaCancelar", System.Reflection.BindingFlags.InvokeMethod, null,
-                        P_proxy_Cancelamento, new object[] { CpfUsuario, Senha, XmlEnvio });
+                    resposta = (string)tipoServico.InvokeMember("nfdEntradaCancelar", System.Reflection.BindingFlags.InvokeMethod, null,
+                        servico, new object[] { CpfUsuario, Senha, XmlEnvio });
 
                     typeservicoNFe.InvokeMember("XMLNFeRetorno", System.Reflection.BindingFlags.SetProperty, null,
                         servicoNFe, new object[] { resposta });

@@ -70,31 +70,31 @@ namespace APP.Framework.XMLLibrary
 
             bool arqEnviado = false;            
 
-            Object NFeCabecMsg = null;
-            Object obj = null;
+            Object servico = null;
+            Object cabecMsg = null;
 
             OperacoesWSNFSeFact ObjFactoryNFSe = new OperacoesWSNFSeFact();
-            ObjFactoryNFSe.RecepcaoLote(ref NFeCabecMsg, ref obj);
-            Type oTypeNFCeCabec = NFeCabecMsg.GetType();
+            ObjFactoryNFSe.RecepcaoLote(ref servico, ref cabecMsg);
+            Type tipoServico = servico.GetType();
 
-            Type oTypeNfce = servicoNFe.GetType();
+            Type tipoServicoNFe = servicoNFe.GetType();
 
-            Certificado.RelacionarCertObj(NFeCabecMsg);
+            Certificado.RelacionarCertObj(servico);
 
             //Definir Proxy
             if (APP.Database.XMLDatabase.ConfiguracaoEmpresa.UtilizaProxy.Equals("SIM"))
             {
-                oTypeNFCeCabec.InvokeMember("Proxy", BindingFlags.SetProperty, null, NFeCabecMsg, new object[] { Proxy.DefinirProxy() });
+                tipoServico.InvokeMember("Proxy", BindingFlags.SetProperty, null, servico, new object[] { Proxy.DefinirProxy() });
             }
 
             //Definir Timeout
             int oTimeout = (Convert.ToInt32(APP.Database.XMLDatabase.ConfiguracaoEmpresa.AguardaConexao) * 1000);
 
-            oTypeNFCeCabec.InvokeMember("Timeout", BindingFlags.SetProperty, null, NFeCabecMsg, new object[] { oTimeout });
+            tipoServico.InvokeMember("Timeout", BindingFlags.SetProperty, null, servico, new object[] { oTimeout });
 
             string Retorno = string.Empty;
 
-            string ArqXML = oTypeNfce.InvokeMember("XMLNFeDados", BindingFlags.GetProperty, null, servicoNFe, new object[] { }).ToString();
+            string ArqXML = tipoServicoNFe.InvokeMember("XMLNFeDados", BindingFlags.GetProperty, null, servicoNFe, new object[] { }).ToString();
 
             this.GeraXmlPrefeitura(XmlEnvio, ArqXML);
 
@@ -110,12 +110,12 @@ namespace APP.Framework.XMLLibrary
                     
                     LogApp.WriteMsg("Enviando XML: " + XmlEnvio);
 
-                    Retorno = (string)oTypeNFCeCabec.InvokeMember("RecepcionarLoteRps", BindingFlags.InvokeMethod, null, NFeCabecMsg, new object[] { XmlCabec, XmlEnvio });
+                    Retorno = (string)tipoServico.InvokeMember("RecepcionarLoteRps", BindingFlags.InvokeMethod, null, servico, new object[] { XmlCabec, XmlEnvio });
 
                     LogApp.WriteMsg("Retorno XML: " + Retorno);
 
                     //Transferindo Retorno
-                    oTypeNfce.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new Object[1] { Retorno });
+                    tipoServicoNFe.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new Object[1] { Retorno });
 
                     arqEnviado = true;
                 }
@@ -130,11 +130,11 @@ namespace APP.Framework.XMLLibrary
                         //Colocando o arquivo na pasta pendencia com erro da internet
                         if (ex.Message.ToUpper().Contains("FALHA DA CONEXÃO COM A INTERNET"))
                         {
-                            oTypeNfce.InvokeMember("XmlPendenciaInternetNFSe", BindingFlags.InvokeMethod, null, servicoNFe, new object[] { finalArqEnvio + ".XML", finalArqRetorno + ".XML" });
+                            tipoServicoNFe.InvokeMember("XmlPendenciaInternetNFSe", BindingFlags.InvokeMethod, null, servicoNFe, new object[] { finalArqEnvio + ".XML", finalArqRetorno + ".XML" });
                         }
                         else//Colocando o arquivo na pasta pendencia com erro de Envio
                         {
-                            oTypeNfce.InvokeMember("XmlPendenciaEnvioNFSe", BindingFlags.InvokeMethod, null, servicoNFe, new object[] { finalArqEnvio + ".XML", finalArqRetorno + ".XML" });
+                            tipoServicoNFe.InvokeMember("XmlPendenciaEnvioNFSe", BindingFlags.InvokeMethod, null, servicoNFe, new object[] { finalArqEnvio + ".XML", finalArqRetorno + ".XML" });
                         }
 
                         if (ex.InnerException == null)
@@ -186,26 +186,26 @@ namespace APP.Framework.XMLLibrary
             MontaXMLAbrasf001 ObjMonta = new MontaXMLAbrasf001(docto);
             XmlEnvio = ObjMonta.ConsultarSituacaoLoteRpsEnvio(protocolo);
 
-            Object NFeCabecMsg = null;
-            Object obj = null;
+            Object servico = null;
+            Object cabecMsg = null;
 
             OperacoesWSNFSeFact ObjFactoryNFSe = new OperacoesWSNFSeFact();
-            ObjFactoryNFSe.SituacaoLote(ref NFeCabecMsg, ref obj);
-            Type oTypeNFCeCabec = NFeCabecMsg.GetType();
-            Type oTypeNfce = servicoNFe.GetType();
+            ObjFactoryNFSe.SituacaoLote(ref servico, ref cabecMsg);
+            Type tipoServico = servico.GetType();
+            Type tipoServicoNFe = servicoNFe.GetType();
 
-            Certificado.RelacionarCertObj(NFeCabecMsg);
+            Certificado.RelacionarCertObj(servico);
 
             //Definir Proxy
             if (APP.Database.XMLDatabase.ConfiguracaoEmpresa.UtilizaProxy.Equals("SIM"))
             {
-                oTypeNFCeCabec.InvokeMember("Proxy", BindingFlags.SetProperty, null, NFeCabecMsg, new object[] { Proxy.DefinirProxy() });
+                tipoServico.InvokeMember("Proxy", BindingFlags.SetProperty, null, servico, new object[] { Proxy.DefinirProxy() });
             }
 
             //Definir Timeout
             int oTimeout = (Convert.ToInt32(APP.Database.XMLDatabase.ConfiguracaoEmpresa.AguardaConexao) * 1000);
 
-            oTypeNFCeCabec.InvokeMember("Timeout", BindingFlags.SetProperty, null, NFeCabecMsg, new object[] { oTimeout });
+            tipoServico.InvokeMember("Timeout", BindingFlags.SetProperty, null, servico, new object[] { oTimeout });
 
             string Retorno = string.Empty;
 
@@ -222,7 +222,7 @@ namespace APP.Framework.XMLLibrary
                     LogApp.WriteMsg("Enviando XML ConsultarSituacaoLoteRps: " + XmlEnvio);
                     //Obtendo retorno do pedido e das notas autorizadas
 
-                    Retorno = (string)oTypeNFCeCabec.InvokeMember("ConsultarSituacaoLoteRps", BindingFlags.InvokeMethod, null, NFeCabecMsg, new object[] { XmlCabec, XmlEnvio });
+                    Retorno = (string)tipoServico.InvokeMember("ConsultarSituacaoLoteRps", BindingFlags.InvokeMethod, null, servico, new object[] { XmlCabec, XmlEnvio });
 
                     LogApp.WriteMsg("Retorno XML ConsultarSituacaoLoteRps: " + Retorno);
 
@@ -242,7 +242,7 @@ namespace APP.Framework.XMLLibrary
                     else
                     {
                         //Transferindo Retorno
-                        oTypeNfce.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new Object[1] { Retorno });
+                        tipoServicoNFe.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new Object[1] { Retorno });
                         break;
                     }   
                 }
@@ -253,7 +253,7 @@ namespace APP.Framework.XMLLibrary
                         LogApp.WriteMsg("Erro ao enviar solicitação para Web-Service: " + ex.Message);
 
                         //Colocando o arquivo na pasta pendencia de retorno
-                        oTypeNfce.InvokeMember("XmlPendenciaRetornoNFSe", BindingFlags.InvokeMethod, null, servicoNFe, new object[] { finalArqEnvio + ".XML", finalArqRetorno + ".XML" });
+                        tipoServicoNFe.InvokeMember("XmlPendenciaRetornoNFSe", BindingFlags.InvokeMethod, null, servicoNFe, new object[] { finalArqEnvio + ".XML", finalArqRetorno + ".XML" });
 
                         if (ex.InnerException == null)
                         {
@@ -278,26 +278,26 @@ namespace APP.Framework.XMLLibrary
             MontaXMLAbrasf001 ObjMonta = new MontaXMLAbrasf001(docto);
             XmlEnvio = ObjMonta.ConsultarNfseRpsEnvio();
 
-            Object NFeCabecMsg = null;
-            Object obj = null;
+            Object servico = null;
+            Object cabecMsg = null;
 
             OperacoesWSNFSeFact ObjFactoryNFSe = new OperacoesWSNFSeFact();
-            ObjFactoryNFSe.RecepcaoLote(ref NFeCabecMsg, ref obj);
-            Type oTypeNFCeCabec = NFeCabecMsg.GetType();
-            Type oTypeNfce = servicoNFe.GetType();
+            ObjFactoryNFSe.RecepcaoLote(ref servico, ref cabecMsg);
+            Type tipoServico = servico.GetType();
+            Type tipoServicoNFe = servicoNFe.GetType();
 
-            Certificado.RelacionarCertObj(NFeCabecMsg);
+            Certificado.RelacionarCertObj(servico);
 
             //Definir Proxy
             if (APP.Database.XMLDatabase.ConfiguracaoEmpresa.UtilizaProxy.Equals("SIM"))
             {
-                oTypeNFCeCabec.InvokeMember("Proxy", BindingFlags.SetProperty, null, NFeCabecMsg, new object[] { Proxy.DefinirProxy() });
+                tipoServico.InvokeMember("Proxy", BindingFlags.SetProperty, null, servico, new object[] { Proxy.DefinirProxy() });
             }
 
             //Definir Timeout
             int oTimeout = (Convert.ToInt32(APP.Database.XMLDatabase.ConfiguracaoEmpresa.AguardaConexao) * 1000);
 
-            oTypeNFCeCabec.InvokeMember("Timeout", BindingFlags.SetProperty, null, NFeCabecMsg, new object[] { oTimeout });
+            tipoServico.InvokeMember("Timeout", BindingFlags.SetProperty, null, servico, new object[] { oTimeout });
 
             string Retorno = string.Empty;
 
@@ -313,12 +313,12 @@ namespace APP.Framework.XMLLibrary
                     
                     LogApp.WriteMsg("Enviando XML ConsultarNfsePorRps: " + XmlEnvio);
                     //Obtendo retorno do pedido e das notas autorizadas
-                    Retorno = (string)oTypeNFCeCabec.InvokeMember("ConsultarNfsePorRps", BindingFlags.InvokeMethod, null, NFeCabecMsg, new object[] { XmlCabec, XmlEnvio });
+                    Retorno = (string)tipoServico.InvokeMember("ConsultarNfsePorRps", BindingFlags.InvokeMethod, null, servico, new object[] { XmlCabec, XmlEnvio });
 
                     LogApp.WriteMsg("Retorno XML ConsultarNfsePorRps: " + Retorno);
                     
                     //Transferindo Retorno
-                    oTypeNfce.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new Object[1] { Retorno });
+                    tipoServicoNFe.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new Object[1] { Retorno });
 
                     arqEnviado = true;
                 }
@@ -385,26 +385,26 @@ namespace APP.Framework.XMLLibrary
             MontaXMLAbrasf001 ObjMonta = new MontaXMLAbrasf001(docto);
             XmlEnvio = ObjMonta.ConsultarLoteRps(protocolo);
 
-            Object NFeCabecMsg = null;
-            Object obj = null;
+            Object servico = null;
+            Object cabecMsg = null;
 
             OperacoesWSNFSeFact ObjFactoryNFSe = new OperacoesWSNFSeFact();
-            ObjFactoryNFSe.SituacaoLote(ref NFeCabecMsg, ref obj);
-            Type oTypeNFCeCabec = NFeCabecMsg.GetType();
-            Type oTypeNfce = servicoNFe.GetType();
+            ObjFactoryNFSe.SituacaoLote(ref servico, ref cabecMsg);
+            Type tipoServico = servico.GetType();
+            Type tipoServicoNFe = servicoNFe.GetType();
 
-            Certificado.RelacionarCertObj(NFeCabecMsg);
+            Certificado.RelacionarCertObj(servico);
 
             //Definir Proxy
             if (APP.Database.XMLDatabase.ConfiguracaoEmpresa.UtilizaProxy.Equals("SIM"))
             {
-                oTypeNFCeCabec.InvokeMember("Proxy", BindingFlags.SetProperty, null, NFeCabecMsg, new object[] { Proxy.DefinirProxy() });
+                tipoServico.InvokeMember("Proxy", BindingFlags.SetProperty, null, servico, new object[] { Proxy.DefinirProxy() });
             }
 
             //Definir Timeout
             int oTimeout = (Convert.ToInt32(APP.Database.XMLDatabase.ConfiguracaoEmpresa.AguardaConexao) * 1000);
 
-            oTypeNFCeCabec.InvokeMember("Timeout", BindingFlags.SetProperty, null, NFeCabecMsg, new object[] { oTimeout });
+            tipoServico.InvokeMember("Timeout", BindingFlags.SetProperty, null, servico, new object[] { oTimeout });
 
             string Retorno = string.Empty;
 
@@ -421,12 +421,12 @@ namespace APP.Framework.XMLLibrary
                     LogApp.WriteMsg("Enviando XML ConsultarLoteRps: " + XmlEnvio);
                     
                     //Obtendo retorno do pedido e das notas autorizadas
-                    Retorno = (string)oTypeNFCeCabec.InvokeMember("ConsultarLoteRps", BindingFlags.InvokeMethod, null, NFeCabecMsg, new object[] { XmlCabec, XmlEnvio });
+                    Retorno = (string)tipoServico.InvokeMember("ConsultarLoteRps", BindingFlags.InvokeMethod, null, servico, new object[] { XmlCabec, XmlEnvio });
 
                     LogApp.WriteMsg("Retorno XML ConsultarLoteRps: " + Retorno);
 
                     //Transferindo Retorno
-                    oTypeNfce.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new Object[1] { Retorno });
+                    tipoServicoNFe.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new Object[1] { Retorno });
                     break;
                 }
                 catch (Exception ex)
@@ -436,7 +436,7 @@ namespace APP.Framework.XMLLibrary
                         LogApp.WriteMsg("Erro ao enviar solicitação para Web-Service: " + ex.Message);
 
                         //Colocando o arquivo na pasta pendencia de retorno
-                        oTypeNfce.InvokeMember("XmlPendenciaRetornoNFSe", BindingFlags.InvokeMethod, null, servicoNFe, new object[] { finalArqEnvio + ".XML", finalArqRetorno + ".XML" });
+                        tipoServicoNFe.InvokeMember("XmlPendenciaRetornoNFSe", BindingFlags.InvokeMethod, null, servicoNFe, new object[] { finalArqEnvio + ".XML", finalArqRetorno + ".XML" });
 
                         if (ex.InnerException == null)
                         {
@@ -494,32 +494,32 @@ namespace APP.Framework.XMLLibrary
 
             bool arqEnviado = false;            
 
-            Object NFeCabecMsg = null;
-            Object obj = null;
+            Object servico = null;
+            Object cabecMsg = null;
 
             //Obtendo instancia para utilização do WebService
             OperacoesWSNFSeFact ObjFactoryNFSe = new OperacoesWSNFSeFact();
-            ObjFactoryNFSe.RecepcaoLote(ref NFeCabecMsg, ref obj);
+            ObjFactoryNFSe.RecepcaoLote(ref servico, ref cabecMsg);
 
             //Obtendo o tipo da instancia que representa o WebService
-            Type oTypeNFCeCabec = NFeCabecMsg.GetType();
+            Type tipoServico = servico.GetType();
 
             //Obtendo tipo de NFe
-            Type oTypeNfce = servicoNFe.GetType();
+            Type tipoServicoNFe = servicoNFe.GetType();
 
             //Relacionando o certificado com o objeto que representa o Servico                
-            Certificado.RelacionarCertObj(NFeCabecMsg);
+            Certificado.RelacionarCertObj(servico);
 
             //Definir Proxy
             if (APP.Database.XMLDatabase.ConfiguracaoEmpresa.UtilizaProxy.Equals("SIM"))
             {
-                oTypeNFCeCabec.InvokeMember("Proxy", BindingFlags.SetProperty, null, NFeCabecMsg, new object[] { Proxy.DefinirProxy() });
+                tipoServico.InvokeMember("Proxy", BindingFlags.SetProperty, null, servico, new object[] { Proxy.DefinirProxy() });
             }
 
             //Definir Timeout
             int oTimeout = (Convert.ToInt32(APP.Database.XMLDatabase.ConfiguracaoEmpresa.AguardaConexao) * 1000);
 
-            oTypeNFCeCabec.InvokeMember("Timeout", BindingFlags.SetProperty, null, NFeCabecMsg, new object[] { oTimeout });
+            tipoServico.InvokeMember("Timeout", BindingFlags.SetProperty, null, servico, new object[] { oTimeout });
 
             string Retorno = string.Empty;
 
@@ -535,12 +535,12 @@ namespace APP.Framework.XMLLibrary
                     
                     LogApp.WriteMsg("Enviando XML CancelarNfse: " + XmlEnvio);
 
-                    Retorno = (string)oTypeNFCeCabec.InvokeMember("CancelarNfse", BindingFlags.InvokeMethod, null, NFeCabecMsg, new object[] { XmlCabec, XmlEnvio });
+                    Retorno = (string)tipoServico.InvokeMember("CancelarNfse", BindingFlags.InvokeMethod, null, servico, new object[] { XmlCabec, XmlEnvio });
 
                     LogApp.WriteMsg("Retorno XML CancelarNfse: " + Retorno);
 
                     //Transferindo Retorno
-                    oTypeNfce.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new Object[1] { Retorno });
+                    tipoServicoNFe.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new Object[1] { Retorno });
 
                     arqEnviado = true;
                 }
@@ -555,11 +555,11 @@ namespace APP.Framework.XMLLibrary
                         //Colocando o arquivo na pasta pendencia com erro da internet
                         if (ex.Message.ToUpper().Contains("FALHA DA CONEXÃO COM A INTERNET"))
                         {
-                            oTypeNfce.InvokeMember("XmlPendenciaInternetNFSe", BindingFlags.InvokeMethod, null, servicoNFe, new object[] { finalArqEnvio + ".XML", finalArqRetorno + ".XML" });
+                            tipoServicoNFe.InvokeMember("XmlPendenciaInternetNFSe", BindingFlags.InvokeMethod, null, servicoNFe, new object[] { finalArqEnvio + ".XML", finalArqRetorno + ".XML" });
                         }
                         else//Colocando o arquivo na pasta pendencia com erro de Envio
                         {
-                            oTypeNfce.InvokeMember("XmlPendenciaEnvioNFSe", BindingFlags.InvokeMethod, null, servicoNFe, new object[] { finalArqEnvio + ".XML", finalArqRetorno + ".XML" });
+                            tipoServicoNFe.InvokeMember("XmlPendenciaEnvioNFSe", BindingFlags.InvokeMethod, null, servicoNFe, new object[] { finalArqEnvio + ".XML", finalArqRetorno + ".XML" });
                         }
 
                         if (ex.InnerException == null)
@@ -616,7 +616,7 @@ namespace APP.Framework.XMLLibrary
         /// <returns></returns>
         public string LeReciboConsultaLote(Object servicoNFe, string retorno)
         {
-            Type oTypeNfce = servicoNFe.GetType();
+            Type tipoServicoNFe = servicoNFe.GetType();
 
             try
             {
@@ -627,11 +627,11 @@ namespace APP.Framework.XMLLibrary
 
                 if (!string.IsNullOrEmpty(xmlLote))
                 {
-                    oTypeNfce.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new Object[1] { xmlLote });
+                    tipoServicoNFe.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new Object[1] { xmlLote });
                 }
                 else
                 {
-                    oTypeNfce.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new Object[1] { XmlRetorno });
+                    tipoServicoNFe.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new Object[1] { XmlRetorno });
                 }
 
                 LogApp.WriteMsg("LeReciboConsultaLote(object servicoNFe, string retorno) " + XmlRetorno);
@@ -660,15 +660,15 @@ namespace APP.Framework.XMLLibrary
 
                 XmlRetorno = objRetornoXML.CancelarNfseResposta(retorno, ref xmlRetorno);
 
-                Type oTypeNfce = servicoNFe.GetType();
+                Type tipoServicoNFe = servicoNFe.GetType();
 
                 if (!string.IsNullOrEmpty(xmlRetorno))
                 {
-                    oTypeNfce.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new Object[1] { xmlRetorno });
+                    tipoServicoNFe.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new Object[1] { xmlRetorno });
                 }
                 else
                 {
-                    oTypeNfce.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new Object[1] { XmlRetorno });
+                    tipoServicoNFe.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new Object[1] { XmlRetorno });
                 }
             }
             catch (Exception ex)

@@ -17,26 +17,26 @@ namespace APP.Framework.XMLLibrary
             var ret = false;
             XMLeISS xml = new XMLeISS(docto);
             eISSWService_RPSInfo[] rpsInfo = xml.ProcessaRPS();
-            System.Object objMetodo = null;
-            System.Object objRetorno = null;
+            System.Object servico = null;
+            System.Object cabecMsg = null;
 
             var factWs = new OperacoesWSNFSeFact();
-            factWs.RecepcaoLote(ref objMetodo, ref objRetorno);
+            factWs.RecepcaoLote(ref servico, ref cabecMsg);
 
-            var servico = objMetodo.GetType();
-            var servico2 = servicoNFe.GetType();
+            var tipoServico = servico.GetType();
+            var tipoServicoNFe = servicoNFe.GetType();
 
-            Certificado.RelacionarCertObj(objMetodo);
+            Certificado.RelacionarCertObj(servico);
 
             if (Database.XMLDatabase.ConfiguracaoEmpresa.UtilizaProxy.Equals("SIM"))
             {
-                servico.InvokeMember("Proxy", BindingFlags.SetProperty, null, objMetodo, new Object[] { Proxy.DefinirProxy() });
+                tipoServico.InvokeMember("Proxy", BindingFlags.SetProperty, null, servico, new Object[] { Proxy.DefinirProxy() });
             }
 
             var timeout = Convert.ToInt32(Database.XMLDatabase.ConfiguracaoEmpresa.AguardaConexao) * 1000;
-            servico.InvokeMember("Timeout", BindingFlags.SetProperty, null, objMetodo, new Object[] { timeout });
+            tipoServico.InvokeMember("Timeout", BindingFlags.SetProperty, null, servico, new Object[] { timeout });
 
-            var nomeArquivoEnvio = servico2.InvokeMember("XMLNFeDados", BindingFlags.GetProperty, null, servicoNFe, new Object[] { }).ToString();
+            var nomeArquivoEnvio = tipoServicoNFe.InvokeMember("XMLNFeDados", BindingFlags.GetProperty, null, servicoNFe, new Object[] { }).ToString();
 
             ////** Gera o arquivo com a cópia do XML enviado a prefeitura 
             XmlEnvio = AuxiliarNFSe.SerializeXml(new List<eISSWService_RPSInfo> { rpsInfo[0] }).OuterXml;
@@ -56,7 +56,7 @@ namespace APP.Framework.XMLLibrary
                     //**** ENVIO PARA A PREFEITURA *********
 
                     object objRetornoVRps =
-                        servico.InvokeMember("ValidaRPS", BindingFlags.InvokeMethod, null, objMetodo,
+                        tipoServico.InvokeMember("ValidaRPS", BindingFlags.InvokeMethod, null, servico,
                             new Object[] { Convert.ToInt32(Database.XMLDatabase.ConfiguracaoEmpresa.CodPrefeitura), Database.XMLDatabase.ConfiguracaoEmpresa.SenhaPrefeitura, rpsInfo[0].dtEmissaoRPS, rpsInfo[0].dtEmissaoRPS, 1, rpsInfo });
 
                     var resultRps = objRetornoVRps.GetType().InvokeMember("retorno", BindingFlags.GetProperty, null, objRetornoVRps, new Object[] { });
@@ -68,7 +68,7 @@ namespace APP.Framework.XMLLibrary
                     else
                     {
                         object objRetornoRPS =
-                            servico.InvokeMember("ProcessaRPS", BindingFlags.InvokeMethod, null, objMetodo,
+                            tipoServico.InvokeMember("ProcessaRPS", BindingFlags.InvokeMethod, null, servico,
                                 new Object[]
                                 {
                                     Convert.ToInt32(Database.XMLDatabase.ConfiguracaoEmpresa.CodPrefeitura),
@@ -77,7 +77,7 @@ namespace APP.Framework.XMLLibrary
                         retorno = xml.TrataProcessoRps(objRetornoRPS, retorno);
                     }
 
-                    servico2.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new Object[] { retorno });
+                    tipoServicoNFe.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new Object[] { retorno });
                     ret = true;
 
                 }
@@ -88,12 +88,12 @@ namespace APP.Framework.XMLLibrary
                     {
                         if (e.Message.ToUpper().Contains("FALHA DA CONEXÃO COM A INTERNET"))
                         {
-                            servico2.InvokeMember("XmlPendenciaInternetNFSe", BindingFlags.InvokeMethod, null, servicoNFe,
+                            tipoServicoNFe.InvokeMember("XmlPendenciaInternetNFSe", BindingFlags.InvokeMethod, null, servicoNFe,
                                                   new Object[] { finalArqEnvio + ".XML", finalArqRetorno + ".XML" });
                         }
                         else
                         {
-                            servico2.InvokeMember("XmlPendenciaEnvioNFSe", BindingFlags.InvokeMethod, null, servicoNFe,
+                            tipoServicoNFe.InvokeMember("XmlPendenciaEnvioNFSe", BindingFlags.InvokeMethod, null, servicoNFe,
                                                   new Object[] { finalArqEnvio + ".XML", finalArqRetorno + ".XML" });
                         }
                             
@@ -125,28 +125,28 @@ namespace APP.Framework.XMLLibrary
 
             XMLeISS montaXML = new XMLeISS(docto);
 
-            System.Object objMetodo = null;
-            System.Object objRetorno = null;
+            System.Object servico = null;
+            System.Object cabecMsg = null;
 
             var factWs = new OperacoesWSNFSeFact();
-            factWs.RecepcaoLote(ref objMetodo, ref objRetorno);
+            factWs.RecepcaoLote(ref servico, ref cabecMsg);
 
-            var servico = objMetodo.GetType();
-            var servico2 = servicoNFe.GetType();
+            var tipoServico = servico.GetType();
+            var tipoServicoNFe = servicoNFe.GetType();
 
-            Certificado.RelacionarCertObj(objMetodo);
+            Certificado.RelacionarCertObj(servico);
 
             if (Database.XMLDatabase.ConfiguracaoEmpresa.UtilizaProxy.Equals("SIM"))
             {
-                servico.InvokeMember("Proxy", BindingFlags.SetProperty, null, objMetodo, new Object[] { Proxy.DefinirProxy() });
+                tipoServico.InvokeMember("Proxy", BindingFlags.SetProperty, null, servico, new Object[] { Proxy.DefinirProxy() });
             }
 
             var timeout = Convert.ToInt32(Database.XMLDatabase.ConfiguracaoEmpresa.AguardaConexao) * 1000;
-            servico.InvokeMember("Timeout", BindingFlags.SetProperty, null, objMetodo, new Object[] { timeout });
+            tipoServico.InvokeMember("Timeout", BindingFlags.SetProperty, null, servico, new Object[] { timeout });
 
             var retorno = string.Empty;
 
-            var nomeArquivoEnvio = servico2.InvokeMember("XMLNFeDados", BindingFlags.GetProperty, null, servicoNFe, new Object[] { }).ToString();
+            var nomeArquivoEnvio = tipoServicoNFe.InvokeMember("XMLNFeDados", BindingFlags.GetProperty, null, servicoNFe, new Object[] { }).ToString();
 
             //** Gera o arquivo com a cópia do XML enviado a prefeitura 
             GeraXmlPrefeitura(XmlEnvio, nomeArquivoEnvio);
@@ -164,13 +164,13 @@ namespace APP.Framework.XMLLibrary
                     //**** ENVIO PARA A PREFEITURA *********
                     LogApp.WriteMsg("Enviando consulta de NFS-e por RPS: " + XmlEnvio);
 
-                    object objRetornoVRps = servico.InvokeMember("ConsultaNFe", BindingFlags.InvokeMethod,
-                           null, objMetodo,
+                    object objRetornoVRps = tipoServico.InvokeMember("ConsultaNFe", BindingFlags.InvokeMethod,
+                           null, servico,
                            new Object[] { Convert.ToInt32(Database.XMLDatabase.ConfiguracaoEmpresa.CodPrefeitura), Database.XMLDatabase.ConfiguracaoEmpresa.SenhaPrefeitura, Convert.ToInt32(docto.Numero), 0 });
 
                     retorno = montaXML.TrataRetornoConsulta(objRetornoVRps);
 
-                    servico2.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe,
+                    tipoServicoNFe.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe,
                              new Object[] { retorno });
                     ret = true;
                 }
@@ -235,24 +235,24 @@ namespace APP.Framework.XMLLibrary
 
             var retorno = string.Empty;
 
-            System.Object objMetodo = null;
-            System.Object objRetorno = null;
+            System.Object servico = null;
+            System.Object cabecMsg = null;
 
             var factWs = new OperacoesWSNFSeFact();
-            factWs.RecepcaoLote(ref objMetodo, ref objRetorno);
+            factWs.RecepcaoLote(ref servico, ref cabecMsg);
 
-            var servico = objMetodo.GetType();
-            var servico2 = servicoNFe.GetType();
+            var tipoServico = servico.GetType();
+            var tipoServicoNFe = servicoNFe.GetType();
 
-            Certificado.RelacionarCertObj(objMetodo);
+            Certificado.RelacionarCertObj(servico);
 
             if (Database.XMLDatabase.ConfiguracaoEmpresa.UtilizaProxy.Equals("SIM"))
             {
-                servico.InvokeMember("Proxy", BindingFlags.SetProperty, null, objMetodo, new Object[] { Proxy.DefinirProxy() });
+                tipoServico.InvokeMember("Proxy", BindingFlags.SetProperty, null, servico, new Object[] { Proxy.DefinirProxy() });
             }
 
             var timeout = Convert.ToInt32(Database.XMLDatabase.ConfiguracaoEmpresa.AguardaConexao) * 1000;
-            servico.InvokeMember("Timeout", BindingFlags.SetProperty, null, objMetodo, new Object[] { timeout });
+            tipoServico.InvokeMember("Timeout", BindingFlags.SetProperty, null, servico, new Object[] { timeout });
 
             for (int i = 1; i <= Convert.ToInt32(Database.XMLDatabase.ConfiguracaoEmpresa.Tentativas); i++)
             {
@@ -266,7 +266,7 @@ namespace APP.Framework.XMLLibrary
                     //**** ENVIO PARA A PREFEITURA *********
                     LogApp.WriteMsg("Enviando XML Cancelamento do RPS: " + docto.Numero);
 
-                    eISSWService_RetornoCancelaNFe retornoCancelamento = (eISSWService_RetornoCancelaNFe)servico.InvokeMember("CancelaNFe", BindingFlags.InvokeMethod, null, objMetodo, new Object[] { Convert.ToInt32(Database.XMLDatabase.ConfiguracaoEmpresa.CodPrefeitura), Database.XMLDatabase.ConfiguracaoEmpresa.SenhaPrefeitura, Convert.ToInt32(docto.Numero), docto.MotivoCancelamento });
+                    eISSWService_RetornoCancelaNFe retornoCancelamento = (eISSWService_RetornoCancelaNFe)tipoServico.InvokeMember("CancelaNFe", BindingFlags.InvokeMethod, null, servico, new Object[] { Convert.ToInt32(Database.XMLDatabase.ConfiguracaoEmpresa.CodPrefeitura), Database.XMLDatabase.ConfiguracaoEmpresa.SenhaPrefeitura, Convert.ToInt32(docto.Numero), docto.MotivoCancelamento });
                     if (retornoCancelamento.retorno == 0 || retornoCancelamento.mensagem.ToUpper().Contains("NOTA JÁ CANCELADA"))
                     {
                         LogApp.WriteMsg("RPS cancelado com sucesso!");
@@ -275,7 +275,7 @@ namespace APP.Framework.XMLLibrary
 
                     retorno = montaXML.TrataCancelamentoRps(retornoCancelamento, retorno);
 
-                    servico2.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe,
+                    tipoServicoNFe.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe,
                              new Object[] { retorno });
 
                 }
@@ -287,12 +287,12 @@ namespace APP.Framework.XMLLibrary
                         LogApp.WriteMsg("Erro ao enviar solicitação para Web-Service: " + e.Message);
                         if (e.Message.ToUpper().Contains("FALHA DA CONEXÃO COM A INTERNET"))
                         {
-                            servico2.InvokeMember("XmlPendenciaInternetNFSe", BindingFlags.InvokeMethod, null, servicoNFe,
+                            tipoServicoNFe.InvokeMember("XmlPendenciaInternetNFSe", BindingFlags.InvokeMethod, null, servicoNFe,
                                                   new Object[] { finalArqEnvio + ".XML", finalArqRetorno + ".XML" });
                         }
                         else
                         {
-                            servico2.InvokeMember("XmlPendenciaEnvioNFSe", BindingFlags.InvokeMethod, null, servicoNFe,
+                            tipoServicoNFe.InvokeMember("XmlPendenciaEnvioNFSe", BindingFlags.InvokeMethod, null, servicoNFe,
                                                   new Object[] { finalArqEnvio + ".XML", finalArqRetorno + ".XML" });
                         }
 

@@ -49,10 +49,10 @@ namespace APP.Framework.XMLLibrary
 
             bool retorno = false;
 
-            object objWSNFeAut = null, objWSNFeStatusServico = null;
+            object objWSNFeAut = null, cabecMsg = null;
 
             OperacoesWSNFSeFact factory = new OperacoesWSNFSeFact();
-            factory.RecepcaoLote(ref objWSNFeAut, ref objWSNFeStatusServico);
+            factory.RecepcaoLote(ref objWSNFeAut, ref cabecMsg);
 
             ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12 | SecurityProtocolType.Tls11 | SecurityProtocolType.Tls;
 
@@ -151,10 +151,10 @@ namespace APP.Framework.XMLLibrary
             MontaXMLAbaco montaAbaco = new MontaXMLAbaco(docto);
             XmlEnvio = montaAbaco.ConsultarSituacaoLoteRpsEnvio(protocolo);
 
-            object objWSNFeAut = null, objWSNFeStatusServico = null;
+            object objWSNFeAut = null, cabecMsg = null;
 
             OperacoesWSNFSeFact factory = new OperacoesWSNFSeFact();
-            factory.SituacaoLote(ref objWSNFeAut, ref objWSNFeStatusServico);
+            factory.SituacaoLote(ref objWSNFeAut, ref cabecMsg);
 
             Type tipoWSNFeAutorizacao = objWSNFeAut.GetType();
 
@@ -243,10 +243,10 @@ namespace APP.Framework.XMLLibrary
             MontaXMLAbaco montaAbaco = new MontaXMLAbaco(docto);
             XmlEnvio = montaAbaco.ConsultarNfseRpsEnvio();
             
-            object objWSNFeAut = null, objWSNFeStatusServico = null;
+            object objWSNFeAut = null, cabecMsg = null;
 
             OperacoesWSNFSeFact factory = new OperacoesWSNFSeFact();
-            factory.ConsultaNFSe_RPS(ref objWSNFeAut, ref objWSNFeStatusServico);
+            factory.ConsultaNFSe_RPS(ref objWSNFeAut, ref cabecMsg);
 
             Type tipoWSNFeAutorizacao = objWSNFeAut.GetType();
 
@@ -337,10 +337,10 @@ namespace APP.Framework.XMLLibrary
             MontaXMLAbaco montaAbaco = new MontaXMLAbaco(docto);
             XmlEnvio = montaAbaco.ConsultarLoteRps(protocolo);
 
-            object objWSNFeAut = null, objWSNFeStatusServico = null;
+            object objWSNFeAut = null, cabecMsg = null;
 
             OperacoesWSNFSeFact factory = new OperacoesWSNFSeFact();
-            factory.ConsultaLote(ref objWSNFeAut, ref objWSNFeStatusServico);
+            factory.ConsultaLote(ref objWSNFeAut, ref cabecMsg);
 
             Type tipoWSNFeAutorizacao = objWSNFeAut.GetType();
 
@@ -430,10 +430,10 @@ namespace APP.Framework.XMLLibrary
 
             bool retorno = false;
 
-            object objWSNFeAut = null, objWSNFeStatusServico = null;
+            object objWSNFeAut = null, cabecMsg = null;
 
             OperacoesWSNFSeFact factory = new OperacoesWSNFSeFact();
-            factory.CancelaNFSe(ref objWSNFeAut, ref objWSNFeStatusServico);
+            factory.CancelaNFSe(ref objWSNFeAut, ref cabecMsg);
 
             Type tipoWSNFeAutorizacao = objWSNFeAut.GetType();
 

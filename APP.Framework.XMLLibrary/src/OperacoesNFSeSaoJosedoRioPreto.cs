@@ -41,9 +41,9 @@ namespace APP.Framework.XMLLibrary
             bool flgNFeOk = false;
             //Envio do XML p/ o WebService
             object objWSNFe = null;
-            object objWSNFeHomologa = null;
+            object cabecMsg = null;
             OperacoesWSNFSeFact opNFSeFact = new OperacoesWSNFSeFact();
-            opNFSeFact.RecepcaoLote(ref objWSNFe, ref objWSNFeHomologa);
+            opNFSeFact.RecepcaoLote(ref objWSNFe, ref cabecMsg);
             Type typeObjWSNFe = objWSNFe.GetType();
             Type typeServico = servicoNFe.GetType();
 
@@ -145,9 +145,9 @@ namespace APP.Framework.XMLLibrary
             OperacoesArquivo.Deleta(nomeArqAssinado);            
 
             object objWSNFe = null;
-            object objWSNFeHomologa = null;
+            object cabecMsg = null;
             OperacoesWSNFSeFact opNFSeFact = new OperacoesWSNFSeFact();
-            opNFSeFact.SituacaoLote(ref objWSNFe, ref objWSNFeHomologa);
+            opNFSeFact.SituacaoLote(ref objWSNFe, ref cabecMsg);
             Type typeObjWSNFe = objWSNFe.GetType();
             Type typeServico = servicoNFe.GetType();
 
@@ -237,9 +237,9 @@ namespace APP.Framework.XMLLibrary
             bool flgNFeOk = false;
             //Envio do XML p/ o WebService
             object objWSNFe = null;
-            object objWSNFeHomologa = null;
+            object cabecMsg = null;
             OperacoesWSNFSeFact opNFSeFact = new OperacoesWSNFSeFact();
-            opNFSeFact.ConsultaNFSe_RPS(ref objWSNFe, ref objWSNFeHomologa);
+            opNFSeFact.ConsultaNFSe_RPS(ref objWSNFe, ref cabecMsg);
             Type typeObjWSNFe = objWSNFe.GetType();
             Type typeServico = servicoNFe.GetType();
 
@@ -334,9 +334,9 @@ namespace APP.Framework.XMLLibrary
 
             
             object objWSNFe = null;
-            object objWSNFeHomologa = null;
+            object cabecMsg = null;
             OperacoesWSNFSeFact opNFSeFact = new OperacoesWSNFSeFact();
-            opNFSeFact.SituacaoLote(ref objWSNFe, ref objWSNFeHomologa);
+            opNFSeFact.SituacaoLote(ref objWSNFe, ref cabecMsg);
             Type typeObjWSNFe = objWSNFe.GetType();
             Type typeServico = servicoNFe.GetType();
 
@@ -406,9 +406,9 @@ namespace APP.Framework.XMLLibrary
             bool flgNFeOk = false;
             //Envio do XML p/ o WebService
             object objWSNFe = null;
-            object objWSNFeHomologa = null;
+            object cabecMsg = null;
             OperacoesWSNFSeFact opNFSeFact = new OperacoesWSNFSeFact();
-            opNFSeFact.CancelaNFSe(ref objWSNFe, ref objWSNFeHomologa);
+            opNFSeFact.CancelaNFSe(ref objWSNFe, ref cabecMsg);
             Type typeObjWSNFe = objWSNFe.GetType();
             Type typeServico = servicoNFe.GetType();
 

@@ -61,10 +61,10 @@ namespace APP.Framework.XMLLibrary
             bool enviado = false;
 
             object servico = null;
-            object urlDisponibilidadeServicoFinal = null;
+            object cabecMsg = null;
             OperacoesWSNFSeFact operacoesWSNFSeFact = new OperacoesWSNFSeFact();
 
-            operacoesWSNFSeFact.RecepcaoLote(ref servico, ref urlDisponibilidadeServicoFinal);
+            operacoesWSNFSeFact.RecepcaoLote(ref servico, ref cabecMsg);
 
             Type tipoobj = servico.GetType();
             Type tipoobjNFe = servicoNFe.GetType();
@@ -153,10 +153,10 @@ namespace APP.Framework.XMLLibrary
             XmlEnvio = montaXMLWeb.ConsultarSituacaoLoteRpsEnvio(protocolo);
 
             object servico = null;
-            object urlDisponibilidadeServicoFinal = null;
+            object cabecMsg = null;
             OperacoesWSNFSeFact operacoesWSNFSeFact = new OperacoesWSNFSeFact();
 
-            operacoesWSNFSeFact.SituacaoLote(ref servico, ref urlDisponibilidadeServicoFinal);
+            operacoesWSNFSeFact.SituacaoLote(ref servico, ref cabecMsg);
 
             Type tipoobj = servico.GetType();
             Type tipoobjNFe = servicoNFe.GetType();
@@ -266,10 +266,10 @@ namespace APP.Framework.XMLLibrary
             XmlEnvio = montaXMLWeb.ConsultarNfseRpsEnvio();
 
             object servico = null;
-            object urlDisponibilidadeServicoFinal = null;
+            object cabecMsg = null;
             OperacoesWSNFSeFact operacoesWSNFSeFact = new OperacoesWSNFSeFact();
 
-            operacoesWSNFSeFact.ConsultaNFSe_RPS(ref servico, ref urlDisponibilidadeServicoFinal);
+            operacoesWSNFSeFact.ConsultaNFSe_RPS(ref servico, ref cabecMsg);
 
             Type tipoobj = servico.GetType();
             Type tipoobjNFe = servicoNFe.GetType();
@@ -351,10 +351,10 @@ namespace APP.Framework.XMLLibrary
             XmlEnvio = montaXMLWeb.ConsultarLoteRps(protocolo);
 
             object servico = null;
-            object urlDisponibilidadeServicoFinal = null;
+            object cabecMsg = null;
             OperacoesWSNFSeFact operacoesWSNFSeFact = new OperacoesWSNFSeFact();
 
-            operacoesWSNFSeFact.ConsultaLote(ref servico, ref urlDisponibilidadeServicoFinal);
+            operacoesWSNFSeFact.ConsultaLote(ref servico, ref cabecMsg);
 
             Type tipoobj = servico.GetType();
             Type tipoobjNFe = servicoNFe.GetType();
@@ -427,10 +427,10 @@ namespace APP.Framework.XMLLibrary
             bool enviado = false;
 
             object servico = null;
-            object urlDisponibilidadeServicoFinal = null;
+            object cabecMsg = null;
             OperacoesWSNFSeFact operacoesWSNFSeFact = new OperacoesWSNFSeFact();
 
-            operacoesWSNFSeFact.CancelaNFSe(ref servico, ref urlDisponibilidadeServicoFinal);
+            operacoesWSNFSeFact.CancelaNFSe(ref servico, ref cabecMsg);
 
             Type tipoobj = servico.GetType();
             Type tipoobjNFe = servicoNFe.GetType();

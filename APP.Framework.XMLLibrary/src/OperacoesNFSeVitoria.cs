@@ -34,25 +34,25 @@ namespace APP.Framework.XMLLibrary
             OperacoesArquivo.Deleta(arq);
 
             Boolean statusEnvio = false;
-            object cabec = null;
-            object nfeDados = null;
+            object servico = null;
+            object cabecMsg = null;
             OperacoesWSNFSeFact wsnfse = new OperacoesWSNFSeFact();
 
-            wsnfse.RecepcaoLote(ref cabec, ref nfeDados);
+            wsnfse.RecepcaoLote(ref servico, ref cabecMsg);
             
-            Type objCabec = cabec.GetType();
+            Type tipoServico = servico.GetType();
             Type objNfe = servicoNFe.GetType();
             
-            Certificado.RelacionarCertObj(cabec);
+            Certificado.RelacionarCertObj(servico);
             if (XMLDatabase.ConfiguracaoEmpresa.UtilizaProxy.Equals("SIM"))
-                objCabec.InvokeMember("Proxy", BindingFlags.SetProperty, null, cabec, new object[] { Proxy.DefinirProxy() });
+                tipoServico.InvokeMember("Proxy", BindingFlags.SetProperty, null, servico, new object[] { Proxy.DefinirProxy() });
 
             int pvTimeout = System.Convert.ToInt32(XMLDatabase.ConfiguracaoEmpresa.AguardaConexao) * 1000;
-            objCabec.InvokeMember("Timeout", BindingFlags.SetProperty, null, cabec, new object[] { pvTimeout });
+            tipoServico.InvokeMember("Timeout", BindingFlags.SetProperty, null, servico, new object[] { pvTimeout });
             String retornoWS = string.Empty;
-            String data = objNfe.InvokeMember("XMLNFeDados", BindingFlags.GetProperty, null, servicoNFe, new object[] { }).ToString();
+            String nomeArquivoEnvio = objNfe.InvokeMember("XMLNFeDados", BindingFlags.GetProperty, null, servicoNFe, new object[] { }).ToString();
 
-            GeraXmlPrefeitura(XmlEnvio, data);
+            GeraXmlPrefeitura(XmlEnvio, nomeArquivoEnvio);
 
             for (int i = 1; i <= System.Convert.ToInt32(XMLDatabase.ConfiguracaoEmpresa.Tentativas); i++)
             {
@@ -65,7 +65,7 @@ namespace APP.Framework.XMLLibrary
                     }
 
                     LogApp.WriteMsg("Enviando XML: " + XmlEnvio);
-                    retornoWS = (string)objCabec.InvokeMember("RecepcionarLoteRps", BindingFlags.InvokeMethod, null, cabec, new object[] { XmlEnvio });
+                    retornoWS = (string)tipoServico.InvokeMember("RecepcionarLoteRps", BindingFlags.InvokeMethod, null, servico, new object[] { XmlEnvio });
                     objNfe.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new object[] { retornoWS });
                     statusEnvio = true;
                 }
@@ -113,23 +113,23 @@ namespace APP.Framework.XMLLibrary
             MontaXmlAbrasf00201 montaXmlAbrasf00201 = new MontaXmlAbrasf00201(docto);
             XmlEnvio = montaXmlAbrasf00201.ConsultarNfseRpsEnvio();
 
-            object cabec = null;
-            object nfeDados = null;
+            object servico = null;
+            object cabecMsg = null;
             OperacoesWSNFSeFact wsnfse = new OperacoesWSNFSeFact();
 
             //PEGA CABEC E NFEDADOS DO WS NFE FACULTATIVO
-            wsnfse.RecepcaoLote(ref cabec, ref nfeDados);
+            wsnfse.RecepcaoLote(ref servico, ref cabecMsg);
 
             //CABEC E NFEDADOS ESCOLHIDOS PARA WS NFSE PREFERENCIAL            
-            Type objCabec = cabec.GetType();
+            Type tipoServico = servico.GetType();
             Type objNfe = servicoNFe.GetType();
             //RELACIONA O CERTIFICADO
-            Certificado.RelacionarCertObj(cabec);
+            Certificado.RelacionarCertObj(servico);
             if (XMLDatabase.ConfiguracaoEmpresa.UtilizaProxy.Equals("SIM"))
-                objCabec.InvokeMember("Proxy", BindingFlags.SetProperty, null, cabec, new object[] { Proxy.DefinirProxy() });
+                tipoServico.InvokeMember("Proxy", BindingFlags.SetProperty, null, servico, new object[] { Proxy.DefinirProxy() });
 
             int pvTimeout = System.Convert.ToInt32(XMLDatabase.ConfiguracaoEmpresa.AguardaConexao) * 1000;
-            objCabec.InvokeMember("Timeout", BindingFlags.SetProperty, null, cabec, new object[] { pvTimeout });
+            tipoServico.InvokeMember("Timeout", BindingFlags.SetProperty, null, servico, new object[] { pvTimeout });
             String retornoWS = string.Empty;
 
             for (int i = 1; i <= System.Convert.ToInt32(XMLDatabase.ConfiguracaoEmpresa.Tentativas); i++)
@@ -143,7 +143,7 @@ namespace APP.Framework.XMLLibrary
                     }
 
                     LogApp.WriteMsg("Enviando consulta de NFS-e por RPS: " + XmlEnvio);
-                    retornoWS = (string)objCabec.InvokeMember("ConsultarNfsePorRps", BindingFlags.InvokeMethod, null, cabec, new object[] { XmlEnvio });
+                    retornoWS = (string)tipoServico.InvokeMember("ConsultarNfsePorRps", BindingFlags.InvokeMethod, null, servico, new object[] { XmlEnvio });
                     objNfe.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new object[] { retornoWS });
                     statusConsultaNFSe = true;
                 }
@@ -188,20 +188,20 @@ namespace APP.Framework.XMLLibrary
             MontaXmlAbrasf00201 montaXmlAbrasf00201 = new MontaXmlAbrasf00201(docto);
             XmlEnvio = montaXmlAbrasf00201.ConsultarLoteRps(protocolo);
 
-            object cabec = null;
-            object nfeDados = null;
+            object servico = null;
+            object cabecMsg = null;
             OperacoesWSNFSeFact wsnfse = new OperacoesWSNFSeFact();
-            wsnfse.ConsultaLote(ref cabec, ref nfeDados);
+            wsnfse.ConsultaLote(ref servico, ref cabecMsg);
 
-            Type objCabec = cabec.GetType();
+            Type tipoServico = servico.GetType();
             Type objNfe = servicoNFe.GetType();
             //RELACIONA O CERTIFICADO
-            Certificado.RelacionarCertObj(cabec);
+            Certificado.RelacionarCertObj(servico);
             if (XMLDatabase.ConfiguracaoEmpresa.UtilizaProxy.Equals("SIM"))
-                objCabec.InvokeMember("Proxy", BindingFlags.SetProperty, null, cabec, new object[] { Proxy.DefinirProxy() });
+                tipoServico.InvokeMember("Proxy", BindingFlags.SetProperty, null, servico, new object[] { Proxy.DefinirProxy() });
 
             int pvTimeout = System.Convert.ToInt32(XMLDatabase.ConfiguracaoEmpresa.AguardaConexao) * 1000;
-            objCabec.InvokeMember("Timeout", BindingFlags.SetProperty, null, cabec, new object[] { pvTimeout });
+            tipoServico.InvokeMember("Timeout", BindingFlags.SetProperty, null, servico, new object[] { pvTimeout });
             string retornoWS = string.Empty;
 
             for (int i = 1; i <= System.Convert.ToInt32(XMLDatabase.ConfiguracaoEmpresa.Tentativas); i++)
@@ -214,7 +214,7 @@ namespace APP.Framework.XMLLibrary
                                             "Nota: " + docto.Numero);
                     }
 
-                    retornoWS = (string)objCabec.InvokeMember("ConsultarLoteRps", BindingFlags.InvokeMethod, null, cabec, new object[] { XmlEnvio });
+                    retornoWS = (string)tipoServico.InvokeMember("ConsultarLoteRps", BindingFlags.InvokeMethod, null, servico, new object[] { XmlEnvio });
                     objNfe.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new object[] { retornoWS });
                     break;
                 }
@@ -257,23 +257,23 @@ namespace APP.Framework.XMLLibrary
             OperacoesArquivo.Deleta(arq);
 
             Boolean statusCancelamento = false;
-            object cabec = null;
-            object nfeDados = null;
+            object servico = null;
+            object cabecMsg = null;
             OperacoesWSNFSeFact wsnfse = new OperacoesWSNFSeFact();
 
             //PEGA CABEC E NFEDADOS DO WS NFE FACULTATIVO
-            wsnfse.RecepcaoLote(ref cabec, ref nfeDados);
+            wsnfse.RecepcaoLote(ref servico, ref cabecMsg);
 
             //CABEC E NFEDADOS ESCOLHIDOS PARA WS NFSE PREFERENCIAL            
-            Type objCabec = cabec.GetType();
+            Type tipoServico = servico.GetType();
             Type objNfe = servicoNFe.GetType();
             //RELACIONA O CERTIFICADO
-            Certificado.RelacionarCertObj(cabec);
+            Certificado.RelacionarCertObj(servico);
             if (XMLDatabase.ConfiguracaoEmpresa.UtilizaProxy.Equals("SIM"))
-                objCabec.InvokeMember("Proxy", BindingFlags.SetProperty, null, cabec, new object[] { Proxy.DefinirProxy() });
+                tipoServico.InvokeMember("Proxy", BindingFlags.SetProperty, null, servico, new object[] { Proxy.DefinirProxy() });
 
             int pvTimeout = System.Convert.ToInt32(XMLDatabase.ConfiguracaoEmpresa.AguardaConexao) * 1000;
-            objCabec.InvokeMember("Timeout", BindingFlags.SetProperty, null, cabec, new object[] { pvTimeout });
+            tipoServico.InvokeMember("Timeout", BindingFlags.SetProperty, null, servico, new object[] { pvTimeout });
             String retornoWS = string.Empty;
 
             for (int i = 1; i <= System.Convert.ToInt32(XMLDatabase.ConfiguracaoEmpresa.Tentativas); i++)
@@ -287,7 +287,7 @@ namespace APP.Framework.XMLLibrary
                     }
 
 
-                    retornoWS = (string)objCabec.InvokeMember("CancelarNfse", BindingFlags.InvokeMethod, null, cabec, new object[] { XmlEnvio });
+                    retornoWS = (string)tipoServico.InvokeMember("CancelarNfse", BindingFlags.InvokeMethod, null, servico, new object[] { XmlEnvio });
                     objNfe.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new object[] { retornoWS });
                     statusCancelamento = true;
                 }
