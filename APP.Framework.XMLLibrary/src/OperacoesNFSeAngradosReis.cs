@@ -54,14 +54,14 @@ namespace APP.Framework.XMLLibrary
                 {
                 (object) Proxy.DefinirProxy()
                 });
-            int int32 = Convert.ToInt32(XMLDatabase.ConfiguracaoEmpresa.AguardaConexao) * 1000;
+            int timeout = Convert.ToInt32(XMLDatabase.ConfiguracaoEmpresa.AguardaConexao) * 1000;
             tipoServico.InvokeMember("Timeout", BindingFlags.SetProperty, (Binder)null, servico, new object[1]
             {
-        (object) int32
+        (object) timeout
             });
             string Receipt = string.Empty;
-            string str1 = tipoServicoNFe.InvokeMember("XMLNFeDados", BindingFlags.GetProperty, (Binder)null, servicoNFe, new object[0]).ToString();
-            this.GeraXmlPrefeitura(XmlEnvio, str1);
+            string nomeArquivoEnvio = tipoServicoNFe.InvokeMember("XMLNFeDados", BindingFlags.GetProperty, (Binder)null, servicoNFe, new object[0]).ToString();
+            this.GeraXmlPrefeitura(XmlEnvio, nomeArquivoEnvio);
             for (int num = 1; num <= Convert.ToInt32(XMLDatabase.ConfiguracaoEmpresa.Tentativas); ++num)
             {
                 try
@@ -130,24 +130,24 @@ namespace APP.Framework.XMLLibrary
                 {
                 (object) Proxy.DefinirProxy()
                 });
-            int int32 = Convert.ToInt32(XMLDatabase.ConfiguracaoEmpresa.AguardaConexao) * 1000;
+            int timeout = Convert.ToInt32(XMLDatabase.ConfiguracaoEmpresa.AguardaConexao) * 1000;
             tipoServico.InvokeMember("Timeout", BindingFlags.SetProperty, (Binder)null, servico, new object[1]
             {
-         (object) int32
+         (object) timeout
             });
-            string str2 = string.Empty;
+            string retornoWS = string.Empty;
             for (int index = 1; index <= Convert.ToInt32(XMLDatabase.ConfiguracaoEmpresa.Tentativas); ++index)
             {
                 try
                 {
                     if (!InternetCs.IsConnectedToInternet())
                         throw new Exception("FALHA DA CONEXÃO COM A INTERNET" + Environment.NewLine + "Nota: " + docto.Numero);
-                    str2 = (string)tipoServico.InvokeMember("ConsultarSituacaoLoteRps", BindingFlags.InvokeMethod, (Binder)null, servico, new object[1]
+                    retornoWS = (string)tipoServico.InvokeMember("ConsultarSituacaoLoteRps", BindingFlags.InvokeMethod, (Binder)null, servico, new object[1]
                     {
                   (object) this.XmlEnvio
                     });
                     string s_Situacao = string.Empty;
-                    str2 = retornoAbrasf.ConsultarSituacaoLoteRpsResposta(str2, ref s_Situacao);
+                    retornoWS = retornoAbrasf.ConsultarSituacaoLoteRpsResposta(retornoWS, ref s_Situacao);
                     switch (s_Situacao)
                     {
                         case "2":
@@ -162,7 +162,7 @@ namespace APP.Framework.XMLLibrary
                         default:
                             tipoServicoNFe.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, (Binder)null, servicoNFe, new object[1]
                             {
-                    (object) str2
+                    (object) retornoWS
                             });
                             return;
                     }
@@ -204,12 +204,12 @@ namespace APP.Framework.XMLLibrary
                 {
                 (object) Proxy.DefinirProxy()
                 });
-            int int32 = Convert.ToInt32(XMLDatabase.ConfiguracaoEmpresa.AguardaConexao) * 1000;
+            int timeout = Convert.ToInt32(XMLDatabase.ConfiguracaoEmpresa.AguardaConexao) * 1000;
             tipoServico.InvokeMember("Timeout", BindingFlags.SetProperty, (Binder)null, servico, new object[1]
             {
-         (object) int32
+         (object) timeout
             });
-            string str2 = string.Empty;
+            string retornoWS = string.Empty;
             for (int index = 1; index <= Convert.ToInt32(XMLDatabase.ConfiguracaoEmpresa.Tentativas); ++index)
             {
                 try
@@ -217,13 +217,13 @@ namespace APP.Framework.XMLLibrary
                     if (!InternetCs.IsConnectedToInternet())
                         throw new Exception("FALHA DA CONEXÃO COM A INTERNET" + Environment.NewLine + "Nota: " + docto.Numero);
                     LogApp.WriteMsg("Enviando consulta de NFS-e por RPS: " + XmlEnvio);
-                    str2 = (string)tipoServico.InvokeMember("ConsultarNfsePorRps", BindingFlags.InvokeMethod, (Binder)null, servico, new object[1]
+                    retornoWS = (string)tipoServico.InvokeMember("ConsultarNfsePorRps", BindingFlags.InvokeMethod, (Binder)null, servico, new object[1]
                     {
                    (object) XmlEnvio
                     });
                     tipoServicoNFe.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, (Binder)null, servicoNFe, new object[1]
                     {
-                    (object) str2                        
+                    (object) retornoWS                        
                     });
                     Enviado = true;
                 }
@@ -269,25 +269,25 @@ namespace APP.Framework.XMLLibrary
                 {
                 (object) Proxy.DefinirProxy()
                 });
-            int int32 = Convert.ToInt32(XMLDatabase.ConfiguracaoEmpresa.AguardaConexao) * 1000;
+            int timeout = Convert.ToInt32(XMLDatabase.ConfiguracaoEmpresa.AguardaConexao) * 1000;
             tipoServico.InvokeMember("Timeout", BindingFlags.SetProperty, (Binder)null, servico, new object[1]
             {
-         (object) int32
+         (object) timeout
             });
-            string str2 = string.Empty;
+            string retornoWS = string.Empty;
             for (int index = 1; index <= Convert.ToInt32(XMLDatabase.ConfiguracaoEmpresa.Tentativas); ++index)
             {
                 try
                 {
                     if (!InternetCs.IsConnectedToInternet())
                         throw new Exception("FALHA DA CONEXÃO COM A INTERNET" + Environment.NewLine + "Nota: " + docto.Numero);
-                    str2 = (string)tipoServico.InvokeMember("ConsultarLoteRps", BindingFlags.InvokeMethod, (Binder)null, servico, new object[1]
+                    retornoWS = (string)tipoServico.InvokeMember("ConsultarLoteRps", BindingFlags.InvokeMethod, (Binder)null, servico, new object[1]
                     {
                   (object) this.XmlEnvio
                     });
                     tipoServicoNFe.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, (Binder)null, servicoNFe, new object[1]
                     {
-                   (object) str2
+                   (object) retornoWS
                     });
                 }
                 catch (Exception ex)
@@ -341,10 +341,10 @@ namespace APP.Framework.XMLLibrary
                 {
                 (object) Proxy.DefinirProxy()
                 });
-            int int32 = Convert.ToInt32(XMLDatabase.ConfiguracaoEmpresa.AguardaConexao) * 1000;
+            int timeout = Convert.ToInt32(XMLDatabase.ConfiguracaoEmpresa.AguardaConexao) * 1000;
             tipoServico.InvokeMember("Timeout", BindingFlags.SetProperty, (Binder)null, servico, new object[1]
             {
-         (object) int32
+         (object) timeout
             });
             string Cancel = string.Empty;
             for (int num = 1; num <= Convert.ToInt32(XMLDatabase.ConfiguracaoEmpresa.Tentativas); ++num)
