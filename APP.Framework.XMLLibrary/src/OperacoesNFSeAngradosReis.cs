@@ -41,8 +41,8 @@ namespace APP.Framework.XMLLibrary
             OperacoesArquivo.Deleta(fileSigned);
 
             bool Enviado = false;
-            object servico = (object)null;
-            object cabecMsg = (object)null;
+            object servico = null;
+            object cabecMsg = null;
             OperacoesWSNFSeFact wsfact = new OperacoesWSNFSeFact();
             wsfact.RecepcaoLote(ref servico, ref cabecMsg);
             ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12 | SecurityProtocolType.Tls11 | SecurityProtocolType.Tls;
@@ -50,17 +50,17 @@ namespace APP.Framework.XMLLibrary
             Type tipoServicoNFe = servicoNFe.GetType();
             Certificado.RelacionarCertObj(servico);
             if (XMLDatabase.ConfiguracaoEmpresa.UtilizaProxy.Equals("SIM"))
-                tipoServico.InvokeMember("Proxy", BindingFlags.SetProperty, (Binder)null, servico, new object[1]
+                tipoServico.InvokeMember("Proxy", BindingFlags.SetProperty, null, servico, new object[1]
                 {
-                (object) Proxy.DefinirProxy()
+                Proxy.DefinirProxy()
                 });
             int timeout = Convert.ToInt32(XMLDatabase.ConfiguracaoEmpresa.AguardaConexao) * 1000;
-            tipoServico.InvokeMember("Timeout", BindingFlags.SetProperty, (Binder)null, servico, new object[1]
+            tipoServico.InvokeMember("Timeout", BindingFlags.SetProperty, null, servico, new object[1]
             {
-        (object) timeout
+        timeout
             });
             string Receipt = string.Empty;
-            string nomeArquivoEnvio = tipoServicoNFe.InvokeMember("XMLNFeDados", BindingFlags.GetProperty, (Binder)null, servicoNFe, new object[0]).ToString();
+            string nomeArquivoEnvio = tipoServicoNFe.InvokeMember("XMLNFeDados", BindingFlags.GetProperty, null, servicoNFe, new object[0]).ToString();
             this.GeraXmlPrefeitura(XmlEnvio, nomeArquivoEnvio);
             for (int num = 1; num <= Convert.ToInt32(XMLDatabase.ConfiguracaoEmpresa.Tentativas); ++num)
             {
@@ -68,13 +68,13 @@ namespace APP.Framework.XMLLibrary
                 {
                     if (!InternetCs.IsConnectedToInternet())
                         throw new Exception("FALHA DA CONEXÃO COM A INTERNET" + Environment.NewLine + "Nota: " + docto.Numero);
-                    Receipt = (string)tipoServico.InvokeMember("RecepcionarLoteRps", BindingFlags.InvokeMethod, (Binder)null, servico, new object[1]
+                    Receipt = (string)tipoServico.InvokeMember("RecepcionarLoteRps", BindingFlags.InvokeMethod, null, servico, new object[1]
                     {
-                  (object) XmlEnvio
+                  XmlEnvio
                     });
-                    tipoServicoNFe.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, (Binder)null, servicoNFe, new object[1]
+                    tipoServicoNFe.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new object[1]
                     {
-                   (object) Receipt
+                   Receipt
                     });
                     Enviado = true;
                 }
@@ -85,16 +85,16 @@ namespace APP.Framework.XMLLibrary
                     {
                         LogApp.WriteMsg("Erro ao enviar solicitação para Web-Service: " + ex.Message);
                         if (ex.Message.ToUpper().Contains("FALHA DA CONEXÃO COM A INTERNET"))
-                            tipoServicoNFe.InvokeMember("XmlPendenciaInternetNFSe", BindingFlags.InvokeMethod, (Binder)null, servicoNFe, new object[2]
+                            tipoServicoNFe.InvokeMember("XmlPendenciaInternetNFSe", BindingFlags.InvokeMethod, null, servicoNFe, new object[2]
                             {
-                  (object) (finalArqEnvio + ".XML"),
-                  (object) (finalArqRetorno + ".XML")
+                  finalArqEnvio + ".XML",
+                  finalArqRetorno + ".XML"
                             });
                         else
-                            tipoServicoNFe.InvokeMember("XmlPendenciaEnvioNFSe", BindingFlags.InvokeMethod, (Binder)null, servicoNFe, new object[2]
+                            tipoServicoNFe.InvokeMember("XmlPendenciaEnvioNFSe", BindingFlags.InvokeMethod, null, servicoNFe, new object[2]
                             {
-                  (object) (finalArqEnvio + ".XML"),
-                  (object) (finalArqRetorno + ".XML")
+                  finalArqEnvio + ".XML",
+                  finalArqRetorno + ".XML"
                             });
                         if (ex.InnerException == null)
                             throw new Exception(ex.Message);
@@ -119,21 +119,21 @@ namespace APP.Framework.XMLLibrary
             RetornoXMLAbrasf003 retornoAbrasf = new RetornoXMLAbrasf003();
             retornoAbrasf.EnviarLoteRpsResposta(xmlDocument.OuterXml, ref numeroLote, ref protocolo);
             this.XmlEnvio = new MontaXMLAbrasf003(docto).ConsultarSituacaoLoteRpsEnvio(protocolo);
-            object servico = (object)null;
-            object cabecMsg = (object)null;
+            object servico = null;
+            object cabecMsg = null;
             new OperacoesWSNFSeFact().SituacaoLote(ref servico, ref cabecMsg);
             Type tipoServico = servico.GetType();
             Type tipoServicoNFe = servicoNFe.GetType();
             Certificado.RelacionarCertObj(servico);
             if (XMLDatabase.ConfiguracaoEmpresa.UtilizaProxy.Equals("SIM"))
-                tipoServico.InvokeMember("Proxy", BindingFlags.SetProperty, (Binder)null, servico, new object[1]
+                tipoServico.InvokeMember("Proxy", BindingFlags.SetProperty, null, servico, new object[1]
                 {
-                (object) Proxy.DefinirProxy()
+                Proxy.DefinirProxy()
                 });
             int timeout = Convert.ToInt32(XMLDatabase.ConfiguracaoEmpresa.AguardaConexao) * 1000;
-            tipoServico.InvokeMember("Timeout", BindingFlags.SetProperty, (Binder)null, servico, new object[1]
+            tipoServico.InvokeMember("Timeout", BindingFlags.SetProperty, null, servico, new object[1]
             {
-         (object) timeout
+         timeout
             });
             string retornoWS = string.Empty;
             for (int index = 1; index <= Convert.ToInt32(XMLDatabase.ConfiguracaoEmpresa.Tentativas); ++index)
@@ -142,9 +142,9 @@ namespace APP.Framework.XMLLibrary
                 {
                     if (!InternetCs.IsConnectedToInternet())
                         throw new Exception("FALHA DA CONEXÃO COM A INTERNET" + Environment.NewLine + "Nota: " + docto.Numero);
-                    retornoWS = (string)tipoServico.InvokeMember("ConsultarSituacaoLoteRps", BindingFlags.InvokeMethod, (Binder)null, servico, new object[1]
+                    retornoWS = (string)tipoServico.InvokeMember("ConsultarSituacaoLoteRps", BindingFlags.InvokeMethod, null, servico, new object[1]
                     {
-                  (object) this.XmlEnvio
+                  this.XmlEnvio
                     });
                     string s_Situacao = string.Empty;
                     retornoWS = retornoAbrasf.ConsultarSituacaoLoteRpsResposta(retornoWS, ref s_Situacao);
@@ -160,9 +160,9 @@ namespace APP.Framework.XMLLibrary
                             this.consultaLote = true;
                             return;
                         default:
-                            tipoServicoNFe.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, (Binder)null, servicoNFe, new object[1]
+                            tipoServicoNFe.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new object[1]
                             {
-                    (object) retornoWS
+                    retornoWS
                             });
                             return;
                     }
@@ -172,10 +172,10 @@ namespace APP.Framework.XMLLibrary
                     if (index == Convert.ToInt32(XMLDatabase.ConfiguracaoEmpresa.Tentativas))
                     {
                         LogApp.WriteMsg("Erro ao enviar solicitação para Web-Service: " + ex.Message);
-                        tipoServicoNFe.InvokeMember("XmlPendenciaRetornoNFSe", BindingFlags.InvokeMethod, (Binder)null, servicoNFe, new object[2]
+                        tipoServicoNFe.InvokeMember("XmlPendenciaRetornoNFSe", BindingFlags.InvokeMethod, null, servicoNFe, new object[2]
                         {
-                  (object) (finalArqEnvio + ".XML"),
-                  (object) (finalArqRetorno + ".XML")
+                  finalArqEnvio + ".XML",
+                  finalArqRetorno + ".XML"
                         });
                         if (ex.InnerException == null)
                             throw new Exception(ex.Message);
@@ -193,21 +193,21 @@ namespace APP.Framework.XMLLibrary
             MontaXMLAbrasf003 abrasf = new MontaXMLAbrasf003(docto);
             this.XmlEnvio = abrasf.ConsultarNfseRpsEnvio();
 
-            object servico = (object)null;
-            object cabecMsg = (object)null;
+            object servico = null;
+            object cabecMsg = null;
             new OperacoesWSNFSeFact().RecepcaoLote(ref servico, ref cabecMsg);
             Type tipoServico = servico.GetType();
             Type tipoServicoNFe = servicoNFe.GetType();
             Certificado.RelacionarCertObj(servico);
             if (XMLDatabase.ConfiguracaoEmpresa.UtilizaProxy.Equals("SIM"))
-                tipoServico.InvokeMember("Proxy", BindingFlags.SetProperty, (Binder)null, servico, new object[1]
+                tipoServico.InvokeMember("Proxy", BindingFlags.SetProperty, null, servico, new object[1]
                 {
-                (object) Proxy.DefinirProxy()
+                Proxy.DefinirProxy()
                 });
             int timeout = Convert.ToInt32(XMLDatabase.ConfiguracaoEmpresa.AguardaConexao) * 1000;
-            tipoServico.InvokeMember("Timeout", BindingFlags.SetProperty, (Binder)null, servico, new object[1]
+            tipoServico.InvokeMember("Timeout", BindingFlags.SetProperty, null, servico, new object[1]
             {
-         (object) timeout
+         timeout
             });
             string retornoWS = string.Empty;
             for (int index = 1; index <= Convert.ToInt32(XMLDatabase.ConfiguracaoEmpresa.Tentativas); ++index)
@@ -217,13 +217,13 @@ namespace APP.Framework.XMLLibrary
                     if (!InternetCs.IsConnectedToInternet())
                         throw new Exception("FALHA DA CONEXÃO COM A INTERNET" + Environment.NewLine + "Nota: " + docto.Numero);
                     LogApp.WriteMsg("Enviando consulta de NFS-e por RPS: " + XmlEnvio);
-                    retornoWS = (string)tipoServico.InvokeMember("ConsultarNfsePorRps", BindingFlags.InvokeMethod, (Binder)null, servico, new object[1]
+                    retornoWS = (string)tipoServico.InvokeMember("ConsultarNfsePorRps", BindingFlags.InvokeMethod, null, servico, new object[1]
                     {
-                   (object) XmlEnvio
+                   XmlEnvio
                     });
-                    tipoServicoNFe.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, (Binder)null, servicoNFe, new object[1]
+                    tipoServicoNFe.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new object[1]
                     {
-                    (object) retornoWS                        
+                    retornoWS                        
                     });
                     Enviado = true;
                 }
@@ -258,21 +258,21 @@ namespace APP.Framework.XMLLibrary
             string numeroLote = string.Empty;
             new RetornoXMLAbrasf003().EnviarLoteRpsResposta(xmlDocument.OuterXml, ref numeroLote, ref protocolo);
             this.XmlEnvio = new MontaXMLAbrasf003(docto).ConsultarLoteRps(protocolo);
-            object servico = (object)null;
-            object cabecMsg = (object)null;
+            object servico = null;
+            object cabecMsg = null;
             new OperacoesWSNFSeFact().SituacaoLote(ref servico, ref cabecMsg);
             Type tipoServico = servico.GetType();
             Type tipoServicoNFe = servicoNFe.GetType();
             Certificado.RelacionarCertObj(servico);
             if (XMLDatabase.ConfiguracaoEmpresa.UtilizaProxy.Equals("SIM"))
-                tipoServico.InvokeMember("Proxy", BindingFlags.SetProperty, (Binder)null, servico, new object[1]
+                tipoServico.InvokeMember("Proxy", BindingFlags.SetProperty, null, servico, new object[1]
                 {
-                (object) Proxy.DefinirProxy()
+                Proxy.DefinirProxy()
                 });
             int timeout = Convert.ToInt32(XMLDatabase.ConfiguracaoEmpresa.AguardaConexao) * 1000;
-            tipoServico.InvokeMember("Timeout", BindingFlags.SetProperty, (Binder)null, servico, new object[1]
+            tipoServico.InvokeMember("Timeout", BindingFlags.SetProperty, null, servico, new object[1]
             {
-         (object) timeout
+         timeout
             });
             string retornoWS = string.Empty;
             for (int index = 1; index <= Convert.ToInt32(XMLDatabase.ConfiguracaoEmpresa.Tentativas); ++index)
@@ -281,13 +281,13 @@ namespace APP.Framework.XMLLibrary
                 {
                     if (!InternetCs.IsConnectedToInternet())
                         throw new Exception("FALHA DA CONEXÃO COM A INTERNET" + Environment.NewLine + "Nota: " + docto.Numero);
-                    retornoWS = (string)tipoServico.InvokeMember("ConsultarLoteRps", BindingFlags.InvokeMethod, (Binder)null, servico, new object[1]
+                    retornoWS = (string)tipoServico.InvokeMember("ConsultarLoteRps", BindingFlags.InvokeMethod, null, servico, new object[1]
                     {
-                  (object) this.XmlEnvio
+                  this.XmlEnvio
                     });
-                    tipoServicoNFe.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, (Binder)null, servicoNFe, new object[1]
+                    tipoServicoNFe.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new object[1]
                     {
-                   (object) retornoWS
+                   retornoWS
                     });
                 }
                 catch (Exception ex)
@@ -295,10 +295,10 @@ namespace APP.Framework.XMLLibrary
                     if (index == Convert.ToInt32(XMLDatabase.ConfiguracaoEmpresa.Tentativas))
                     {
                         LogApp.WriteMsg("Erro ao enviar solicitação para Web-Service: " + ex.Message);
-                        tipoServicoNFe.InvokeMember("XmlPendenciaRetornoNFSe", BindingFlags.InvokeMethod, (Binder)null, servicoNFe, new object[2]
+                        tipoServicoNFe.InvokeMember("XmlPendenciaRetornoNFSe", BindingFlags.InvokeMethod, null, servicoNFe, new object[2]
                         {
-                  (object) (finalArqEnvio + ".XML"),
-                  (object) (finalArqRetorno + ".XML")
+                  finalArqEnvio + ".XML",
+                  finalArqRetorno + ".XML"
                         });
                         if (ex.InnerException == null)
                             throw new Exception(ex.Message);
@@ -329,22 +329,22 @@ namespace APP.Framework.XMLLibrary
             OperacoesArquivo.Deleta(fileSigned);
 
             bool Enviado = false;
-            object servico = (object)null;
-            object cabecMsg = (object)null;
+            object servico = null;
+            object cabecMsg = null;
             OperacoesWSNFSeFact wsfact = new OperacoesWSNFSeFact();
             wsfact.RecepcaoLote(ref servico, ref cabecMsg);
             Type tipoServico = servico.GetType();
             Type tipoServicoNFe = servicoNFe.GetType();
             Certificado.RelacionarCertObj(servico);
             if (XMLDatabase.ConfiguracaoEmpresa.UtilizaProxy.Equals("SIM"))
-                tipoServico.InvokeMember("Proxy", BindingFlags.SetProperty, (Binder)null, servico, new object[1]
+                tipoServico.InvokeMember("Proxy", BindingFlags.SetProperty, null, servico, new object[1]
                 {
-                (object) Proxy.DefinirProxy()
+                Proxy.DefinirProxy()
                 });
             int timeout = Convert.ToInt32(XMLDatabase.ConfiguracaoEmpresa.AguardaConexao) * 1000;
-            tipoServico.InvokeMember("Timeout", BindingFlags.SetProperty, (Binder)null, servico, new object[1]
+            tipoServico.InvokeMember("Timeout", BindingFlags.SetProperty, null, servico, new object[1]
             {
-         (object) timeout
+         timeout
             });
             string Cancel = string.Empty;
             for (int num = 1; num <= Convert.ToInt32(XMLDatabase.ConfiguracaoEmpresa.Tentativas); ++num)
@@ -354,14 +354,14 @@ namespace APP.Framework.XMLLibrary
                     if (!InternetCs.IsConnectedToInternet())
                         throw new Exception("FALHA DA CONEXÃO COM A INTERNET" + Environment.NewLine + "Nota: " + docto.Numero);
                     LogApp.WriteMsg("XmlEnvio Assinado " + XmlEnvio);
-                    Cancel = (string)tipoServico.InvokeMember("CancelarNfse", BindingFlags.InvokeMethod, (Binder)null, servico, new object[1]
+                    Cancel = (string)tipoServico.InvokeMember("CancelarNfse", BindingFlags.InvokeMethod, null, servico, new object[1]
                     {
-                  (object) XmlEnvio
+                  XmlEnvio
                     });
                     LogApp.WriteMsg("Xml Retorno" + Cancel);
-                    tipoServicoNFe.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, (Binder)null, servicoNFe, new object[1]
+                    tipoServicoNFe.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new object[1]
                     {
-                   (object) Cancel
+                   Cancel
                     });
                     Enviado = true;
                 }
@@ -372,16 +372,16 @@ namespace APP.Framework.XMLLibrary
                     {
                         LogApp.WriteMsg("Erro ao enviar solicitação para Web-Service: " + ex.Message);
                         if (ex.Message.ToUpper().Contains("FALHA DA CONEXÃO COM A INTERNET"))
-                            tipoServicoNFe.InvokeMember("XmlPendenciaInternetNFSe", BindingFlags.InvokeMethod, (Binder)null, servicoNFe, new object[2]
+                            tipoServicoNFe.InvokeMember("XmlPendenciaInternetNFSe", BindingFlags.InvokeMethod, null, servicoNFe, new object[2]
                             {
-                  (object) (finalArqEnvio + ".XML"),
-                  (object) (finalArqRetorno + ".XML")
+                  finalArqEnvio + ".XML",
+                  finalArqRetorno + ".XML"
                             });
                         else
-                            tipoServicoNFe.InvokeMember("XmlPendenciaEnvioNFSe", BindingFlags.InvokeMethod, (Binder)null, servicoNFe, new object[2]
+                            tipoServicoNFe.InvokeMember("XmlPendenciaEnvioNFSe", BindingFlags.InvokeMethod, null, servicoNFe, new object[2]
                             {
-                  (object) (finalArqEnvio + ".XML"),
-                  (object) (finalArqRetorno + ".XML")
+                  finalArqEnvio + ".XML",
+                  finalArqRetorno + ".XML"
                             });
                         if (ex.InnerException == null)
                             throw new Exception(ex.Message);
@@ -412,14 +412,14 @@ namespace APP.Framework.XMLLibrary
                 string s_XmlNFSes = string.Empty;
                 this.XmlRetorno = new RetornoXMLAbrasf003().ConsultaLoteRpsResposta(retorno, ref s_XmlNFSes);
                 if (!string.IsNullOrEmpty(s_XmlNFSes))
-                    type.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, (Binder)null, servicoNFe, new object[1]
+                    type.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new object[1]
                     {
-          (object) s_XmlNFSes
+          s_XmlNFSes
                     });
                 else
-                    type.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, (Binder)null, servicoNFe, new object[1]
+                    type.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new object[1]
                     {
-           (object) this.XmlRetorno
+           this.XmlRetorno
                     });
 
                 LogApp.WriteMsg("LeReciboConsultaLote(object servicoNFe, string retorno) " + XmlRetorno);
@@ -428,9 +428,9 @@ namespace APP.Framework.XMLLibrary
             {
                 LogApp.WriteMsg("LeReciboConsultaLote(object servicoNFe, string retorno). Erro: " + ex.Message);
                 this.XmlRetorno = "<Erro>200</Erro><DescErro>ERRO AO CONSULTAR LOTE, NFS-E PODE NÃO ESTAR EFETIVADA.</DescErro>";
-                type.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, (Binder)null, servicoNFe, new object[1]
+                type.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new object[1]
                 {
-         (object) this.XmlRetorno
+         this.XmlRetorno
                 });
             }
             return this.XmlRetorno;
@@ -445,14 +445,14 @@ namespace APP.Framework.XMLLibrary
                 LogApp.WriteMsg("LeRetornoCancelamento: " + XmlRetorno);
                 Type type = servicoNFe.GetType();
                 if (!string.IsNullOrEmpty(xmlNFSe))
-                    type.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, (Binder)null, servicoNFe, new object[1]
+                    type.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new object[1]
                     {
-            (object) xmlNFSe
+            xmlNFSe
                     });
                 else
-                    type.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, (Binder)null, servicoNFe, new object[1]
+                    type.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new object[1]
                     {
-           (object) this.XmlRetorno
+           this.XmlRetorno
                     });
             }
             catch (Exception ex)
