@@ -42,7 +42,7 @@ namespace APP.Framework.XMLLibrary
             postData.Add("cidade", ConfiguracaoEmpresa.CodPrefeitura);
 
             certificado = new X509CertificateCollection();
-            certificado.Add((X509Certificate)Empresa.X509Certificado);
+            certificado.Add(Empresa.X509Certificado);
 
             if (ConfiguracaoEmpresa.UtilizaProxy == "SIM")
                 proxy = Proxy.DefinirProxy();

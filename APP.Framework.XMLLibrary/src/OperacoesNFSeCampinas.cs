@@ -29,7 +29,7 @@ namespace APP.Framework.XMLLibrary
             System.Net.ServicePointManager.Expect100Continue = false;
             MontaXMLDSFNet xml = new MontaXMLDSFNet(docto);
             this.XmlEnvio = xml.ReqEnvioLoteRPS();
-            System.Random rnd = new Random((int)System.DateTime.Now.Millisecond);
+            System.Random rnd = new Random(System.DateTime.Now.Millisecond);
             string arqVERIFICA = ConfiguracaoEmpresa.PastaEnviadoProcessamento + "\\" + "AssinandoNFSe.tmp" + rnd.Next();
             OperacoesArquivo.CriaArquivo(arqVERIFICA, this.XmlEnvio);             //Gera um arquivo TEMP
             Assinatura.AssinaXml(arqVERIFICA, false);                       //Assina o XML
@@ -126,7 +126,7 @@ namespace APP.Framework.XMLLibrary
             MontaXMLDSFNet xml = new MontaXMLDSFNet(docto);
             this.XmlEnvio = xml.ReqConsultaNFSeRPS();
 
-            System.Random rnd = new Random((int)System.DateTime.Now.Millisecond);
+            System.Random rnd = new Random(System.DateTime.Now.Millisecond);
             string arqVERIFICA = ConfiguracaoEmpresa.PastaEnviadoProcessamento + "\\" + "AssinandoNFSe.tmp" + rnd.Next();
             OperacoesArquivo.CriaArquivo(arqVERIFICA, this.XmlEnvio);             //Gera um arquivo TEMP
             Assinatura.AssinaXml(arqVERIFICA, false);                       //Assina o XML
@@ -295,7 +295,7 @@ namespace APP.Framework.XMLLibrary
             MontaXMLDSFNet xml = new MontaXMLDSFNet(docto);
             this.XmlEnvio = xml.ReqCancelamentoNFSe();
 
-            System.Random rnd = new Random((int)System.DateTime.Now.Millisecond);
+            System.Random rnd = new Random(System.DateTime.Now.Millisecond);
             string arqVERIFICA = ConfiguracaoEmpresa.PastaEnviadoProcessamento + "\\" + "AssinandoNFSe.tmp" + rnd.Next();
             OperacoesArquivo.CriaArquivo(arqVERIFICA, this.XmlEnvio);             //Gera um arquivo TEMP
             Assinatura.AssinaXml(arqVERIFICA, false);                       //Assina o XML

@@ -71,11 +71,9 @@ namespace APP.Framework.XMLLibrary
 
                     _retorno = (string)tipoServiceClient.InvokeMember("tm_lote_rps_servicetestarLoteRPS", System.Reflection.BindingFlags.InvokeMethod, null, oServiceClient, new object[] { XmlEnvio, codMunicipio, cnpjPrestador, HashValidador });
 
-                    string strRetorno = _retorno;
-
                     System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
                     doc.XmlResolver = null;
-                    doc.LoadXml(strRetorno);
+                    doc.LoadXml(_retorno);
 
                     protocolo = string.Empty;
                     _xmlRetorno2 = String.Empty;
@@ -179,7 +177,7 @@ namespace APP.Framework.XMLLibrary
                     if (!InternetCs.IsConnectedToInternet())
                         throw new Exception("FALHA DA CONEXÃO COM A INTERNET" + Environment.NewLine + "Nota: " + docto.Numero);
 
-                    _xmlRetornoWebService = (string)tipoServiceClient.InvokeMember("tm_lote_rps_serviceconsultarRPS", System.Reflection.BindingFlags.InvokeMethod, null, oServiceClient, new object[] { Convert.ToString(numero), Convert.ToString(cidade), cnpjPrestador, HashValidador });
+                    _xmlRetornoWebService = (string)tipoServiceClient.InvokeMember("tm_lote_rps_serviceconsultarRPS", System.Reflection.BindingFlags.InvokeMethod, null, oServiceClient, new object[] { numero, cidade, cnpjPrestador, HashValidador });
 
                     tipoService.InvokeMember("XMLNFeRetorno", System.Reflection.BindingFlags.SetProperty, null, servicoNFe, new object[] { _xmlRetornoWebService });
 

@@ -104,7 +104,7 @@ namespace APP.Framework.XMLLibrary
                         throw new Exception("FALHA DA CONEXÃO COM A INTERNET"+Environment.NewLine+"Nota: "+docto.Numero);
 
                     XmlNode retornoWebService = (XmlNode)tipoWebService.InvokeMember("RecebeLoteRPS", System.Reflection.BindingFlags.InvokeMethod, null, servicoWeb, new object[] { No });
-                    objeto_servicoNFe.InvokeMember("XMLNFeRetorno", System.Reflection.BindingFlags.SetProperty, null, servicoNFe, new object[] { retornoWebService.OuterXml.ToString() });
+                    objeto_servicoNFe.InvokeMember("XMLNFeRetorno", System.Reflection.BindingFlags.SetProperty, null, servicoNFe, new object[] { retornoWebService.OuterXml });
 
                     bRetorno = true;
                 }
@@ -195,7 +195,7 @@ namespace APP.Framework.XMLLibrary
 
                     //Retornar de acordo com a situação informada
                     string situacao = String.Empty;
-                    xmlBuilderRetorno.ConsultarSituacaoLoteRpsResposta(retornoWebService.OuterXml.ToString(), ref situacao);
+                    xmlBuilderRetorno.ConsultarSituacaoLoteRpsResposta(retornoWebService.OuterXml, ref situacao);
                     
                     switch (situacao)
                     { 
@@ -213,7 +213,7 @@ namespace APP.Framework.XMLLibrary
                             return;
                         default:
                             //Lote processado com sucesso, configurar o retorno 
-                            objeto_servicoNFe.InvokeMember("XMLNFeRetorno", System.Reflection.BindingFlags.SetProperty, null, servicoNFe, new object[] { retornoWebService.OuterXml.ToString() });
+                            objeto_servicoNFe.InvokeMember("XMLNFeRetorno", System.Reflection.BindingFlags.SetProperty, null, servicoNFe, new object[] { retornoWebService.OuterXml });
                             return;
                     }
                 }
@@ -284,7 +284,7 @@ namespace APP.Framework.XMLLibrary
 
                     LogApp.WriteMsg("Enviando consulta de NFS-e por RPS: " + XmlEnvio);
                     XmlNode retornoWebService = (XmlNode)tipoWebService.InvokeMember("ConsultarNFSEPorRPS", System.Reflection.BindingFlags.InvokeMethod, null, servicoWeb, new object[] { No });
-                    objeto_servicoNFe.InvokeMember("XMLNFeRetorno", System.Reflection.BindingFlags.SetProperty, null, servicoNFe, new object[] { retornoWebService.OuterXml.ToString() });
+                    objeto_servicoNFe.InvokeMember("XMLNFeRetorno", System.Reflection.BindingFlags.SetProperty, null, servicoNFe, new object[] { retornoWebService.OuterXml });
 
                     bRetorno = true;
                 }
@@ -373,7 +373,7 @@ namespace APP.Framework.XMLLibrary
 
                     XmlNode retornoWebService = (XmlNode)tipoWebService.InvokeMember("ConsultarLoteRPS", System.Reflection.BindingFlags.InvokeMethod, null, servicoWeb, new object[] { No });
 
-                    objeto_servicoNFe.InvokeMember("XMLNFeRetorno", System.Reflection.BindingFlags.SetProperty, null, servicoNFe, new object[] { retornoWebService.OuterXml.ToString() });
+                    objeto_servicoNFe.InvokeMember("XMLNFeRetorno", System.Reflection.BindingFlags.SetProperty, null, servicoNFe, new object[] { retornoWebService.OuterXml });
                    
                     break;
 
@@ -461,7 +461,7 @@ namespace APP.Framework.XMLLibrary
                         throw new Exception("FALHA DA CONEXÃO COM A INTERNET" + Environment.NewLine + "Nota: " + docto.Numero);
 
                     XmlNode retornoWebService = (XmlNode)tipoWebService.InvokeMember("CancelamentoNFSE", System.Reflection.BindingFlags.InvokeMethod, null, servicoWeb, new object[] { No });
-                    objeto_servicoNFe.InvokeMember("XMLNFeRetorno", System.Reflection.BindingFlags.SetProperty, null, servicoNFe, new object[] { retornoWebService.OuterXml.ToString() });
+                    objeto_servicoNFe.InvokeMember("XMLNFeRetorno", System.Reflection.BindingFlags.SetProperty, null, servicoNFe, new object[] { retornoWebService.OuterXml });
 
                     bRetorno = true;
                 }

@@ -136,7 +136,7 @@ namespace APP.Framework.XMLLibrary
                         throw new Exception("FALHA DA CONEXÃO COM A INTERNET" + Environment.NewLine + "Nota: " + docto.Numero + "");
                     }
 
-                    LogApp.WriteMsg("Enviando XML: " + dadosEnvioXML.ToString());
+                    LogApp.WriteMsg("Enviando XML: " + dadosEnvioXML);
 
                     string xmlRetorno = type.InvokeMember("ConsultarNfsePorRps", BindingFlags.InvokeMethod,
                         null, obj, new object[] { _cabecStr, dadosEnvioXML }).ToString();
@@ -293,7 +293,7 @@ namespace APP.Framework.XMLLibrary
                     
 
                     typeGetXML.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty,
-                                    null, servicoNFe, new object[] { xmlRetorno.ToString() });
+                                    null, servicoNFe, new object[] { xmlRetorno });
                     ok = true;
 
 
@@ -435,7 +435,7 @@ namespace APP.Framework.XMLLibrary
             OperacoesArquivo.GravaBackup(
                 nomeArquivoCompleto, "");
             OperacoesArquivo.Deleta(nomeArquivoCompleto);
-            LogApp.WriteMsg("Enviando XML: " + XML.ToString());
+            LogApp.WriteMsg("Enviando XML: " + XML);
         }
 
         

@@ -92,7 +92,7 @@ namespace APP.Framework.XMLLibrary
                     }
 
                     _xmlRetorno = (string)tipoobj.InvokeMember("RecepcionarLoteRps", BindingFlags.InvokeMethod, null, servico, new object[] { XmlCabec, XmlEnvio });
-                    _xmlRetorno = _xmlRetorno.ToString().Replace(System.Environment.NewLine, "");
+                    _xmlRetorno = _xmlRetorno.Replace(System.Environment.NewLine, "");
                     tipoobjNFe.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new object[] { _xmlRetorno });
                     enviado = true;
                 }

@@ -34,8 +34,8 @@ namespace APP.Framework.XMLLibrary
             OperacoesWSNFSeFact wsfnse = new OperacoesWSNFSeFact();
             wsfnse.RecepcaoLote(ref objectNFSe, ref objNfseCabecalho);
 
-            Type objectType = (Type)objectNFSe.GetType();
-            Type servicoNFSeType = (Type)servicoNFe.GetType();
+            Type objectType = objectNFSe.GetType();
+            Type servicoNFSeType = servicoNFe.GetType();
             Certificado.RelacionarCertObj(objectNFSe);
                         
             if (ConfiguracaoEmpresa.UtilizaProxy.Equals("SIM"))
@@ -140,8 +140,8 @@ namespace APP.Framework.XMLLibrary
             OperacoesWSNFSeFact wsfnse = new OperacoesWSNFSeFact();
             wsfnse.SituacaoLote(ref objetctNFSe, ref objNfseCabecalho);
 
-            Type objectType = (Type)objetctNFSe.GetType();
-            Type servicoNFSeType = (Type)servicoNFe.GetType();
+            Type objectType = objetctNFSe.GetType();
+            Type servicoNFSeType = servicoNFe.GetType();
             Certificado.RelacionarCertObj(objetctNFSe);
             
             if (ConfiguracaoEmpresa.UtilizaProxy.Equals("SIM"))
@@ -228,8 +228,8 @@ namespace APP.Framework.XMLLibrary
             OperacoesWSNFSeFact wsfnse = new OperacoesWSNFSeFact();
             wsfnse.CancelaNFSe(ref objectNFSe, ref objNfseCabecalho);
 
-            Type objectType = (Type)objectNFSe.GetType();
-            Type servicoNFSeType = (Type)servicoNFe.GetType();
+            Type objectType = objectNFSe.GetType();
+            Type servicoNFSeType = servicoNFe.GetType();
             Certificado.RelacionarCertObj(objectNFSe);
 
             if (ConfiguracaoEmpresa.UtilizaProxy.Equals("SIM"))
@@ -338,7 +338,7 @@ namespace APP.Framework.XMLLibrary
 
         public string LeReciboConsultaLote(object servicoNFe, string retorno)
         {
-            Type servicoNFSeType = (Type)servicoNFe.GetType();
+            Type servicoNFSeType = servicoNFe.GetType();
             string _resposta = "";
             try
             {
@@ -381,7 +381,7 @@ namespace APP.Framework.XMLLibrary
 
         public string LeRetornoCancelamento(object servicoNFe, string retorno)
         {
-            Type servicoNFSeType = (Type)servicoNFe.GetType();
+            Type servicoNFSeType = servicoNFe.GetType();
             var retornoETrans = new RetornoXMLETransparencia();
             try
             {
@@ -443,8 +443,8 @@ namespace APP.Framework.XMLLibrary
             OperacoesWSNFSeFact wsfnse = new OperacoesWSNFSeFact();
             wsfnse.ConsultaNFSe(ref objectNFSe, ref objNfseCabecalho);
 
-            Type objectType = (Type)objectNFSe.GetType();
-            Type servicoNFSeType = (Type)servicoNFe.GetType();
+            Type objectType = objectNFSe.GetType();
+            Type servicoNFSeType = servicoNFe.GetType();
             Certificado.RelacionarCertObj(objectNFSe);
 
             if (ConfiguracaoEmpresa.UtilizaProxy.Equals("SIM"))

@@ -65,7 +65,7 @@ namespace APP.Framework.XMLLibrary
                 catch (Exception ex)
                 {
                     string inner = ex.InnerException != null ? ex.InnerException.ToString() : string.Empty;
-                    if (inner.Contains("PROCESSADA") || inner.Contains("INFORMADO JÁ EXISTE") || ex.Message.ToString().Contains("INFORMADO JÁ EXISTE") || inner.Contains("RPS já informado"))
+                    if (inner.Contains("PROCESSADA") || inner.Contains("INFORMADO JÁ EXISTE") || ex.Message.Contains("INFORMADO JÁ EXISTE") || inner.Contains("RPS já informado"))
                     {
                         enviado = true;
                         aux = string.Format("<generationResponse><mensagem>{0}</mensagem></generationResponse>", (ex.InnerException ?? ex).Message);

@@ -385,7 +385,7 @@ namespace APP.Framework.XMLLibrary
                     this.aux.MontaConsultaNF(this.XMLNFeDados, ConfiguracaoEmpresa.PastaAssinados + "\\" + OperacoesArquivo.ExtraiNomeArq(this.XMLNFeDados, ""), true);
 
                     if (invocar.Invocar(this, ConfiguracaoEmpresa.VersaoConsulta,
-                            (object)autorizado, (object)cabecMsg,
+                            autorizado, cabecMsg,
                             ConfiguracaoEmpresa.MetodoConsultaNF,
                             ConfiguracaoEmpresa.EXT_CONSNFE,
                             ConfiguracaoEmpresa.EXT_RETCONSNFE))
@@ -426,7 +426,7 @@ namespace APP.Framework.XMLLibrary
                 try
                 {
                     if (invocar.Invocar(this, ConfiguracaoEmpresa.Versao,
-                            (object)autorizado, (object)cabecMsg,
+                            autorizado, cabecMsg,
                             ConfiguracaoEmpresa.MetodoRecepcaoDPEC,
                             ConfiguracaoEmpresa.EXT_DPEC,
                             ConfiguracaoEmpresa.EXT_RETDPEC))
@@ -486,7 +486,7 @@ namespace APP.Framework.XMLLibrary
                         OperacoesArquivo.ExtraiNomeArq(this.XMLNFeDados, ConfiguracaoEmpresa.EXT_PEDINU + ".XML")
                         + ConfiguracaoEmpresa.EXT_RETINU + ".XML";
                     if (invocar.Invocar(this, ConfiguracaoEmpresa.VersaoInut,
-                            (object)autorizado, (object)cabecMsg,
+                            autorizado, cabecMsg,
                             ConfiguracaoEmpresa.MetodoInutilizacao,
                             ConfiguracaoEmpresa.EXT_PEDINU,
                             ConfiguracaoEmpresa.EXT_RETINU))
@@ -516,7 +516,7 @@ namespace APP.Framework.XMLLibrary
                 try
                 {
                     if (invocar.Invocar(this, ConfiguracaoEmpresa.VersaoCanc,
-                            (object)autorizado, (object)cabecMsg,
+                            autorizado, cabecMsg,
                             ConfiguracaoEmpresa.MetodoCancelamento,
                             ConfiguracaoEmpresa.EXT_PEDCAN,
                             ConfiguracaoEmpresa.EXT_RETCAN))
@@ -555,7 +555,7 @@ namespace APP.Framework.XMLLibrary
                 try
                 {
                     if (invocar.Invocar(this, ConfiguracaoEmpresa.VersaoEvent,
-                            (object)autorizado, (object)cabecMsg,
+                            autorizado, cabecMsg,
                             ConfiguracaoEmpresa.MetodoEvento,
                             ConfiguracaoEmpresa.EXT_ENVEVENT,
                             ConfiguracaoEmpresa.EXT_RETEVENT))
@@ -596,7 +596,7 @@ namespace APP.Framework.XMLLibrary
                     this.XMLNFeDadosEnvio = this.XMLNFeDados;
 
                     if (invocar.Invocar(this, ConfiguracaoEmpresa.VersaoEvent,
-                            (object)autorizado, (object)cabecMsg,
+                            autorizado, cabecMsg,
                             ConfiguracaoEmpresa.MetodoEvento,
                             ConfiguracaoEmpresa.EXT_ENVEPEC,
                             ConfiguracaoEmpresa.EXT_RETEPEC))
@@ -640,7 +640,7 @@ namespace APP.Framework.XMLLibrary
                 try
                 {
                     if (invocar.Invocar(this, ConfiguracaoEmpresa.VersaoEvent,
-                            (object)autorizado, (object)cabecMsg,
+                            autorizado, cabecMsg,
                             ConfiguracaoEmpresa.MetodoEventoManifesto,
                             ConfiguracaoEmpresa.EXT_ENVEVENTMAN,
                             ConfiguracaoEmpresa.EXT_RETEVENTMAN))
@@ -682,7 +682,7 @@ namespace APP.Framework.XMLLibrary
 
                     LogApp.WriteMsg("Iniciando o invoke da recepção do lote: " + this.XMLNFeDados);
                     if (invocar.Invocar(this, ConfiguracaoEmpresa.Versao,
-                            (object)autorizado, (object)cabecMsg,
+                            autorizado, cabecMsg,
                             ConfiguracaoEmpresa.MetodoRecepcao,
                             ConfiguracaoEmpresa.EXT_EMISSAO,
                             ConfiguracaoEmpresa.EXT_RETEMISSAO))
@@ -734,7 +734,7 @@ namespace APP.Framework.XMLLibrary
                 try
                 {
                     invocar.Invocar(this, ConfiguracaoEmpresa.Versao,
-                            (object)autorizado, (object)cabecMsg,
+                            autorizado, cabecMsg,
                             ConfiguracaoEmpresa.Estado == "BA" ? "nfeStatusServicoNF" : "nfeStatusServicoNF2",
                             ConfiguracaoEmpresa.EXT_STATUS,
                             ConfiguracaoEmpresa.EXT_RETSTATUS);
@@ -762,7 +762,7 @@ namespace APP.Framework.XMLLibrary
                     if (ConfiguracaoEmpresa.Manifesto_Utiliza == "SIM")
                     {
                         if (invocar.Invocar(this, ConfiguracaoEmpresa.VersaoManifesto,
-                                (object)autorizado, (object)cabecMsg,
+                                autorizado, cabecMsg,
                                 ConfiguracaoEmpresa.MetodoConsultaManifesto,
                                 ConfiguracaoEmpresa.EXT_CONSDEST,
                                 ConfiguracaoEmpresa.EXT_RETCONDEST))
@@ -800,7 +800,7 @@ namespace APP.Framework.XMLLibrary
                 try
                 {
                     if (invocar.Invocar(this, ConfiguracaoEmpresa.VersaoManifestoDow,
-                            (object)autorizado, (object)cabecMsg,
+                            autorizado, cabecMsg,
                             ConfiguracaoEmpresa.MetodoDowloadXML,
                             ConfiguracaoEmpresa.EXT_EVENTPEDDOW,
                             ConfiguracaoEmpresa.EXT_EVENTRETDOW))
@@ -843,7 +843,7 @@ namespace APP.Framework.XMLLibrary
 
                     LogApp.WriteMsg("Iniciando o invoke da recepção do lote: " + this.XMLNFeDados);
                     if (invocar.Invocar(this, ConfiguracaoEmpresa.Versao,
-                            (object)autorizado, (object)cabecMsg,
+                            autorizado, cabecMsg,
                             ConfiguracaoEmpresa.MetodoRecepcao,
                             ConfiguracaoEmpresa.EXT_SVCRS,
                             ConfiguracaoEmpresa.EXT_RETEMISSAO))
@@ -898,7 +898,7 @@ namespace APP.Framework.XMLLibrary
 
                     LogApp.WriteMsg("Iniciando o invoke da recepção do lote: " + this.XMLNFeDados);
                     if (invocar.Invocar(this, ConfiguracaoEmpresa.Versao,
-                            (object)autorizado, (object)cabecMsg,
+                            autorizado, cabecMsg,
                             ConfiguracaoEmpresa.MetodoRecepcao,
                             ConfiguracaoEmpresa.EXT_SVCAN,
                             ConfiguracaoEmpresa.EXT_RETEMISSAO))
@@ -976,7 +976,7 @@ namespace APP.Framework.XMLLibrary
                 {
                     this.XMLNFeDadosEnvio = this.XMLNFeDados;
                     if (invocar.Invocar(this, ConfiguracaoEmpresa.Versao,
-                            (object)autorizado, (object)cabecMsg,
+                            autorizado, cabecMsg,
                             ConfiguracaoEmpresa.MetodoRecepcao,
                             ConfiguracaoEmpresa.EXT_NFCE_ENV,
                             ConfiguracaoEmpresa.EXT_NFCE_RETENV))
@@ -1029,7 +1029,7 @@ namespace APP.Framework.XMLLibrary
                     this.aux.MontaConsultaNF(this.XMLNFeDados, ConfiguracaoEmpresa.PastaAssinados + "\\" + OperacoesArquivo.ExtraiNomeArq(this.XMLNFeDados, ""), true);
 
                     if (invocar.Invocar(this, ConfiguracaoEmpresa.VersaoConsulta,
-                            (object)autorizado, (object)cabecMsg,
+                            autorizado, cabecMsg,
                             ConfiguracaoEmpresa.MetodoConsultaNF,
                             ConfiguracaoEmpresa.EXT_NFCE_CONS,
                             ConfiguracaoEmpresa.EXT_NFCE_RETCONS))
@@ -1067,7 +1067,7 @@ namespace APP.Framework.XMLLibrary
                 try
                 {
                     if (invocar.Invocar(this, ConfiguracaoEmpresa.VersaoEvent,
-                            (object)autorizado, (object)cabecMsg,
+                            autorizado, cabecMsg,
                             ConfiguracaoEmpresa.MetodoEvento,
                             ConfiguracaoEmpresa.EXT_NFCE_EVENT,
                             ConfiguracaoEmpresa.EXT_NFCE_RETEVENT))
@@ -1111,7 +1111,7 @@ namespace APP.Framework.XMLLibrary
                         + ConfiguracaoEmpresa.EXT_NFCE_RETINU + ".XML";
 
                     if (invocar.Invocar(this, ConfiguracaoEmpresa.VersaoInut,
-                            (object)autorizado, (object)cabecMsg,
+                            autorizado, cabecMsg,
                             ConfiguracaoEmpresa.MetodoInutilizacao,
                             ConfiguracaoEmpresa.EXT_NFCE_INU,
                             ConfiguracaoEmpresa.EXT_NFCE_RETINU))
@@ -1216,7 +1216,7 @@ namespace APP.Framework.XMLLibrary
                     this.XMLNFeDadosEnvio = this.XMLNFeDados;
                     this.XMLNFeDados = this.aux.MontaRetRecepcao(arqRecibo);
                     if (invocar.Invocar(this, ConfiguracaoEmpresa.Versao,
-                            (object)autorizado, (object)cabecMsg,
+                            autorizado, cabecMsg,
                             ConfiguracaoEmpresa.MetodoRetRecepcao,
                             "_CONSRECIBO",
                             ConfiguracaoEmpresa.EXT_NFCE_RETENV))
@@ -1287,7 +1287,7 @@ namespace APP.Framework.XMLLibrary
                     XMLNFeDados = this.aux.MontaRetRecepcao(arqRecibo);
 
                     if (invocar.Invocar(this, ConfiguracaoEmpresa.Versao,
-                            (object)autorizado, (object)cabecMsg,
+                            autorizado, cabecMsg,
                             ConfiguracaoEmpresa.MetodoRetRecepcao,
                             "_CONSRECIBO",
                             ConfiguracaoEmpresa.EXT_RETEMISSAO))
@@ -1354,7 +1354,7 @@ namespace APP.Framework.XMLLibrary
                     XMLNFeDados = this.aux.MontaRetRecepcao(arqRecibo);
 
                     if (invocar.Invocar(this, ConfiguracaoEmpresa.Versao,
-                            (object)autorizado, (object)cabecMsg,
+                            autorizado, cabecMsg,
                             ConfiguracaoEmpresa.MetodoRetRecepcao,
                             "_CONSRECIBO",
                             ConfiguracaoEmpresa.EXT_RETEMISSAO))
@@ -1420,7 +1420,7 @@ namespace APP.Framework.XMLLibrary
                     XMLNFeDados = this.aux.MontaRetRecepcao(arqRecibo);
 
                     if (invocar.Invocar(this, ConfiguracaoEmpresa.Versao,
-                            (object)autorizado, (object)cabecMsg,
+                            autorizado, cabecMsg,
                             ConfiguracaoEmpresa.MetodoRetRecepcao,
                             "_CONSRECIBO",
                             ConfiguracaoEmpresa.EXT_RETEMISSAO))
@@ -1500,7 +1500,7 @@ namespace APP.Framework.XMLLibrary
                 this.XMLNFeDados = this.aux.MontaRetDPEC(arqTmp);
 
                 if (invocar.Invocar(this, ConfiguracaoEmpresa.Versao,
-                        (object)autorizado, (object)cabecMsg,
+                        autorizado, cabecMsg,
                         ConfiguracaoEmpresa.MetodoRetRecepcaoDPEC,
                         ConfiguracaoEmpresa.EXT_CONSRECIBODPEC,
                         ConfiguracaoEmpresa.EXT_RETDPEC))

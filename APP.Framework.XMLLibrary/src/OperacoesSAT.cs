@@ -904,12 +904,12 @@ namespace APP.Framework.XMLLibrary
             {
                 if (i == 5)
                 {
-                    byte[] outArray = Convert.FromBase64String(campos[i].ToString());
+                    byte[] outArray = Convert.FromBase64String(campos[i]);
                     resposta.Mensagem = resposta.Mensagem + Encoding.UTF8.GetString(outArray);
                 }
                 else
                 {
-                    resposta.Mensagem = resposta.Mensagem + Environment.NewLine + campos[i].ToString();
+                    resposta.Mensagem = resposta.Mensagem + Environment.NewLine + campos[i];
                 }
             }
             return resposta;
@@ -996,9 +996,8 @@ namespace APP.Framework.XMLLibrary
 
                         foreach (XmlElement nodeIdeElem in ((XmlElement)noinfNFe).GetElementsByTagName("ide"))
                         {
-                            XmlElement xeIde = (XmlElement)nodeIdeElem;
-                            serie = xeIde["serie"].InnerText;
-                            numeroDoc = System.Convert.ToInt32(xeIde["nNF"].InnerText);
+                            serie = nodeIdeElem["serie"].InnerText;
+                            numeroDoc = System.Convert.ToInt32(nodeIdeElem["nNF"].InnerText);
                         }
                     }
                 }
