@@ -74,9 +74,14 @@ namespace APP.BraneTo.MonitorNFe.Tests
             Assert.Contains(chave, distribuicao);
         }
 
-        /// <summary>Venda paga em dinheiro e no cartão (com o CNPJ da credenciadora, procurado em Sat\OperadorasCartoes.xml a partir da pasta atual, a do programa como o início a deixa).</summary>
-        [Fact]
-        public void VendaComCartao_OsDoisPagamentosNoCFe()
+        /// <summary>
+        /// Venda paga em dinheiro e no cartão (com o CNPJ da credenciadora, procurado em Sat\OperadorasCartoes.xml a partir da pasta atual,
+        /// a do programa como o início a deixa): sem a credenciadora no arquivo vai o código 001, com ela o seu código.
+        /// </summary>
+        [Theory]
+        [InlineData(null, "001")]
+        [InlineData("<OperadorasCartoes><CNPJ>01027058000191</CNPJ><Empresa>Credenciadora</Empresa><Codigo>004</Codigo></OperadorasCartoes>", "004")]
+        public void VendaComCartao_OsDoisPagamentosNoCFe(string operadora, string cAdmC)
         {
             NovoSat("DIMEP");
             string pagamentos = "<pag><tpag>1</tpag><vpag>10.00</vpag></pag>" +
@@ -86,6 +91,12 @@ namespace APP.BraneTo.MonitorNFe.Tests
             XmlDocument retorno;
             try
             {
+                if (operadora != null)
+                {
+                    Environment.CurrentDirectory = ConfiguracaoEmpresa.AppDir;
+                    Directory.CreateDirectory("Sat");
+                    File.WriteAllText(Path.Combine("Sat", "OperadorasCartoes.xml"), "<Operadoras>" + operadora + "</Operadoras>");
+                }
                 retorno = Processa("106-SAT-ENV.XML", Venda(106).Replace("</infNFe>", pagamentos + "</infNFe>"));
             }
             finally
@@ -100,7 +111,35 @@ namespace APP.BraneTo.MonitorNFe.Tests
             Assert.Equal("10.00", mp[0]["vMP"].InnerText);
             Assert.Equal("03", mp[1]["cMP"].InnerText);
             Assert.Equal("11.00", mp[1]["vMP"].InnerText);
-            Assert.Equal("001", mp[1]["cAdmC"].InnerText);
+            Assert.Equal(cAdmC, mp[1]["cAdmC"].InnerText);
+        }
+
+        /// <summary>Quantidade com três casas (vai com quatro): nenhum desconto de arredondamento, o total é o do equipamento (1,255 x 2,00).</summary>
+        [Fact]
+        public void VendaComQuantidadeDeTresCasas_SemDescontoDeArredondamento()
+        {
+            NovoSat("DIMEP");
+
+            XmlDocument retorno = Processa("108-SAT-ENV.XML", EmpresaExemplo.NFe(108).Replace("<qCom>1.0000</qCom>", "<qCom>1.255</qCom><vUnCom>2.00</vUnCom>"));
+
+            Assert.Equal("06000", Campo(retorno, "codigoRetorno"));
+            Assert.Equal("2.51", Campo(retorno, "valorTotalCFe"));
+        }
+
+        /// <summary>No ambiente de testes do SAT a venda leva a software house e o caixa de testes (o equipamento ativado com o CNPJ de testes do fabricante).</summary>
+        [Fact]
+        public void VendaNoAmbienteDeTestes_IdentificacaoDeTestes()
+        {
+            OperacoesSAT sat = NovoSat("DIMEP", ativa: false);
+            Assert.True(sat.AtivarSAT(ConfiguracaoEmpresa.CodigoAtivacaoSat, "61099008000141", 1, 35).Sucesso);
+            ConfiguracaoEmpresa.AmbienteDeTestesSAT = "SIM";
+
+            XmlDocument retorno = Processa("107-SAT-ENV.XML", Venda(107));
+
+            Assert.Equal("06000", Campo(retorno, "codigoRetorno"));
+            XmlElement ide = (XmlElement)((XmlElement)retorno.GetElementsByTagName("arquivoCFeBase")[0]).GetElementsByTagName("ide")[0];
+            Assert.Equal("16716114000172", ide["CNPJ"].InnerText);
+            Assert.Equal("123", ide["numeroCaixa"].InnerText);
         }
 
         [Fact]

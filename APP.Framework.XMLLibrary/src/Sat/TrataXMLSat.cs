@@ -24,16 +24,15 @@ namespace APP.Framework.XMLLibrary.Sat
                     {
                         modeloSat.Inf.Ide.CNPJ = "16716114000172";
                         modeloSat.Inf.Ide.signAC = "SGR-SAT SISTEMA DE GESTAO E RETAGUARDA DO SAT";
+                        modeloSat.Inf.Ide.numeroCaixa = "123";
                     }
                     else // Produção
                     {
-                        modeloSat.Inf.Ide.numeroCaixa = "123";
-                    }
+                        modeloSat.Inf.Ide.CNPJ = "53216453000116"; // Desenvolvimento Coperativa
 
-                    modeloSat.Inf.Ide.CNPJ = "53216453000116"; // Desenvolvimento Coperativa
-                    
-                    modeloSat.Inf.Ide.signAC = Database.XMLDatabase.ConfiguracaoEmpresa.AssinaturaDoAplicadoComercialSat;
-                    modeloSat.Inf.Ide.numeroCaixa = "000";
+                        modeloSat.Inf.Ide.signAC = Database.XMLDatabase.ConfiguracaoEmpresa.AssinaturaDoAplicadoComercialSat;
+                        modeloSat.Inf.Ide.numeroCaixa = "000";
+                    }
 
                     //Tabela ide
                     foreach (XmlElement ide in infNFe.GetElementsByTagName("ide"))
@@ -203,7 +202,7 @@ namespace APP.Framework.XMLLibrary.Sat
                             //Calcula e preenche o campo vDesc caso o mesmo nao contenha no xml.
                             decimal qCom = Convert.ToDecimal(prod.GetElementsByTagName("qCom")[0].InnerText, new CultureInfo("en-US"));
                             decimal vUnCom = Convert.ToDecimal(prod.GetElementsByTagName("vUnCom")[0].InnerText, new CultureInfo("en-US"));
-                            decimal qCom4casasdecimais = Convert.ToDecimal(String.Format("{0:0.00}", qCom).Replace(",", "."), new CultureInfo("en-US"));
+                            decimal qCom4casasdecimais = Convert.ToDecimal(String.Format("{0:0.0000}", qCom).Replace(",", "."), new CultureInfo("en-US"));
                             decimal vUnCom2casasdecimais = Convert.ToDecimal(String.Format("{0:0.00}", vUnCom).Replace(",", "."), new CultureInfo("en-US"));
 
                             decimal vDescArredondamento = 0;
@@ -668,8 +667,7 @@ namespace APP.Framework.XMLLibrary.Sat
                         //Tratamento para preenchimento do cAdmC
                         if (pag.GetElementsByTagName("CNPJ")[0] != null)
                         {
-                            RetornaCodigoEmpresaCartao(pag.GetElementsByTagName("CNPJ")[0].InnerText);
-                            objModeloPagamento.cAdmC = "001";
+                            objModeloPagamento.cAdmC = RetornaCodigoEmpresaCartao(pag.GetElementsByTagName("CNPJ")[0].InnerText)?.Codigo ?? "001";
                         }
 
                         modeloSat.Inf.Pagamento.ListaMp.Add(objModeloPagamento);
