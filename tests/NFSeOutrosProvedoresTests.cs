@@ -332,7 +332,36 @@ namespace APP.BraneTo.MonitorNFe.Tests
             Assert.Equal("<Erro>999</Erro><DescErro>Senha inválida</DescErro>", trata.EnviarLoteRpsResposta("|Senha inválida|^", false));
         }
 
+        // ---------------------------------------------------------------- ISSWeb 2 (Guararapes; o da Fiorilli em Valentim Gentil)
+
+        [Fact]
+        public void ISSWeb2_EmProducaoANotaLevaAAliquotaDoDocumento()
+        {
+            ConfiguracaoEmpresa.Ambiente = "Produção";
+
+            Assert.Equal("5.00", Texto(AuxiliarNFSe.SerializeXml(new XMLISSWeb2Guararapes(Documento()).GerarNfseEnvio()), "Aliquota"));
+            Assert.Equal("5.00", Texto(AuxiliarNFSe.SerializeXml(new XMLISSWeb2Fiorilli(Documento()).GerarNfseEnvio()), "Aliquota"));
+        }
+
         // ---------------------------------------------------------------- Governa (Ituiutaba)
+
+        /// <summary>São Simão manda a quantidade de cada item: o valor unitário vai sem ela (2 x 100,00 e 1 x 50,00).</summary>
+        [Fact]
+        public void Governa_SaoSimaoLevaQuantidadeEValorUnitario()
+        {
+            ConfiguracaoEmpresa.Estado = "GO";
+            ConfiguracaoEmpresa.Cidade = "SAO SIMAO";
+            Empresa.RegimeEspTrib = "1 - Microempresa municipal";
+            ConfiguracaoEmpresa.CaminhoArqAIDF = Path.Combine(ConfiguracaoEmpresa.AppDir, "AIDF.TXT");
+            File.WriteAllText(ConfiguracaoEmpresa.CaminhoArqAIDF, "AIDF10000010000000321V321");
+
+            XmlDocument lote = Xml(new MontaXMLGoverna(Documento()).tcLoteRps());
+
+            Assert.Equal("2", Texto(lote, "tsQdeSvc"));
+            Assert.Equal("100,00", Texto(lote, "tsVlrUnt"));
+            Assert.Equal("50,00", Texto(lote, "tsVlrUnt", 1));
+        }
+
 
         [Fact]
         public void Governa_RespostasViramReciboNotaCancelamentoOuErros()

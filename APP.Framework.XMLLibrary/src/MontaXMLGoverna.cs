@@ -304,7 +304,7 @@ namespace APP.Framework.XMLLibrary
             {
                 sb.AppendFormat("<tsQdeSvc>{0}</tsQdeSvc>", item.Quantidade);
             }
-            sb.AppendFormat("<tsVlrUnt>{0}</tsVlrUnt>", String.Format("{0:0.00}", item.ValorUnit * item.Quantidade).Replace(".", ","));
+            sb.AppendFormat("<tsVlrUnt>{0}</tsVlrUnt>", String.Format("{0:0.00}", _integracao == "GOSAO SIMAO" ? item.ValorUnit : item.ValorUnit * item.Quantidade).Replace(".", ","));
             return sb.ToString();
         }
 
@@ -536,7 +536,7 @@ namespace APP.Framework.XMLLibrary
             sb.AppendFormat("<tsSeqItem>{0}</tsSeqItem>", seq);
             sb.AppendFormat("<tsDesSvc>{0}</tsDesSvc>", SecurityElement.Escape(item.Discriminacao));
             sb.AppendFormat("<tsQdeSvc>{0}</tsQdeSvc>", item.Quantidade);
-            sb.AppendFormat("<tsVlrUnt>{0}</tsVlrUnt>", String.Format("{0:0.00}", item.ValorUnit * item.Quantidade).Replace(".", ","));
+            sb.AppendFormat("<tsVlrUnt>{0}</tsVlrUnt>", String.Format("{0:0.00}", item.ValorUnit).Replace(".", ","));
             return sb.ToString();
         }
 

@@ -268,7 +268,7 @@ namespace APP.Framework.XMLLibrary
                     ValorCsll = doctoNFe.ValorCsllRetido,
                     OutrasRetencoes = doctoNFe.OutrasRetencoes,
                     ValorIss = doctoNFe.ValorIss,
-                    Aliquota = 2,
+                    Aliquota = doctoNFe.Aliquota,
                     DescontoIncondicionado = doctoNFe.ValorDescontoDoc,
                     DescontoCondicionado = 0.0m
                 };
