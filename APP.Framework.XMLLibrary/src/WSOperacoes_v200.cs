@@ -1666,7 +1666,7 @@ namespace APP.Framework.XMLLibrary
 							{
 								recepcaoEvento = new APP.Framework.HomologaWebServices.SVRS_200_H_NfeRecepcaoEvento.RecepcaoEvento()
 								{
-									Url = "https://hnfe.sefaz.ba.gov.br/webservices/nfenw/NfeRetRecepcao2.asmx"
+									Url = "https://hnfe.sefaz.ba.gov.br/webservices/sre/recepcaoevento.asmx"
 								};
 								servico = recepcaoEvento;
 								cabecMsg = new APP.Framework.HomologaWebServices.SVRS_200_H_NfeRecepcaoEvento.nfeCabecMsg();

@@ -51,7 +51,7 @@ namespace APP.Framework.XMLLibrary
                             break;
                         case "BA":
                             HomologaWebServices.SVRS_200_H_NfeRecepcaoEvento.RecepcaoEvento BAhom_2_0_NfeRecepcaoEvento = new HomologaWebServices.SVRS_200_H_NfeRecepcaoEvento.RecepcaoEvento();
-                            BAhom_2_0_NfeRecepcaoEvento.Url = "https://nfe.sefaz.ba.gov.br/webservices/sre/recepcaoevento.asmx";
+                            BAhom_2_0_NfeRecepcaoEvento.Url = "https://hnfe.sefaz.ba.gov.br/webservices/sre/recepcaoevento.asmx";
                             servico = BAhom_2_0_NfeRecepcaoEvento;
                             cabecMsg = new HomologaWebServices.SVRS_200_H_NfeRecepcaoEvento.nfeCabecMsg();
                             break;

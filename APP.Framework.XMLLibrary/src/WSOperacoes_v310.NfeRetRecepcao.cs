@@ -124,7 +124,7 @@ namespace APP.Framework.XMLLibrary
 
                     case "GO": servico = new APP.Framework.HomologaWebServices.SVRS_310_H_NfeRetAutorizacao.NfeRetAutorizacao()
                         {
-                            Url = "https://nfe.sefaz.go.gov.br/nfe/services/v2/NfeRetAutorizacao?wsdl"
+                            Url = "https://homolog.sefaz.go.gov.br/nfe/services/v2/NfeRetAutorizacao?wsdl"
                         };
                         cabecMsg = new APP.Framework.HomologaWebServices.SVRS_310_H_NfeRetAutorizacao.nfeCabecMsg();
                         break;
