@@ -207,7 +207,7 @@ namespace APP.Framework.XMLLibrary
                     LogApp.WriteMsg($"Retorno ConsultaNFSe_RPS: {retorno}");
 
                     // grava o xml do retorno na nota
-                    servicoNFeType.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new object[] { retorno });
+                    servicoNFeType.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new object[] { AuxiliarNFSe.SerializeXml(retorno).OuterXml });
                     break; //sai do loop
                 }
                 catch (Exception excecao)
@@ -320,6 +320,8 @@ namespace APP.Framework.XMLLibrary
                     var retorno = (CancelarNfseResposta)servProcType.InvokeMember("cancelarNfse", BindingFlags.InvokeMethod, null, servProc, new Object[] { xmlAssinado
                         , ConfiguracaoEmpresa.CodPrefeitura, ConfiguracaoEmpresa.SenhaPrefeitura });
 
+                    // grava o xml do retorno na nota
+                    servicoNFeType.InvokeMember("XMLNFeRetorno", BindingFlags.SetProperty, null, servicoNFe, new object[] { AuxiliarNFSe.SerializeXml(retorno).OuterXml });
                     wsOk = true;
                 }
                 catch (Exception excecao)
