@@ -14,7 +14,8 @@ namespace APP.Framework.XMLLibrary
         public static bool IsUpdate { get; set; }
 
         /// <summary>
-        /// Arquivos que o update baixa e substitui na pasta do programa (o "vs.txt" traz a versão).
+        /// Arquivos que o update baixa na pasta do programa com o prefixo "new" (o "vs.txt" traz a versão),
+        /// postos no lugar dos do programa pelo APP.BraneTo.LiveUpdate.exe.
         /// </summary>
         public static readonly string[] ArquivosUpdate =
         {

@@ -194,7 +194,7 @@ namespace APP.BraneTo.MonitorNFe.Forms.Utilidades.Update
 					foreach (string file in APP.Framework.XMLLibrary.UpdateAux.ArquivosUpdate)
 					{
 						this.Refresh();
-						InvocaDownload(ref Erro, file, string.Empty);
+						InvocaDownload(ref Erro, file, "new");
 					}
 				}
 			}
